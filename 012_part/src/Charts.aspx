@@ -1,0 +1,3 @@
+<%@ Page AutoEventWireup="true" EnableSessionState="ReadOnly" 
+    ValidateRequest="true" CodeFile="Charts.aspx.cs" 
+    Inherits="Compressed" Language="C#" %>

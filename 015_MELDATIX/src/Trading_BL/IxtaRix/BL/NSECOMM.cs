@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using DaldeRel;
+
+namespace IxtaRix
+{
+    public class NSECOMM : Exchange
+    {
+        private StringBuilder sbErrMsg;
+        protected override string IsValidOPTCOMOrder(IOrder order)
+        {
+            return "0|";
+        }
+        protected override string IsValidFUTCOMOrder(IOrder order)
+        {
+            int retVal = 0;
+            int intPriceTicks = 0;
+            int intTriggerPriceTicks = 0;
+            bool isPriceTick = false;
+            bool isTriggerPriceTick = false;
+            try
+            {
+                if (sbErrMsg == null)
+                    sbErrMsg = new StringBuilder();
+
+                sbErrMsg.Remove(0, sbErrMsg.Length);
+
+                //Checking Disclosed Quantity Restrictions..
+                if (order.DisclosedQty > 0)
+                {
+                    if (order.DisclosedQty > order.Quantity)
+                    {
+                        retVal = 1;
+                        sbErrMsg.Append("|" + MsgManager.GetMsgCodeValue("OE48"));
+                    }
+
+                    if (order.Quantity / 4 > order.DisclosedQty)
+                    {
+                        retVal = 1;
+                        sbErrMsg.Append("|" + MsgManager.GetMsgCodeValue("OE37"));
+                    }
+                }
+
+
+                if (order.Price.Length > 0)
+                {
+                    isPriceTick = CommonMethods.DecDigits(order.Price, 2);
+                    if (!isPriceTick)
+                    {
+                        retVal = 1;
+                        sbErrMsg.Append("|" + MsgManager.GetMsgCodeValue("OE38"));
+                    }
+                    intPriceTicks = Convert.ToInt32(Convert.ToDouble(order.Price) * 100);
+
+                    if (intPriceTicks % Convert.ToInt32(order.ScripDetails.PriceTick) != 0)
+                    {
+                        retVal = 1;
+                        sbErrMsg.Append("|" + MsgManager.GetMsgCodeValue("OE39"));
+                    }
+                }
+
+                if (order.TriggerPrice.Length > 0)
+                {
+                    isTriggerPriceTick = CommonMethods.DecDigits(order.TriggerPrice, 2);
+                    
+                    if (!isTriggerPriceTick)
+                    {
+                        retVal = 1;
+                        sbErrMsg.Append("|" + MsgManager.GetMsgCodeValue("OE71"));
+                    }
+                    intTriggerPriceTicks = Convert.ToInt32(Convert.ToDouble(order.TriggerPrice) * 100);
+                    
+                    if (intTriggerPriceTicks % Convert.ToInt32(order.ScripDetails.PriceTick) != 0)
+                    {
+                        retVal = 1;
+                        sbErrMsg.Append("|" + MsgManager.GetMsgCodeValue("OE72"));
+                    }
+                }
+            }
+            catch (Exception exception)
+            {
+                retVal = 1;
+                ErrorLog.WriteLog("NSECOMM", "IsValidFUTCOMOrder", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, exception);
+                throw;
+            }
+            finally
+            {
+                if (sbErrMsg.Length == 0)
+                    sbErrMsg.Append("|");
+
+                sbErrMsg.Insert(0, retVal.ToString());
+            }
+            return sbErrMsg.ToString();    
+        }
+
+
+
+       
+    }
+}
