@@ -65,7 +65,7 @@ public class ConfigManager
         }
         catch (Exception ex)
         {          
-            ErrorLog.ErrorLog.WriteLog("ConfigManager.cs", "ReadConnectionStrings", ex.Message);
+            ErrorLog.WriteLog("ConfigManager.cs", "ReadConnectionStrings", ex.Message);
         }
         finally
         {
@@ -118,7 +118,7 @@ public class ConfigManager
         }
         catch (Exception ex)
         {
-            ErrorLog.ErrorLog.WriteLog("ConfigManager.cs", "PopulateConfigParamsFromDB", ex.Message);
+            ErrorLog.WriteLog("ConfigManager.cs", "PopulateConfigParamsFromDB", ex.Message);
         }
     }
 
@@ -169,7 +169,7 @@ public class ConfigManager
         }
         else
         {
-            ErrorLog.ErrorLog.WriteLog("ConfigManager.cs", "GetConfigParamValue", "Key Not Found = " + strKey);
+            ErrorLog.WriteLog("ConfigManager.cs", "GetConfigParamValue", "Key Not Found = " + strKey);
         }
         return strConfigParamValue;
     }

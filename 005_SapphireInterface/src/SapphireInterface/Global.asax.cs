@@ -17,8 +17,8 @@ namespace ASP
 		{
 			ErrorLog.GetServerName(System.Web.HttpContext.Current.Request.ServerVariables["SERVER_NAME"]);
 
-            ConfigManager.PopulateConfigParamsFromDB(System.Web.HttpContext.Current.Request.PhysicalApplicationPath + "\\SingleConStrings.DAT");
-			DaldeRel.GenericConfigManager.PopulateConfigParamsFromDB(System.Web.HttpContext.Current.Request.PhysicalApplicationPath + "\\SingleConStrings.DAT", "12");
+            ConfigManager.PopulateConfigParamsFromDB(System.Web.HttpContext.Current.Request.PhysicalApplicationPath + "SingleConStrings.DAT");
+			DaldeRel.GenericConfigManager.PopulateConfigParamsFromDB(System.Web.HttpContext.Current.Request.PhysicalApplicationPath + "SingleConStrings.DAT", "12");
 
 			MsgMaster.LoadMsgMaster();
 			

@@ -1,6 +1,5 @@
 namespace AuthConstants
 {
-    using ErrorLogManager;
     using Microsoft.Practices.EnterpriseLibrary.Data;
     using System;
     using System.Collections.Generic;

@@ -8,7 +8,6 @@ using System.IO;
 using System.Security.Cryptography;
 
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using ErrorLog;
 
 namespace ECipher
 {

@@ -1,0 +1,1 @@
+<%@ Application ClassName="AuthServiceApplication" Inherits="ASP.global_asax" Language="C#" %>

@@ -1,0 +1,47 @@
+#!/usr/bin/env bash
+# Starts the sites on this machine: the auth site on 127.0.0.1:8080 (fastcgi-mono-server4 behind nginx).
+# Run `bash .ci/run` once before: it installs what is missing, loads db/ and builds out/.
+set -e
+cd "$(dirname "$0")"
+ROOT=$(pwd)
+RUN=$ROOT/out/run
+mkdir -p "$RUN"
+service mariadb start >/dev/null 2>&1 || true
+mysqladmin ping --wait=30 >/dev/null
+
+start_site() { # name port fastcgi-port
+  pkill -f "fastcgi-mono-server4.*tcp:127.0.0.1:$3" 2>/dev/null || true
+  MONO_IOMAP=all fastcgi-mono-server4 /applications=/:$ROOT/out/$1/ /socket=tcp:127.0.0.1:$3 /logfile=$RUN/$1-fastcgi.log >$RUN/$1-mono.log 2>&1 &
+  cat >>"$RUN/nginx.conf" <<CONF
+  server {
+    listen 127.0.0.1:$2;
+    root $ROOT/out/$1;
+    location / {
+      fastcgi_pass 127.0.0.1:$3;
+      include /etc/nginx/fastcgi_params;
+      fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+      fastcgi_param PATH_INFO "";
+    }
+  }
+CONF
+}
+
+cat >"$RUN/nginx.conf" <<CONF
+daemon off;
+pid $RUN/nginx.pid;
+error_log $RUN/nginx-error.log;
+events {}
+http {
+  access_log $RUN/nginx-access.log;
+  client_body_temp_path $RUN/body;
+  fastcgi_temp_path $RUN/fastcgi;
+  proxy_temp_path $RUN/proxy;
+  uwsgi_temp_path $RUN/uwsgi;
+  scgi_temp_path $RUN/scgi;
+CONF
+start_site auth 8080 9000
+echo "}" >>"$RUN/nginx.conf"
+[ -f "$RUN/nginx.pid" ] && kill "$(cat "$RUN/nginx.pid")" 2>/dev/null && sleep 1
+nginx -c "$RUN/nginx.conf" >$RUN/nginx.log 2>&1 &
+sleep 2
+echo "auth site: http://127.0.0.1:8080/Service.asmx"

@@ -1,0 +1,102 @@
+// Stand-in for Microsoft.Practices.EnterpriseLibrary.Data (the customised build the code was written
+// against is not served here). It keeps only the members the code calls, over MySqlConnector to MariaDB.
+// Stored procedures get their values by position, in the procedure's own parameter order; values the
+// caller leaves out are passed as NULL.
+using System;
+using System.Data;
+using System.Data.Common;
+using System.Runtime.CompilerServices;
+using MySqlConnector;
+
+namespace Microsoft.Practices.EnterpriseLibrary.Data
+{
+    public static class DatabaseFactory
+    {
+        public static Database CreateDatabase(string connectionString)
+        {
+            return new Database(connectionString);
+        }
+
+        public static Database CreateDatabase(string connectionString, bool isConnectionString)
+        {
+            return new Database(connectionString);
+        }
+    }
+
+    public class Database
+    {
+        private static readonly ConditionalWeakTable<DbCommand, object[]> PendingValues = new ConditionalWeakTable<DbCommand, object[]>();
+        private readonly string connectionString;
+
+        public Database(string connectionString)
+        {
+            this.connectionString = connectionString;
+        }
+
+        public DbCommand GetStoredProcCommand(string storedProcedureName, params object[] parameterValues)
+        {
+            MySqlCommand command = new MySqlCommand(storedProcedureName);
+            command.CommandType = CommandType.StoredProcedure;
+            PendingValues.Add(command, parameterValues ?? new object[0]);
+            return command;
+        }
+
+        public DataSet ExecuteDataSet(CommandType commandType, string commandText)
+        {
+            MySqlCommand command = new MySqlCommand(commandText);
+            command.CommandType = commandType;
+            return ExecuteDataSet(command);
+        }
+
+        public DataSet ExecuteDataSet(string storedProcedureName, params object[] parameterValues)
+        {
+            return ExecuteDataSet(GetStoredProcCommand(storedProcedureName, parameterValues));
+        }
+
+        public DataSet ExecuteDataSet(DbCommand command)
+        {
+            using (MySqlConnection connection = Open((MySqlCommand)command))
+            {
+                DataSet dataSet = new DataSet();
+                new MySqlDataAdapter((MySqlCommand)command).Fill(dataSet);
+                return dataSet;
+            }
+        }
+
+        public int ExecuteNonQuery(string storedProcedureName, params object[] parameterValues)
+        {
+            MySqlCommand command = (MySqlCommand)GetStoredProcCommand(storedProcedureName, parameterValues);
+            using (Open(command))
+                return command.ExecuteNonQuery();
+        }
+
+        public object ExecuteScalar(string storedProcedureName, params object[] parameterValues)
+        {
+            MySqlCommand command = (MySqlCommand)GetStoredProcCommand(storedProcedureName, parameterValues);
+            using (Open(command))
+                return command.ExecuteScalar();
+        }
+
+        public IDataReader ExecuteReader(DbCommand command)
+        {
+            Open((MySqlCommand)command);
+            return command.ExecuteReader(CommandBehavior.CloseConnection);
+        }
+
+        private MySqlConnection Open(MySqlCommand command)
+        {
+            MySqlConnection connection = new MySqlConnection(connectionString);
+            connection.Open();
+            command.Connection = connection;
+            object[] values;
+            if (PendingValues.TryGetValue(command, out values))
+            {
+                MySqlCommandBuilder.DeriveParameters(command);
+                for (int i = 0; i < command.Parameters.Count; i++)
+                    command.Parameters[i].Value = i < values.Length && values[i] != null ? values[i] : DBNull.Value;
+                PendingValues.Remove(command);
+            }
+            return connection;
+        }
+    }
+}
