@@ -20,7 +20,7 @@ namespace DaldeRel
         private static readonly byte[][] DatKeys = new byte[][]
         {
             new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 },
-            new byte[] { 0x01, 0x23, 0x45, 0x67, 0x89, 0xAB, 0xCD, 0xEF }
+            GenericMethods.PasswordKey
         };
 
         public static void PopulateConfigParamsFromDB(string strConfigPath, string strProductId)
@@ -83,8 +83,7 @@ namespace DaldeRel
             {
                 try
                 {
-                    ICryptoTransform ct = new DESCryptoServiceProvider().CreateDecryptor(bytKey, bytKey);
-                    string strText = Encoding.UTF8.GetString(ct.TransformFinalBlock(bytData, 0, bytData.Length));
+                    string strText = Encoding.UTF8.GetString(GenericMethods.DesTransform(bytKey, bytData, false));
                     if (strText.IndexOf('|') >= 0)
                         return strText;
                 }

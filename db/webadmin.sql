@@ -80,3 +80,135 @@ BEGIN
   SELECT r.sRulesXML FROM tbl_ECipherRules r WHERE r.nRuleId = 1;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- users, tokens and second factor
+CREATE TABLE tbl_Vendor (nVendorId INT PRIMARY KEY, sVendorName VARCHAR(20) NOT NULL, nServerState INT NOT NULL);
+INSERT INTO tbl_Vendor VALUES (1, 'VERISIGN', 1), (2, 'ATOM', 1), (3, 'PTN', 1), (4, 'CIPHER', 1);
+
+CREATE TABLE tbl_WAUser (
+  nWAUserId INT PRIMARY KEY,
+  sLoginUserId VARCHAR(50) NOT NULL,
+  sLoginGroupId VARCHAR(50) NOT NULL,
+  sPassword VARCHAR(200) NOT NULL DEFAULT '',
+  sPTN VARCHAR(200) NOT NULL DEFAULT '',
+  sPAN VARCHAR(20) NOT NULL DEFAULT '',
+  sMobileNo VARBINARY(200) NULL,
+  sEmail VARBINARY(200) NULL,
+  sDOB VARCHAR(10) NOT NULL DEFAULT '',
+  sSelectedQuestions VARCHAR(200) NULL,
+  sUserQuestionAnswers VARCHAR(2000) NULL,
+  nRegenCipherCount INT NOT NULL DEFAULT 0,
+  UNIQUE KEY (sLoginUserId, sLoginGroupId));
+
+CREATE TABLE tbl_UserToken (
+  nWAUserId INT PRIMARY KEY,
+  sTokenId VARCHAR(50) NOT NULL DEFAULT '',
+  nVendorId INT NOT NULL,
+  nTokenState INT NOT NULL DEFAULT 1,
+  nLoginLevelStatus INT NOT NULL DEFAULT 1,
+  nTransLevelStatus INT NOT NULL DEFAULT 0,
+  nLoginAttempts INT NOT NULL DEFAULT 0,
+  nAuthStatus INT NOT NULL DEFAULT 15);
+
+-- second factor per product (1, 2, 4, 8) for e-cipher users
+CREATE TABLE tbl_UserProduct2FA (nWAUserId INT NOT NULL, nProductId INT NOT NULL, nEnable INT NOT NULL, PRIMARY KEY (nWAUserId, nProductId));
+
+-- PTN type of all users: 1 PTN, 2 mobile, 3 DOB, 4 PAN, 5 mobile|DOB, 6 mobile|PAN, 7 DOB|PAN, 8 any, 9 security answers
+CREATE TABLE tbl_PTNType (nPTNTypeId INT PRIMARY KEY, sPTNType VARCHAR(50) NOT NULL, nSelected INT NOT NULL DEFAULT 0);
+INSERT INTO tbl_PTNType VALUES (1, 'PTN', 1), (2, 'Mobile', 0), (3, 'DOB', 0), (4, 'PAN', 0), (5, 'Mobile or DOB', 0),
+ (6, 'Mobile or PAN', 0), (7, 'DOB or PAN', 0), (8, 'Mobile, DOB or PAN', 0), (9, 'Security questions', 0);
+
+CREATE TABLE tbl_TwoFAQuestion (nQuestionId INT PRIMARY KEY, sQuestion VARCHAR(200) NOT NULL);
+INSERT INTO tbl_TwoFAQuestion VALUES (1, 'Your favourite colour?'), (2, 'Name of your first pet?'), (3, 'City you were born in?'), (4, 'Your first school?');
+
+-- seed users: PTN "1234", mobile 9876543210, DOB 15-08-1990, PAN ABCDE1234F; QAUSER answered questions 1, 2 and 3
+INSERT INTO tbl_WAUser (nWAUserId, sLoginUserId, sLoginGroupId, sPTN, sPAN, sMobileNo, sEmail, sDOB, sSelectedQuestions, sUserQuestionAnswers) VALUES
+ (1001, 'PTNUSER', 'GRP1', 'GHK4xpACpNw=', 'ABCDE1234F', x'1f8b0800000000000203b3b430373335313632340000b5b0dd830a000000', x'1f8b08000000000002032b28c92b2d4e2d7248ad48cc2dc849d54bcecf05007b3a11df13000000', '15-08-1990', NULL, NULL),
+ (1002, 'QAUSER', 'GRP1', 'GHK4xpACpNw=', 'ABCDE1234F', NULL, NULL, '', '1,2,3', '7vQiD6mI2bVRUTLr+bEYccXJdsXqgdLw3CU2ZtZMK18='),
+ (1003, 'NOQAUSER', 'GRP1', 'GHK4xpACpNw=', '', NULL, NULL, '', NULL, NULL);
+INSERT INTO tbl_UserToken (nWAUserId, sTokenId, nVendorId) VALUES (1001, '', 3), (1002, '', 3), (1003, '', 3);
+
+DELIMITER //
+CREATE PROCEDURE stp_GetUserTokenDetails(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN cFlag CHAR(1))
+BEGIN
+  DECLARE nUserId INT;
+  DECLARE nVendor INT;
+  SELECT u.nWAUserId, t.nVendorId INTO nUserId, nVendor FROM tbl_WAUser u JOIN tbl_UserToken t ON t.nWAUserId = u.nWAUserId
+   WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+  SELECT t.sTokenId, v.sVendorName, t.nTokenState, v.nServerState, t.nLoginLevelStatus, t.nTransLevelStatus,
+         t.nVendorId, t.nLoginAttempts, t.nAuthStatus, t.nWAUserId
+    FROM tbl_UserToken t JOIN tbl_Vendor v ON v.nVendorId = t.nVendorId WHERE t.nWAUserId = nUserId;
+  IF nVendor = 4 THEN
+    SELECT p.nProductId, p.nEnable FROM tbl_UserProduct2FA p WHERE p.nWAUserId = nUserId ORDER BY p.nProductId;
+  ELSE
+    SELECT q.nQuestionId, q.sQuestion FROM tbl_TwoFAQuestion q JOIN tbl_WAUser u ON u.nWAUserId = nUserId
+     WHERE FIND_IN_SET(q.nQuestionId, u.sSelectedQuestions) > 0 ORDER BY q.nQuestionId;
+  END IF;
+  SELECT CASE WHEN u.sUserQuestionAnswers IS NULL THEN 0 ELSE 1 END AS isQuestionSet FROM tbl_WAUser u WHERE u.nWAUserId = nUserId;
+END //
+
+CREATE PROCEDURE stp_UpdateUserTokenDetails(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sTokenId VARCHAR(50),
+  IN nVendorId INT, IN nAuthStatus INT, IN nLoginAttempts INT, IN nTokenState INT, IN nLoginLevelStatus INT, IN nTransLevelStatus INT, IN cFlag CHAR(1))
+BEGIN
+  UPDATE tbl_UserToken t JOIN tbl_WAUser u ON u.nWAUserId = t.nWAUserId
+     SET t.nLoginAttempts = nLoginAttempts, t.nTokenState = nTokenState
+   WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+END //
+
+CREATE PROCEDURE stp_GetUserPTNType()
+BEGIN
+  SELECT p.nPTNTypeId, p.sPTNType FROM tbl_PTNType p ORDER BY p.nPTNTypeId;
+  SELECT p.nPTNTypeId, p.sPTNType FROM tbl_PTNType p WHERE p.nSelected = 1;
+END //
+
+CREATE PROCEDURE stp_WAGetUserDetailsFor2FA(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  SELECT u.sPassword, u.sPTN, u.sPAN, u.sMobileNo, u.sDOB FROM tbl_WAUser u WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+  SELECT COALESCE(u.sUserQuestionAnswers, '') AS sUserQuestionAnswers FROM tbl_WAUser u WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+END //
+
+CREATE PROCEDURE stp_WAChangePtnAndUpdateStatus(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sOldPTN VARCHAR(200), IN sNewPTN VARCHAR(200))
+BEGIN
+  DECLARE nResult INT DEFAULT 0;
+  DECLARE sStoredPTN VARCHAR(200);
+  SELECT u.sPTN INTO sStoredPTN FROM tbl_WAUser u WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+  IF sStoredPTN IS NULL THEN
+    SET nResult = 0;
+  ELSEIF sStoredPTN <> sOldPTN THEN
+    SET nResult = 2;
+  ELSE
+    UPDATE tbl_WAUser u SET u.sPTN = sNewPTN WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+    UPDATE tbl_UserToken t JOIN tbl_WAUser u ON u.nWAUserId = t.nWAUserId SET t.nTokenState = 1, t.nLoginAttempts = 0
+     WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+    SET nResult = 1;
+  END IF;
+  SELECT nResult;
+END //
+
+CREATE PROCEDURE stp_GetTwoFAQuestions()
+BEGIN
+  SELECT q.nQuestionId, q.sQuestion FROM tbl_TwoFAQuestion q ORDER BY q.nQuestionId;
+END //
+
+CREATE PROCEDURE stp_WASaveUserTwoFAQuestion(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sSelectedQuestions VARCHAR(200), IN sAnswers VARCHAR(2000))
+BEGIN
+  DECLARE nNewUser INT DEFAULT 0;
+  SELECT CASE WHEN u.sUserQuestionAnswers IS NULL THEN 1 ELSE 0 END INTO nNewUser FROM tbl_WAUser u
+   WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+  UPDATE tbl_WAUser u SET u.sSelectedQuestions = sSelectedQuestions, u.sUserQuestionAnswers = sAnswers
+   WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+  SELECT nNewUser AS newUser;
+  SELECT u.nWAUserId, u.sSelectedQuestions FROM tbl_WAUser u WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+END //
+
+CREATE PROCEDURE stp_ResetUserTwoFAQuestions(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  UPDATE tbl_WAUser u SET u.sSelectedQuestions = NULL, u.sUserQuestionAnswers = NULL
+   WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+END //
+
+CREATE PROCEDURE stp_WAResetCipherRegenerateAttempts(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  UPDATE tbl_WAUser u SET u.nRegenCipherCount = 0 WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+END //
+DELIMITER ;

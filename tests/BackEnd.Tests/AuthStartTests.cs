@@ -1,4 +1,3 @@
-using System.IO;
 using AuthConstants;
 using Xunit;
 
@@ -23,20 +22,6 @@ namespace BackEnd.Tests
             Assert.Equal(ConfigManager.WEBADMIN_CONN_STRING, DaldeRel.GenericConfigManager.WEBADMIN_CONN_STRING + ";Min Pool Size=25; Max Pool Size=100;");
             Assert.Equal("Invalid OTP", MsgMaster.GetMsgCodeValue("A7"));
             Assert.Contains("<CLEN>", new ECipher.ECipher().LoadECipherRules().Tables[0].Rows[0][0].ToString());
-        }
-    }
-
-    internal static class Site
-    {
-        public static readonly string Root = FindRoot();
-        public static readonly string AuthDat = Path.Combine(Root, "005_SapphireInterface/src/SapphireInterface/SingleConStrings.DAT");
-
-        private static string FindRoot()
-        {
-            string dir = Directory.GetCurrentDirectory();
-            while (!File.Exists(Path.Combine(dir, "BackEnd.sln")))
-                dir = Path.GetDirectoryName(dir);
-            return dir;
         }
     }
 }

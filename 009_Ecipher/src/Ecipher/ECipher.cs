@@ -494,7 +494,7 @@ namespace ECipher
         /// This function Gets the Cipher code rules from the database and parses the XML
         /// into the members of this object.
         /// </summary>
-        public void GetANDParseRulesXML()
+        public string GetANDParseRulesXML()
         {
             DataSet dsECipher = LoadECipherRules();//get the data           
             DataTable dtECipher = new DataTable();
@@ -589,6 +589,7 @@ namespace ECipher
                 strCAutoGenDays = nodeCAutoGenDays.InnerText.ToString();
                 CRATTEMPTS = nodeCRATTEMPTS.InnerText;
             }
+            return strCipherRules;
         }
 
         /// <summary>
