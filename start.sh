@@ -1,5 +1,6 @@
 #!/usr/bin/env bash
-# Starts the sites on this machine: the auth site on 127.0.0.1:8080 (fastcgi-mono-server4 behind nginx).
+# Starts the sites on this machine: the auth site on 127.0.0.1:8080 (fastcgi-mono-server4 behind nginx),
+# with the stand-in token servers at the URLs that the WEBADMIN params give.
 # Run `bash .ci/run` once before: it installs what is missing, loads db/ and builds out/.
 set -e
 cd "$(dirname "$0")"
@@ -8,6 +9,10 @@ RUN=$ROOT/out/run
 mkdir -p "$RUN"
 service mariadb start >/dev/null 2>&1 || true
 mysqladmin ping --wait=30 >/dev/null
+
+param() { mysql -N -uroot webadmin -e "SELECT sParamValue FROM tbl_ApplicationParamsAuth WHERE sParamName = '$1'"; }
+pkill -f TokenServers.exe 2>/dev/null || true
+mono stubs/TokenServers/bin/Debug/net48/TokenServers.exe "$(param VERISIGN_ISSUER_URL)" "$(param ATOM_SERVICE_URL)" >$RUN/tokenservers.log 2>&1 &
 
 start_site() { # name port fastcgi-port
   pkill -f "fastcgi-mono-server4.*tcp:127.0.0.1:$3" 2>/dev/null || true

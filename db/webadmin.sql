@@ -126,7 +126,10 @@ INSERT INTO tbl_WAUser (nWAUserId, sLoginUserId, sLoginGroupId, sPTN, sPAN, sMob
  (1001, 'PTNUSER', 'GRP1', 'GHK4xpACpNw=', 'ABCDE1234F', x'1f8b0800000000000203b3b430373335313632340000b5b0dd830a000000', x'1f8b08000000000002032b28c92b2d4e2d7248ad48cc2dc849d54bcecf05007b3a11df13000000', '15-08-1990', NULL, NULL),
  (1002, 'QAUSER', 'GRP1', 'GHK4xpACpNw=', 'ABCDE1234F', NULL, NULL, '', '1,2,3', '7vQiD6mI2bVRUTLr+bEYccXJdsXqgdLw3CU2ZtZMK18='),
  (1003, 'NOQAUSER', 'GRP1', 'GHK4xpACpNw=', '', NULL, NULL, '', NULL, NULL);
-INSERT INTO tbl_UserToken (nWAUserId, sTokenId, nVendorId) VALUES (1001, '', 3), (1002, '', 3), (1003, '', 3);
+-- token users: VIPUSER holds VIP token VSTK0000001, ATOMUSER holds ATOM token ATOM0000001 (stubs/TokenServers/tokens.txt)
+INSERT INTO tbl_WAUser (nWAUserId, sLoginUserId, sLoginGroupId) VALUES (1004, 'VIPUSER', 'GRP1'), (1005, 'ATOMUSER', 'GRP1'), (1006, 'VIPUSER2', 'GRP1');
+INSERT INTO tbl_UserToken (nWAUserId, sTokenId, nVendorId) VALUES (1001, '', 3), (1002, '', 3), (1003, '', 3),
+ (1004, 'VSTK0000001', 1), (1005, 'ATOM0000001', 2), (1006, 'VSTK0000002', 1);
 
 DELIMITER //
 CREATE PROCEDURE stp_GetUserTokenDetails(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN cFlag CHAR(1))

@@ -93,19 +93,20 @@ namespace BackEnd.Tests
             Assert.StartsWith("0|", service.Authenticate("PTNUSER", "GRP1", "1234", true));
         }
 
+        // these web methods cache the question list in the request's HttpContext: called on the started site
         [Fact]
         public void SecurityQuestionsAreSavedListedAndReset()
         {
             Assert.Equal("1~Your favourite colour?$$2~Name of your first pet?$$3~City you were born in?$$4~Your first school?",
-                service.GetQuestionMasterList("NOQAUSER", "GRP1"));
+                Site.CallAuth("GetQuestionMasterListWithSSOParams", "userId", "NOQAUSER", "groupId", "GRP1", "isSSOEnabledUser", "false", "APPId", "", "InstanceId", ""));
             Assert.Equal("0|3|", service.GetUserQuestionlist("NOQAUSER", "GRP1"));
 
-            string challenge = service.SaveSelectedQuestionAnswers("NOQAUSER", "GRP1", "1@@red$$2@@tom$$4@@abc");
+            string challenge = Site.CallAuth("SaveSelectedQuestionAnswers", "userId", "NOQAUSER", "groupId", "GRP1", "selectedQuestionAnswers", "1@@red$$2@@tom$$4@@abc");
             Assert.StartsWith("0|$$", challenge);
             Assert.Equal(2, challenge.Split(new[] { "$$" }, System.StringSplitOptions.None).Length - 1);
             Assert.Equal("1|3|1~Your favourite colour?$$2~Name of your first pet?$$4~Your first school?", service.GetUserQuestionlist("NOQAUSER", "GRP1"));
 
-            Assert.Equal("1", service.ResetTwoFAQuestion("NOQAUSER", "GRP1"));
+            Assert.Equal("1", service.ResetTwoFAQuestionWithSSOParams("NOQAUSER", "GRP1", false, "", ""));
             Assert.Equal("0|3|", service.GetUserQuestionlist("NOQAUSER", "GRP1"));
         }
 
@@ -113,7 +114,7 @@ namespace BackEnd.Tests
         public void AnswersMustBeCompleteAndEnough()
         {
             Assert.Equal("1|Answers contains invalid or empty characters", service.SaveSelectedQuestionAnswers("NOQAUSER", "GRP1", "1@@red$$2$$4@@abc"));
-            Assert.Equal("1|Answers contains invalid or empty characters", service.SaveSelectedQuestionAnswers("NOQAUSER", "GRP1", "1@@red$$2@@t|m$$4@@abc"));
+            Assert.Equal("1|Answers contains invalid or empty characters", service.SaveSelectedQuestionAnswersWithSSOParams("NOQAUSER", "GRP1", "1@@red$$2@@t|m$$4@@abc", false, "", ""));
             Assert.StartsWith("1|The selected questions", service.SaveSelectedQuestionAnswers("NOQAUSER", "GRP1", "1@@red$$2@@tom"));
             Assert.Equal("0|3|", service.GetUserQuestionlist("NOQAUSER", "GRP1"));
         }

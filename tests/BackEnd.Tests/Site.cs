@@ -1,5 +1,8 @@
+using System.Collections.Specialized;
 using System.IO;
-using System.Web;
+using System.Net;
+using System.Text;
+using System.Xml.Linq;
 using AuthConstants;
 using MySqlConnector;
 using Xunit;
@@ -27,8 +30,20 @@ namespace BackEnd.Tests
                 MsgMaster.LoadMsgMaster();
                 authStarted = true;
             }
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/Service.asmx", ""), new HttpResponse(TextWriter.Null));
             return new Service();
+        }
+
+        // a web method of the started auth site, called as a form POST; the <string> it answers
+        public static string CallAuth(string method, params string[] nameValues)
+        {
+            NameValueCollection form = new NameValueCollection();
+            for (int i = 0; i < nameValues.Length; i += 2)
+                form.Add(nameValues[i], nameValues[i + 1]);
+            using (WebClient client = new WebClient())
+            {
+                byte[] reply = client.UploadValues("http://127.0.0.1:8080/Service.asmx/" + method, form);
+                return XDocument.Parse(Encoding.UTF8.GetString(reply)).Root.Value;
+            }
         }
 
         public static object Sql(string sql)
