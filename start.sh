@@ -9,6 +9,9 @@ RUN=$ROOT/out/run
 mkdir -p "$RUN"
 service mariadb start >/dev/null 2>&1 || true
 mysqladmin ping --wait=30 >/dev/null
+# RabbitMQ carries the MSMQ queues of Mono's System.Messaging
+rabbitmqctl -q status >/dev/null 2>&1 || rabbitmq-server -detached >/dev/null 2>&1
+rabbitmqctl -q await_startup >/dev/null 2>&1 || { sleep 10; rabbitmqctl -q await_startup; }
 
 param() { mysql -N -uroot webadmin -e "SELECT sParamValue FROM tbl_ApplicationParamsAuth WHERE sParamName = '$1'"; }
 pkill -f TokenServers.exe 2>/dev/null || true

@@ -1,10 +1,10 @@
 #!/usr/bin/env bash
-# Installs what is missing from Debian, starts MariaDB, loads db/, builds, starts the sites and runs every test.
+# Installs what is missing from Debian, starts MariaDB and RabbitMQ, loads db/, builds, starts the sites and runs every test.
 set -e
 cd "$(dirname "$0")"
 export DEBIAN_FRONTEND=noninteractive
 need=""
-for p in mono-complete mono-fastcgi-server4 nginx-light mariadb-server; do
+for p in mono-complete mono-fastcgi-server4 nginx-light mariadb-server rabbitmq-server; do
   dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
 done
 if [ -n "$need" ]; then

@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Specialized;
 using System.IO;
+using System.Messaging;
 using System.Net;
+using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Linq;
 using AuthConstants;
@@ -52,6 +55,32 @@ namespace BackEnd.Tests
             {
                 connection.Open();
                 return new MySqlCommand(sql, connection).ExecuteScalar();
+            }
+        }
+
+        // the next message on the eBuzz queue, decrypted as the gateway reads it (label and text), or null
+        public static string[] ReceiveEbuzz()
+        {
+            try
+            {
+                Message message = new MessageQueue(ConfigManager.EBUZZ_QUEUE_PATH).Receive(TimeSpan.FromSeconds(1));
+                message.BodyStream.Position = 0;
+                byte[] body = Convert.FromBase64String(new StreamReader(message.BodyStream, Encoding.ASCII).ReadToEnd());
+                TripleDES tdes = new TripleDESCryptoServiceProvider();
+                tdes.Key = new MD5CryptoServiceProvider().ComputeHash(Encoding.UTF8.GetBytes(ConfigManager.Decrypting(ConfigManager.EBUZZ_API_KEY)));
+                tdes.Mode = CipherMode.ECB;
+                return new[] { message.Label, Encoding.UTF8.GetString(tdes.CreateDecryptor().TransformFinalBlock(body, 0, body.Length)) };
+            }
+            catch (MessageQueueException)
+            {
+                return null;
+            }
+        }
+
+        public static void DrainEbuzz()
+        {
+            while (ReceiveEbuzz() != null)
+            {
             }
         }
 

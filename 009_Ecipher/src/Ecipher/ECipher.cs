@@ -960,8 +960,8 @@ namespace ECipher
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         strUniqueId = dt.Rows[i]["sUniqueId"].ToString();
-                        strEmailId = dt.Rows[i]["sEmail"].ToString();
-                        strMobileNo = dt.Rows[i]["sMobileNo"].ToString();
+                        strEmailId = DaldeRel.GenericMethods.UnCompress((byte[])dt.Rows[i]["sEmail"]);
+                        strMobileNo = DaldeRel.GenericMethods.UnCompress((byte[])dt.Rows[i]["sMobileNo"]);
                         strUserId = dt.Rows[i]["sLoginUserId"].ToString();
                         strGroupId = dt.Rows[i]["sLoginGroupId"].ToString();
 
