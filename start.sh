@@ -1,5 +1,6 @@
 #!/usr/bin/env bash
-# Starts the sites on this machine: the auth site on 127.0.0.1:8080 (fastcgi-mono-server4 behind nginx),
+# Starts the sites on this machine: the auth site on 127.0.0.1:8080 and the charts site on 127.0.0.1:8081
+# (fastcgi-mono-server4 behind nginx),
 # with the stand-in token servers at the URLs that the WEBADMIN params give.
 # Run `bash .ci/run` once before: it installs what is missing, loads db/ and builds out/.
 set -e
@@ -19,7 +20,7 @@ mono stubs/TokenServers/bin/Debug/net48/TokenServers.exe "$(param VERISIGN_ISSUE
 
 start_site() { # name port fastcgi-port
   pkill -f "fastcgi-mono-server4.*tcp:127.0.0.1:$3" 2>/dev/null || true
-  MONO_IOMAP=all fastcgi-mono-server4 /applications=/:$ROOT/out/$1/ /socket=tcp:127.0.0.1:$3 /logfile=$RUN/$1-fastcgi.log >$RUN/$1-mono.log 2>&1 &
+  (cd "$ROOT/out/$1" && exec fastcgi-mono-server4 /applications=/:$ROOT/out/$1/ /socket=tcp:127.0.0.1:$3 /logfile=$RUN/$1-fastcgi.log >$RUN/$1-mono.log 2>&1) &
   cat >>"$RUN/nginx.conf" <<CONF
   server {
     listen 127.0.0.1:$2;
@@ -48,8 +49,9 @@ http {
   scgi_temp_path $RUN/scgi;
 CONF
 start_site auth 8080 9000
+start_site charts 8081 9001
 echo "}" >>"$RUN/nginx.conf"
 [ -f "$RUN/nginx.pid" ] && kill "$(cat "$RUN/nginx.pid")" 2>/dev/null && sleep 1
 nginx -c "$RUN/nginx.conf" >$RUN/nginx.log 2>&1 &
 sleep 2
-echo "auth site: http://127.0.0.1:8080/Service.asmx"
+echo "auth site: http://127.0.0.1:8080/Service.asmx, charts site: http://127.0.0.1:8081/Charts.aspx"

@@ -15,6 +15,10 @@ namespace DaldeRel
     public static class GenericConfigManager
     {
         public static string WEBADMIN_CONN_STRING = string.Empty;
+        public static string ODINCONFIG_CONN_STRING = string.Empty;
+        public static string CHARTS_INTRADAY_CONN_STRING = string.Empty;
+        public static string CHARTS_HISTORIC_CONN_STRING = string.Empty;
+        public static bool EXCEPTION_STACKTRACE_STATUS = false;
 
         // DES keys of the sites' SingleConStrings.DAT files (charts site, auth site)
         private static readonly byte[][] DatKeys = new byte[][]
@@ -42,6 +46,9 @@ namespace DaldeRel
         {
             Hashtable htConnStrings = ReadConnectionStrings(strConfigPath);
             WEBADMIN_CONN_STRING = Convert.ToString(htConnStrings["WEBADMIN"]);
+            ODINCONFIG_CONN_STRING = Convert.ToString(htConnStrings["ODINCONFIG"]);
+            CHARTS_INTRADAY_CONN_STRING = Convert.ToString(htConnStrings["CHARTS_INTRADAY"]);
+            CHARTS_HISTORIC_CONN_STRING = Convert.ToString(htConnStrings["CHARTS_HISTORIC"]);
 
             Dictionary<string, string> dConfigParams = new Dictionary<string, string>();
             Database database = DatabaseFactory.CreateDatabase(WEBADMIN_CONN_STRING, true);
@@ -49,6 +56,27 @@ namespace DaldeRel
             foreach (DataRow row in dsReturn.Tables[0].Rows)
                 dConfigParams[row["sParamName"].ToString()] = row["sParamValue"].ToString();
             return dConfigParams;
+        }
+
+        /// <summary>
+        /// The value of a licensed feature (columns FeatureName, FeatureValue, AddnInfo), or null when it is not licensed.
+        /// </summary>
+        public static string GetConfigParamValueFromLicense(string strFeatureName, DataTable dtLicenseFeatures)
+        {
+            return GetLicenseFeatureColumn(strFeatureName, dtLicenseFeatures, "FeatureValue");
+        }
+
+        public static string GetAddnInfoFromLicense(string strFeatureName, DataTable dtLicenseFeatures)
+        {
+            return GetLicenseFeatureColumn(strFeatureName, dtLicenseFeatures, "AddnInfo");
+        }
+
+        private static string GetLicenseFeatureColumn(string strFeatureName, DataTable dtLicenseFeatures, string strColumn)
+        {
+            if (dtLicenseFeatures == null)
+                return null;
+            DataRow[] drFeature = dtLicenseFeatures.Select("FeatureName = '" + strFeatureName + "'");
+            return drFeature.Length > 0 ? Convert.ToString(drFeature[0][strColumn]) : null;
         }
 
         private static string GetValue(Dictionary<string, string> dConfigParams, string strKey)

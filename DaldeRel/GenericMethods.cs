@@ -11,6 +11,9 @@ namespace DaldeRel
         // DES key (and IV) of the stored passwords and answers
         internal static readonly byte[] PasswordKey = new byte[] { 0x01, 0x23, 0x45, 0x67, 0x89, 0xAB, 0xCD, 0xEF };
 
+        // 1 when the application failed to start
+        public static int StartUpFlag = 0;
+
         /// <summary>
         /// GZip-compresses a text for a binary DB column.
         /// </summary>

@@ -34,7 +34,10 @@ CREATE TABLE tbl_ApplicationParams (nProductId INT NOT NULL, sParamName VARCHAR(
 INSERT INTO tbl_ApplicationParams VALUES
  (12, 'CONST_SECONDLEVEL_AUTH_STATUS', 'ON'),
  (12, 'CONST_MAX_ALLOWEDQUESTION', '3'),
- (12, 'CONST_MAX_ALLOWEDQUESTIONFORCHALLENGE', '2');
+ (12, 'CONST_MAX_ALLOWEDQUESTIONFORCHALLENGE', '2'),
+ (25, 'CHART_Service_EXCEPTION_STACKTRACE_STATUS', 'TRUE'),
+ (25, 'CHART_Service_DBLOGGING', 'TRUE'),
+ (25, 'CHART_Service_COMPRESSIONLEVEL', '');
 
 CREATE TABLE tbl_MsgMasterAuth (sMsgCode VARCHAR(10) PRIMARY KEY, sMessage VARCHAR(200) NOT NULL);
 INSERT INTO tbl_MsgMasterAuth VALUES
@@ -335,5 +338,23 @@ BEGIN
   DECLARE sIds TEXT DEFAULT REPLACE(ExtractValue(sUserIdXML, '//nWAUserId'), ' ', ',');
   SELECT u.sMobileNo, u.sEmail, u.nWAUserId, u.sLoginUserId, u.sLoginGroupId FROM tbl_WAUser u
    WHERE FIND_IN_SET(u.nWAUserId, sIds) > 0 ORDER BY FIND_IN_SET(u.nWAUserId, sIds);
+END //
+DELIMITER ;
+
+-- ---------------------------------------------------------------- chart server audit log
+CREATE TABLE tbl_ChartServerLog (nLogId INT AUTO_INCREMENT PRIMARY KEY, dtRequest DATETIME NOT NULL, sIPAddress VARCHAR(50) NULL,
+  sProductType VARCHAR(20) NULL, sTypeOfChart VARCHAR(30) NULL, sCompressLevel VARCHAR(10) NULL, nCompressDataLength INT NULL,
+  sChartType VARCHAR(20) NULL, sMarketSegment VARCHAR(10) NULL, sToken VARCHAR(20) NULL, sLastUpdateTime VARCHAR(20) NULL,
+  sDays VARCHAR(10) NULL, sRecords VARCHAR(10) NULL, sBarInterval VARCHAR(10) NULL, sSymbol VARCHAR(30) NULL, sContinuous VARCHAR(5) NULL);
+
+DELIMITER //
+CREATE PROCEDURE stp_InsertChartSeverLog(IN sIPAddress VARCHAR(50), IN sProductType VARCHAR(20), IN sTypeOfChart VARCHAR(30),
+  IN sCompressLevel VARCHAR(10), IN nCompressDataLength INT, IN sChartType VARCHAR(20), IN sMarketSegment VARCHAR(10), IN sToken VARCHAR(20),
+  IN sLastUpdateTime VARCHAR(20), IN sDays VARCHAR(10), IN sRecords VARCHAR(10), IN sBarInterval VARCHAR(10), IN sSymbol VARCHAR(30), IN sContinuous VARCHAR(5))
+BEGIN
+  INSERT INTO tbl_ChartServerLog (dtRequest, sIPAddress, sProductType, sTypeOfChart, sCompressLevel, nCompressDataLength, sChartType,
+    sMarketSegment, sToken, sLastUpdateTime, sDays, sRecords, sBarInterval, sSymbol, sContinuous)
+  VALUES (NOW(), sIPAddress, sProductType, sTypeOfChart, sCompressLevel, nCompressDataLength, sChartType,
+    sMarketSegment, sToken, sLastUpdateTime, sDays, sRecords, sBarInterval, sSymbol, sContinuous);
 END //
 DELIMITER ;

@@ -1,3 +1,3 @@
 <%@ Page AutoEventWireup="true" EnableSessionState="ReadOnly" 
-    ValidateRequest="true" CodeFile="Charts.aspx.cs" 
+    ValidateRequest="true" 
     Inherits="Compressed" Language="C#" %>

@@ -185,7 +185,7 @@ public partial class Compressed : System.Web.UI.Page
         {
             dbOdinFeed = DatabaseFactory.CreateDatabase(GenericConfigManager.CHARTS_INTRADAY_CONN_STRING, true);
             StringBuilder strBuilder = new StringBuilder();
-            SqlDataReader odrResult = null;
+            IDataReader odrResult = null;
             DbCommand dbCmd = null;
             int iTimeOut = 0;
 
@@ -203,7 +203,7 @@ public partial class Compressed : System.Web.UI.Page
                 case PRODUCT_TYPE_IWIN:
                     dbCmd = dbOdinFeed.GetStoredProcCommand("stp_GetOHLCMarketTickInfoForChart", strMktSegId, strToken, strLUT, strDays, iBarInterval);
                     dbCmd.CommandTimeout = iTimeOut;
-                    odrResult = (SqlDataReader)dbOdinFeed.ExecuteReader(dbCmd);
+                    odrResult = dbOdinFeed.ExecuteReader(dbCmd);
 
                     strBuilder.Append(strMktSegId).Append("|").Append(strToken).Append(ChartCommon.END_OF_LINE);
                     while (odrResult.Read())
@@ -216,7 +216,7 @@ public partial class Compressed : System.Web.UI.Page
                 case PRODUCT_TYPE_LANTETOR:
                     dbCmd = dbOdinFeed.GetStoredProcCommand("stp_GetMarketTickInfoForChart", strMktSegId, strToken, strLUT, strDays);
                     dbCmd.CommandTimeout = iTimeOut;
-                    odrResult = (SqlDataReader)dbOdinFeed.ExecuteReader(dbCmd);
+                    odrResult = dbOdinFeed.ExecuteReader(dbCmd);
                     while (odrResult.Read())
                     {
                         strBuilder.Append(this.ConvertDate(Convert.ToInt32(odrResult["nLastUpdateTime"]))).Append("|");
@@ -228,7 +228,7 @@ public partial class Compressed : System.Web.UI.Page
                     String strSP = (iChartVersion > 2 ? "stp_GetMarketTickInfoForChart_ATP":"stp_GetMarketTickInfoForChart");
                     dbCmd = dbOdinFeed.GetStoredProcCommand(strSP, strMktSegId, strToken, strLUT, strDays);
                     dbCmd.CommandTimeout = iTimeOut;
-                    odrResult = (SqlDataReader)dbOdinFeed.ExecuteReader(dbCmd);
+                    odrResult = dbOdinFeed.ExecuteReader(dbCmd);
                     while (odrResult.Read())
                     {
                         strBuilder.Append(odrResult["nLastUpdateTime"]).Append("|").Append(odrResult["nLastTradedPrice"]).Append("|");
@@ -277,7 +277,7 @@ public partial class Compressed : System.Web.UI.Page
         try
         {
             dbOdinFeed = DatabaseFactory.CreateDatabase(GenericConfigManager.CHARTS_HISTORIC_CONN_STRING, true);
-            SqlDataReader sqlReader = null;
+            IDataReader sqlReader = null;
             StringBuilder sbHistoricData = new StringBuilder();
             DbCommand sqlCmd = dbOdinFeed.GetStoredProcCommand("stp_GetHistoricTickInfoForChart", strMktSegId, strToken, strLUT, strChartType, strRecords);
             int iTimeOut = 0;
@@ -293,7 +293,7 @@ public partial class Compressed : System.Web.UI.Page
 
             sqlCmd.CommandTimeout = iTimeOut;
 
-            sqlReader = (SqlDataReader)dbOdinFeed.ExecuteReader(sqlCmd);
+            sqlReader = dbOdinFeed.ExecuteReader(sqlCmd);
             switch (iProductType)
             {
                 case PRODUCT_TYPE_IWIN:

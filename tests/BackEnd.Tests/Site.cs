@@ -49,12 +49,24 @@ namespace BackEnd.Tests
             }
         }
 
-        public static object Sql(string sql)
+        public static object Sql(string sql, string database = "webadmin")
         {
-            using (MySqlConnection connection = new MySqlConnection("Server=127.0.0.1;Database=webadmin;User ID=backend;Password=backend"))
+            using (MySqlConnection connection = new MySqlConnection("Server=127.0.0.1;Database=" + database + ";User ID=backend;Password=backend"))
             {
                 connection.Open();
                 return new MySqlCommand(sql, connection).ExecuteScalar();
+            }
+        }
+
+        // a Charts.aspx request on the started charts site: GET with a query, or POST with a body
+        public static byte[] CallCharts(string query, string postBody = null)
+        {
+            using (WebClient client = new WebClient())
+            {
+                if (postBody == null)
+                    return client.DownloadData("http://127.0.0.1:8081/Charts.aspx?" + query);
+                client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+                return client.UploadData("http://127.0.0.1:8081/Charts.aspx", Encoding.ASCII.GetBytes(postBody));
             }
         }
 

@@ -26,7 +26,7 @@ public static class CommonMethods
             System.Collections.Hashtable ht = new Hashtable();
             string strLine = "";
 
-            SourceFileReader = new System.IO.StreamReader(HttpContext.Current.Request.PhysicalApplicationPath + @"\SingleConStrings.DAT");
+            SourceFileReader = new System.IO.StreamReader(HttpContext.Current.Request.PhysicalApplicationPath + "SingleConStrings.DAT");
             while (!SourceFileReader.EndOfStream)
             {
                 strLine = SourceFileReader.ReadLine();

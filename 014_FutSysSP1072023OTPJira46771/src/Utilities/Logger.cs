@@ -22,9 +22,9 @@ namespace LORVETRO
                     Directory.CreateDirectory(FolderPath);
                 }
 
-                if (!FolderPath.EndsWith(@"\"))
+                if (!FolderPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 {
-                    FolderPath += @"\";
+                    FolderPath += Path.DirectorySeparatorChar;
                 }
             }
             catch

@@ -44,6 +44,17 @@ namespace LORVETRO
         public const int CHART_CONTINUOUS = 3;
         public const int CHART_EXPIRY_STRATEGY = 4;
 
+        public enum TYPE_OF_CHART
+        {
+            INTRADAY_HISTORIC = CHART_INTRADAYHISTORIC,
+            HISTORIC = CHART_HISTORIC,
+            CONTINUOUS = CHART_CONTINUOUS,
+            EXPIRY_STRATEGY = CHART_EXPIRY_STRATEGY
+        }
+
+        public const string END_OF_LINE = "\r\n";
+        public const string LUT_CHART_DATEFORMAT = "dd/MM/yyyy HH:mm:ss";
+
         #endregion
 
         #region Query String
@@ -99,7 +110,7 @@ namespace LORVETRO
             }
             catch (Exception e)
             {
-                GenericBL.ErrorLog.WriteLog("ChartCommon.cs", "IntialiseChartServer", bSTACKTRACE, e);
+                ErrorLog.WriteLog("ChartCommon.cs", "IntialiseChartServer", bSTACKTRACE, e);
             }
         }
 
