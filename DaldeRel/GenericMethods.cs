@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using System.IO.Compression;
 using System.Security.Cryptography;
@@ -10,6 +11,15 @@ namespace DaldeRel
     {
         // DES key (and IV) of the stored passwords and answers
         internal static readonly byte[] PasswordKey = new byte[] { 0x01, 0x23, 0x45, 0x67, 0x89, 0xAB, 0xCD, 0xEF };
+
+        // the market segments by mapped segment id
+        private static readonly System.Collections.Generic.Dictionary<string, string> ExchangeSegments = new System.Collections.Generic.Dictionary<string, string>
+        {
+            { "1", "NSECM" }, { "2", "NSEFO" }, { "3", "BSECM" }, { "4", "BSEFO" }, { "5", "MCX" }, { "7", "NCDEX" }, { "9", "NSEL" },
+            { "11", "MSECDS" }, { "13", "NSECDS" }, { "15", "MSECM" }, { "16", "MSEFO" }, { "17", "DSE" }, { "18", "BSECOMM" },
+            { "19", "NSECOMM" }, { "21", "DGCX" }, { "25", "BFX" }, { "31", "DFM" }, { "32", "ADX" }, { "33", "NSEOTS" },
+            { "34", "ICEX" }, { "37", "MSEFIM" }, { "38", "MSEFIMIRD" }
+        };
 
         // 1 when the application failed to start
         public static int StartUpFlag = 0;
@@ -47,6 +57,26 @@ namespace DaldeRel
         public static string DecryptPassword(string strEncryptedPassword)
         {
             return Encoding.UTF8.GetString(DesTransform(PasswordKey, Convert.FromBase64String(strEncryptedPassword), false));
+        }
+
+        /// <summary>
+        /// The exchange segments of the given comma-separated mapped segment ids (columns ExcName, MapSegId).
+        /// </summary>
+        public static DataTable GetExcInstWithMappedSegmentId(string strMapSegIds)
+        {
+            DataTable dtSegments = new DataTable();
+            dtSegments.Columns.Add("ExcName");
+            dtSegments.Columns.Add("MapSegId");
+            if (!string.IsNullOrEmpty(strMapSegIds))
+            {
+                foreach (string strMapSegId in strMapSegIds.Split(','))
+                {
+                    string strExcName;
+                    if (ExchangeSegments.TryGetValue(strMapSegId.Trim(), out strExcName))
+                        dtSegments.Rows.Add(strExcName, strMapSegId.Trim());
+                }
+            }
+            return dtSegments;
         }
 
         internal static byte[] DesTransform(byte[] bytKey, byte[] bytData, bool bEncrypt)

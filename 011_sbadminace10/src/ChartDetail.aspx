@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="ChartDetail.aspx.cs" Inherits="ChartDetail" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="ChartDetail" %>
 
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">

@@ -70,6 +70,12 @@ namespace BackEnd.Tests
             }
         }
 
+        public static byte[] CallChartDataDownload(string query)
+        {
+            using (WebClient client = new WebClient())
+                return client.DownloadData("http://127.0.0.1:8081/ChartDataDownload.aspx?" + query);
+        }
+
         // the next message on the eBuzz queue, decrypted as the gateway reads it (label and text), or null
         public static string[] ReceiveEbuzz()
         {

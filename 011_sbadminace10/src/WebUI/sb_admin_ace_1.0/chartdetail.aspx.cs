@@ -564,7 +564,7 @@ public partial class ChartDetail : System.Web.UI.Page
             {
                 string scriptText = "";
                 scriptText = "showModalPopup('" + strErrorMessage + "');";
-                ScriptManager.RegisterClientScriptBlock(statusPage, statusType, "Error", scriptText, true);
+                statusPage.ClientScript.RegisterClientScriptBlock(statusType, "Error", scriptText, true);
             }
         }
         catch (Exception ex)
