@@ -37,7 +37,19 @@ INSERT INTO tbl_ChartDataConfig (sTemplateId, nMapSegID, sExchSeg, sDataType, sT
   ('DEFAULTCHARTTEMPLATE', 1, 'NSE Cash', 'EOD', 200, '1 Min', 1),
   ('DEFAULTCHARTTEMPLATE', 2, 'NSE Derivatives', 'Intraday', 3, '5 Min', 1);
 
+-- the RMS request queue and the OM database of each DIET user
+CREATE TABLE tbl_DietOdinConfiguration (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, sOCFVRequestPath VARCHAR(200) NOT NULL,
+  sOCOdinDSNString VARCHAR(300) NOT NULL, PRIMARY KEY (sUserId, sGroupId));
+INSERT INTO tbl_DietOdinConfiguration VALUES
+ ('DEALER1', 'GRP1', 'localhost\\private$\\rmsqsrequest_om1', 'Server=127.0.0.1;Database=odin;User ID=backend;Password=backend'),
+ ('NODEALER', 'GRP1', 'localhost\\private$\\rmsqsrequest_om1', 'Server=127.0.0.1;Database=odin;User ID=backend;Password=backend');
+
 DELIMITER //
+CREATE PROCEDURE stp_GetDietOdinConfiguration(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  SELECT d.sOCFVRequestPath, d.sOCOdinDSNString FROM tbl_DietOdinConfiguration d WHERE d.sUserId = sUserId AND d.sGroupId = sGroupId;
+END //
+
 CREATE PROCEDURE stp_GetDefaultChartTemplate(IN sTemplateType VARCHAR(50))
 BEGIN
   SELECT t.sTemplateId FROM tbl_ChartTemplate t ORDER BY t.sTemplateId;

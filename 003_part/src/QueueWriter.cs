@@ -9,7 +9,8 @@ namespace MSMQHandler
 		{
 			XMLFormat,
 			BinaryFormat,
-			ActiveXFormat
+			ActiveXFormat,
+			Binary = BinaryFormat
 		}
 		private MessageQueue queue ;
 		private IMessageFormatter iMsgformat;

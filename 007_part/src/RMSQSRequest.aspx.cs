@@ -149,7 +149,7 @@ public partial class _RMSQSRequest : System.Web.UI.Page
                 db = DatabaseFactory.CreateDatabase(OMConString, true);
             }
 
-            object odinManagerVersion = db.ExecuteScalar(CommandType.Text, "select nVersionNumber from tbl_ManagerVersion (nolock)");
+            object odinManagerVersion = db.ExecuteScalar(CommandType.Text, "select nVersionNumber from tbl_ManagerVersion");
             if (odinManagerVersion != null)
             {
                 tempOdinInfo[2] = Convert.ToString(odinManagerVersion);
@@ -248,7 +248,7 @@ public partial class _RMSQSRequest : System.Web.UI.Page
                 arRequestType = BitConverter.GetBytes(iRequestType);
                 arTranReqID = Encoding.ASCII.GetBytes(sTranReqID);
 
-                string sRMSQSRequestPath = Convert.ToString(Session["RMSMsmqpath"]);
+                string sRMSQSRequestPath = RMSMsmqpath;
 				
 				if (strmanagerVersion == "7.10" ||  strmanagerVersion == "9.1.0.5")
 				{

@@ -77,6 +77,14 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
                 return command.ExecuteScalar();
         }
 
+        public object ExecuteScalar(CommandType commandType, string commandText)
+        {
+            MySqlCommand command = new MySqlCommand(commandText);
+            command.CommandType = commandType;
+            using (Open(command))
+                return command.ExecuteScalar();
+        }
+
         public IDataReader ExecuteReader(DbCommand command)
         {
             Open((MySqlCommand)command);
