@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -19,6 +20,27 @@ namespace DaldeRel
         public static string CHARTS_INTRADAY_CONN_STRING = string.Empty;
         public static string CHARTS_HISTORIC_CONN_STRING = string.Empty;
         public static bool EXCEPTION_STACKTRACE_STATUS = false;
+        public static bool ALERTS_ACTIVE_STATUS = false;
+        public static bool DPGATEWAY_ACTIVE_STATUS = false;
+        public static DataTable ExchangeProductTypeMapping = null;
+        public static bool IPO_ACTIVE_STATUS = false;
+        public static bool IS_SSO_ENABLED = false;
+        public static DataTable LanteTorMasterColumnList = null;
+        public static Dictionary<string, string> MANAGER_VERSION_10XPLUSCRP_LIST = new Dictionary<string, string>();
+        public static Dictionary<string, string> MANAGER_VERSION_10X_LIST = new Dictionary<string, string>();
+        public static Dictionary<string, string> MANAGER_VERSION_INTEGRATED_10X_LIST = new Dictionary<string, string>();
+        public static bool MF_ACTIVE_STATUS = false;
+        public static string OCPROFILEDB_CONN_STRING = string.Empty;
+        public static int OCRESTCALL_TIMEOUTVALUE = 0;
+        public static string OCUserIdForHA = string.Empty;
+        public static string OCValidityname = string.Empty;
+        public static bool PG_ACTIVE_STATUS = false;
+        public static bool PMS_ACTIVE_STATUS = false;
+        public static string SECONDLEVEL_PTN_TYPE = string.Empty;
+        public static string SINGLEINTERFACE_ACTIVE_STATUS = string.Empty;
+        public static string SSO_HOST_IP_ADDRESS = string.Empty;
+        public static bool TRADING_ACTIVE_STATUS = false;
+        public static string WEBADMINREAD_CONN_STRING = string.Empty;
 
         // DES keys of the sites' SingleConStrings.DAT files (charts site, auth site)
         private static readonly byte[][] DatKeys = new byte[][]
@@ -32,9 +54,8 @@ namespace DaldeRel
             try
             {
                 Dictionary<string, string> dConfigParams = PopulateConfigParamsForProduct(strConfigPath, strProductId);
-                ConfigManager.CONST_SECONDLEVEL_AUTH_STATUS = GetValue(dConfigParams, "CONST_SECONDLEVEL_AUTH_STATUS");
-                ConfigManager.CONST_MAX_ALLOWEDQUESTION = GetValue(dConfigParams, "CONST_MAX_ALLOWEDQUESTION");
-                ConfigManager.CONST_MAX_ALLOWEDQUESTIONFORCHALLENGE = GetValue(dConfigParams, "CONST_MAX_ALLOWEDQUESTIONFORCHALLENGE");
+                SetParams(typeof(ConfigManager), dConfigParams);
+                SetParams(typeof(GenericConfigManager), dConfigParams);
             }
             catch (Exception ex)
             {
@@ -79,12 +100,21 @@ namespace DaldeRel
             return drFeature.Length > 0 ? Convert.ToString(drFeature[0][strColumn]) : null;
         }
 
-        private static string GetValue(Dictionary<string, string> dConfigParams, string strKey)
+        // each text, number or flag setting of the class takes the param of its name; flags are ON, TRUE, Y or 1
+        private static void SetParams(Type tSettings, Dictionary<string, string> dConfigParams)
         {
-            string strValue;
-            if (!dConfigParams.TryGetValue(strKey, out strValue))
-                ErrorLog.WriteLog("GenericConfigManager.cs", "GetValue", "Key Not Found = " + strKey);
-            return strValue ?? string.Empty;
+            foreach (FieldInfo field in tSettings.GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                string strValue;
+                if (field.IsLiteral || !dConfigParams.TryGetValue(field.Name, out strValue))
+                    continue;
+                if (field.FieldType == typeof(string))
+                    field.SetValue(null, strValue);
+                else if (field.FieldType == typeof(int))
+                    field.SetValue(null, Convert.ToInt32(strValue));
+                else if (field.FieldType == typeof(bool))
+                    field.SetValue(null, Array.IndexOf(new[] { "ON", "TRUE", "Y", "1" }, strValue.Trim().ToUpper()) >= 0);
+            }
         }
 
         private static Hashtable ReadConnectionStrings(string strConfigPath)

@@ -79,6 +79,63 @@ namespace DaldeRel
             return dtSegments;
         }
 
+        /// <summary>
+        /// Inflates a stored MPIN.
+        /// </summary>
+        public static string UnCompressMPIN(byte[] bytMPIN)
+        {
+            return UnCompress(bytMPIN);
+        }
+
+        /// <summary>
+        /// Each character of the text moved on to the next one.
+        /// </summary>
+        public static string EncodeToNextChar(string strText)
+        {
+            char[] chText = strText.ToCharArray();
+            for (int i = 0; i < chText.Length; i++)
+                chText[i]++;
+            return new string(chText);
+        }
+
+        /// <summary>
+        /// A batch id of the user and the moment: USERCODE_yyyyMMddHHmmssfff.
+        /// </summary>
+        public static string GenerateBatchId(string strUserCode)
+        {
+            return strUserCode + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff");
+        }
+
+        public static bool IsNumeric(string strValue)
+        {
+            long lValue;
+            return long.TryParse(strValue, out lValue);
+        }
+
+        public static bool IsPrice(string strValue, bool bAllowNegative)
+        {
+            decimal dValue;
+            return decimal.TryParse(strValue, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out dValue)
+                   && (bAllowNegative || dValue >= 0);
+        }
+
+        /// <summary>
+        /// The user's details (stp_GetUserDetails on WEBADMIN).
+        /// </summary>
+        public static DataTable GetUserDetails(string strUserId, string strGroupId)
+        {
+            try
+            {
+                Microsoft.Practices.EnterpriseLibrary.Data.Database database = Microsoft.Practices.EnterpriseLibrary.Data.DatabaseFactory.CreateDatabase(GenericConfigManager.WEBADMIN_CONN_STRING, true);
+                return database.ExecuteDataSet("stp_GetUserDetails", strUserId, strGroupId).Tables[0];
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.WriteLog("GenericMethods.cs", "GetUserDetails", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+                return null;
+            }
+        }
+
         internal static byte[] DesTransform(byte[] bytKey, byte[] bytData, bool bEncrypt)
         {
             DES des = new DESCryptoServiceProvider();

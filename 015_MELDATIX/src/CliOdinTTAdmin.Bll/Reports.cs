@@ -10,7 +10,7 @@ using System.Xml.XPath;
 using DaldeRel;
 namespace IxtaRix
 {
-    public static class Reports
+    public static partial class Reports
     {
         public static DataTable GetNesperAlertsLogSS(string strODINConnection, string strUserId, string strGroupId, string strUserCode, string strScripList)
         {

@@ -166,14 +166,14 @@ namespace IxtaRix
                     {
                         strReturnValue = strReturnValue + Constants.FUTCUR + sADel;
 
-                        if (GenericBL.ConfigManager.MCXSX_FUTINT_ACTIVE == Constants.C_ON)
+                        if (DaldeRel.ConfigManager.MCXSX_FUTINT_ACTIVE == Constants.C_ON)
                         {
                             strReturnValue = strReturnValue + Constants.FUTINT + sADel;
                         }
 
                         strReturnValue += Constants.FUTIRF + sADel;
 
-                        if (GenericBL.ConfigManager.MCXSX_OPTCUR_ACTIVE == Constants.C_ON)
+                        if (DaldeRel.ConfigManager.MCXSX_OPTCUR_ACTIVE == Constants.C_ON)
                         {
                             strReturnValue = strReturnValue + Constants.OPTCUR + sADel;
                         }

@@ -317,15 +317,15 @@ namespace IxtaRix
                     if (objData.Count > 0)
                     {
                         DataRow row = dt.NewRow();
-                        row["nBestFiveBuyPrice1"] = GenericMethods.FindDictionaryVal(objData, ((int)eScripInfo.BestBuyPrice1).ToString());
-                        row["nBestFiveSellPrice1"] = GenericMethods.FindDictionaryVal(objData, ((int)eScripInfo.BestSellPrice1).ToString());
-                        row["nLastTradedPrice"] = GenericMethods.FindDictionaryVal(objData, ((int)eScripInfo.LastTradedPrice).ToString());
-                        row["nClose"] = GenericMethods.FindDictionaryVal(objData, ((int)eScripInfo.Close).ToString());
-                        row["pDPR"] = GenericMethods.FindDictionaryVal(objData, ((int)eScripInfo.DPR).ToString());
-                        row["nDecimalLocator"] = GenericMethods.FindDictionaryVal(objData, ((int)eScripInfo.DecimalLocator).ToString());
+                        row["nBestFiveBuyPrice1"] = CommonMethods.FindDictionaryVal(objData, ((int)eScripInfo.BestBuyPrice1).ToString());
+                        row["nBestFiveSellPrice1"] = CommonMethods.FindDictionaryVal(objData, ((int)eScripInfo.BestSellPrice1).ToString());
+                        row["nLastTradedPrice"] = CommonMethods.FindDictionaryVal(objData, ((int)eScripInfo.LastTradedPrice).ToString());
+                        row["nClose"] = CommonMethods.FindDictionaryVal(objData, ((int)eScripInfo.Close).ToString());
+                        row["pDPR"] = CommonMethods.FindDictionaryVal(objData, ((int)eScripInfo.DPR).ToString());
+                        row["nDecimalLocator"] = CommonMethods.FindDictionaryVal(objData, ((int)eScripInfo.DecimalLocator).ToString());
 
-                        row["nMarketSegmentId"] = GenericMethods.FindDictionaryVal(objData, ((int)eScripInfo.MarketSegmentId).ToString());
-                        row["nToken"] = GenericMethods.FindDictionaryVal(objData, ((int)eScripInfo.Token).ToString());
+                        row["nMarketSegmentId"] = CommonMethods.FindDictionaryVal(objData, ((int)eScripInfo.MarketSegmentId).ToString());
+                        row["nToken"] = CommonMethods.FindDictionaryVal(objData, ((int)eScripInfo.Token).ToString());
 
                         dt.Rows.Add(row);
                     }

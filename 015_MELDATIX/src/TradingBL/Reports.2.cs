@@ -16,7 +16,7 @@ using TradingBL;
 
 namespace IxtaRix
 {
-    public static class Reports
+    public static partial class Reports
     {
         public static DataSet GetOrderBook(string strOCProfileConn, string strOCTranConn, string strUserCode, int intMarketSegmentId, int intToken, string strGatewayOrderNo, string strSymbol, string strExchangeOrdNo, bool IsMobileDevice, string strManagerVersion, string strPOSChecked, string strSORChecked, int intOrderType, string strSPOSChecked, bool bCalledFromSL = false, bool IsTabletDevice = false, bool IsHTMLMobileDevice = false, Constant.Constants.RequestProduct ReqProduct = Constant.Constants.RequestProduct.Outright)
         {

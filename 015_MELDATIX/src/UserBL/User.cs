@@ -25,7 +25,7 @@ namespace IxtaRix
     #region User
 
     [Serializable]
-    public class User
+    public partial class User
     {
         UserInfo userinfo;
         private string strUserId;

@@ -110,7 +110,7 @@ namespace LORVETRO
             }
             catch (Exception e)
             {
-                ErrorLog.WriteLog("ChartCommon.cs", "IntialiseChartServer", bSTACKTRACE, e);
+                DaldeRel.ErrorLog.WriteLog("ChartCommon.cs", "IntialiseChartServer", bSTACKTRACE, e);
             }
         }
 

@@ -14,7 +14,7 @@ using System.Linq;
 
 namespace IxtaRix
 {
-    public static class Reports
+    public static partial class Reports
     {
         public static DataTable GetStockView(string strODINConnection,
                                              string strUserId,

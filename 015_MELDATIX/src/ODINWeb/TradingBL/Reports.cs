@@ -6,7 +6,7 @@ using DaldeRel;
 
 namespace IxtaRix
 {
-    public static class Reports
+    public static partial class Reports
     {
         public static string GetMTMForNetPosition(DataTable dtNetPosition, string strODINFeedConnection, string strSelToken, int iMappedSegmentID, string strDecLoc)
         {

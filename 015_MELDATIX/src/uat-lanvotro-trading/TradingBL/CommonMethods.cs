@@ -22,10 +22,9 @@ using Newtonsoft.Json;
 
 namespace IxtaRix
 {
-    public static class CommonMethods
+    public static partial class CommonMethods
     {
 
-        public static DataTable ProductTypeNameMaping { get; set; }
         #region Belnolia Code Start
 
         private static char[] chrFldDeLmt = "|".ToCharArray();
@@ -251,7 +250,7 @@ namespace IxtaRix
             }
             catch (Exception ex)
             {
-                GenericBL.ErrorLog.WriteLog("CommonMethods.cs", "getSegmentList() :  " + _iMarketSegmentId, GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+                DaldeRel.ErrorLog.WriteLog("CommonMethods.cs", "getSegmentList() :  " + _iMarketSegmentId, DaldeRel.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
             }
             return dSegment;
         }

@@ -38,39 +38,6 @@ namespace IxtaRix
             NSEOTS = 536870912
         }
 
-        private enum MarketSegment
-        {
-            NSECM = 1,
-            NSEFO = 2,
-            BSECM = 3,
-            BSEFO = 4,
-            MCX = 5,
-            MCX2 = 6,
-            NCDEX = 7,
-            NCDEX2 = 8,
-            NSEL = 9,
-            NSEL2 = 10,
-            MSECDS = 11,
-            MSECDS2 = 12,
-            NSECDS = 13,
-            NSECDS2 = 14,
-            MSECM = 15,
-            MSEFO = 16,
-            DSE = 17,
-            BSECOMM = 18,
-            NSECOMM = 19,
-            NSECOMM2 = 20,
-            DGCX = 21,
-            DGCX2 = 22,
-            BFX = 25,
-            BFX2 = 26,
-            DFM = 31,
-            ADX = 32,
-            NSEOTS = 33,
-            ICEX = 34,
-            MSEFIM = 37,
-            MSEFIMIRD = 38
-        }
 
         private enum OrderTransMode
         {

@@ -73,7 +73,7 @@ namespace IxtaRix
                     if (!isValidOrder)
                     {
                         retVal = 1;
-                        sbErrMsg.Append("|" + GenericBL.MsgManager.GetMsgCodeValue("OE38"));
+                        sbErrMsg.Append("|" + DaldeRel.MsgManager.GetMsgCodeValue("OE38"));
                     }
                     if (order.ScripDetails.DecimalLocator == "0")
                         iPrice = Convert.ToInt32((Convert.ToDouble(order.Price)) * 100);
@@ -82,7 +82,7 @@ namespace IxtaRix
                     if (iPrice % Convert.ToInt32(order.ScripDetails.PriceTick) != 0)
                     {
                         retVal = 1;
-                        sbErrMsg.Append("|" + GenericBL.MsgManager.GetMsgCodeValue("OE39"));
+                        sbErrMsg.Append("|" + DaldeRel.MsgManager.GetMsgCodeValue("OE39"));
                     }
                 }
                 if (order.TriggerPrice.Length > 0)
@@ -92,7 +92,7 @@ namespace IxtaRix
                     if (!isTriggerOrder)
                     {
                         retVal = 1;
-                        sbErrMsg.Append("|" + GenericBL.MsgManager.GetMsgCodeValue("OE71"));
+                        sbErrMsg.Append("|" + DaldeRel.MsgManager.GetMsgCodeValue("OE71"));
                     }
                     if (order.ScripDetails.DecimalLocator == "0")
                         iStopLoss = Convert.ToInt32((Convert.ToDouble(order.TriggerPrice)) * 100);
@@ -101,7 +101,7 @@ namespace IxtaRix
                     if (iStopLoss % Convert.ToInt32(order.ScripDetails.PriceTick) != 0)
                     {
                         retVal = 1;
-                        sbErrMsg.Append("|" + GenericBL.MsgManager.GetMsgCodeValue("OE72"));
+                        sbErrMsg.Append("|" + DaldeRel.MsgManager.GetMsgCodeValue("OE72"));
                     }
                 }
 
@@ -113,18 +113,18 @@ namespace IxtaRix
                         if (order.DisclosedQty > order.Quantity)
                         {
                             retVal = 1;
-                            sbErrMsg.Append("|" + GenericBL.MsgManager.GetMsgCodeValue("OE18"));
+                            sbErrMsg.Append("|" + DaldeRel.MsgManager.GetMsgCodeValue("OE18"));
                         }
 
                         if ((order.Quantity % marLot) != 0)
                         {
                             retVal = 1;
-                            sbErrMsg.Append("|" + GenericBL.MsgManager.GetMsgCodeValue("OE41"));
+                            sbErrMsg.Append("|" + DaldeRel.MsgManager.GetMsgCodeValue("OE41"));
                         }
                         if ((order.DisclosedQty % marLot) != 0)
                         {
                             retVal = 1;
-                            sbErrMsg.Append("|" + GenericBL.MsgManager.GetMsgCodeValue("OE42"));
+                            sbErrMsg.Append("|" + DaldeRel.MsgManager.GetMsgCodeValue("OE42"));
                         }
                     }
                 }
@@ -132,7 +132,7 @@ namespace IxtaRix
             catch (Exception ex)
             {
                 retVal = 1;
-                GenericBL.ErrorLog.WriteLog("NSE", "IsValidNSEOrder", GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+                DaldeRel.ErrorLog.WriteLog("NSE", "IsValidNSEOrder", DaldeRel.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
                 throw;
             }
             return this.sbErrMsg.ToString();
@@ -153,14 +153,14 @@ namespace IxtaRix
                     if (order.Quantity != order.DisclosedQty)
                     {
                         retVal = 1;
-                        sbErrMsgDerv.Append("|" + GenericBL.MsgManager.GetMsgCodeValue("OE43"));
+                        sbErrMsgDerv.Append("|" + DaldeRel.MsgManager.GetMsgCodeValue("OE43"));
                     }
                 }
             }
             catch (Exception ex)
             {
                 retVal = 1;
-                GenericBL.ErrorLog.WriteLog("NSE", "IsValidDerivativeOrder", GenericBL.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+                DaldeRel.ErrorLog.WriteLog("NSE", "IsValidDerivativeOrder", DaldeRel.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
                 throw;
             }
             return this.sbErrMsgDerv.ToString();

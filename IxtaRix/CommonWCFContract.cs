@@ -1,0 +1,6 @@
+namespace LORVETRO.CommonWCF
+{
+    public static class CommonWCFContract
+    {
+    }
+}

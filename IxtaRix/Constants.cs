@@ -1,0 +1,376 @@
+// The library's constants: one set of values, reached as IxtaRix.Constants and under the
+// names the files import (FT.Constant, LORVETRO.Constant, Constant).
+namespace IxtaRix
+{
+    public class Constants
+    {
+        // exchanges and the ON switch
+        public const string C_ADX = "ADX";
+        public const string C_BFX = "BFX";
+        public const string C_BSE = "BSE";
+        public const string C_BSECOMM = "BSECOMM";
+        public const string C_DFM = "DFM";
+        public const string C_DGCX = "DGCX";
+        public const string C_DSE = "DSE";
+        public const string C_ICEX = "ICEX";
+        public const string C_MCX = "MCX";
+        public const string C_MSE = "MSE";
+        public const string C_NCDEX = "NCDEX";
+        public const string C_NSE = "NSE";
+        public const string C_NSECOMM = "NSECOMM";
+        public const string C_ON = "ON";
+
+        // instruments
+        public const string AUCBI = "AUCBI";
+        public const string AUCSO = "AUCSO";
+        public const string AUCTBI = "AUCTBI";
+        public const string AUCTSO = "AUCTSO";
+        public const string COM = "COM";
+        public const string COMDTY = "COMDTY";
+        public const string CUR = "CUR";
+        public const string EQUITIES = "EQUITIES";
+        public const string FUTCOM = "FUTCOM";
+        public const string FUTCUR = "FUTCUR";
+        public const string FUTIDX = "FUTIDX";
+        public const string FUTINT = "FUTINT";
+        public const string FUTIRC = "FUTIRC";
+        public const string FUTIRD = "FUTIRD";
+        public const string FUTIRF = "FUTIRF";
+        public const string FUTIRT = "FUTIRT";
+        public const string FUTIVX = "FUTIVX";
+        public const string FUTSTK = "FUTSTK";
+        public const string FUTURES = "FUTURES";
+        public const string INDEX = "INDEX";
+        public const string OPTBLN = "OPTBLN";
+        public const string OPTCOM = "OPTCOM";
+        public const string OPTCUR = "OPTCUR";
+        public const string OPTENR = "OPTENR";
+        public const string OPTFUT = "OPTFUT";
+        public const string OPTIDX = "OPTIDX";
+        public const string OPTIONS = "OPTIONS";
+        public const string OPTSTK = "OPTSTK";
+        public const string SPOT = "SPOT";
+        public const string SPTCOM = "SPTCOM";
+        public const string UNDCUR = "UNDCUR";
+        public const string UNDIRC = "UNDIRC";
+        public const string UNDIRD = "UNDIRD";
+        public const string UNDIRT = "UNDIRT";
+
+        // product types
+        public const string C_S_PRODUCTTYPE_MARGIN_TEXT = "MARGIN";
+        public const string C_S_PRODUCTTYPE_DELIVERY_TEXT = "DELIVERY";
+        public const string C_S_PRODUCTTYPE_INTRADAY_TEXT = "INTRADAY";
+        public const string C_S_PRODUCTTYPE_CARRYFORWARD_TEXT = "CARRYFORWARD";
+        public const string C_S_PRODUCTTYPE_MP_TEXT = "MARGIN PLUS";
+        public const string C_S_PRODUCTTYPE_MTF_TEXT = "MTF";
+        public const string C_S_PRODUCTTYPE_PTST_TEXT = "PTST";
+        public const string C_S_PRODUCTTYPE_OFS_TEXT = "OFS";
+        public const string C_S_PRODUCTTYPE_AMO_MARGIN_TEXT = "AMO MARGIN";
+        public const string C_S_PRODUCTTYPE_AMO_DELIVERY_TEXT = "AMO DELIVERY";
+        public const string C_S_PRODUCTTYPE_AMO_INTRADAY_TEXT = "AMO INTRADAY";
+        public const string C_S_PRODUCTTYPE_AMO_CARRYFORWARD_TEXT = "AMO CARRYFORWARD";
+        public const string BRACKET_ORDER_TEXT = "BRACKET ORDER";
+
+        // alert message codes
+        public const short MESSAGE_CODE_1001 = 1001;
+        public const short MESSAGE_CODE_3007 = 3007;
+        public const short MESSAGE_CODE_3008 = 3008;
+
+        public enum AlertOperators
+        {
+            EQUAL, GEQUAL, GREATERTHAN, LEQUAL, LESSERTHAN
+        }
+
+        public enum AlertParameter
+        {
+            LASTTRADEDPRICE, LASTTRADEDQUANTITY, AVERAGEPRICE, BID, BIDQUANTITY, OFFER, OFFERQUANTITY, OPENPRICE, HIGH, LOW, PREVCLOSE, PERCENTCHANGE, VOLUME, VALUE, OI, OINETCHANGE, WEEK52HIGH, WEEK52LOW, PREVOPEN, PREVHIGH, PREVLOW, PREVOI, PREVVALUE, PREVVOLUME, USEVALUE
+        }
+
+        public enum CInstrumentType
+        {
+            EQUITIES, FUTURES, NSEOTS, BSEFUTURES, BSEEQUITIES, COMMODITY, NCDEX, CASH_NSX, MCXSK, BSECDS, NSECDS, BFX, DGCX, NSELCX, USEX, BSE_COMM, BSECOMM, NSECOMM, MSE_FIM, DFM, ADX, ICEX
+        }
+
+        public enum CombinedFOSegmentId
+        {
+            BFO
+        }
+
+        public enum MarketSegment
+        {
+            NSECM, BSECM, MSECM, TBill, MIBEX, SLBS
+        }
+
+        public enum ePositionBook
+        {
+            Market, Symbol, Series, InstrumentName, ExpDate, StrikePrice, OptionType, Product, BuyQty, AvgBuyPrice, BuyValuePrice, SellQty, AvgSellPrice, SellValue, NetBuySellQty, NetBuySellValue, NetMTM, TabletScrip
+        }
+
+        // protocol tags, message codes, validities, order types and separators
+        public const string AUCTION_BID_TEXT = "AUCBI";
+        public const string AUCTION_OFFSET_TEXT = "AUCSO";
+        public const string AUCTION_TRADEFICATION_BID_TEXT = "AUCTBI";
+        public const string AUCTION_TRADEFICATION_OFFSET_TEXT = "AUCTSO";
+        public const string BFX = "BFX";
+        public const string BSECDS = "BSECDS";
+        public const string BSE_Bank = "BANK";
+        public const string BSE_Client = "CLIENT";
+        public const string BSE_DFI = "DFI";
+        public const string BSE_FII = "FII";
+        public const string BSE_Insurance = "INSURANCE";
+        public const string BSE_MF = "MF";
+        public const string BSE_NRI = "NRI";
+        public const string COMMODITY_TEXT = "COMMODITY";
+        public const string CURRENCY_TEXT = "CURRENCY";
+        public const string C_CONFIRMATION_PROTOCOL_VERSION = "1";
+        public const string C_DEFAULT_PROFILE_NAME = "DEFAULT";
+        public const string C_INSTRUMENTHISTORIC_FUTIVX = "FUTIVX";
+        public const string C_INSTRUMENTTYPE_FUTBAS = "FUTBAS";
+        public const string C_INSTRUMENTTYPE_FUTBLN = "FUTBLN";
+        public const string C_INSTRUMENTTYPE_FUTCOM = "FUTCOM";
+        public const string C_INSTRUMENTTYPE_FUTCUR = "FUTCUR";
+        public const string C_INSTRUMENTTYPE_FUTENR = "FUTENR";
+        public const string C_INSTRUMENTTYPE_FUTIDX = "FUTIDX";
+        public const string C_INSTRUMENTTYPE_FUTINT = "FUTINT";
+        public const string C_INSTRUMENTTYPE_FUTIRC = "FUTIRC";
+        public const string C_INSTRUMENTTYPE_FUTIRD = "FUTIRD";
+        public const string C_INSTRUMENTTYPE_FUTIRF = "FUTIRF";
+        public const string C_INSTRUMENTTYPE_FUTIRT = "FUTIRT";
+        public const string C_INSTRUMENTTYPE_FUTIVX = "FUTIVX";
+        public const string C_INSTRUMENTTYPE_FUTMET = "FUTMET";
+        public const string C_INSTRUMENTTYPE_FUTSTK = "FUTSTK";
+        public const string C_INSTRUMENTTYPE_MSEFUT_STOCK = "MSEFUT_STOCK";
+        public const string C_INSTRUMENTTYPE_MSEIDX = "MSEIDX";
+        public const string C_INSTRUMENTTYPE_MSEOPT_INDEX = "MSEOPT_INDEX";
+        public const string C_INSTRUMENTTYPE_MSEOPT_STOCK = "MSEOPT_STOCK";
+        public const string C_INSTRUMENTTYPE_NSECOMM = "NSECOMM";
+        public const string C_INSTRUMENTTYPE_OPTBAS = "OPTBAS";
+        public const string C_INSTRUMENTTYPE_OPTBLN = "OPTBLN";
+        public const string C_INSTRUMENTTYPE_OPTCOM = "OPTCOM";
+        public const string C_INSTRUMENTTYPE_OPTCUR = "OPTCUR";
+        public const string C_INSTRUMENTTYPE_OPTENR = "OPTENR";
+        public const string C_INSTRUMENTTYPE_OPTFUT = "OPTFUT";
+        public const string C_INSTRUMENTTYPE_OPTIDX = "OPTIDX";
+        public const string C_INSTRUMENTTYPE_OPTSTK = "OPTSTK";
+        public const int C_MSG_BESTFIVE_RES = 9001;
+        public const int C_MSG_ERROR_RES = 9002;
+        public const int C_MSG_HOLDINGCONV_REQ = 9003;
+        public const int C_MSG_LOGOFF_ALL_SESSION = 9004;
+        public const int C_MSG_MKT_WATCH_INDEX_RES = 9005;
+        public const int C_MSG_MKT_WATCH_RES = 9006;
+        public const int C_MSG_OPTION_CHAIN_RESPONSE = 9007;
+        public const int C_MSG_USER_LOGOUT_REQ = 9008;
+        public const string C_NORMAL_ORDER_VALUE = "1";
+        public const string C_ORDERSIDE_SELL = "SELL";
+        public const string C_RESPONSE_CAPTION_FAILURE = "FAILURE";
+        public const string C_RESPONSE_CAPTION_SUCCESS = "SUCCESS";
+        public const string C_STR_BSE_COMMOSEGMENT = "BSECOMM";
+        public const string C_S_BSECDS_SEGMENT = "BSECDS";
+        public const string C_S_BSE_EXCHANGE = "BSE";
+        public const string C_S_COM_MCXSEGMENT = "MCX";
+        public const string C_S_COM_NCDEXSEGMENT = "NCDEX";
+        public const string C_S_INSTRUMENTTYPE_AUCI = "AUCBI";
+        public const string C_S_INSTRUMENTTYPE_AUCO = "AUCSO";
+        public const string C_S_INSTRUMENTTYPE_AUCTI = "AUCTBI";
+        public const string C_S_INSTRUMENTTYPE_AUCTO = "AUCTSO";
+        public const string C_S_INSTRUMENTTYPE_EQUITIES = "EQUITIES";
+        public const string C_S_INSTRUMENTTYPE_SPTCOM = "SPTCOM";
+        public const string C_S_MSGCODE_DELIVERY_SELL_NON_POA_FOR_EDIS = "OE101";
+        public const string C_S_NSECDS_SEGMENT = "NSECDS";
+        public const string C_S_NSE_CDSSEGMENT = "NSECDS";
+        public const string C_S_NSE_EQSERIES_SM = "SM";
+        public const string C_S_NSE_EXCHANGE = "NSE";
+        public const string C_S_NSE_NSELSEGMENT = "NSEL";
+        public const string C_S_ODIN_TRADING = "ODIN";
+        public const string C_S_OFS_CONST = "OFS";
+        public const string C_S_ORDERTYPE_EQUITIES = "EQUITIES";
+        public const string DGCX = "DGCX";
+        public const string EQUITY_TEXT = "EQUITY";
+        public const string FUTURE_INTEREST_RATE = "FUTIRD";
+        public const string FUTURE_INTEREST_RATE_FUTURE = "FUTIRF";
+        public const string FUTURE_TEXT_CURRENCY = "FUTCUR";
+        public const string FUTURE_TEXT_INDEX = "FUTIDX";
+        public const string FUTURE_TEXT_STOCK = "FUTSTK";
+        public const int I_DEBT_SEGMENT = 44;
+        public const int I_MTFPLUS_EGEN_MARKETID = 90;
+        public const int I_MTFPLUS_FGEN_MARKETID = 91;
+        public const string MCX_TEXT = "MCX";
+        public const string MSE = "MSE";
+        public const string NCDEX_TEXT = "NCDEX";
+        public const string OPTION_TEXT_CURRENCY = "OPTCUR";
+        public const string OPTION_TEXT_INDEX = "OPTIDX";
+        public const string OPTION_TEXT_STOCK = "OPTSTK";
+        public const int ORD_ATBEST = 1;
+        public const int ORD_CALLAWAYISSUE = 2;
+        public const int ORD_COVERORDER = 3;
+        public const int ORD_FUTURE_OCE = 4;
+        public const int ORD_FUTURE_OCX = 5;
+        public const int ORD_FUTURE_SPREAD_OCE = 6;
+        public const int ORD_FUTURE_SPREAD_OCX = 7;
+        public const int ORD_LIMIT = 8;
+        public const int ORD_MARKET = 9;
+        public const int ORD_STOP_LOSS = 10;
+        public const int ORD_STOP_MARKET = 11;
+        public const int TAG_ATP = 1;
+        public const int TAG_BUYORSELL = 2;
+        public const int TAG_BUYPRICE = 3;
+        public const int TAG_BUYQTY = 4;
+        public const int TAG_CHECK_SUM = 5;
+        public const int TAG_CHG_FROM_PREV = 6;
+        public const int TAG_CLIENTORDNO = 7;
+        public const int TAG_CLOSE = 8;
+        public const int TAG_CLOSEPR = 9;
+        public const int TAG_DECIMAL_LOCATOR = 10;
+        public const int TAG_DEPOSITARY_PARTICIPANT_ID = 11;
+        public const int TAG_DPR = 12;
+        public const int TAG_EXPIRY_DATE = 13;
+        public const int TAG_FORMATTED_ORDERID = 14;
+        public const int TAG_GATEWAYORDNO = 15;
+        public const int TAG_GROUPID = 16;
+        public const int TAG_HIGHPR = 17;
+        public const int TAG_INDEX = 18;
+        public const int TAG_INDICATOR = 19;
+        public const int TAG_INSTRUMENT_NAME = 20;
+        public const int TAG_LASTLOGONTIME = 21;
+        public const int TAG_LIFEHIGH = 22;
+        public const int TAG_LIFELOW = 23;
+        public const int TAG_LOGINALLOWED = 24;
+        public const int TAG_LOGIN_TYPE = 25;
+        public const int TAG_LOGON_MSG = 26;
+        public const int TAG_LOGON_STATUS_CODE = 27;
+        public const int TAG_LOWPR = 28;
+        public const int TAG_LTP = 29;
+        public const int TAG_LTQ = 30;
+        public const int TAG_LTT = 31;
+        public const int TAG_LUT = 32;
+        public const int TAG_MARKET_SEGMENT_ID = 33;
+        public const int TAG_MESSAGE_SEQ_NO = 34;
+        public const int TAG_MSG_CREATION_TIME = 35;
+        public const int TAG_MSG_TYPE = 36;
+        public const int TAG_NETCHANGEINRS = 37;
+        public const int TAG_NORMALORDER = 38;
+        public const int TAG_OI_PERCENTAGE = 39;
+        public const int TAG_OPENINTEREST = 40;
+        public const int TAG_OPENPR = 41;
+        public const int TAG_OPTION_TYPE = 42;
+        public const int TAG_PARTICIPANT_ID = 43;
+        public const int TAG_PASS_EXPIRY_DAYS = 44;
+        public const int TAG_PROFILE_NAME = 45;
+        public const int TAG_PROFILE_NUMBER = 46;
+        public const int TAG_SCRIP_CODE = 47;
+        public const int TAG_SELLPRICE = 48;
+        public const int TAG_SELLQTY = 49;
+        public const int TAG_SERIES = 50;
+        public const int TAG_SESSIONID = 51;
+        public const int TAG_STATUS = 52;
+        public const int TAG_STRIKE_PRICE = 53;
+        public const int TAG_SYMBOL = 54;
+        public const int TAG_TERMINALID = 55;
+        public const int TAG_TMPLNAME = 56;
+        public const int TAG_TMPLTSTR = 57;
+        public const int TAG_TOTALQTY = 58;
+        public const int TAG_TOTBUYQTY = 59;
+        public const int TAG_TOTSELLQTY = 60;
+        public const int TAG_TRADE_EXEC_RANGE = 61;
+        public const int TAG_UNDERLYING_TOKEN = 62;
+        public const int TAG_UNIQUECODE = 63;
+        public const int TAG_VERSION = 64;
+        public const int TAG_VIEWSALLOWED = 65;
+        public const int TAG_VOLUME = 66;
+        public const string TransactionType_BUY = "BUY";
+        public const string UCX = "UCX";
+        public const int VAL_ALL_OR_NONE = 1;
+        public const int VAL_DAY = 2;
+        public const int VAL_END_OF_DAY = 3;
+        public const int VAL_FILL_AND_KILL = 4;
+        public const int VAL_FILL_OR_KILL = 5;
+        public const int VAL_GOODTILL_CNCEL = 6;
+        public const int VAL_GOODTILL_DATE = 7;
+        public const int VAL_GOODTILL_MARKET = 8;
+        public const int VAL_GOODTILL_TIME = 9;
+        public const int VAL_IMMDT_CANCEL = 10;
+        public const string VS_COMPACTMSG_SEPRATOR = "#";
+        public const string VS_EQUAL = "=";
+        public const string VS_PIPE = "|";
+        public const string VS_RESPPIPE = "|";
+        public const string VS_RESPTILD = "~";
+        public const string VS_RESP_SEP = "^";
+        public const string VS_SEP = "~";
+
+        public enum IsValidOrder
+        {
+            IsValidDerivativeOrder_RetValue_Normal, IsValidDerivativeOrder_RetValue_Error
+        }
+
+        public enum MarketFeedSegment
+        {
+            MF_MCXCOM, MF_BFXIDX, MF_MCXSX
+        }
+
+        public enum MessageCode
+        {
+            Success, UnSuccess
+        }
+
+        public enum OrderRequestType
+        {
+            ModifyOrder, PlaceOrder, CancelOrder, NEW, MODIFY
+        }
+
+        public enum ProductType
+        {
+            EquityCash, Spot, Forward, FX, EquityB
+        }
+
+        public enum enumDefColProfileType
+        {
+            DefColProfileTypeTemplate
+        }
+
+        public enum RequestProduct
+        {
+            None, ODIN, LanteTorHT, LanteTorPlus, BackOfficeOR, BackOfficePL, BackOfficeUCC, BackOfficeWA,
+            ADMIN, BX, CNT, COMMODITY, DIET, Dart, GenericAPISLK, MobCrossCurrency, TWS, Outright, Exercise
+        }
+
+        public enum AUTH_STATUS
+        {
+        }
+
+        public enum AddendumNoticeProducts
+        {
+            WebTrader = 1
+        }
+
+        public enum AddendumNotice_ActionOnRejectType
+        {
+            Default = 0
+        }
+    }
+}
+
+namespace IxtaRix.Constant
+{
+    public class Constants : IxtaRix.Constants
+    {
+    }
+
+    public enum MarginPlusOrderType
+    {
+        SimpleMarginPlus = 1
+    }
+}
+
+namespace FT.Constant
+{
+    public class Constants : IxtaRix.Constants
+    {
+    }
+}
+
+namespace LORVETRO.Constant
+{
+    public class Constants : IxtaRix.Constants
+    {
+    }
+}

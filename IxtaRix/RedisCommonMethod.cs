@@ -1,0 +1,6 @@
+namespace LORVETRO.UserBL.Redis
+{
+    public static class CommonMethod
+    {
+    }
+}
