@@ -27,7 +27,7 @@ namespace DaldeRel
         public static int CONST_BFXDQ_ALLOWED = 0;
         public static int CONST_BSEDQ_ALLOWED = 0;
         public static int CONST_DGCXDQ_ALLOWED = 0;
-        public static bool CONST_IWIN_NEWS_ALLOWED = false;
+        public static int CONST_IWIN_NEWS_ALLOWED = 0;
         public static int CONST_MAX_BULKORDERALLWOEDINGRID = 0;
         public static string CONST_NEWS_ALLOWED = string.Empty;
         public static string CONST_SOR_ALLOWED = string.Empty;

@@ -8,7 +8,7 @@ namespace DaldeRel.OIDataModel
         public string OCProfileDBConString { get; set; }
         public string OCMsmqpath { get; set; }
         public string OCSessionRedisURL { get; set; }
-        public string OCType { get; set; }
+        public int OCType { get; set; }
         public string ManagerInstanceId { get; set; }
     }
 }

@@ -53,9 +53,9 @@ namespace DaldeRel
         public string OCMsmqpath { get; set; }
         public string OCTransMsmqpath { get; set; }
         public string OCSessionRedisURL { get; set; }
-        public string OCType { get; set; }
+        public int OCType { get; set; }
         public string ManagerInstanceId { get; set; }
-        public bool MultiOC { get; set; }
+        public string MultiOC { get; set; }
         public bool LoginThroughOdin { get; set; }
         public bool OdinUser { get; set; }
         public bool SSOEnabled { get; set; }

@@ -48,3 +48,17 @@ namespace LORVETRO.Configuration
         BSEFO = 4
     }
 }
+
+namespace FT.Tables
+{
+    // price scaling of futures orders
+    public static class ConstantConfigurables
+    {
+        public const int PriceDecimalMutiplier2 = 2;
+        public const int PriceDecimalMutiplier4 = 4;
+        public const int ValueOf100 = 100;
+        public const int ValueOf10 = 10;
+        public const string CURINSTRUMENT_OPTCUR = "OPTCUR";
+        public const string FNOINSTRUMENT_OPTFUT = "OPTFUT";
+    }
+}

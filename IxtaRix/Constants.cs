@@ -56,20 +56,20 @@ namespace IxtaRix
         public const string UNDIRD = "UNDIRD";
         public const string UNDIRT = "UNDIRT";
 
-        // product types
-        public const string C_S_PRODUCTTYPE_MARGIN_TEXT = "MARGIN";
-        public const string C_S_PRODUCTTYPE_DELIVERY_TEXT = "DELIVERY";
-        public const string C_S_PRODUCTTYPE_INTRADAY_TEXT = "INTRADAY";
-        public const string C_S_PRODUCTTYPE_CARRYFORWARD_TEXT = "CARRYFORWARD";
-        public const string C_S_PRODUCTTYPE_MP_TEXT = "MARGIN PLUS";
-        public const string C_S_PRODUCTTYPE_MTF_TEXT = "MTF";
-        public const string C_S_PRODUCTTYPE_PTST_TEXT = "PTST";
-        public const string C_S_PRODUCTTYPE_OFS_TEXT = "OFS";
-        public const string C_S_PRODUCTTYPE_AMO_MARGIN_TEXT = "AMO MARGIN";
-        public const string C_S_PRODUCTTYPE_AMO_DELIVERY_TEXT = "AMO DELIVERY";
-        public const string C_S_PRODUCTTYPE_AMO_INTRADAY_TEXT = "AMO INTRADAY";
-        public const string C_S_PRODUCTTYPE_AMO_CARRYFORWARD_TEXT = "AMO CARRYFORWARD";
-        public const string BRACKET_ORDER_TEXT = "BRACKET ORDER";
+        // product types; the names the product master gives replace them at start
+        public static string C_S_PRODUCTTYPE_MARGIN_TEXT = "MARGIN";
+        public static string C_S_PRODUCTTYPE_DELIVERY_TEXT = "DELIVERY";
+        public static string C_S_PRODUCTTYPE_INTRADAY_TEXT = "INTRADAY";
+        public static string C_S_PRODUCTTYPE_CARRYFORWARD_TEXT = "CARRYFORWARD";
+        public static string C_S_PRODUCTTYPE_MP_TEXT = "MARGIN PLUS";
+        public static string C_S_PRODUCTTYPE_MTF_TEXT = "MTF";
+        public static string C_S_PRODUCTTYPE_PTST_TEXT = "PTST";
+        public static string C_S_PRODUCTTYPE_OFS_TEXT = "OFS";
+        public static string C_S_PRODUCTTYPE_AMO_MARGIN_TEXT = "AMO MARGIN";
+        public static string C_S_PRODUCTTYPE_AMO_DELIVERY_TEXT = "AMO DELIVERY";
+        public static string C_S_PRODUCTTYPE_AMO_INTRADAY_TEXT = "AMO INTRADAY";
+        public static string C_S_PRODUCTTYPE_AMO_CARRYFORWARD_TEXT = "AMO CARRYFORWARD";
+        public static string BRACKET_ORDER_TEXT = "BRACKET ORDER";
 
         // alert message codes
         public const short MESSAGE_CODE_1001 = 1001;
@@ -181,7 +181,7 @@ namespace IxtaRix
         public const string C_S_NSE_EQSERIES_SM = "SM";
         public const string C_S_NSE_EXCHANGE = "NSE";
         public const string C_S_NSE_NSELSEGMENT = "NSEL";
-        public const string C_S_ODIN_TRADING = "ODIN";
+        public const int C_S_ODIN_TRADING = 1;
         public const string C_S_OFS_CONST = "OFS";
         public const string C_S_ORDERTYPE_EQUITIES = "EQUITIES";
         public const string DGCX = "DGCX";

@@ -7,7 +7,6 @@ namespace Constants { }
 namespace DaldeRel.CacheManager { }
 namespace eBuzzBL { }
 namespace eTrans { }
-namespace File { }
 namespace FT.Cache { }
 namespace FT.Currency { }
 namespace FT.EBUZZ { }

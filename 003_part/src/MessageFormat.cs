@@ -7,6 +7,7 @@ namespace MSMQHandler
 	{
 		XMLFormat = 0,
 		BinaryFormat = 1,
-		ActiveXFormat = 2
+		ActiveXFormat = 2,
+		Binary = BinaryFormat
 	}
 }

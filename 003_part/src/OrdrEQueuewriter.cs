@@ -49,6 +49,15 @@ namespace MSMQHandler
 		
 
 		/// <summary>
+		/// Constructor that also sets the App specific property of the messages sent.
+		/// </summary>
+		public OrdrEQueuewriter(string strpWriteQueuePath, MessageFormat pmessageformat, int iAppSpecific)
+			: this(strpWriteQueuePath, pmessageformat)
+		{
+			mqOEWritequeue.DefaultPropertiesToSend.AppSpecific = iAppSpecific;
+		}
+
+		/// <summary>
 		/// Write the Data on to the OutGoing Queue
 		/// </summary>
 		/// <param name="bapData">the Byte[] data to be Wrote onto the outgoing Queue</param>

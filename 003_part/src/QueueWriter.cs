@@ -10,7 +10,8 @@ namespace MSMQHandler
 			XMLFormat,
 			BinaryFormat,
 			ActiveXFormat,
-			Binary = BinaryFormat
+			Binary = BinaryFormat,
+			ByteArray
 		}
 		private MessageQueue queue ;
 		private IMessageFormatter iMsgformat;
@@ -62,6 +63,14 @@ namespace MSMQHandler
 				throw new Exception(ex.Message.Trim());
 			}
 		}
+		/// <summary>
+		/// Constructor of the callers that give a fifth value (always 0); this writer does not use it.
+		/// </summary>
+		public QueueWriter(string queuepath, MessageFormat msgformat, string sMsgLabel, int iAppSpecificID, int iReserved)
+			: this(queuepath, msgformat, sMsgLabel, iAppSpecificID)
+		{
+		}
+
 		#region Methods
 
 		/// <summary>

@@ -1,7 +1,7 @@
 // Stand-in for Microsoft.Practices.EnterpriseLibrary.Data (the customised build the code was written
 // against is not served here). It keeps only the members the code calls, over MySqlConnector to MariaDB.
 // Stored procedures get their values by position, in the procedure's own parameter order; values the
-// caller leaves out are passed as NULL.
+// caller leaves out are passed as NULL. Parameters added by name are passed as they are.
 using System;
 using System.Data;
 using System.Data.Common;
@@ -39,6 +39,32 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
             command.CommandType = CommandType.StoredProcedure;
             PendingValues.Add(command, parameterValues ?? new object[0]);
             return command;
+        }
+
+        public void AddInParameter(DbCommand command, string name, DbType dbType, object value)
+        {
+            AddParameter(command, name, dbType, ParameterDirection.Input, value);
+        }
+
+        public void AddOutParameter(DbCommand command, string name, DbType dbType, int size)
+        {
+            AddParameter(command, name, dbType, ParameterDirection.Output, DBNull.Value).Size = size;
+        }
+
+        public object GetParameterValue(DbCommand command, string name)
+        {
+            return command.Parameters[name.TrimStart('@')].Value;
+        }
+
+        private static DbParameter AddParameter(DbCommand command, string name, DbType dbType, ParameterDirection direction, object value)
+        {
+            DbParameter parameter = command.CreateParameter();
+            parameter.ParameterName = name.TrimStart('@');
+            parameter.DbType = dbType;
+            parameter.Direction = direction;
+            parameter.Value = value;
+            command.Parameters.Add(parameter);
+            return parameter;
         }
 
         public DataSet ExecuteDataSet(CommandType commandType, string commandText)
@@ -99,10 +125,13 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
             object[] values;
             if (PendingValues.TryGetValue(command, out values))
             {
-                MySqlCommandBuilder.DeriveParameters(command);
-                for (int i = 0; i < command.Parameters.Count; i++)
-                    command.Parameters[i].Value = i < values.Length && values[i] != null ? values[i] : DBNull.Value;
                 PendingValues.Remove(command);
+                if (command.Parameters.Count == 0)
+                {
+                    MySqlCommandBuilder.DeriveParameters(command);
+                    for (int i = 0; i < command.Parameters.Count; i++)
+                        command.Parameters[i].Value = i < values.Length && values[i] != null ? values[i] : DBNull.Value;
+                }
             }
             return connection;
         }

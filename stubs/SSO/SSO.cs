@@ -6,7 +6,7 @@ namespace DaldeRel
     {
         public bool ResponseStatus { get; set; }
         public int ResponseCode { get; set; }
-        public string LanteTorResponseCode { get; set; }
+        public int LanteTorResponseCode { get; set; }
     }
 
     public class SSOUser
@@ -31,7 +31,7 @@ namespace DaldeRel
 
         private static SSOResponse Refused()
         {
-            return new SSOResponse { ResponseStatus = false, ResponseCode = NOT_AVAILABLE, LanteTorResponseCode = NOT_AVAILABLE.ToString() };
+            return new SSOResponse { ResponseStatus = false, ResponseCode = NOT_AVAILABLE, LanteTorResponseCode = NOT_AVAILABLE };
         }
 
         public static string MapInstanceId(int iLoginType)

@@ -347,7 +347,7 @@ namespace IxtaRix
                             _strDays = "";
                         _strAMOID = drOrderBook[((int)Enumerations.ReturnFileFieldRename.AMO_ID).ToString()].ToString().Trim();
                         _strProdductTypeVal = drOrderBook[((int)Enumerations.ReturnFileFieldRename.USER_TAG).ToString()].ToString().Trim();
-                        _strProdductTypeText = CommonMethods.GetProductType(_strProdductTypeVal, _intMappedMarketSegmentId, strManagerVersion);
+                        _strProdductTypeText = CommonMethods.GetProductTypeText(_strProdductTypeVal, _intMappedMarketSegmentId, strManagerVersion);
                         _strDisclosedQty = drOrderBook[((int)Enumerations.ReturnFileFieldRename.DISCLOSED_QTY).ToString()].ToString().Trim();
                         _strTriggerPrice = drOrderBook[((int)Enumerations.ReturnFileFieldRename.TRIGGER_PRICE).ToString()].ToString().Trim();
 

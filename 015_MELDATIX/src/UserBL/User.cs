@@ -15,7 +15,6 @@ using System.Data.SqlClient;
 using iRise.Encryption;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using File;
 using System.Collections.Generic;
 using System.Linq;
 #endregion

@@ -123,10 +123,10 @@ namespace IxtaRix
                         }
                         else
                         {
-                            dtR["Open"] = (Convert.ToDouble(dr["nOpen"]) / dblDen).ToString(GetPriceFormatter(intPriceBdAttribute));
-                            dtR["High"] = (Convert.ToDouble(dr["nHigh"]) / dblDen).ToString(GetPriceFormatter(intPriceBdAttribute));
-                            dtR["Low"] = (Convert.ToDouble(dr["nLow"]) / dblDen).ToString(GetPriceFormatter(intPriceBdAttribute));
-                            dtR["Close"] = (Convert.ToDouble(dr["nClose"]) / dblDen).ToString(GetPriceFormatter(intPriceBdAttribute));
+                            dtR["Open"] = (Convert.ToDouble(dr["nOpen"]) / dblDen).ToString(CommonMethods.GetPriceFormatter(intPriceBdAttribute));
+                            dtR["High"] = (Convert.ToDouble(dr["nHigh"]) / dblDen).ToString(CommonMethods.GetPriceFormatter(intPriceBdAttribute));
+                            dtR["Low"] = (Convert.ToDouble(dr["nLow"]) / dblDen).ToString(CommonMethods.GetPriceFormatter(intPriceBdAttribute));
+                            dtR["Close"] = (Convert.ToDouble(dr["nClose"]) / dblDen).ToString(CommonMethods.GetPriceFormatter(intPriceBdAttribute));
                         }
                     }
                     else
@@ -166,7 +166,7 @@ namespace IxtaRix
                             }
                             else
                             {
-                                dtR["ATP"] = Convert.ToDouble(Convert.ToDouble(dr["nATP"]) / dblDen).ToString(GetPriceFormatter(Convert.ToInt32(dblDen)));
+                                dtR["ATP"] = Convert.ToDouble(Convert.ToDouble(dr["nATP"]) / dblDen).ToString(CommonMethods.GetPriceFormatter(Convert.ToInt32(dblDen)));
                             }
                         }
                         else
@@ -191,7 +191,7 @@ namespace IxtaRix
                         }
                         else if (intMaketSegmentId == 65536)
                         {
-                            dtR["ATP"] = Convert.ToDouble(Convert.ToDouble(dr["nATP"]) / dblDen).ToString(GetPriceFormatter(Convert.ToInt32(dblDen)));
+                            dtR["ATP"] = Convert.ToDouble(Convert.ToDouble(dr["nATP"]) / dblDen).ToString(CommonMethods.GetPriceFormatter(Convert.ToInt32(dblDen)));
                         }
                         else if (intMaketSegmentId == 16 || intMaketSegmentId == 32768 || intMaketSegmentId == 16384)
                             dtR["ATP"] = Convert.ToDouble(Convert.ToDouble(dr["nATP"]) / dblDen).ToString("0.00");

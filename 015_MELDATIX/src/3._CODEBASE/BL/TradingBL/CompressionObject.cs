@@ -148,6 +148,11 @@ public class CompressionObject
         return sbRetData;
     }
 
+    public static byte[] GetDataToSend(byte[] bClientData)
+    {
+        return GetDataToSend(bClientData, null, 1);
+    }
+
     public static byte[] GetDataToSend(byte[] bClientData, byte[] bKey, short nConvType)
     {
         if (bClientData == null) return bClientData;

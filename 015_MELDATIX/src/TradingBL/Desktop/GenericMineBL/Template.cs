@@ -599,7 +599,7 @@ namespace IxtaRix
                         JObject objJData = new JObject();
                         objJData.Add("nColumnProfileId", strId);
                         objJData.Add("data", JToken.FromObject(lstAllColumns));
-                        GenericResponse response = TradingBL.Template.SyncColumnTemplatesData("WAColumnDetails", strId, objJData);
+                        GenericResponse response = Template.SyncColumnTemplatesData("WAColumnDetails", strId, objJData);
                         bool bStatus = response.ResponseStatus;
                         if (!bStatus)
                             iFailed++;
@@ -741,7 +741,7 @@ namespace IxtaRix
                     {
                         string sTempName = dsTemplateDetails.Tables[1].Columns.Contains("nTemplateName") ? dsTemplateDetails.Tables[1].Rows[0]["nTemplateName"].ToString() : "";
                         string sColPrefs = (dsTemplateDetails.Tables[1].Columns.Contains("cIsUserPreferredCols") && dsTemplateDetails.Tables[1].Rows[0]["cIsUserPreferredCols"].ToString() == "1") ? dsTemplateDetails.Tables[1].Rows[0]["sAssignedColumnsIDs"].ToString() : "";
-                        TradingBL.Template.SyncUserColumnPreference(sUserId, nColProfileId, sColPrefs, sTempName);
+                        Template.SyncUserColumnPreference(sUserId, nColProfileId, sColPrefs, sTempName);
                     }
                 }
             }
