@@ -1246,7 +1246,7 @@ public class Service : System.Web.Services.WebService
                                     if (Convert.ToString(dt.Rows[0][0]) == "1")
                                     {
                                         strRetVal = objCipher2.GenerateRandomECipher(strUserId, strEmail, strMobileNo, userId, groupId, 1);
-                                        if (strRetVal == "0" || strRetVal == "")
+                                        if (strRetVal == "1" || strRetVal == "")
                                         {
                                             strRetVal = "1|" + MsgMaster.GetMsgCodeValue("A12");
                                         }
@@ -1265,7 +1265,7 @@ public class Service : System.Web.Services.WebService
                                 }
                                 else{
                                     strRetVal = objCipher2.GenerateRandomECipher(strUserId, strEmail, strMobileNo, userId, groupId, 1);
-                                    if (strRetVal == "0" || strRetVal == "")
+                                    if (strRetVal == "1" || strRetVal == "")
                                     {
                                         strRetVal = "1|" + MsgMaster.GetMsgCodeValue("A12");
                                     }
@@ -1284,7 +1284,7 @@ public class Service : System.Web.Services.WebService
                                     if (Convert.ToString(dt.Rows[0][0]) == "1")
                                     {
                                         strRetVal = objCipher2.GenerateRandomECipher(strUserId, strEmail, strMobileNo, userId, groupId, 1);
-                                        if (strRetVal == "0" || strRetVal == "")
+                                        if (strRetVal == "1" || strRetVal == "")
                                         {
                                             strRetVal = "1|" + MsgMaster.GetMsgCodeValue("A12");
                                         }
@@ -1306,7 +1306,7 @@ public class Service : System.Web.Services.WebService
                                 else
                                 {
                                     strRetVal = objCipher2.GenerateRandomECipher(strUserId, strEmail, strMobileNo, userId, groupId, 1);
-                                    if (strRetVal == "0" || strRetVal == "")
+                                    if (strRetVal == "1" || strRetVal == "")
                                     {
                                         strRetVal = "1|" + MsgMaster.GetMsgCodeValue("A12");
                                     }
@@ -1749,7 +1749,7 @@ public class Service : System.Web.Services.WebService
                         {
                             ECipher.ECipher objCipher2 = new ECipher.ECipher();
                             retVal = objCipher2.GenerateRandomECipher(strUserId, strEmail, strMobileNo, userId, groupId, 1);
-                            if (retVal == "0" || retVal == "")
+                            if (retVal == "1" || retVal == "")
                             {
                                 retVal = "1|" + MsgMaster.GetMsgCodeValue("A12");
                             }
@@ -1766,7 +1766,7 @@ public class Service : System.Web.Services.WebService
                         {
                             ECipher.ECipher objCipher2 = new ECipher.ECipher();
                             retVal = objCipher2.GenerateRandomECipher(strUserId, strEmail, strMobileNo, userId, groupId, 1);
-                            if (retVal == "0" || retVal == "")
+                            if (retVal == "1" || retVal == "")
                             {
                                 retVal = "1|" + MsgMaster.GetMsgCodeValue("A12");
                             }

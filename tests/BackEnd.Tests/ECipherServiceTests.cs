@@ -83,6 +83,16 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void FailedGenerationIsReported()
+        {
+            // an alphabetic code with no excluded characters listed cannot be generated
+            UseRules(string.Format(CodeRules, 0).Replace("<CTYPE>1</CTYPE>", "<CTYPE>0</CTYPE>").Replace("<CEXSPCLC>amp</CEXSPCLC>", ""));
+            Assert.Equal("1|E-Cipher generation failed", service.GenerateValidCipher("CIPHERUSER", "GRP1", 0));
+            Assert.Equal("1|0|1|0|1|2|1|E-Cipher generation failed", service.GenerateValidCipherM("CIPHERUSER", "GRP1"));
+            Assert.Null(Site.ReceiveEbuzz());
+        }
+
+        [Fact]
         public void RegenerationIsLimited()
         {
             Assert.EndsWith("|E-Cipher sent", service.ReGenerateCipherWithSSOParams("CIPHERUSER", "GRP1", "RESTAPI", false, "", ""));
