@@ -228,31 +228,31 @@ namespace IxtaRix
                                       string strSSOToken, string strHexOCLoginPassword, string strOCCounter, string strFromSessionLogin,
                                       DataSet dsWALogin, DataSet dsOCLogin, DataSet dsODINLogin)
         {
-            SubmitLoginRequest("stp_OCLogin", strUserId, strGroupId, strHexOCLoginPassword, strOCCounter, strClientIP, iProductMode, bForceLogin ? 1 : 0);
+            SubmitLoginRequest(userinfo.OCProfileDBConString, "stp_OCLogin", strUserId, strGroupId, strHexOCLoginPassword, strOCCounter, strClientIP, iProductMode, bForceLogin ? 1 : 0);
             if (bIsLogonSuccess)
                 LoadAllowedProducts(dsWALogin, dsODINLogin);
         }
 
         private void SubmitLoginRequestToWebdmin(string strPwd, string strNewPwd, string strWebAdminConnection, bool bForceLogin, bool bLoginBySSOToken, string strSSOToken, int iProductMode)
         {
-            SubmitLoginRequest("stp_WALogin", strUserId, strGroupId, GenericMethods.EncryptPassword(strPwd),
+            SubmitLoginRequest(strWebAdminConnection, "stp_WALogin", strUserId, strGroupId, GenericMethods.EncryptPassword(strPwd),
                                string.IsNullOrEmpty(strNewPwd) ? string.Empty : GenericMethods.EncryptPassword(strNewPwd), strClientIPAddr, iProductMode, bForceLogin ? 1 : 0);
         }
 
         private void AuthenticateRequest(string strPwd, string strNewPwd, string strClientIP, int iProductMode, bool bForceLogin)
         {
-            SubmitLoginRequest("stp_OCAuthenticate", strUserId, strGroupId, CommonMethods.Encryption(strPwd), strClientIP, iProductMode);
+            SubmitLoginRequest(userinfo.OCProfileDBConString, "stp_OCAuthenticate", strUserId, strGroupId, CommonMethods.Encryption(strPwd), strClientIP, iProductMode);
         }
 
         private void SendChangePasswordReqeust(string strPwd, string strNewPwd, string strClientIP, int iProductMode, bool bForceLogin, string strSessionId)
         {
-            SubmitLoginRequest("stp_OCChangePassword", strUserId, strGroupId, CommonMethods.Encryption(strPwd), CommonMethods.Encryption(strNewPwd), strSessionId);
+            SubmitLoginRequest(userinfo.OCProfileDBConString, "stp_OCChangePassword", strUserId, strGroupId, CommonMethods.Encryption(strPwd), CommonMethods.Encryption(strNewPwd), strSessionId);
         }
 
         // a login procedure answers sAuthCode (0 = logged in), sAuthMsg and the session token sOCToken
-        private void SubmitLoginRequest(string strProcedure, params object[] values)
+        private void SubmitLoginRequest(string strConnection, string strProcedure, params object[] values)
         {
-            Database oDB = DatabaseFactory.CreateDatabase(strProcedure.StartsWith("stp_WA") ? GenericConfigManager.WEBADMIN_CONN_STRING : userinfo.OCProfileDBConString, true);
+            Database oDB = DatabaseFactory.CreateDatabase(strConnection, true);
             DataSet ds = oDB.ExecuteDataSet(strProcedure, values);
             DataRow dr = ds.Tables[0].Rows[0];
             strAuthCode = Convert.ToString(dr["sAuthCode"]);
