@@ -52,7 +52,7 @@ END //
 
 CREATE PROCEDURE stp_GetDefaultChartTemplate(IN sTemplateType VARCHAR(50))
 BEGIN
-  SELECT t.sTemplateId FROM tbl_ChartTemplate t ORDER BY t.sTemplateId;
+  SELECT t.sTemplateId FROM tbl_ChartTemplate t WHERE t.sTemplateId = sTemplateType ORDER BY t.sTemplateId;
 END //
 
 CREATE PROCEDURE stp_GetDefaultChartTemplateDetails(IN sTemplateId VARCHAR(50))

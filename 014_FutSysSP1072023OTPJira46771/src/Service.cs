@@ -975,7 +975,7 @@ public class Service : System.Web.Services.WebService
                                         else
                                         {
                                             retVal = ReGenerateCipher(userId, groupId, "");
-                                            retVal = retVal.Replace("0|", "4|");
+                                            retVal = System.Text.RegularExpressions.Regex.Replace(retVal, "^0\\|", "4|");
                                             // update regenerate count and Re-generate the Cipher
                                             UpdateCipherLoginAttempts(userId, groupId);
                                         }
@@ -1012,7 +1012,7 @@ public class Service : System.Web.Services.WebService
                                     else
                                     {
                                         retVal = ReGenerateCipher(userId, groupId, "");
-                                        retVal = retVal.Replace("0|", "4|");
+                                        retVal = System.Text.RegularExpressions.Regex.Replace(retVal, "^0\\|", "4|");
                                         // update regenerate count and Re-generate the Cipher
                                         UpdateCipherLoginAttempts(userId, groupId);
                                     }
@@ -1257,7 +1257,9 @@ public class Service : System.Web.Services.WebService
                                     }
                                     else
                                     {
-                                        string strRandomChallenge = "Please enter corresponding numeric value for " + ECipher.ECipher.GenerateChallenge(objCipher.CLen) + " (without space) from 2FA Password grid. ";
+                                        string strChallenge = ECipher.ECipher.GenerateChallenge(objCipher.CLen);
+                                        objCipher.UpdateChallengeToDB(userId, groupId, strChallenge);
+                                        string strRandomChallenge = "Please enter corresponding numeric value for " + strChallenge + " (without space) from 2FA Password grid. ";
                                         string systemdate = System.DateTime.Now.Date.ToString("dd-MM-yyyy");
                                         string systemtime = System.DateTime.Now.Hour.ToString("00")+":"+System.DateTime.Now.Minute.ToString("00")+":"+System.DateTime.Now.Second.ToString("00");
                                         strRetVal = "0|" + strRandomChallenge + "|" + systemdate + "|" + systemtime+ "|" + MsgMaster.GetMsgCodeValue("A13") + "|" + objCipher.CType;
@@ -1296,7 +1298,9 @@ public class Service : System.Web.Services.WebService
                                     else
                                     {
                                         ECipher.ECipher objCipher3 = new ECipher.ECipher();
-                                        string strRandomChallenge = "Please enter corresponding numeric value for " + ECipher.ECipher.GenerateChallenge(objCipher.CLen) + " (without space) from 2FA Password grid. ";
+                                        string strChallenge = ECipher.ECipher.GenerateChallenge(objCipher.CLen);
+                                        objCipher.UpdateChallengeToDB(userId, groupId, strChallenge);
+                                        string strRandomChallenge = "Please enter corresponding numeric value for " + strChallenge + " (without space) from 2FA Password grid. ";
                                         string systemdate = System.DateTime.Now.Date.ToString("dd-MM-yyyy");
                                         string systemtime = System.DateTime.Now.Hour.ToString("00")+":"+System.DateTime.Now.Minute.ToString("00")+":"+System.DateTime.Now.Second.ToString("00");                                                                        
                                         strRetVal = "0|" + strRandomChallenge + "|" + systemdate +"|"+ systemtime + "||" + MsgMaster.GetMsgCodeValue("A13") + "|" + objCipher.CType;
@@ -1322,13 +1326,13 @@ public class Service : System.Web.Services.WebService
                                 DateTime dt1= Convert.ToDateTime(cipherDateTime);
                                 if (objCipher.CType != "3")
                                 {
-                                    strRetVal = "3|" + dt1.Date.ToString("dd-MM-yyyy") + "|" + dt1.ToString("hh:mm:ss");
+                                    strRetVal = "3|" + dt1.Date.ToString("dd-MM-yyyy") + "|" + dt1.ToString("HH:mm:ss");
                                 }
                                 else
                                 {
                                     string strRandomChallenge = ECipher.ECipher.GenerateChallenge(objCipher.CLen);
                                     objCipher.UpdateChallengeToDB(userId, groupId, strRandomChallenge);
-                                   strRetVal = "3|" + dt1.Date.ToString("dd-MM-yyyy") + "|" + dt1.ToString("hh:mm:ss") + "|Please enter corresponding numeric value for " + strRandomChallenge + " (without space) from 2FA Password grid. |" + objCipher.CType;
+                                   strRetVal = "3|" + dt1.Date.ToString("dd-MM-yyyy") + "|" + dt1.ToString("HH:mm:ss") + "|Please enter corresponding numeric value for " + strRandomChallenge + " (without space) from 2FA Password grid. |" + objCipher.CType;
                                 }
                             }
                         }
@@ -1785,13 +1789,13 @@ public class Service : System.Web.Services.WebService
                             DateTime dt1 = Convert.ToDateTime(cipherDateTime);
                             if (objCipher.CType != "3")
                             {
-                                retVal = "3|" + dt1.Date.ToString("dd-MM-yyyy") + "|" + dt1.ToString("hh:mm:ss");
+                                retVal = "3|" + dt1.Date.ToString("dd-MM-yyyy") + "|" + dt1.ToString("HH:mm:ss");
                             }
                             else
                             {
                                 string strRandomChallenge = ECipher.ECipher.GenerateChallenge(objCipher.CLen);
                                 objCipher.UpdateChallengeToDB(userId, groupId, strRandomChallenge);
-                                retVal = "3|" + dt1.Date.ToString("dd-MM-yyyy") + "|" + dt1.ToString("hh:mm:ss") + "|Please enter corresponding numeric value for " + strRandomChallenge + " (without space) from 2FA Password grid. |" + objCipher.CType;
+                                retVal = "3|" + dt1.Date.ToString("dd-MM-yyyy") + "|" + dt1.ToString("HH:mm:ss") + "|Please enter corresponding numeric value for " + strRandomChallenge + " (without space) from 2FA Password grid. |" + objCipher.CType;
                             }
                         }
                     }
@@ -2046,7 +2050,7 @@ public class Service : System.Web.Services.WebService
                                     else
                                     {
                                         retVal = ReGenerateCipher(userId, groupId, "");
-                                        retVal = retVal.Replace("0|", "4|");
+                                        retVal = System.Text.RegularExpressions.Regex.Replace(retVal, "^0\\|", "4|");
                                         // update regenerate count and Re-generate the Cipher
                                         UpdateCipherLoginAttempts(userId, groupId);
                                     }
@@ -2110,7 +2114,7 @@ public class Service : System.Web.Services.WebService
                 {                    
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        int sendFlag = Convert.ToInt32(UserDetails[i].Split('|')[1].ToString());
+                        int sendFlag = Convert.ToInt32(Array.Find(UserDetails, u => u.Split('|')[0].Trim() == Convert.ToString(dt.Rows[i]["nWAUserId"])).Split('|')[1].ToString());
                         isEMailSend = Convert.ToBoolean(sendFlag & 1);
                         isSMSSend = Convert.ToBoolean(sendFlag & 4);
                         if(sendFlag == 5)

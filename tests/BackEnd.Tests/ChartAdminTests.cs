@@ -18,6 +18,7 @@ namespace BackEnd.Tests
         public void Dispose()
         {
             Site.Sql("UPDATE tbl_ChartTemplate SET sChartURL = 'http://127.0.0.1:8081/Charts.aspx', sChartFTPServerName = 'ftp.charts.local', sChartFTPPwd = 'Y2hhcnRwd2Q=' WHERE sTemplateId = 'DEFAULTCHARTTEMPLATE'", "odinconfig");
+            Site.Sql("DELETE FROM tbl_ChartTemplate WHERE sTemplateId <> 'DEFAULTCHARTTEMPLATE'", "odinconfig");
             Site.Sql("DELETE FROM tbl_ChartDataConfig", "odinconfig");
             Site.Sql(Seed + "('DEFAULTCHARTTEMPLATE', 1, 'NSE Cash', 'Intraday', 5, '1 Min', 2), ('DEFAULTCHARTTEMPLATE', 1, 'NSE Cash', 'EOD', 200, '1 Min', 1), ('DEFAULTCHARTTEMPLATE', 2, 'NSE Derivatives', 'Intraday', 3, '5 Min', 1)", "odinconfig");
         }
@@ -58,6 +59,13 @@ namespace BackEnd.Tests
             Assert.EndsWith("FTPPassword=newpwd|", Download());
             Assert.Equal(2L, Convert.ToInt64(Site.Sql("SELECT COUNT(*) FROM tbl_ChartDataConfig WHERE sDataType = 'Intraday'", "odinconfig")));
             Assert.Equal(0L, Convert.ToInt64(Site.Sql("SELECT COUNT(*) FROM tbl_ChartDataConfig WHERE sDataType = 'EOD'", "odinconfig")));
+        }
+
+        [Fact]
+        public void OnlyTheTemplateThatIsSavedIsListed()
+        {
+            Site.Sql("INSERT INTO tbl_ChartTemplate (sTemplateId) VALUES ('OTHERTEMPLATE')", "odinconfig");
+            Assert.DoesNotContain("OTHERTEMPLATE", OpenTemplate().Html);
         }
 
         [Fact]

@@ -123,6 +123,42 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void RepliesCarryTheStoredChallengeTheCodesTimeAndEachUsersChannel()
+        {
+            service.GenerateValidCipher("CIPHERUSER", "GRP1", 0);
+            SentMessage("ECIPHER");
+            Site.Sql("UPDATE tbl_UserCipher SET dtCreated = CONCAT(CURDATE(), ' 15:04:05') WHERE nWAUserId = 1010");
+            string today = System.DateTime.Now.ToString("dd-MM-yyyy");
+            Assert.Equal("3|" + today + "|15:04:05", service.GenerateValidCipher("CIPHERUSER", "GRP1", 0));
+            Assert.EndsWith("|3|" + today + "|15:04:05", service.GenerateValidCipherM("CIPHERUSER", "GRP1"));
+
+            // a code regenerated when the clock's seconds end in 0 is answered with its own time
+            service.Authenticate("CIPHERUSER", "GRP1", "000000", true);
+            service.Authenticate("CIPHERUSER", "GRP1", "000000", true);
+            System.Threading.SpinWait.SpinUntil(() => System.DateTime.Now.Second % 10 == 0 && System.DateTime.Now.Millisecond < 300, 11000);
+            string reply = service.Authenticate("CIPHERUSER", "GRP1", "000000", true);
+            string[] sent = SentMessage("ECIPHER");
+            Assert.Equal("4|" + sent[1] + "|" + sent[2] + "|E-Cipher sent", reply);
+
+            // the next grid takes over when the grid in use has run out: its challenge is the one asked
+            UseRules(GridRules);
+            Site.Sql("DELETE FROM tbl_UserCipher");
+            service.GenerateValidCipher("GRIDUSER", "GRP1", 0);
+            SentMessage("CIPHERGRID");
+            ConfigManager.NUMERICGRID_AUTOGENERATION_ALLOWED = "ON";
+            CachECipherGrid.ECipherGrid.AutoSendCipher();
+            string grid = SentMessage("CIPHERGRID")[4];
+            Site.Sql("UPDATE tbl_UserCipher SET dtValidTill = NOW() - INTERVAL 1 SECOND WHERE nWAUserId = 1011 AND nAutoGenerateFlag = 1");
+            reply = service.GenerateValidCipher("GRIDUSER", "GRP1", 0);
+            Assert.Null(Site.ReceiveEbuzz());
+            Assert.Equal("0|Authenticated successfully", service.Authenticate("GRIDUSER", "GRP1", GridAnswer(grid, reply), true));
+
+            // an unknown id in the list does not hand its channel on to the next user
+            Assert.StartsWith("0|", service.SendCipherGridByAdmin("99999|4$1011|1$"));
+            Assert.Equal("2$", SentMessage("CIPHERGRID")[0]);
+        }
+
+        [Fact]
         public void AdminPushesOneGridPerUser()
         {
             UseRules(GridRules);
