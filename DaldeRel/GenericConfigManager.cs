@@ -100,7 +100,8 @@ namespace DaldeRel
             return drFeature.Length > 0 ? Convert.ToString(drFeature[0][strColumn]) : null;
         }
 
-        // each text, number or flag setting of the class takes the param of its name; flags are ON, TRUE, Y or 1
+        // each text, number or flag setting of the class takes the param of its name; flags are ON, TRUE, Y or 1;
+        // a list (the manager versions) takes its comma-separated items as keys
         private static void SetParams(Type tSettings, Dictionary<string, string> dConfigParams)
         {
             foreach (FieldInfo field in tSettings.GetFields(BindingFlags.Public | BindingFlags.Static))
@@ -114,6 +115,10 @@ namespace DaldeRel
                     field.SetValue(null, Convert.ToInt32(strValue));
                 else if (field.FieldType == typeof(bool))
                     field.SetValue(null, Array.IndexOf(new[] { "ON", "TRUE", "Y", "1" }, strValue.Trim().ToUpper()) >= 0);
+                else if (field.FieldType == typeof(Dictionary<string, string>))
+                    foreach (string strItem in strValue.Split(','))
+                        if (strItem.Trim().Length > 0)
+                            ((Dictionary<string, string>)field.GetValue(null))[strItem.Trim()] = strItem.Trim();
             }
         }
 

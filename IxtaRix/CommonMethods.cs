@@ -30,8 +30,8 @@ namespace IxtaRix
         private static readonly Dictionary<string, int> InstrumentIds = new Dictionary<string, int>
         {
             { "EQUITIES", 0 }, { "FUTIDX", 1 }, { "FUTSTK", 2 }, { "OPTIDX", 3 }, { "OPTSTK", 4 }, { "FUTCOM", 5 }, { "SPOT", 6 },
-            { "SPTCOM", 7 }, { "FUTCUR", 8 }, { "FUTIRD", 9 }, { "COM", 10 }, { "FUTINT", 11 }, { "FUTIRF", 12 }, { "FUTIRT", 13 },
-            { "FUTIRC", 14 }, { "FUTIVX", 15 }, { "FUTBLN", 16 }, { "FUTENR", 17 }, { "FUTBAS", 18 }, { "OPTCUR", 23 },
+            { "SPTCOM", 7 }, { "FUTCUR", 17 }, { "FUTIRD", 9 }, { "COM", 10 }, { "FUTINT", 11 }, { "FUTIRF", 12 }, { "FUTIRT", 18 },
+            { "FUTIRC", 33 }, { "FUTIVX", 15 }, { "FUTBLN", 16 }, { "FUTENR", 13 }, { "FUTBAS", 14 }, { "OPTCUR", 23 },
             { "INDEX", 30 }, { "OPTCOM", 40 }, { "OPTFUT", 41 }, { "FUTMET", 43 }, { "OPTBLN", 44 }
         };
 
@@ -63,6 +63,8 @@ namespace IxtaRix
             MarketSegment segment;
             switch (strExchange)
             {
+                case Constants.C_S_NSECDS_SEGMENT: segment = MarketSegment.NSECDS; break;
+                case Constants.C_S_BSECDS_SEGMENT: segment = (MarketSegment)IBSEMarketSegmentId.BSECURRENCY; break;
                 case Constants.C_NSE: segment = bCurrency ? MarketSegment.NSECDS : bDerivative ? MarketSegment.NSEFO : MarketSegment.NSECM; break;
                 case Constants.C_BSE: segment = bCurrency ? (MarketSegment)IBSEMarketSegmentId.BSECURRENCY : bDerivative ? MarketSegment.BSEFO : MarketSegment.BSECM; break;
                 case Constants.C_MSE: segment = bCurrency ? MarketSegment.MSECDS : bDerivative ? MarketSegment.MSEFO : MarketSegment.MSECM; break;

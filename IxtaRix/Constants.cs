@@ -86,9 +86,12 @@ namespace IxtaRix
             LASTTRADEDPRICE, LASTTRADEDQUANTITY, AVERAGEPRICE, BID, BIDQUANTITY, OFFER, OFFERQUANTITY, OPENPRICE, HIGH, LOW, PREVCLOSE, PERCENTCHANGE, VOLUME, VALUE, OI, OINETCHANGE, WEEK52HIGH, WEEK52LOW, PREVOPEN, PREVHIGH, PREVLOW, PREVOI, PREVVALUE, PREVVOLUME, USEVALUE
         }
 
+        // the allowed-exchange keys (mapped segment ids) that each exchange's switch is read under
         public enum CInstrumentType
         {
-            EQUITIES, FUTURES, NSEOTS, BSEFUTURES, BSEEQUITIES, COMMODITY, NCDEX, CASH_NSX, MCXSK, BSECDS, NSECDS, BFX, DGCX, NSELCX, USEX, BSE_COMM, BSECOMM, NSECOMM, MSE_FIM, DFM, ADX, ICEX
+            EQUITIES = 1, FUTURES = 2, NSEOTS = 536870912, BSEFUTURES = 4, BSEEQUITIES = 8, COMMODITY = 16, NCDEX = 64, CASH_NSX = 512, MCXSK = 1024,
+            BSECDS = 268435456, NSECDS = 2048, BFX = 262144, DGCX = 65536, NSELCX = 256, USEX = 4096, BSE_COMM = 8192, BSECOMM = 16384,
+            NSECOMM = 32768, MSE_FIM = 134217728, DFM = 524288, ADX = 1048576, ICEX = 8388608
         }
 
         public enum CombinedFOSegmentId
@@ -96,9 +99,10 @@ namespace IxtaRix
             BFO
         }
 
+        // mapped segment ids of the cash markets
         public enum MarketSegment
         {
-            NSECM, BSECM, MSECM, TBill, MIBEX, SLBS
+            NSECM = 1, BSECM = 8, MSECM = 512, TBill, MIBEX, SLBS
         }
 
         public enum ePositionBook
@@ -122,7 +126,7 @@ namespace IxtaRix
         public const string BSE_NRI = "NRI";
         public const string COMMODITY_TEXT = "COMMODITY";
         public const string CURRENCY_TEXT = "CURRENCY";
-        public const string C_CONFIRMATION_PROTOCOL_VERSION = "1";
+        public const string C_CONFIRMATION_PROTOCOL_VERSION = "FT3.0";
         public const string C_DEFAULT_PROFILE_NAME = "DEFAULT";
         public const string C_INSTRUMENTHISTORIC_FUTIVX = "FUTIVX";
         public const string C_INSTRUMENTTYPE_FUTBAS = "FUTBAS";
@@ -152,14 +156,14 @@ namespace IxtaRix
         public const string C_INSTRUMENTTYPE_OPTFUT = "OPTFUT";
         public const string C_INSTRUMENTTYPE_OPTIDX = "OPTIDX";
         public const string C_INSTRUMENTTYPE_OPTSTK = "OPTSTK";
-        public const int C_MSG_BESTFIVE_RES = 9001;
+        public const int C_MSG_BESTFIVE_RES = 128;
         public const int C_MSG_ERROR_RES = 9002;
         public const int C_MSG_HOLDINGCONV_REQ = 9003;
-        public const int C_MSG_LOGOFF_ALL_SESSION = 9004;
+        public const int C_MSG_LOGOFF_ALL_SESSION = 257;
         public const int C_MSG_MKT_WATCH_INDEX_RES = 9005;
         public const int C_MSG_MKT_WATCH_RES = 9006;
         public const int C_MSG_OPTION_CHAIN_RESPONSE = 9007;
-        public const int C_MSG_USER_LOGOUT_REQ = 9008;
+        public const int C_MSG_USER_LOGOUT_REQ = 108;
         public const string C_NORMAL_ORDER_VALUE = "1";
         public const string C_ORDERSIDE_SELL = "SELL";
         public const string C_RESPONSE_CAPTION_FAILURE = "FAILURE";
@@ -182,7 +186,7 @@ namespace IxtaRix
         public const string C_S_NSE_EXCHANGE = "NSE";
         public const string C_S_NSE_NSELSEGMENT = "NSEL";
         public const int C_S_ODIN_TRADING = 1;
-        public const string C_S_OFS_CONST = "OFS";
+        public const string C_S_OFS_CONST = "33";
         public const string C_S_ORDERTYPE_EQUITIES = "EQUITIES";
         public const string DGCX = "DGCX";
         public const string EQUITY_TEXT = "EQUITY";
@@ -200,92 +204,92 @@ namespace IxtaRix
         public const string OPTION_TEXT_CURRENCY = "OPTCUR";
         public const string OPTION_TEXT_INDEX = "OPTIDX";
         public const string OPTION_TEXT_STOCK = "OPTSTK";
-        public const int ORD_ATBEST = 1;
-        public const int ORD_CALLAWAYISSUE = 2;
-        public const int ORD_COVERORDER = 3;
-        public const int ORD_FUTURE_OCE = 4;
-        public const int ORD_FUTURE_OCX = 5;
-        public const int ORD_FUTURE_SPREAD_OCE = 6;
-        public const int ORD_FUTURE_SPREAD_OCX = 7;
-        public const int ORD_LIMIT = 8;
-        public const int ORD_MARKET = 9;
-        public const int ORD_STOP_LOSS = 10;
-        public const int ORD_STOP_MARKET = 11;
-        public const int TAG_ATP = 1;
-        public const int TAG_BUYORSELL = 2;
+        public const int ORD_ATBEST = 5;
+        public const int ORD_CALLAWAYISSUE = 6;
+        public const int ORD_COVERORDER = 7;
+        public const int ORD_FUTURE_OCE = 8;
+        public const int ORD_FUTURE_OCX = 9;
+        public const int ORD_FUTURE_SPREAD_OCE = 10;
+        public const int ORD_FUTURE_SPREAD_OCX = 11;
+        public const int ORD_LIMIT = 1;
+        public const int ORD_MARKET = 2;
+        public const int ORD_STOP_LOSS = 3;
+        public const int ORD_STOP_MARKET = 4;
+        public const int TAG_ATP = 80;
+        public const int TAG_BUYORSELL = 11;
         public const int TAG_BUYPRICE = 3;
-        public const int TAG_BUYQTY = 4;
+        public const int TAG_BUYQTY = 2;
         public const int TAG_CHECK_SUM = 5;
-        public const int TAG_CHG_FROM_PREV = 6;
-        public const int TAG_CLIENTORDNO = 7;
-        public const int TAG_CLOSE = 8;
-        public const int TAG_CLOSEPR = 9;
-        public const int TAG_DECIMAL_LOCATOR = 10;
-        public const int TAG_DEPOSITARY_PARTICIPANT_ID = 11;
-        public const int TAG_DPR = 12;
-        public const int TAG_EXPIRY_DATE = 13;
+        public const int TAG_CHG_FROM_PREV = 54;
+        public const int TAG_CLIENTORDNO = 10;
+        public const int TAG_CLOSE = 76;
+        public const int TAG_CLOSEPR = 76;
+        public const int TAG_DECIMAL_LOCATOR = 399;
+        public const int TAG_DEPOSITARY_PARTICIPANT_ID = 368;
+        public const int TAG_DPR = 380;
+        public const int TAG_EXPIRY_DATE = 33;
         public const int TAG_FORMATTED_ORDERID = 14;
-        public const int TAG_GATEWAYORDNO = 15;
-        public const int TAG_GROUPID = 16;
-        public const int TAG_HIGHPR = 17;
+        public const int TAG_GATEWAYORDNO = 28;
+        public const int TAG_GROUPID = 396;
+        public const int TAG_HIGHPR = 77;
         public const int TAG_INDEX = 18;
         public const int TAG_INDICATOR = 19;
-        public const int TAG_INSTRUMENT_NAME = 20;
+        public const int TAG_INSTRUMENT_NAME = 43;
         public const int TAG_LASTLOGONTIME = 21;
-        public const int TAG_LIFEHIGH = 22;
-        public const int TAG_LIFELOW = 23;
+        public const int TAG_LIFEHIGH = 93;
+        public const int TAG_LIFELOW = 94;
         public const int TAG_LOGINALLOWED = 24;
         public const int TAG_LOGIN_TYPE = 25;
         public const int TAG_LOGON_MSG = 26;
         public const int TAG_LOGON_STATUS_CODE = 27;
-        public const int TAG_LOWPR = 28;
-        public const int TAG_LTP = 29;
-        public const int TAG_LTQ = 30;
-        public const int TAG_LTT = 31;
-        public const int TAG_LUT = 32;
-        public const int TAG_MARKET_SEGMENT_ID = 33;
-        public const int TAG_MESSAGE_SEQ_NO = 34;
-        public const int TAG_MSG_CREATION_TIME = 35;
-        public const int TAG_MSG_TYPE = 36;
-        public const int TAG_NETCHANGEINRS = 37;
+        public const int TAG_LOWPR = 78;
+        public const int TAG_LTP = 8;
+        public const int TAG_LTQ = 9;
+        public const int TAG_LTT = 73;
+        public const int TAG_LUT = 74;
+        public const int TAG_MARKET_SEGMENT_ID = 1;
+        public const int TAG_MESSAGE_SEQ_NO = 65;
+        public const int TAG_MSG_CREATION_TIME = 66;
+        public const int TAG_MSG_TYPE = 64;
+        public const int TAG_NETCHANGEINRS = 393;
         public const int TAG_NORMALORDER = 38;
         public const int TAG_OI_PERCENTAGE = 39;
-        public const int TAG_OPENINTEREST = 40;
-        public const int TAG_OPENPR = 41;
-        public const int TAG_OPTION_TYPE = 42;
-        public const int TAG_PARTICIPANT_ID = 43;
+        public const int TAG_OPENINTEREST = 71;
+        public const int TAG_OPENPR = 75;
+        public const int TAG_OPTION_TYPE = 35;
+        public const int TAG_PARTICIPANT_ID = 60;
         public const int TAG_PASS_EXPIRY_DAYS = 44;
         public const int TAG_PROFILE_NAME = 45;
         public const int TAG_PROFILE_NUMBER = 46;
-        public const int TAG_SCRIP_CODE = 47;
-        public const int TAG_SELLPRICE = 48;
-        public const int TAG_SELLQTY = 49;
-        public const int TAG_SERIES = 50;
+        public const int TAG_SCRIP_CODE = 7;
+        public const int TAG_SELLPRICE = 6;
+        public const int TAG_SELLQTY = 5;
+        public const int TAG_SERIES = 32;
         public const int TAG_SESSIONID = 51;
         public const int TAG_STATUS = 52;
-        public const int TAG_STRIKE_PRICE = 53;
-        public const int TAG_SYMBOL = 54;
+        public const int TAG_STRIKE_PRICE = 34;
+        public const int TAG_SYMBOL = 31;
         public const int TAG_TERMINALID = 55;
         public const int TAG_TMPLNAME = 56;
         public const int TAG_TMPLTSTR = 57;
-        public const int TAG_TOTALQTY = 58;
-        public const int TAG_TOTBUYQTY = 59;
-        public const int TAG_TOTSELLQTY = 60;
+        public const int TAG_TOTALQTY = 12;
+        public const int TAG_TOTBUYQTY = 81;
+        public const int TAG_TOTSELLQTY = 82;
         public const int TAG_TRADE_EXEC_RANGE = 61;
         public const int TAG_UNDERLYING_TOKEN = 62;
         public const int TAG_UNIQUECODE = 63;
-        public const int TAG_VERSION = 64;
+        public const int TAG_VERSION = 63;
         public const int TAG_VIEWSALLOWED = 65;
-        public const int TAG_VOLUME = 66;
+        public const int TAG_VOLUME = 79;
         public const string TransactionType_BUY = "BUY";
         public const string UCX = "UCX";
-        public const int VAL_ALL_OR_NONE = 1;
-        public const int VAL_DAY = 2;
+        public const int VAL_ALL_OR_NONE = 7;
+        public const int VAL_DAY = 1;
         public const int VAL_END_OF_DAY = 3;
         public const int VAL_FILL_AND_KILL = 4;
         public const int VAL_FILL_OR_KILL = 5;
         public const int VAL_GOODTILL_CNCEL = 6;
-        public const int VAL_GOODTILL_DATE = 7;
+        public const int VAL_GOODTILL_DATE = 2;
         public const int VAL_GOODTILL_MARKET = 8;
         public const int VAL_GOODTILL_TIME = 9;
         public const int VAL_IMMDT_CANCEL = 10;
@@ -295,7 +299,7 @@ namespace IxtaRix
         public const string VS_RESPPIPE = "|";
         public const string VS_RESPTILD = "~";
         public const string VS_RESP_SEP = "^";
-        public const string VS_SEP = "~";
+        public const string VS_SEP = "$";
 
         public enum IsValidOrder
         {
@@ -304,7 +308,7 @@ namespace IxtaRix
 
         public enum MarketFeedSegment
         {
-            MF_MCXCOM, MF_BFXIDX, MF_MCXSX
+            MF_MCXCOM, MF_BFXIDX, MF_MCXSX = 16
         }
 
         public enum MessageCode
@@ -314,12 +318,13 @@ namespace IxtaRix
 
         public enum OrderRequestType
         {
-            ModifyOrder, PlaceOrder, CancelOrder, NEW, MODIFY
+            PlaceOrder = 1, ModifyOrder = 2, CancelOrder = 3, NEW = 1, MODIFY = 2
         }
 
+        // the instrument ids (CommonMethods.GetInstrumentId) of cash and spot orders
         public enum ProductType
         {
-            EquityCash, Spot, Forward, FX, EquityB
+            EquityCash = 0, Spot = 6, Forward = 7, FX = 10, EquityB = 30
         }
 
         public enum enumDefColProfileType

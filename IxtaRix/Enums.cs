@@ -1,8 +1,10 @@
 // Enumerations and codes the library's files share: market segments, exchanges, products, menus,
-// message fields and login answers. Values of the market segment ids follow the mapped segment ids.
+// message fields and login answers. The segment groups take the normal segment ids (the ids that
+// ConvertToMappedSegmentId maps), the exchange ids and allowed-exchange keys the mapped ones.
 namespace IxtaRix
 {
-    // market segment ids (1-40), then the segment groups of the order, report and screen code
+    // market segment ids (1-40), then the segment groups of the order, report and screen code (normal ids),
+    // and the segment bits of a mask (those of enumMarketSegmentMask)
     public enum MarketSegment
     {
             NSECM = 1,
@@ -38,33 +40,33 @@ namespace IxtaRix
         FUTIDX = 900,
         FUTSTK = 901,
         OPTIDX = 902,
-        BSE_EQ = 903,
-        NSE_CM = 904,
-        MCXSX_CM = 905,
-        MCXSX_CM__FUT = 906,
-        BSE_FUTIDX = 907,
-        BSE_FUTSTK = 908,
-        NSE_FUTIDX = 909,
-        NSE_FUTSTK = 910,
-        BSE_OPTIDX = 911,
-        BSE_OPTSTK = 912,
-        NSE_OPTIDX = 913,
-        NSE_OPTSTK = 914,
-        NCDEX_FUTCOM = 915,
-        NSE_FUTIRC = 916,
-        NSE_OPTIRC = 917,
-        NSE_FUTIRT = 918,
-        NSE_OPTIRT = 919,
-        NSE_CD_FUT = 920,
-        NSE_CURFUT = 921,
-        BSE_CURNOPT = 922,
-        NSE_BM = 923,
-        BSE_BM = 924,
-        MCXSX_CM_OT = 925,
-        MCXSX_CM__FUT_OT = 926,
-        BSE_FUTIDX_OT = 927,
-        BSE_FUTSTK_OT = 928,
-        NSE_FUTIDX_OT = 929,
+        BSE_EQ = 2048,
+        NSE_CM = 1,
+        MCXSX_CM = 2097152,
+        MCXSX_CM__FUT = 262144,
+        BSE_FUTIDX = 4096,
+        BSE_FUTSTK = 8192,
+        NSE_FUTIDX = 2,
+        NSE_FUTSTK = 4,
+        BSE_OPTIDX = 16384,
+        BSE_OPTSTK = 32768,
+        NSE_OPTIDX = 8,
+        NSE_OPTSTK = 1048576,
+        NCDEX_FUTCOM = 524288,
+        NSE_FUTIRC = 16,
+        NSE_OPTIRC = 32,
+        NSE_FUTIRT = 64,
+        NSE_OPTIRT = 128,
+        NSE_CD_FUT = 512,
+        NSE_CURFUT = 256,
+        BSE_CURNOPT = 65536,
+        NSE_BM = 1024,
+        BSE_BM = 131072,
+        MCXSX_CM_OT = 4194304,
+        MCXSX_CM__FUT_OT = 8388608,
+        BSE_FUTIDX_OT = 16777216,
+        BSE_FUTSTK_OT = 33554432,
+        NSE_FUTIDX_OT = 67108864,
         Equity = 1,
         Derivative = 2,
         Derivative_BSE = 4,
@@ -72,45 +74,45 @@ namespace IxtaRix
         DERIV_Combined = 934,
         CURRENCY_Combined = 935,
         Interop = 936,
-        Equity_BSE = 937,
-        Commodity_MX = 938,
-        Derivative_MX = 939,
-        Commodity_NX = 940,
-        Derivative_NX = 941,
-        Commodity_NSEL = 942,
-        Derivative_NSEL = 943,
-        Currency_MSE = 944,
-        Derivative_MSE = 945,
-        Equity_GL_MSE = 946,
-        Derivative_GL_MSE = 947,
-        Currency = 948,
-        Derivative_CDX = 949,
-        Currency_BSE = 950,
-        Derivative_CX_BSE = 951,
-        Equity_DSE = 952,
-        Commodity_BSE = 953,
-        Commodity_BFX = 954,
-        Derivative_BFX = 955,
-        Commodity_DGX = 956,
-        Derivative_DGX = 957,
-        Commodity_NCX = 958,
+        Equity_BSE = 3,
+        Commodity_MX = 5,
+        Derivative_MX = 6,
+        Commodity_NX = 7,
+        Derivative_NX = 8,
+        Commodity_NSEL = 9,
+        Derivative_NSEL = 10,
+        Currency_MSE = 11,
+        Derivative_MSE = 12,
+        Equity_GL_MSE = 15,
+        Derivative_GL_MSE = 16,
+        Currency = 13,
+        Derivative_CDX = 14,
+        Currency_BSE = 38,
+        Derivative_CX_BSE = 39,
+        Equity_DSE = 17,
+        Commodity_BSE = 18,
+        Commodity_BFX = 25,
+        Derivative_BFX = 26,
+        Commodity_DGX = 21,
+        Derivative_DGX = 22,
+        Commodity_NCX = 19,
         Commodity_UCX = 959,
-        Interop_NSE_OTS = 960,
-        Interop_MSE_FIM = 961,
-        Commodity_ICEX = 962,
-        Commodity_DFM = 963,
-        Commodity_ADX = 964,
+        Interop_NSE_OTS = 33,
+        Interop_MSE_FIM = 37,
+        Commodity_ICEX = 34,
+        Commodity_DFM = 31,
+        Commodity_ADX = 32,
         Global = 965,
-        CurrencyDerivatives = 966,
-        CommodityDerivativesOpt = 967,
+        CurrencyDerivatives = 16,
+        CommodityDerivativesOpt = 64,
         IndexDerivatives_LanteTor = 968
     }
 
     public enum MarketSegments
     {
-        GrpDerivatives = 1,
-        SLBSOME = 2,
-        CME = 3,
+        GrpDerivatives = 101,
+        SLBSOME = 102,
+        CME = 103,
         Capital = 4,
         CapitalIndex = 5,
         MCX = 6,
@@ -152,40 +154,40 @@ namespace IxtaRix
     // exchange ids
     public class ExchangeDetails
     {
-        public const int BSE_E = 1;
-        public const int BSE_D = 2;
-        public const int NSE_E = 3;
-        public const int NSE_D = 4;
-        public const int MSE_E = 5;
-        public const int MSE_D = 6;
-        public const int MSE_EX = 7;
-        public const int NSECD_S = 8;
-        public const int BFX = 9;
-        public const int DGCX = 10;
-        public const int NSE_COMM = 11;
-        public const int NSE_OTS = 12;
-        public const int DFM = 13;
-        public const int ADX = 14;
-        public const int MSE_FIM = 15;
-        public const int GBOT_CFD = 16;
-        public const int ICEX = 17;
-        public const int NSE_DEBT = 18;
-        public const int MCX = 19;
-        public const int MCX_SX = 20;
-        public const int NCDEX = 21;
-        public const int NCDEX_SX = 22;
-        public const int NSEL = 23;
-        public const int NSEL_SX = 24;
-        public const int MSE_SX = 25;
-        public const int NSECD_SX = 26;
-        public const int BSECD_S = 27;
-        public const int BSECD_SX = 28;
-        public const int BSECM_M = 29;
-        public const int DSE = 30;
-        public const int BFX_SX = 31;
-        public const int DGCX_SX = 32;
-        public const int NSE_COMM_SX = 33;
-        public const int BSECM_SX = 34;
+        public const int BSE_E = 8;
+        public const int BSE_D = 4;
+        public const int NSE_E = 1;
+        public const int NSE_D = 2;
+        public const int MSE_E = 512;
+        public const int MSE_D = 4096;
+        public const int MSE_EX = 1024;
+        public const int NSECD_S = 2048;
+        public const int BFX = 262144;
+        public const int DGCX = 65536;
+        public const int NSE_COMM = 32768;
+        public const int NSE_OTS = 536870912;
+        public const int DFM = 524288;
+        public const int ADX = 1048576;
+        public const int MSE_FIM = 134217728;
+        public const int GBOT_CFD = 2097152;
+        public const int ICEX = 8388608;
+        public const int NSE_DEBT = 67108864;
+        public const int MCX = 16;
+        public const int MCX_SX = 32;
+        public const int NCDEX = 64;
+        public const int NCDEX_SX = 128;
+        public const int NSEL = 256;
+        public const int NSEL_SX = 257;
+        public const int MSE_SX = 1025;
+        public const int NSECD_SX = 2049;
+        public const int BSECD_S = 268435456;
+        public const int BSECD_SX = 268435457;
+        public const int BSECM_M = 16384;
+        public const int DSE = 8192;
+        public const int BFX_SX = 262145;
+        public const int DGCX_SX = 65537;
+        public const int NSE_COMM_SX = 32769;
+        public const int BSECM_SX = 16385;
 
         public enum ExchangeSegment
         {
@@ -207,15 +209,15 @@ namespace IxtaRix
             MCX_SX_MIX_Trading = 16,
             MCX_IFSC_Trading = 64,
             MCX_IDX_MIX_Trading = 256,
-            MCX_IDX_Options = 32,
-            MCX_IDX_Futures_currency = 128,
-            MCX_IDX_Options_Currency = 512,
-            MCX_IDX_Options_Currency_High = 1024,
-            MCX_IDX_Options_OILGAS_High = 2048,
+            MCX_IDX_Options = 1024,
+            MCX_IDX_Futures_currency = 2048,
+            MCX_IDX_Options_Currency = 268435456,
+            MCX_IDX_Options_Currency_High = 512,
+            MCX_IDX_Options_OILGAS_High = 4096,
             MCX_IDX_Lower_Futures = 8192,
             MCX_SX_Future = 16384,
             MCX_SX_Options_Currency_High = 65536,
-            MCX_SX_Options_OILGAS_High = 4096,
+            MCX_SX_Options_OILGAS_High = 262144,
             MCX_SX_Lower_Futures = 32768,
             BSE_IDX_Options_Plus_Trading = 524288,
             BSE_IDX_FUTURES_Plus_Trading = 1048576,
@@ -356,44 +358,44 @@ namespace IxtaRix
             MARKET_LOT = 47,
             DECIMAL_LOCATOR_FLAG = 399,
             SCRIP_CODE = 7,
-            BUY_SELL_INDICATOR = 500,
-            PRICE = 501,
-            EXCH_ORDER_REF_NO = 502,
-            ORDER_TYPE = 503,
-            VALIDITY_TYPE = 504,
-            ORIGINAL_QTY = 505,
+            BUY_SELL_INDICATOR = 11,
+            PRICE = 14,
+            EXCH_ORDER_REF_NO = 18,
+            ORDER_TYPE = 72,
+            VALIDITY_TYPE = 16,
+            ORIGINAL_QTY = 12,
             PENDING_QTY = 506,
-            NO_DAYS = 507,
+            NO_DAYS = 21,
             AMO_ID = 508,
-            USER_TAG = 509,
-            DISCLOSED_QTY = 510,
-            TRIGGER_PRICE = 511,
-            ORDER_STATUS_LASTUPDTIME = 512,
-            CL_ORDER_REF_NO = 513,
+            USER_TAG = 368,
+            DISCLOSED_QTY = 13,
+            TRIGGER_PRICE = 15,
+            ORDER_STATUS_LASTUPDTIME = 254,
+            CL_ORDER_REF_NO = 10,
             ERROR_STRING = 514,
             ORDER_STATUS = 515,
-            MTM_SETTLEMENT_MEMBERID = 516,
-            COL = 517
+            MTM_SETTLEMENT_MEMBERID = 60,
+            COL = 57
         }
 
         public enum OrderFileFieldRename
         {
-            TRANSACTION_CODE = 500,
+            TRANSACTION_CODE = 64,
             MARKET_SEGMENT_ID = 1,
-            INSTTYPE = 501,
+            INSTTYPE = 4,
             SCRIP_CODE = 7,
-            ORDER_TYPE = 502,
-            BUY_SELL_INDICATOR = 503,
-            ORIGINAL_QTY = 504,
-            DISCLOSED_QTY = 505,
-            PRICE = 506,
-            TRIGGER_PRICE = 507,
-            VALIDITY_TYPE = 508,
-            NO_DAYS = 509,
-            USER_ID = 510,
-            EXCH_ORDER_REF_NO = 511,
+            ORDER_TYPE = 72,
+            BUY_SELL_INDICATOR = 11,
+            ORIGINAL_QTY = 12,
+            DISCLOSED_QTY = 13,
+            PRICE = 14,
+            TRIGGER_PRICE = 15,
+            VALIDITY_TYPE = 16,
+            NO_DAYS = 21,
+            USER_ID = 59,
+            EXCH_ORDER_REF_NO = 18,
             ORIGIN_TYPE = 512,
-            SYSTEM_TIME = 513,
+            SYSTEM_TIME = 254,
             INSTRUMENT_CODE = 43,
             SECURITY_CODE = 31,
             SERIES = 32,
@@ -402,12 +404,12 @@ namespace IxtaRix
             OPTION_TYPE = 35,
             MARKET_LOT = 47,
             PRICE_TICK_SIZE = 48,
-            GTWAY_CNTR_ORDER_REFNO = 514,
-            USER_TAG = 515,
+            GTWAY_CNTR_ORDER_REFNO = 28,
+            USER_TAG = 368,
             CONVERT_AMO = 516,
             SMART_ORDER_ID = 517,
             BENEFICIARY_CLIENTID = 518,
-            MTM_SETTLEMENT_MEMBERID = 519
+            MTM_SETTLEMENT_MEMBERID = 60
         }
 
         public enum TransactionCodes

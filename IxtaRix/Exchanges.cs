@@ -1,19 +1,20 @@
 namespace IxtaRix
 {
-    // Exchanges whose orders take the generic checks of Exchange, with no instrument-specific rules.
-    public class DSE : Exchange
+    // Exchanges that take the checks of the exchange class that trades the same instruments:
+    // DSE and DFM equities as ADX, DGCX currency, index and commodity derivatives as BFX, ICEX commodity futures as MCX.
+    public class DSE : ADX
     {
     }
 
-    public class DGCX : Exchange
+    public class DGCX : BFX
     {
     }
 
-    public class DFM : Exchange
+    public class DFM : ADX
     {
     }
 
-    public class ICEX : Exchange
+    public class ICEX : MCX
     {
     }
 

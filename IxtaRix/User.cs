@@ -223,12 +223,12 @@ namespace IxtaRix
             }
         }
 
-        // the login at the order interface, through the gateway's login queue
+        // the login at the order interface, through the gateway's login queue (code 269)
         private void SendLoginRequest(string strPwd, string strNewPwd, string strClientIP, int iProductMode, bool bForceLogin, bool bLoginBySSOToken,
                                       string strSSOToken, string strHexOCLoginPassword, string strOCCounter, string strFromSessionLogin,
                                       DataSet dsWALogin, DataSet dsOCLogin, DataSet dsODINLogin)
         {
-            SubmitLoginRequest(userinfo.OCProfileDBConString, "stp_OCLogin", strUserId, strGroupId, strHexOCLoginPassword, strOCCounter, strClientIP, iProductMode, bForceLogin ? 1 : 0);
+            SubmitLoginRequestToGateway(strHexOCLoginPassword, strNewPwd, strClientIP, iProductMode, 269);
             if (bIsLogonSuccess)
                 LoadAllowedProducts(dsWALogin, dsODINLogin);
         }
@@ -241,12 +241,43 @@ namespace IxtaRix
 
         private void AuthenticateRequest(string strPwd, string strNewPwd, string strClientIP, int iProductMode, bool bForceLogin)
         {
-            SubmitLoginRequest(userinfo.OCProfileDBConString, "stp_OCAuthenticate", strUserId, strGroupId, CommonMethods.Encryption(strPwd), strClientIP, iProductMode);
+            SubmitLoginRequestToGateway(strPwd, string.Empty, strClientIP, iProductMode, 269);
         }
 
+        // the change of password at the order interface carries the session token (code 271)
         private void SendChangePasswordReqeust(string strPwd, string strNewPwd, string strClientIP, int iProductMode, bool bForceLogin, string strSessionId)
         {
-            SubmitLoginRequest(userinfo.OCProfileDBConString, "stp_OCChangePassword", strUserId, strGroupId, CommonMethods.Encryption(strPwd), CommonMethods.Encryption(strNewPwd), strSessionId);
+            SubmitLoginRequestToGateway(strPwd, strNewPwd, strClientIP, iProductMode, 271);
+        }
+
+        // writes the request on the gateway's login queue (OCMsmqpath), waits LOGIN_SLEEP_INTERVAL and reads the answer
+        // that the order interface leaves in the OC profile database, LOGIN_DBPOLL_COUNT times at most
+        private void SubmitLoginRequestToGateway(string strPwd, string strNewPwd, string strClientIP, int iProductMode, int iMsgCode)
+        {
+            string strTransReqId = strUserId + "-" + DateTime.Now.ToString("ddMMyyHHmmss");
+            string strRequest = GatewayManager.SumitLoginRequestToGateway(strUserId, strPwd, strNewPwd, strGroupId, strTransReqId, strClientIP, iProductMode, iMsgCode, SSOEnabled, strOCToken);
+            Dictionary<string, string> dcResponse;
+            bIsLogonSuccess = false;
+            strAuthCode = "1";
+            strAuthMsg = MsgManager.GetMsgCodeValue(strAuthCode);
+            if (GatewayManager.WriteRequestToQueueforLoginLogout(strRequest, userinfo.OCMsmqpath, out dcResponse) != (int)ServiceTaskStatus.SUCCESS)
+                return;
+            for (int i = 0; i < ConfigManager.LOGIN_DBPOLL_COUNT; i++)
+            {
+                System.Threading.Thread.Sleep(ConfigManager.LOGIN_SLEEP_INTERVAL);
+                DataSet ds = GetAllOCDetailsForUser(UserCode, strExchangeAllowed);
+                if (ds != null && CommonMethods.IsRestCall(userinfo.OCMsmqpath))
+                    ds = GatewayManager.InsertOCRestResponse(ds, dcResponse);
+                if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0 && Convert.ToString(ds.Tables[0].Rows[0]["nLogonStatus"]) == "1")
+                {
+                    DataRow dr = ds.Tables[0].Rows[0];
+                    strAuthCode = Convert.ToString(dr["nLogonStatusCode"]);
+                    strAuthMsg = Convert.ToString(dr["sLogonMessage"]);
+                    strOCToken = Convert.ToString(dr["sSessionId"]);
+                    bIsLogonSuccess = strAuthCode == "0" || strAuthCode == ((int)LoginAuthMessageCodes.ChangePasswordRequest).ToString();
+                    return;
+                }
+            }
         }
 
         // a login procedure answers sAuthCode (0 = logged in), sAuthMsg and the session token sOCToken

@@ -1,4 +1,4 @@
--- ODIN (OM) database of the charts site's RMS requests: dealers and the manager version
+-- ODIN (OM) database: the dealers and manager version of the charts site's RMS requests, and the trading library's scrip master
 DROP DATABASE IF EXISTS odin;
 CREATE DATABASE odin CHARACTER SET utf8mb4;
 CREATE USER IF NOT EXISTS 'backend'@'localhost' IDENTIFIED BY 'backend';
@@ -18,5 +18,46 @@ DELIMITER //
 CREATE PROCEDURE stp_GetDealerCodeDetails(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
 BEGIN
   SELECT d.sDealerCode, d.sGroupCode FROM tbl_DealerCode d WHERE d.sUserId = sUserId AND d.sGroupId = sGroupId;
+END //
+DELIMITER ;
+
+-- ---------------------------------------------------------------- trading library
+-- the scrip master: nMarketSegmentId is the mapped segment id, nSegmentId the normal one that the lookups ask by;
+-- nExpiryDate counts seconds from 1 Jan 1980, prices are in paise
+CREATE TABLE tbl_ScripMaster (nSegmentId INT NOT NULL, nMarketSegmentId INT NOT NULL, nToken INT NOT NULL, sSymbol VARCHAR(50) NOT NULL,
+  sSeries VARCHAR(10) NOT NULL DEFAULT 'XX', nExpiryDate INT NOT NULL DEFAULT 0, sOptionType VARCHAR(2) NOT NULL DEFAULT 'XX',
+  nStrikePrice INT NOT NULL DEFAULT -1, nRegularLot INT NOT NULL, nPriceTick INT NOT NULL, nPriceBdAttribute INT NOT NULL DEFAULT 100,
+  sInstrumentName VARCHAR(10) NOT NULL DEFAULT '', sSecurityDesc VARCHAR(100) NOT NULL DEFAULT '', ISINCode VARCHAR(12) NOT NULL DEFAULT '',
+  nFIIFlag INT NOT NULL DEFAULT 0, nMarginTypeIndicator INT NOT NULL DEFAULT 0, sGlobalNormalFlag VARCHAR(2) NOT NULL DEFAULT '0',
+  SPOS VARCHAR(4) NOT NULL DEFAULT '0', SPOSTYPE VARCHAR(4) NOT NULL DEFAULT '0', PRIMARY KEY (nMarketSegmentId, nToken));
+INSERT INTO tbl_ScripMaster (nSegmentId, nMarketSegmentId, nToken, sSymbol, sSeries, nExpiryDate, sOptionType, nStrikePrice, nRegularLot,
+  nPriceTick, nPriceBdAttribute, sInstrumentName, sSecurityDesc, ISINCode) VALUES
+ (1, 1, 1594, 'INFY', 'EQ', 0, 'XX', -1, 1, 5, 100, '', 'INFOSYS LIMITED', 'INE009A01021'),
+ (1, 1, 22, 'ACC', 'EQ', 0, 'XX', -1, 1, 5, 100, '', 'ACC LIMITED', 'INE012A01025'),
+ (3, 8, 500209, 'INFY', 'A', 0, 'XX', -1, 1, 5, 100, '', 'INFOSYS LTD', 'INE009A01021'),
+ (2, 2, 35001, 'NIFTY', 'XX', 1483056000, 'XX', -1, 75, 5, 100, 'FUTIDX', 'NIFTY 30DEC2026', ''),
+ (2, 2, 35002, 'NIFTY', 'XX', 1483056000, 'CE', 2400000, 75, 5, 100, 'OPTIDX', 'NIFTY 30DEC2026 CE 24000', ''),
+ (13, 2048, 8001, 'USDINR', 'XX', 1482969600, 'XX', -1, 1, 25, 10000000, 'FUTCUR', 'USDINR 29DEC2026', ''),
+ (5, 16, 430001, 'GOLD', 'XX', 1482883200, 'XX', -1, 1, 100, 100, 'FUTCOM', 'GOLD 28DEC2026', '');
+
+DELIMITER //
+-- scrips of a segment (normal id) matching the given fields; an empty field, "0" or 0 matches any value
+CREATE PROCEDURE stp_SymbolLookUpforLanteTor(IN nSegmentId INT, IN sInstrumentName VARCHAR(10), IN sToken VARCHAR(20), IN sSymbol VARCHAR(50),
+  IN sSeries VARCHAR(10), IN sExpiryDate VARCHAR(20), IN sStrikePrice VARCHAR(20), IN sOptionType VARCHAR(2), IN cTradeable CHAR(1),
+  IN sSecurityDesc VARCHAR(100))
+BEGIN
+  SELECT s.sSymbol, s.sSeries, s.nExpiryDate, s.nMarketSegmentId, s.sOptionType, s.nStrikePrice, s.nToken, s.nRegularLot, s.nPriceTick,
+         s.nPriceBdAttribute, s.sInstrumentName, s.sSecurityDesc, s.ISINCode, s.nFIIFlag, s.nMarginTypeIndicator, s.sGlobalNormalFlag,
+         s.SPOS, s.SPOSTYPE
+    FROM tbl_ScripMaster s
+   WHERE s.nSegmentId = nSegmentId AND s.sInstrumentName = IFNULL(sInstrumentName, '')
+     AND (IFNULL(sToken, '0') IN ('', '0') OR s.nToken = sToken)
+     AND (IFNULL(sSymbol, '') = '' OR s.sSymbol = sSymbol)
+     AND (IFNULL(sSeries, '') = '' OR s.sSeries = sSeries)
+     AND (IFNULL(sExpiryDate, '0') IN ('', '0')
+          OR UPPER(DATE_FORMAT(TIMESTAMPADD(SECOND, s.nExpiryDate, '1980-01-01'), '%d%b%Y')) = UPPER(sExpiryDate))
+     AND (IFNULL(sStrikePrice, '0') IN ('', '0') OR s.nStrikePrice = sStrikePrice)
+     AND (IFNULL(sOptionType, '') = '' OR s.sOptionType = sOptionType)
+   ORDER BY s.nToken;
 END //
 DELIMITER ;

@@ -358,3 +358,165 @@ BEGIN
     sMarketSegment, sToken, sLastUpdateTime, sDays, sRecords, sBarInterval, sSymbol, sContinuous);
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- trading library
+-- product 1: the trading product; its settings point at this machine (queues on RabbitMQ, services on 127.0.0.1)
+INSERT INTO tbl_ApplicationParams VALUES
+ (1, 'EXCEPTION_STACKTRACE_STATUS', 'TRUE'),
+ (1, 'TRADING_ACTIVE_STATUS', 'ON'),
+ (1, 'SINGLEINTERFACE_ACTIVE_STATUS', 'OFF'),
+ (1, 'WEBADMINREAD_CONN_STRING', 'Server=127.0.0.1;Database=webadmin;User ID=backend;Password=backend'),
+ (1, 'OCPROFILEDB_CONN_STRING', 'Server=127.0.0.1;Database=ocprofile;User ID=backend;Password=backend'),
+ (1, 'OCRESTCALL_TIMEOUTVALUE', '5000'),
+ (1, 'LOGIN_SLEEP_INTERVAL', '200'),
+ (1, 'LOGIN_DBPOLL_COUNT', '10'),
+ (1, 'MSMQ_COMPRESSION_ENABLED', 'OFF'),
+ (1, 'OC_MSMQ_PATH', 'localhost\\private$\\octrans'),
+ (1, 'CACHE_SERVICE_URL', 'http://127.0.0.1:8093/'),
+ (1, 'LLFC_API_URL', 'http://127.0.0.1:8094/'),
+ (1, 'MANAGER_VERSION_INTEGRATED_10X_LIST', '10.0.0.5'),
+ (1, 'MANAGER_VERSION_10X_LIST', '10.0.0.5'),
+ (1, 'MANAGER_VERSION_10XPLUSCRP_LIST', '10.0.0.5');
+
+CREATE TABLE tbl_MsgMaster (sMsgCode VARCHAR(20) PRIMARY KEY, sMessage VARCHAR(300) NOT NULL);
+INSERT INTO tbl_MsgMaster VALUES
+ ('11004', 'Data not validated'),
+ ('11006', 'Error while validating data'),
+ ('NNSL220', 'Margin plus is not allowed for this scrip'),
+ ('NNSL62', 'Price should be in multiples of the price tick'),
+ ('NNSL63', 'Trigger price should be in multiples of the price tick'),
+ ('OE1', 'Exchange segment not allowed'),
+ ('OE2', 'Product type not allowed'),
+ ('OE3', 'Validity not allowed'),
+ ('OE4', 'Scrip not found'),
+ ('OE5', 'Only DAY validity is allowed for AMO orders'),
+ ('OE6', 'Invalid order type'),
+ ('OE7', 'Invalid order request type'),
+ ('OE8', 'Invalid order side'),
+ ('OE9', 'Order time is required'),
+ ('OE10', 'Gateway order number is required'),
+ ('OE11', 'Invalid gateway order number'),
+ ('OE12', 'Exchange order number is required'),
+ ('OE13', 'Invalid client order number'),
+ ('OE14', 'Price is required'),
+ ('OE15', 'Invalid price'),
+ ('OE16', 'Invalid quantity'),
+ ('OE17', 'Invalid disclosed quantity'),
+ ('OE18', 'Disclosed quantity cannot exceed quantity'),
+ ('OE19', 'Disclosed quantity should be at least 10% of quantity'),
+ ('OE20', 'Market stop loss orders are not allowed for margin plus'),
+ ('OE21', 'Trigger price should not be less than price for a buy order'),
+ ('OE22', 'Trigger price should not be greater than price for a sell order'),
+ ('OE23', 'Trigger price should not be greater than price'),
+ ('OE24', 'Trigger price should not be less than price'),
+ ('OE25', 'Trigger price cannot be zero'),
+ ('OE26', 'Trigger price is required for a stop loss order'),
+ ('OE27', 'IOC validity is not allowed for a stop loss order'),
+ ('OE28', 'Invalid order type for the instrument'),
+ ('OE29', 'Order validation failed'),
+ ('OE30', 'Only DAY validity is allowed for BSE derivatives'),
+ ('OE31', 'Disclosed quantity is not allowed with IOC validity'),
+ ('OE32', 'Days should be between 1 and 7'),
+ ('OE33', 'Order rejected by the exchange rules'),
+ ('OE35', 'Exchange not supported'),
+ ('OE36', 'Order submitted'),
+ ('OE37', 'Disclosed quantity should be at least 25% of quantity'),
+ ('OE38', 'Price can have at most two decimals'),
+ ('OE39', 'Price should be in multiples of the price tick'),
+ ('OE40', 'Price should be in multiples of the price tick'),
+ ('OE41', 'Quantity should be in multiples of the market lot'),
+ ('OE42', 'Disclosed quantity should be in multiples of the market lot'),
+ ('OE43', 'Disclosed quantity is not allowed'),
+ ('OE45', 'Protection percentage should be between 0 and 99.99'),
+ ('OE46', 'Invalid trigger price'),
+ ('OE48', 'Disclosed quantity cannot exceed quantity'),
+ ('OE49', 'Scrip found'),
+ ('OE50', 'Invalid quantity'),
+ ('OE51', 'Symbol is required'),
+ ('OE52', 'Exchange is required'),
+ ('OE53', 'Instrument is required'),
+ ('OE54', 'Series is required'),
+ ('OE55', 'Order side is required'),
+ ('OE56', 'Expiry date is not allowed for the instrument'),
+ ('OE57', 'Strike price is not allowed for the instrument'),
+ ('OE58', 'Option type is not allowed for the instrument'),
+ ('OE59', 'Token is required'),
+ ('OE60', 'Series is not allowed for the instrument'),
+ ('OE61', 'Invalid exchange for the instrument'),
+ ('OE62', 'Order type is required'),
+ ('OE63', 'Quantity should have 1 to 8 digits'),
+ ('OE67', 'Quantity should be in multiples of '),
+ ('OE68', 'Invalid market lot'),
+ ('OE69', 'Disclosed quantity should have 1 to 8 digits'),
+ ('OE70', 'Invalid trigger price'),
+ ('OE71', 'Trigger price can have at most two decimals'),
+ ('OE72', 'Trigger price should be in multiples of the price tick'),
+ ('OE73', 'Days are not allowed for the validity'),
+ ('OE74', 'Invalid quantity for the instrument'),
+ ('OE75', 'Days are not allowed for the validity'),
+ ('OE76', 'Trigger price should be in multiples of the price tick'),
+ ('OE77', 'Quantity should have 1 to 8 digits'),
+ ('OE78', 'Invalid disclosed quantity'),
+ ('OE79', 'Disclosed quantity should have 1 to 8 digits'),
+ ('OE80', 'Disclosed quantity cannot exceed quantity'),
+ ('OE81', 'Disclosed quantity is not allowed with IOC validity'),
+ ('OE82', 'MTF orders are not allowed in AMO'),
+ ('OE83', 'PTST orders are not allowed in AMO'),
+ ('OE84', 'Margin plus orders are not allowed in AMO'),
+ ('OE85', 'Quantity cannot have decimals'),
+ ('OE86', 'Disclosed quantity cannot have decimals'),
+ ('OE87', 'Order could not be validated'),
+ ('OE88', 'Order could not be submitted'),
+ ('OE91', 'Disclosed quantity should be at least 10% of quantity'),
+ ('OE93', 'Only IOC validity is allowed'),
+ ('OE94', 'Stop loss orders are not allowed'),
+ ('OE95', 'Only EOS validity is allowed'),
+ ('OE96', 'Buy orders are not allowed'),
+ ('OE97', 'Disclosed quantity is below the minimum'),
+ ('OE98', 'Fill or kill validity is not allowed'),
+ ('OE99', 'Disclosed quantity should equal quantity'),
+ ('OE100', 'Margin plus orders are not allowed in pre-open'),
+ ('OE101', 'Delivery sell is not allowed for non-POA clients'),
+ ('OE102', 'Only EOSESS validity is allowed for BSE equities'),
+ ('WA3', 'Data not found'),
+ ('WA310', 'Record already exists'),
+ ('WA5', 'Request failed'),
+ ('1', 'Login failed'),
+ ('2', 'Invalid user id or password'),
+ ('5', 'Accept the terms and conditions to log in');
+
+CREATE TABLE tbl_DynamicProductType (sDefaultProductType VARCHAR(30) PRIMARY KEY, sDescription VARCHAR(50) NOT NULL);
+INSERT INTO tbl_DynamicProductType VALUES ('MARGIN', 'MARGIN'), ('DELIVERY', 'DELIVERY'), ('INTRADAY', 'INTRADAY'), ('MTF', 'MTF'),
+ ('MARGINPLUS', 'MARGIN PLUS'), ('PTST', 'PTST'), ('OFS', 'OFS');
+
+-- the databases, queues and order interface of each trading user (UserInfo)
+CREATE TABLE tbl_UserInfo (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, UserUniqueId VARCHAR(20) NOT NULL,
+  OMConString VARCHAR(300) NOT NULL, OFConString VARCHAR(300) NOT NULL, OCProfileDBConString VARCHAR(300) NOT NULL,
+  OCTransactionDBConString VARCHAR(300) NOT NULL, OCMsmqpath VARCHAR(200) NOT NULL, OCTransMsmqpath VARCHAR(200) NOT NULL,
+  OCSessionRedisURL VARCHAR(200) NOT NULL DEFAULT '', OCType INT NOT NULL DEFAULT 0, ManagerInstanceId VARCHAR(20) NOT NULL DEFAULT '1',
+  MultiOC VARCHAR(5) NOT NULL DEFAULT 'N', LoginThroughOdin INT NOT NULL, OdinUser INT NOT NULL, SSOEnabled INT NOT NULL DEFAULT 0,
+  PRIMARY KEY (sUserId, sGroupId));
+INSERT INTO tbl_UserInfo (sUserId, sGroupId, UserUniqueId, OMConString, OFConString, OCProfileDBConString, OCTransactionDBConString,
+  OCMsmqpath, OCTransMsmqpath, LoginThroughOdin, OdinUser) VALUES
+ ('TRADER1', 'GRP1', '2001', 'Server=127.0.0.1;Database=odin;User ID=backend;Password=backend',
+  'Server=127.0.0.1;Database=feed;User ID=backend;Password=backend', 'Server=127.0.0.1;Database=ocprofile;User ID=backend;Password=backend',
+  'Server=127.0.0.1;Database=octrans;User ID=backend;Password=backend', 'localhost\\private$\\oclogin', 'localhost\\private$\\octrans', 1, 1);
+
+DELIMITER //
+CREATE PROCEDURE stp_GetMsgMaster()
+BEGIN
+  SELECT m.sMsgCode, m.sMessage FROM tbl_MsgMaster m;
+END //
+
+CREATE PROCEDURE stp_GetDynamicProductTypes()
+BEGIN
+  SELECT p.sDefaultProductType, p.sDescription FROM tbl_DynamicProductType p;
+END //
+
+CREATE PROCEDURE stp_GetUserInfo(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sSingleInterface VARCHAR(5))
+BEGIN
+  SELECT u.UserUniqueId, u.OMConString, u.OFConString, u.OCProfileDBConString, u.OCTransactionDBConString, u.OCMsmqpath,
+         u.OCTransMsmqpath, u.OCSessionRedisURL, u.OCType, u.ManagerInstanceId, u.MultiOC, u.LoginThroughOdin, u.OdinUser, u.SSOEnabled
+    FROM tbl_UserInfo u WHERE u.sUserId = sUserId AND u.sGroupId = sGroupId;
+END //
+DELIMITER ;

@@ -11,6 +11,7 @@ namespace MSMQHandler
 		private MessageQueue mqOEWritequeue; //Object for outgoing Workflow
 		private IMessageFormatter imessFormatterOE;
 		private string strWriteQueuePath = "";
+		private int iAppSpecificOE; //App specific property of each message sent
 
 		/// <summary>
 		/// Constructor for the Absrtract OE triggering MsgQ objects.
@@ -54,7 +55,7 @@ namespace MSMQHandler
 		public OrdrEQueuewriter(string strpWriteQueuePath, MessageFormat pmessageformat, int iAppSpecific)
 			: this(strpWriteQueuePath, pmessageformat)
 		{
-			mqOEWritequeue.DefaultPropertiesToSend.AppSpecific = iAppSpecific;
+			iAppSpecificOE = iAppSpecific;
 		}
 
 		/// <summary>
@@ -71,7 +72,7 @@ namespace MSMQHandler
 				mqOEWritequeue.Formatter=imessFormatterOE;
 
 				//WRITE  THE DATA INTO THE OUT GOING QUEUE
-				mqOEWritequeue.Send(bapData);
+				mqOEWritequeue.Send(new Message(bapData, imessFormatterOE) { AppSpecific = iAppSpecificOE });
 
 				//CLOSE THE QUEUE
 				mqOEWritequeue.Close();
@@ -98,6 +99,7 @@ namespace MSMQHandler
 				//CREATE A MESSAGE IN THE GIVEN FORMAT  WITH MAXIMUM PRIORITY
 				Message msg = new Message(bapData,imessFormatterOE);
 				msg.Priority =MessagePriority.Highest;
+				msg.AppSpecific = iAppSpecificOE;
 				msg.Label = "LOGIN";
 				mqOEWritequeue.Send(msg);
 
@@ -127,6 +129,7 @@ namespace MSMQHandler
 				//CREATE A MESSAGE IN THE GIVEN FORMAT  WITH MAXIMUM PRIORITY
 				Message msg = new Message(bapData,imessFormatterOE);
 				msg.Priority =MessagePriority.Highest;
+				msg.AppSpecific = iAppSpecificOE;
 				msg.Label = strLabelName;
 				mqOEWritequeue.Send(msg);
 

@@ -1,3 +1,6 @@
+using System.Data;
+using System.IO;
+using System.Linq;
 using System.Text;
 using IxtaRix;
 using Xunit;
@@ -6,6 +9,91 @@ namespace BackEnd.Tests
 {
     public class TradingLibraryTests
     {
+        private static User trader;
+
+        // the host's part, as the example does it: settings of the trading product, product type names, the user
+        internal static User Trader()
+        {
+            if (trader == null)
+            {
+                DaldeRel.GenericConfigManager.PopulateConfigParamsFromDB(Path.Combine(Site.Root, "014_FutSysSP1072023OTPJira46771/src/SingleConStrings.DAT"), "1");
+                CommonMethods.UpdateProductTypeNameFromDB();
+                trader = new User(new DaldeRel.UserInfo("TRADER1", "GRP1", DaldeRel.GenericConfigManager.SINGLEINTERFACE_ACTIVE_STATUS));
+            }
+            return trader;
+        }
+
+        // an order entry request: the given fields, the others empty
+        internal static string OrderRequest(params string[] nameValues)
+        {
+            StringBuilder sbRequest = new StringBuilder();
+            foreach (string strField in new[] { "ORDERSIDE", "EXCHANGE", "INSTRUMENT", "SYMBOL", "SERIES", "EXPIRYDATE", "STRIKEPRICE", "OPTIONTYPE", "ORDERTYPE",
+                "QUANTITY", "PRICE", "DISCLOSEDQTY", "TRIGGERPRICE", "PROTECTIONPERCENTAGE", "PRODUCTTYPE", "VALIDITY", "DAYS", "TOKEN", "DECIMALLOCATOR",
+                "MARKETLOT", "PRICETICK", "GWORDERNO", "EXCHANGEORDNO", "ORDERTIME", "AMOID", "987", "MARKETSTATUS", "PARTICIPANTID", "ISSOR", "DUALLUT",
+                "SORID", "PAGENAME", "462", "COL" })
+            {
+                int i = System.Array.IndexOf(nameValues, strField);
+                sbRequest.Append(strField).Append("=").Append(i >= 0 ? nameValues[i + 1] : string.Empty).Append("|");
+            }
+            return sbRequest.ToString();
+        }
+
+        [Fact]
+        public void ScripIsLookedUpFromTheScripMaster()
+        {
+            User user = Trader();
+            Assert.Equal("0|200=BSE$29=EQUITIES$31=INFY$32=A$33=$34=$35=$7=500209$47=1$48=5$399=100$462=0$555=0",
+                new OrderEntry().ProcessSymbolLookUpRequest(OrderRequest("EXCHANGE", "BSE", "INSTRUMENT", "EQUITIES", "SYMBOL", "INFY", "SERIES", "A"), user));
+            Assert.Equal("1|No records found", new OrderEntry().ProcessSymbolLookUpRequest(OrderRequest("EXCHANGE", "NSE", "INSTRUMENT", "EQUITIES", "SYMBOL", "NOSUCH"), user));
+        }
+
+        [Fact]
+        public void OrdersAndRepliesCarryTheValuesOfTheWire()
+        {
+            Trader();
+            // a new order is a place order request, and an option order passes the generic instrument checks
+            Assert.StartsWith("0|", new OrderEntry().ValidateOrder(OrderRequest("ORDERSIDE", "BUY", "EXCHANGE", "NSE", "INSTRUMENT", "EQUITIES", "SYMBOL", "INFY",
+                "SERIES", "EQ", "ORDERTYPE", "RL", "QUANTITY", "10", "PRICE", "1500", "PRODUCTTYPE", "DELIVERY", "VALIDITY", "DAY", "TOKEN", "1594",
+                "DECIMALLOCATOR", "100", "MARKETLOT", "1", "PRICETICK", "5", "PAGENAME", "OE")));
+            Assert.StartsWith("0|", new OrderEntry().ValidateOrder(OrderRequest("ORDERSIDE", "BUY", "EXCHANGE", "NSE", "INSTRUMENT", "OPTIDX", "SYMBOL", "NIFTY",
+                "EXPIRYDATE", "30DEC2026", "STRIKEPRICE", "24000", "OPTIONTYPE", "CE", "ORDERTYPE", "RL", "QUANTITY", "75", "PRICE", "100", "PRODUCTTYPE", "MARGIN",
+                "VALIDITY", "DAY", "TOKEN", "35002", "DECIMALLOCATOR", "100", "MARKETLOT", "75", "PRICETICK", "5", "PAGENAME", "OE")));
+
+            // exchange ids are the mapped segment ids
+            Assert.Equal(new[] { 1, 8, 16, 2048 }, new[] { 1, 3, 5, 13 }.Select(CommonMethods.GetMappedMarketSegmentId));
+
+            // a best-five reply has the protocol's header, tags and separators
+            DataTable feed = new DataTable();
+            foreach (string strColumn in "nMarketSegmentId nLastUpdateTime nLastTradedTime nToken nTotalQuantityTraded nLastTradedPrice nClose nLastTradedQuantity nAvgTradedPrice nTotalBuyQuantity nTotalSellQuantity nOpen nHigh nLow nOpenInterest pDPR nLifeTimeHigh nLifeTimeLow nDecimalLocator".Split(' '))
+                feed.Columns.Add(strColumn);
+            for (int i = 1; i <= 5; i++)
+                foreach (string strSide in new[] { "Buy", "Sell" })
+                {
+                    feed.Columns.Add("nBestFive" + strSide + "Quantity" + i);
+                    feed.Columns.Add("nBestFive" + strSide + "Price" + i);
+                }
+            DataRow row = feed.NewRow();
+            foreach (DataColumn column in feed.Columns)
+                row[column] = "0";
+            row["nMarketSegmentId"] = "8";
+            row["nToken"] = "500209";
+            row["nLastTradedPrice"] = "150000";
+            row["nClose"] = "150000";
+            row["pDPR"] = "135000-165000";
+            row["nBestFiveBuyQuantity1"] = "7";
+            row["nBestFiveBuyPrice1"] = "149995";
+            feed.Rows.Add(row);
+            DataSet reply = new DataSet();
+            reply.Tables.Add(feed);
+            string strReply = GatewayManager.ProcessBestFiveResponse(reply);
+            Assert.StartsWith("63=FT3.0|64=128|65=|66=", strReply);
+            Assert.Contains("|1=3|", strReply);
+            Assert.Contains("|7=500209|", strReply);
+            Assert.Contains("|8=150000|", strReply);
+            Assert.Contains("|380=135000-165000|", strReply);
+            Assert.Contains("|11=1|12=7$14=149995$", strReply);
+        }
+
         [Fact]
         public void GatewayPayloadIsCompressedAndRestored()
         {
