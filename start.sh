@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts the sites on this machine: the auth site on 127.0.0.1:8080 and the charts site on 127.0.0.1:8081
 # (fastcgi-mono-server4 behind nginx),
-# with the stand-in token servers at the URLs that the WEBADMIN params give.
+# with the stand-in token servers at the URLs that the WEBADMIN params give, and the gateway stand-in of the trading library.
 # Run `bash .ci/run` once before: it installs what is missing, loads db/ and builds out/.
 set -e
 cd "$(dirname "$0")"
@@ -17,6 +17,11 @@ rabbitmqctl -q await_startup >/dev/null 2>&1 || { sleep 10; rabbitmqctl -q await
 param() { mysql -N -uroot webadmin -e "SELECT sParamValue FROM tbl_ApplicationParamsAuth WHERE sParamName = '$1'"; }
 pkill -f TokenServers.exe 2>/dev/null || true
 mono stubs/TokenServers/bin/Debug/net48/TokenServers.exe "$(param VERISIGN_ISSUER_URL)" "$(param ATOM_SERVICE_URL)" >$RUN/tokenservers.log 2>&1 &
+
+# the gateway stand-in reads the trading users' gateway queues (login and orders)
+queues=$(mysql -N -r -uroot webadmin -e "SELECT OCMsmqpath FROM tbl_UserInfo UNION SELECT OCTransMsmqpath FROM tbl_UserInfo")
+pkill -f Gateway.exe 2>/dev/null || true
+mono stubs/Gateway/bin/Debug/net48/Gateway.exe $queues >/dev/null 2>$RUN/gateway.log &
 
 start_site() { # name port fastcgi-port
   pkill -f "fastcgi-mono-server4.*tcp:127.0.0.1:$3" 2>/dev/null || true

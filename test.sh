@@ -21,6 +21,7 @@ dotnet test tests/BackEnd.Tests/BackEnd.Tests.csproj --no-build -nologo 2>&1 | t
 rc=${PIPESTATUS[0]}
 pkill -f fastcgi-mono-server4 || true
 pkill -f TokenServers.exe || true
+pkill -f Gateway.exe || true
 [ -f out/run/nginx.pid ] && kill "$(cat out/run/nginx.pid)" || true
 set -e
 passed=$(grep -oE 'Passed: +[0-9]+' out/run/test.log | tail -1 | grep -oE '[0-9]+' || echo 0)

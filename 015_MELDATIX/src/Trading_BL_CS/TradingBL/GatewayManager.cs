@@ -213,7 +213,7 @@ namespace IxtaRix
                 DataSet dsTouchLineData = MWProcess.GetMWDataSet(Scracoll, strODINFeedConnection, 1);
                 ErrorLog.WriteLog("GatewayManager", "dsTouchLineData", "  GetMWDataSet End: ");
 
-                ErrorLog.WriteLog("GatewayManager", "dsTouchLineData", "  strXmlData : " + strXmlData + " and Row Count : " + dsTouchLineData.Tables[0].Rows.Count);
+                ErrorLog.WriteLog("GatewayManager", "dsTouchLineData", "  strXmlData : " + strXmlData + " and Row Count : " + (dsTouchLineData != null ? dsTouchLineData.Tables[0].Rows.Count : 0));
 
                 if (strSelMktsegId != Constants.C_S_OFS_CONST.ToString()) // OFS - Special MKTSEG ID
                 {
