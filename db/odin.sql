@@ -116,3 +116,115 @@ BEGIN
   SELECT s.nBasePrice AS PrevClose FROM tbl_ScripMaster s WHERE s.nMarketSegmentId = nMarketSegmentId AND s.nToken = sToken;
 END //
 DELIMITER ;
+
+-- the ODIN manager's order messages (confirmations, modifications, cancellations, trades) of each client, as FormatOrderMessage reads them;
+-- nMarketSegmentId mapped, prices in paise, times in seconds from 1 Jan 1980
+CREATE TABLE tbl_OrderHistory (nId INT AUTO_INCREMENT PRIMARY KEY, sClientCode VARCHAR(50) NOT NULL, sAccountCode VARCHAR(30) NOT NULL,
+  nMessageCode INT NOT NULL, nMarketSegmentId INT NOT NULL, nTokenNumber INT NOT NULL, sSymbol VARCHAR(50) NOT NULL, sSeries VARCHAR(10) NOT NULL DEFAULT '',
+  sInstrumentName VARCHAR(10) NOT NULL DEFAULT '', nExpiryDate INT NOT NULL DEFAULT 0, nStrikePrice INT NOT NULL DEFAULT 0, sOptionType VARCHAR(2) NOT NULL DEFAULT '',
+  nBuyOrSell INT NOT NULL, nTotalQuantity INT NOT NULL, nTotalQuantityRemaining INT NOT NULL DEFAULT 0, nQuantityTraded INT NOT NULL DEFAULT 0,
+  nDisclosedQuantity INT NOT NULL DEFAULT 0, nPrice INT NOT NULL, nTriggerPrice INT NOT NULL DEFAULT 0, nDecimalLocator INT NOT NULL DEFAULT 100,
+  nRegularLot INT NOT NULL DEFAULT 1, nOrderType INT NOT NULL DEFAULT 1, nMarket INT NOT NULL DEFAULT 0, nSL INT NOT NULL DEFAULT 0,
+  nProductType INT NOT NULL DEFAULT 1, nOrderNumber BIGINT NOT NULL DEFAULT 0, nTradeNumber BIGINT NOT NULL DEFAULT 0, sExchTradeNumber VARCHAR(30) NOT NULL DEFAULT '',
+  nTransactionTime INT NOT NULL, nTimeStamp INT NOT NULL, nErrorCode INT NOT NULL DEFAULT 0, sReasonString VARCHAR(200) NOT NULL DEFAULT '',
+  sExchangeReplyText VARCHAR(200) NOT NULL DEFAULT '', nDay INT NOT NULL DEFAULT 1, nIOC INT NOT NULL DEFAULT 0, nGTC INT NOT NULL DEFAULT 0,
+  nAON INT NOT NULL DEFAULT 0, nATO INT NOT NULL DEFAULT 0, nGoodTillDays INT NOT NULL DEFAULT 0, nPreMarket INT NOT NULL DEFAULT 0, nMF INT NOT NULL DEFAULT 0,
+  nBookType INT NOT NULL DEFAULT 1, nLegIndicator INT NOT NULL DEFAULT 0, nAlgoFlag INT NOT NULL DEFAULT 0, nFrozen INT NOT NULL DEFAULT 0,
+  nMatchedInd INT NOT NULL DEFAULT 0, cCoverUncover CHAR(1) NOT NULL DEFAULT 'V', nFirstLegPrice INT NOT NULL DEFAULT 0, nSecondLegPrice INT NOT NULL DEFAULT 0,
+  nGenNum INT NOT NULL DEFAULT 1, nGenDen INT NOT NULL DEFAULT 1, nPriceNum INT NOT NULL DEFAULT 1, nPriceDen INT NOT NULL DEFAULT 1,
+  nProfitOrderPrice INT NOT NULL DEFAULT 0, nSLLimitPrice INT NOT NULL DEFAULT 0, nSLTriggerPrice INT NOT NULL DEFAULT 0, nSLMarketFlag INT NOT NULL DEFAULT 0,
+  nSLJumpPrice INT NOT NULL DEFAULT 0, nLTPJumpPrice INT NOT NULL DEFAULT 0);
+INSERT INTO tbl_OrderHistory (sClientCode, sAccountCode, nMessageCode, nMarketSegmentId, nTokenNumber, sSymbol, sSeries, nBuyOrSell, nTotalQuantity,
+  nTotalQuantityRemaining, nQuantityTraded, nPrice, nOrderNumber, nTradeNumber, nTransactionTime, nTimeStamp) VALUES
+ ('TRADER1', '100000000101', 2073, 1, 22, 'ACC', 'EQ', 1, 5, 5, 0, 210000, 1100000000000001, 0, 1480000000, 1480000000),
+ ('TRADER1', '100000000101', 2222, 1, 22, 'ACC', 'EQ', 1, 5, 0, 5, 210000, 1100000000000001, 50000001, 1480000060, 1480000060);
+
+CREATE TABLE tbl_Brokerage (nMarketSegmentId INT PRIMARY KEY, cExchange VARCHAR(10) NOT NULL, nBrokeragePercent INT NOT NULL, nFlatValue INT NOT NULL,
+  nMinFlatValue INT NOT NULL);
+INSERT INTO tbl_Brokerage VALUES (1048576, 'ADX', 15, 0, 100000), (524288, 'DFM', 15, 0, 100000);
+
+DELIMITER //
+-- a client's order messages, oldest first; the account code (order id) filters when given
+CREATE PROCEDURE stp_GetOrderHistoryByClient(IN sAccountCodeFilter VARCHAR(30), IN sClientCode VARCHAR(50), IN nFromTime INT, IN cStatus CHAR(1),
+  IN n1 INT, IN n2 INT, IN n3 INT, IN n4 INT, IN sSymbol VARCHAR(50), IN sProductType VARCHAR(5), IN sExchange VARCHAR(20), IN nSegment INT, IN sOrderId VARCHAR(30))
+BEGIN
+  SELECT h.*, '' AS sDealerCode, 0 AS nUserID, 0 AS nProOrClient, '' AS sParticipantCode, '' AS sCPBrokerCode, '' AS sRemarks,
+         h.nQuantityTraded AS nQuantityTradedToday, '' AS cOpenClose, '' AS cGiveUpFlag, 0 AS nCALevel, NOW() AS dCurrentTime, 0 AS nTableId,
+         '' AS sAmoID, '' AS sGroupAdminCode, '' AS sClientDealerCode, '' AS sLegInfo, 0 AS nPriceDiff, '' AS sProductType, '' AS sQtyUnit,
+         0 AS nHandInst, 0 AS nOMSId, '' AS sBookingRef, '' AS sInitiatorDealerId, '' AS sModifiedDealerId, '' AS cRefreshOrderRequest,
+         0 AS nBracketOrderId
+    FROM tbl_OrderHistory h
+   WHERE h.sClientCode = sClientCode AND (IFNULL(sOrderId, '') = '' OR h.sAccountCode = sOrderId)
+     AND (IFNULL(sSymbol, '') = '' OR h.sSymbol = sSymbol)
+   ORDER BY h.nTransactionTime, h.nId;
+END //
+
+CREATE PROCEDURE stp_GetBrokerageDetails()
+BEGIN
+  SELECT b.nMarketSegmentId, b.cExchange, b.nBrokeragePercent, b.nFlatValue, b.nMinFlatValue FROM tbl_Brokerage b;
+END //
+DELIMITER ;
+
+-- the manager's good-till-date orders and the days each was carried; the alerts' numbers of each user
+CREATE TABLE tbl_GTDOrder (nGTDOrderId INT PRIMARY KEY, sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, nMarketSegmentId INT NOT NULL,
+  sSymbol VARCHAR(50) NOT NULL, nBuyOrSell INT NOT NULL, nQuantity INT NOT NULL, nPrice INT NOT NULL, dtFrom DATE NOT NULL, dtTo DATE NOT NULL,
+  sStatus VARCHAR(20) NOT NULL);
+CREATE TABLE tbl_GTDOrderDay (nGTDOrderId INT NOT NULL, dtDate DATE NOT NULL, nQuantityTraded INT NOT NULL, sStatus VARCHAR(20) NOT NULL,
+  PRIMARY KEY (nGTDOrderId, dtDate));
+INSERT INTO tbl_GTDOrder VALUES (7001, 'TRADER1', 'GRP1', 2, 'NIFTY', 2, 75, 2420000, CURRENT_DATE - INTERVAL 1 DAY, CURRENT_DATE + INTERVAL 4 DAY, 'PENDING');
+INSERT INTO tbl_GTDOrderDay VALUES (7001, CURRENT_DATE - INTERVAL 1 DAY, 0, 'PENDING'), (7001, CURRENT_DATE, 0, 'PENDING');
+CREATE TABLE tbl_UserAlertNumber (sUserCode VARCHAR(20) NOT NULL, nAlertNo INT NOT NULL, dtCreated DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  PRIMARY KEY (sUserCode, nAlertNo));
+
+DELIMITER //
+-- a page of the user's GTD orders of a segment (0 any) placed between two dates (dd/MM/yyyy or yyyy-MM-dd)
+CREATE PROCEDURE stp_GTDOrderBook(IN iSelect INT, IN sGroupId VARCHAR(50), IN sUserId VARCHAR(50), IN sMarketSegId VARCHAR(20), IN sFromDate VARCHAR(20),
+  IN sToDate VARCHAR(20), IN sSegmentId VARCHAR(20), IN iPage INT, IN iRecords INT)
+BEGIN
+  DECLARE dFrom DATE DEFAULT IF(IFNULL(sFromDate, '') = '', '1980-01-01', COALESCE(STR_TO_DATE(sFromDate, '%d/%m/%Y'), STR_TO_DATE(sFromDate, '%Y-%m-%d')));
+  DECLARE dTo DATE DEFAULT IF(IFNULL(sToDate, '') = '', '2999-12-31', COALESCE(STR_TO_DATE(sToDate, '%d/%m/%Y'), STR_TO_DATE(sToDate, '%Y-%m-%d')));
+  DECLARE nSkip INT DEFAULT GREATEST(IFNULL(iPage, 1) - 1, 0) * IFNULL(NULLIF(iRecords, 0), 100);
+  DECLARE nTake INT DEFAULT IFNULL(NULLIF(iRecords, 0), 100);
+  SELECT g.* FROM tbl_GTDOrder g
+   WHERE g.sUserId = sUserId AND g.sGroupId = sGroupId AND (IFNULL(sMarketSegId, '0') IN ('', '0') OR g.nMarketSegmentId = sMarketSegId)
+     AND g.dtFrom BETWEEN dFrom AND dTo
+   ORDER BY g.nGTDOrderId LIMIT nSkip, nTake;
+END //
+
+CREATE PROCEDURE stp_GTDOrderSummery(IN sGTDOrderId VARCHAR(20), IN iPage INT, IN iRecords INT)
+BEGIN
+  SELECT d.nGTDOrderId, DATE_FORMAT(d.dtDate, '%d/%m/%Y') AS dtDate, d.nQuantityTraded, d.sStatus FROM tbl_GTDOrderDay d
+   WHERE d.nGTDOrderId = sGTDOrderId ORDER BY d.dtDate;
+END //
+
+CREATE PROCEDURE stp_GTDOrderDetail(IN sGTDOrderId VARCHAR(20), IN sDate VARCHAR(20), IN iPage INT, IN iRecords INT)
+BEGIN
+  SELECT g.*, DATE_FORMAT(d.dtDate, '%d/%m/%Y') AS dtDate, d.nQuantityTraded, d.sStatus AS sDayStatus FROM tbl_GTDOrder g
+    JOIN tbl_GTDOrderDay d ON d.nGTDOrderId = g.nGTDOrderId
+   WHERE g.nGTDOrderId = sGTDOrderId
+     AND d.dtDate = COALESCE(STR_TO_DATE(sDate, '%d/%m/%Y'), STR_TO_DATE(sDate, '%Y-%m-%d'));
+END //
+
+-- the trades of the order messages (code 2222) of a client between two dates, in a segment (0 any)
+CREATE PROCEDURE stp_GetTradeHistory(IN nMarketSegmentId INT, IN dtFrom DATETIME, IN dtTo DATETIME, IN sUserId VARCHAR(50), IN cStatus CHAR(1),
+  IN sGroupId VARCHAR(50), IN sSymbol VARCHAR(50))
+BEGIN
+  SELECT DATE_FORMAT(TIMESTAMPADD(SECOND, h.nTransactionTime, '1980-01-01'), '%d/%m/%Y %H:%i:%s') AS dtTradedTime, h.nOrderNumber AS nTradedOrderNumber,
+         h.nTradeNumber, h.nMarketSegmentId, h.nTokenNumber AS nToken, h.sInstrumentName, h.sSymbol, h.sSeries,
+         IF(h.nExpiryDate > 0, UPPER(DATE_FORMAT(TIMESTAMPADD(SECOND, h.nExpiryDate, '1980-01-01'), '%d%b%Y')), '') AS dtExpiryDate,
+         IF(h.nStrikePrice > 0, h.nStrikePrice / h.nDecimalLocator, '') AS StrikePrice, h.sOptionType, IF(h.nMarket = 1, 'MKT', 'RL') AS Type,
+         h.nOrderNumber, h.sAccountCode, IF(h.nBuyOrSell = 1, 'B', 'S') AS sBuyOrSell, h.nQuantityTraded AS nOriginalQuantity,
+         h.nPrice / h.nDecimalLocator AS Price, '' AS sProductType, '' AS Settlor, h.nPreMarket, h.nMarket, h.nOrderType, h.nDecimalLocator,
+         h.nLegIndicator, '' AS sSpreadSymbol, 0 AS nSpreadPrice, h.nSecondLegPrice, 0 AS nBracketOrderId
+    FROM tbl_OrderHistory h
+   WHERE h.nMessageCode = 2222 AND h.sClientCode = sUserId AND (IFNULL(nMarketSegmentId, 0) = 0 OR h.nMarketSegmentId = nMarketSegmentId)
+     AND (IFNULL(sSymbol, '') = '' OR h.sSymbol = sSymbol)
+     AND TIMESTAMPADD(SECOND, h.nTransactionTime, '1980-01-01') BETWEEN dtFrom AND dtTo + INTERVAL 1 DAY
+   ORDER BY h.nTransactionTime;
+END //
+
+CREATE PROCEDURE stp_GetMaxAlertNumberLanteTor(IN sUserCode VARCHAR(20), IN sDay VARCHAR(50))
+BEGIN
+  SELECT CAST(IFNULL(MAX(a.nAlertNo), 0) AS SIGNED INTEGER) FROM tbl_UserAlertNumber a WHERE a.sUserCode = sUserCode AND DATE(a.dtCreated) = CURDATE();
+END //
+DELIMITER ;

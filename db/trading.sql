@@ -49,7 +49,10 @@ CREATE TABLE tbl_Order (nGatewayOrderNo INT AUTO_INCREMENT PRIMARY KEY, sUserCod
   sInstrumentName VARCHAR(10) NOT NULL, sExpiryDate VARCHAR(20) NOT NULL, sStrikePrice VARCHAR(20) NOT NULL, sOptionType VARCHAR(2) NOT NULL,
   nBuySell INT NOT NULL, nQuantity INT NOT NULL, nDisclosedQty INT NOT NULL, nPrice DECIMAL(18,2) NOT NULL, nTriggerPrice DECIMAL(18,2) NOT NULL,
   nValidity INT NOT NULL, nOrderType INT NOT NULL, sProductType VARCHAR(5) NOT NULL, sStatus VARCHAR(20) NOT NULL,
-  dtCreated DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP);
+  dtCreated DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP, nMappedSegmentId INT NOT NULL DEFAULT 0, nDays INT NOT NULL DEFAULT 0,
+  nMarketLot INT NOT NULL DEFAULT 1, nPriceTick INT NOT NULL DEFAULT 5, nDecimalLocator INT NOT NULL DEFAULT 100, sParticipantId VARCHAR(20) NOT NULL DEFAULT '',
+  sExchangeOrderNo VARCHAR(30) NOT NULL DEFAULT '', nOrderTime INT NOT NULL DEFAULT 0, nTradedQty INT NOT NULL DEFAULT 0,
+  sErrorString VARCHAR(200) NOT NULL DEFAULT '', sAMOId VARCHAR(20) NOT NULL DEFAULT '');
 ALTER TABLE tbl_Order AUTO_INCREMENT = 100001;
 -- the extra indices each user follows
 CREATE TABLE tbl_MoreIndices (sUserCode VARCHAR(20) PRIMARY KEY, sIndicesData VARCHAR(2000) NOT NULL);
@@ -110,5 +113,128 @@ END //
 CREATE PROCEDURE stp_GetMarketWatchDetailsRevampForLTP(IN sScripXml TEXT)
 BEGIN
   CALL stp_GetMarketWatchDetailsRevamp(sScripXml);
+END //
+DELIMITER ;
+
+USE octrans;
+-- the trades of the orders; prices in paise
+CREATE TABLE tbl_Trade (nTradeId INT AUTO_INCREMENT PRIMARY KEY, nGatewayOrderNo INT NOT NULL, sTradeNo VARCHAR(30) NOT NULL, nTradeQty INT NOT NULL,
+  nTradePrice DECIMAL(18,2) NOT NULL, nTradeTime INT NOT NULL DEFAULT 0);
+-- the SOR (smart order routing) orders and their log
+CREATE TABLE tbl_SORLog (nId INT AUTO_INCREMENT PRIMARY KEY, sUserCode VARCHAR(20) NOT NULL, SORID INT NOT NULL, NSEToken INT NOT NULL DEFAULT 0,
+  NSEOrderQty INT NOT NULL DEFAULT 0, NSEOrderPrice DECIMAL(18,2) NOT NULL DEFAULT 0, NSELUT VARCHAR(20) NOT NULL DEFAULT '', NSEOrderNumber VARCHAR(20) NOT NULL DEFAULT '',
+  BSEToken INT NOT NULL DEFAULT 0, BSEOrderQty INT NOT NULL DEFAULT 0, BSEOrderPrice DECIMAL(18,2) NOT NULL DEFAULT 0, BSELUT VARCHAR(20) NOT NULL DEFAULT '',
+  BSEOrderNumber VARCHAR(20) NOT NULL DEFAULT '', OrderEntryTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP, BuySell VARCHAR(4) NOT NULL, OrderQuantity INT NOT NULL,
+  OrderPrice DECIMAL(18,2) NOT NULL, CombinedQty INT NOT NULL DEFAULT 0, CombinedWAP DECIMAL(18,2) NOT NULL DEFAULT 0, PreferredExch VARCHAR(10) NOT NULL DEFAULT '',
+  SORLogDepth VARCHAR(500) NOT NULL DEFAULT '', dtCreated DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP);
+-- multi-leg orders: one row a leg
+CREATE TABLE tbl_MultiLegOrder (nId INT AUTO_INCREMENT PRIMARY KEY, sUserCode VARCHAR(20) NOT NULL, nLegOrderNo INT NOT NULL, nLeg INT NOT NULL,
+  nGatewayOrderNo INT NOT NULL);
+
+-- TRADER1's (D00002) seeded orders and trade: a traded NSE equity order and a pending GTD derivatives order
+INSERT INTO tbl_Order (nGatewayOrderNo, sUserCode, sUserId, nClientOrderNo, nMarketSegmentId, nMappedSegmentId, nToken, sSymbol, sSeries, sInstrumentName,
+  sExpiryDate, sStrikePrice, sOptionType, nBuySell, nQuantity, nDisclosedQty, nPrice, nTriggerPrice, nValidity, nDays, nOrderType, sProductType, sStatus,
+  dtCreated, nMarketLot, sExchangeOrderNo, nTradedQty) VALUES
+ (1, 'D00002', 'TRADER1', 1, 1, 1, 22, 'ACC', 'EQ', '', '', '0', '', 1, 5, 0, 210000, 0, 1, 0, 1, 'D', 'TRADED', CURRENT_DATE - INTERVAL 1 DAY, 1, '1100000000000001', 5),
+ (2, 'D00002', 'TRADER1', 2, 2, 2, 35001, 'NIFTY', '', 'FUTIDX', '30DEC2026', '0', '', 2, 75, 0, 2420000, 0, 2, 5, 1, 'M', 'PENDING', CURRENT_DATE - INTERVAL 1 DAY, 75, '1200000000000002', 0);
+INSERT INTO tbl_Trade (nGatewayOrderNo, sTradeNo, nTradeQty, nTradePrice) VALUES (1, '50000001', 5, 210000);
+INSERT INTO tbl_MultiLegOrder (sUserCode, nLegOrderNo, nLeg, nGatewayOrderNo) VALUES ('D00002', 1, 1, 2);
+INSERT INTO tbl_SORLog (sUserCode, SORID, NSEToken, NSEOrderQty, NSEOrderPrice, NSEOrderNumber, BSEToken, BSEOrderQty, BuySell, OrderQuantity, OrderPrice,
+  CombinedQty, CombinedWAP, PreferredExch) VALUES ('D00002', 1, 1594, 10, 1500.00, '1', 500209, 0, 'BUY', 10, 1500.00, 10, 1500.00, 'NSE');
+
+DELIMITER //
+-- the user's orders, one column a tag (GatewayManager's order fields; 1 and 989 the mapped segment id, 515 the status,
+-- 506 the pending quantity, 514 the error, 508 the AMO id); 0 or an empty filter matches any order; nValidity 0 any validity
+CREATE PROCEDURE stp_OrderBookRows(IN sUserCode VARCHAR(20), IN nMarketSegmentId INT, IN nToken INT, IN sGatewayOrderNo VARCHAR(20),
+  IN sSymbol VARCHAR(50), IN sExchangeOrdNo VARCHAR(30), IN sProductType VARCHAR(5), IN nValidity INT)
+BEGIN
+  SELECT '' AS `110012`, '' AS `900931`, '' AS `110014`, '' AS `110015`, '' AS `110016`, '' AS `110017`, '' AS `110018`,
+         o.nMappedSegmentId AS `1`, o.nMappedSegmentId AS `989`, o.nToken AS `7`, o.nClientOrderNo AS `10`, o.nBuySell AS `11`, o.nQuantity AS `12`,
+         '' AS `250`, o.nDisclosedQty AS `13`, o.nPrice AS `14`, o.nTriggerPrice AS `15`, o.nValidity AS `16`, o.sExchangeOrderNo AS `18`, o.nDays AS `21`,
+         o.nGatewayOrderNo AS `28`, o.sSymbol AS `31`, o.sSeries AS `32`, o.sExpiryDate AS `33`, o.sStrikePrice AS `34`, o.sOptionType AS `35`,
+         o.sInstrumentName AS `43`, o.nMarketLot AS `47`, o.nPriceTick AS `48`, o.nDecimalLocator AS `399`, o.nOrderType AS `72`, o.nOrderTime AS `254`,
+         DATE_FORMAT(o.dtCreated, '%d/%m/%Y %H:%i:%s') AS `988`, o.sProductType AS `368`, o.sParticipantId AS `60`, o.nClientOrderNo AS `430`,
+         o.nQuantity - o.nTradedQty AS `506`, o.sAMOId AS `508`, o.sErrorString AS `514`, o.sStatus AS `515`, '' AS `5040`, '' AS `462`, '' AS `57`,
+         '' AS `901`, '' AS `902`, '' AS `903`, '' AS `904`, CAST(TIMESTAMPDIFF(SECOND, '1980-01-01', o.dtCreated) AS DECIMAL(18,0)) AS `5050`, '' AS `495`
+    FROM tbl_Order o
+   WHERE o.sUserCode = sUserCode AND (IFNULL(nMarketSegmentId, 0) = 0 OR nMarketSegmentId IN (o.nMappedSegmentId, o.nMarketSegmentId))
+     AND (IFNULL(nToken, 0) = 0 OR o.nToken = nToken) AND (IFNULL(sGatewayOrderNo, '') IN ('', '0') OR o.nGatewayOrderNo = sGatewayOrderNo)
+     AND (IFNULL(sSymbol, '') = '' OR o.sSymbol = sSymbol) AND (IFNULL(sExchangeOrdNo, '') = '' OR o.sExchangeOrderNo = sExchangeOrdNo)
+     AND (IFNULL(sProductType, '') = '' OR o.sProductType = sProductType) AND (nValidity = 0 OR o.nValidity = nValidity)
+   ORDER BY o.nGatewayOrderNo DESC;
+END //
+
+CREATE PROCEDURE stp_GetOrderBookForLanteTor(IN sUserCode VARCHAR(20), IN nMarketSegmentId INT, IN nToken INT, IN sGatewayOrderNo VARCHAR(20),
+  IN sSymbol VARCHAR(50), IN sExchangeOrdNo VARCHAR(30), IN nPOS INT, IN nSOR INT, IN nOrderType INT, IN nSPOS INT, IN sProductType VARCHAR(5))
+BEGIN
+  CALL stp_OrderBookRows(sUserCode, nMarketSegmentId, nToken, sGatewayOrderNo, sSymbol, sExchangeOrdNo, sProductType, 0);
+END //
+
+CREATE PROCEDURE stp_GetOrderBookForIxtaVel(IN sUserCode VARCHAR(20), IN nMarketSegmentId INT, IN nToken INT, IN sGatewayOrderNo VARCHAR(20),
+  IN sSymbol VARCHAR(50), IN sExchangeOrdNo VARCHAR(30), IN nPOS INT, IN nSOR INT, IN nOrderType INT, IN nSPOS INT, IN sProductType VARCHAR(5),
+  IN nFrom INT, IN nTo INT, IN sStatus VARCHAR(20))
+BEGIN
+  CALL stp_OrderBookRows(sUserCode, nMarketSegmentId, nToken, sGatewayOrderNo, sSymbol, sExchangeOrdNo, sProductType, 0);
+END //
+
+-- the user's good-till-date orders (validity 2), in the order book's columns
+CREATE PROCEDURE stp_GetGTDOrderBookForIxtaVel(IN sUserCode VARCHAR(20), IN nMarketSegmentId INT, IN nToken INT, IN sGatewayOrderNo VARCHAR(20),
+  IN sSymbol VARCHAR(50), IN sExchangeOrdNo VARCHAR(30), IN nPOS INT, IN nSOR INT, IN nOrderType INT, IN nSPOS INT, IN sProductType VARCHAR(5),
+  IN nFrom INT, IN nTo INT, IN sStatus VARCHAR(20))
+BEGIN
+  CALL stp_OrderBookRows(sUserCode, nMarketSegmentId, nToken, sGatewayOrderNo, sSymbol, sExchangeOrdNo, sProductType, 2);
+END //
+
+-- the user's trades, one column a tag (12 and 14 the trade's quantity and price, 905 the trade number, 906 its time)
+CREATE PROCEDURE stp_GetTradeBookForLanteTor(IN sUserCode VARCHAR(20), IN nMarketSegmentId INT, IN nToken INT, IN sGatewayOrderNo VARCHAR(20),
+  IN sSymbol VARCHAR(50), IN nPOS INT, IN nSOR INT, IN nOrderType INT, IN nSPOS INT, IN nFrom INT, IN nTo INT)
+BEGIN
+  SELECT o.nMappedSegmentId AS `1`, o.nToken AS `7`, o.nClientOrderNo AS `10`, o.nBuySell AS `11`, t.nTradeQty AS `12`, t.nTradePrice AS `14`,
+         o.sExchangeOrderNo AS `18`, o.nGatewayOrderNo AS `28`, o.sSymbol AS `31`, o.sSeries AS `32`, o.sExpiryDate AS `33`, o.sStrikePrice AS `34`,
+         o.sOptionType AS `35`, o.sInstrumentName AS `43`, o.sParticipantId AS `60`, o.nOrderType AS `72`, o.sProductType AS `368`, o.nDecimalLocator AS `399`,
+         t.sTradeNo AS `905`, t.nTradeTime AS `906`, '' AS `424`, o.nClientOrderNo AS `430`, '' AS `5000`, '' AS `5040`, '' AS `513`, '' AS `495`
+    FROM tbl_Trade t JOIN tbl_Order o ON o.nGatewayOrderNo = t.nGatewayOrderNo
+   WHERE o.sUserCode = sUserCode AND (IFNULL(nMarketSegmentId, 0) = 0 OR nMarketSegmentId IN (o.nMappedSegmentId, o.nMarketSegmentId))
+     AND (IFNULL(nToken, 0) = 0 OR o.nToken = nToken) AND (IFNULL(sGatewayOrderNo, '') IN ('', '0') OR o.nGatewayOrderNo = sGatewayOrderNo)
+     AND (IFNULL(sSymbol, '') = '' OR o.sSymbol = sSymbol)
+   ORDER BY t.nTradeId DESC;
+END //
+
+CREATE PROCEDURE stp_GetTradeBookForIxtaVel(IN sUserCode VARCHAR(20), IN nMarketSegmentId INT, IN nToken INT, IN sGatewayOrderNo VARCHAR(20),
+  IN sSymbol VARCHAR(50), IN nPOS INT, IN nSOR INT, IN nOrderType INT, IN nSPOS INT, IN nFrom INT, IN nTo INT)
+BEGIN
+  CALL stp_GetTradeBookForLanteTor(sUserCode, nMarketSegmentId, nToken, sGatewayOrderNo, sSymbol, nPOS, nSOR, nOrderType, nSPOS, nFrom, nTo);
+END //
+
+-- the legs of the user's multi-leg orders, in the order book's columns
+CREATE PROCEDURE stp_GetMultiLegBookForIxtaVel(IN sUserCode VARCHAR(20), IN nLegIndicator INT, IN bIsHeaderRequired INT)
+BEGIN
+  SELECT m.nLegOrderNo, m.nLeg, o.nMappedSegmentId AS `1`, o.nToken AS `7`, o.nBuySell AS `11`, o.nQuantity AS `12`, o.nPrice AS `14`,
+         o.nGatewayOrderNo AS `28`, o.sSymbol AS `31`, o.sInstrumentName AS `43`, o.sProductType AS `368`, o.sStatus AS `515`
+    FROM tbl_MultiLegOrder m JOIN tbl_Order o ON o.nGatewayOrderNo = m.nGatewayOrderNo
+   WHERE m.sUserCode = sUserCode AND (IFNULL(nLegIndicator, 0) = 0 OR m.nLeg = nLegIndicator) ORDER BY m.nLegOrderNo, m.nLeg;
+END //
+
+-- the highest SOR order number of the user's SOR log of the day
+CREATE PROCEDURE stp_GetMaxSOROrderNumberLanteTor(IN sUserCode VARCHAR(20), IN sDay VARCHAR(50))
+BEGIN
+  SELECT CAST(IFNULL(MAX(l.SORID), 0) AS SIGNED INTEGER) FROM tbl_SORLog l WHERE l.sUserCode = sUserCode AND DATE(l.dtCreated) = CURDATE();
+END //
+
+CREATE PROCEDURE stp_GetSORLogBook(IN sUserCode VARCHAR(20))
+BEGIN
+  SELECT l.* FROM tbl_SORLog l WHERE l.sUserCode = sUserCode ORDER BY l.nId;
+END //
+DELIMITER ;
+
+-- how the order messages are shown: table 0 the survey-failure flag (sData), table 1 its reason text
+CREATE TABLE tbl_OrderMessageConfig (sData VARCHAR(10) NOT NULL, sResponseString VARCHAR(200) NOT NULL);
+INSERT INTO tbl_OrderMessageConfig VALUES ('0', '');
+
+DELIMITER //
+CREATE PROCEDURE stp_OCGetOrderMessagesConfig()
+BEGIN
+  SELECT c.sData FROM tbl_OrderMessageConfig c;
+  SELECT c.sResponseString FROM tbl_OrderMessageConfig c;
 END //
 DELIMITER ;

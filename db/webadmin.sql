@@ -520,3 +520,68 @@ BEGIN
     FROM tbl_UserInfo u WHERE u.sUserId = sUserId AND u.sGroupId = sGroupId;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- report column templates (profile 1 orders, 2 trades)
+CREATE TABLE tbl_ReportColumn (nColumnProfileId INT NOT NULL, sColumnId VARCHAR(10) NOT NULL, sColumnName VARCHAR(50) NOT NULL,
+  sDisplayName VARCHAR(50) NOT NULL, cIsDefault CHAR(1) NOT NULL DEFAULT '1', nColumnWidth INT NOT NULL DEFAULT 80, PRIMARY KEY (nColumnProfileId, sColumnId));
+INSERT INTO tbl_ReportColumn (nColumnProfileId, sColumnId, sColumnName, sDisplayName) VALUES
+ (1, '1', 'Exchange', 'Exch.'), (1, '43', 'Instrument', 'Instru.'), (1, '31', 'Symbol', 'Symbol'), (1, '32', 'Series', 'Series'),
+ (1, '33', 'Expiry Date', 'Exp.Date'), (1, '34', 'Strike Price', 'Str.Price'), (1, '35', 'Option Type', 'Opt.Type'), (1, '11', 'Buy/Sell', 'B/S'),
+ (1, '12', 'Quantity', 'Qty.'), (1, '14', 'Price', 'Price'), (1, '15', 'Trigger Price', 'Trg.Price'), (1, '16', 'Validity', 'Validity'),
+ (1, '18', 'Exchange Order No', 'Ex.Ord.No.'), (1, '28', 'Gateway Order No', 'Gw.Ord.No.'), (1, '368', 'Product Type', 'Product'),
+ (1, '506', 'Pending Quantity', 'Pend.Qty.'), (1, '515', 'Status', 'Status'), (1, '514', 'Error', 'Error'), (1, '508', 'AMO Id', 'AMO Id'),
+ (1, '199', 'Calls', 'Calls'),
+ (2, '1', 'Exchange', 'Exch.'), (2, '43', 'Instrument', 'Instru.'), (2, '31', 'Symbol', 'Symbol'), (2, '11', 'Buy/Sell', 'B/S'),
+ (2, '12', 'Traded Quantity', 'Tr.Qty.'), (2, '14', 'Traded Price', 'Tr.Price'), (2, '905', 'Trade No', 'Tr.No.'), (2, '28', 'Gateway Order No', 'Gw.Ord.No.'),
+ (2, '368', 'Product Type', 'Product');
+
+CREATE TABLE tbl_ReportTemplate (nColumnProfileId INT NOT NULL, sUserCode VARCHAR(20) NOT NULL, nTemplateName VARCHAR(50) NOT NULL,
+  sAssignedColumnsIDs VARCHAR(500) NOT NULL, sAssignedColumnsNames VARCHAR(1000) NOT NULL, sAssignedProfiles VARCHAR(100) NOT NULL DEFAULT '',
+  sSortByColumn VARCHAR(10) NOT NULL DEFAULT '', sColumnFreezeTill VARCHAR(10) NOT NULL DEFAULT '', cIsDefault CHAR(1) NOT NULL DEFAULT '1',
+  PRIMARY KEY (nColumnProfileId, sUserCode, nTemplateName));
+-- the templates of user code '' are everyone's default
+INSERT INTO tbl_ReportTemplate (nColumnProfileId, sUserCode, nTemplateName, sAssignedColumnsIDs, sAssignedColumnsNames) VALUES
+ (1, '', 'DEFAULT', '1|43|31|32|33|34|35|11|12|14|15|16|18|28|368|506|515|514|508|199',
+  'Exch.|Instru.|Symbol|Series|Exp.Date|Str.Price|Opt.Type|B/S|Qty.|Price|Trg.Price|Validity|Ex.Ord.No.|Gw.Ord.No.|Product|Pend.Qty.|Status|Error|AMO Id|Calls'),
+ (2, '', 'DEFAULT', '1|43|31|11|12|14|905|28|368', 'Exch.|Instru.|Symbol|B/S|Tr.Qty.|Tr.Price|Tr.No.|Gw.Ord.No.|Product');
+
+DELIMITER //
+-- table 0: the columns of the profile; table 1: the user's template of it (named, else the default one), else everyone's default
+CREATE PROCEDURE stp_WAGetReportTemplateDetails(IN nColumnProfileId INT, IN sUserCode VARCHAR(20), IN sTemplateName VARCHAR(50), IN sProfileName VARCHAR(50))
+BEGIN
+  SELECT c.sColumnId, c.sColumnName, c.sDisplayName, c.cIsDefault, c.nColumnWidth FROM tbl_ReportColumn c
+   WHERE c.nColumnProfileId = nColumnProfileId ORDER BY c.sColumnId;
+  SELECT t.sAssignedColumnsIDs, t.sAssignedColumnsNames, t.nTemplateName, t.sAssignedProfiles, t.sSortByColumn, t.sColumnFreezeTill, t.cIsDefault
+    FROM tbl_ReportTemplate t
+   WHERE t.nColumnProfileId = nColumnProfileId AND t.sUserCode IN (sUserCode, '')
+     AND (IFNULL(sTemplateName, '') = '' OR t.nTemplateName = sTemplateName)
+   ORDER BY t.sUserCode = '', t.cIsDefault DESC LIMIT 1;
+END //
+
+CREATE PROCEDURE stp_WAGetReportTemplateDetailsForSL(IN nColumnProfileId INT, IN sUserCode VARCHAR(20), IN sTemplateName VARCHAR(50),
+  IN sProfileName VARCHAR(50), IN bCalledFromFinalytics INT)
+BEGIN
+  CALL stp_WAGetReportTemplateDetails(nColumnProfileId, sUserCode, sTemplateName, sProfileName);
+END //
+
+-- gives the user the default columns of the profile
+CREATE PROCEDURE stp_orderbookcolumnview(IN nColumnProfileId INT, IN sUserCode VARCHAR(20))
+BEGIN
+  REPLACE INTO tbl_ReportTemplate (nColumnProfileId, sUserCode, nTemplateName, sAssignedColumnsIDs, sAssignedColumnsNames)
+  SELECT t.nColumnProfileId, sUserCode, t.nTemplateName, t.sAssignedColumnsIDs, t.sAssignedColumnsNames FROM tbl_ReportTemplate t
+   WHERE t.nColumnProfileId = nColumnProfileId AND t.sUserCode = '';
+END //
+DELIMITER ;
+-- profile 12: good-till-date orders, in the order book's columns
+INSERT INTO tbl_ReportColumn SELECT 12, c.sColumnId, c.sColumnName, c.sDisplayName, c.cIsDefault, c.nColumnWidth FROM tbl_ReportColumn c WHERE c.nColumnProfileId = 1;
+INSERT INTO tbl_ReportTemplate SELECT 12, t.sUserCode, t.nTemplateName, t.sAssignedColumnsIDs, t.sAssignedColumnsNames, t.sAssignedProfiles, t.sSortByColumn,
+  t.sColumnFreezeTill, t.cIsDefault FROM tbl_ReportTemplate t WHERE t.nColumnProfileId = 1;
+
+DELIMITER //
+-- the columns of a column profile (0 all profiles)
+CREATE PROCEDURE stp_WAGetColumnTemplatesForRedis(IN nType INT, IN nColumnProfileId INT)
+BEGIN
+  SELECT c.nColumnProfileId, c.sColumnId, c.sColumnName, c.sDisplayName, c.cIsDefault, c.nColumnWidth FROM tbl_ReportColumn c
+   WHERE IFNULL(nColumnProfileId, 0) = 0 OR c.nColumnProfileId = nColumnProfileId ORDER BY c.nColumnProfileId, c.sColumnId;
+END //
+DELIMITER ;

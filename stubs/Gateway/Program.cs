@@ -75,11 +75,13 @@ namespace Gateway
                 Execute("octrans", "UPDATE tbl_Order SET sStatus = 'CANCELLED' WHERE nGatewayOrderNo = @p0", Get(f, "28"));
             else if (code == "121" && Get(f, "22") == "1")
                 Execute("octrans", "INSERT INTO tbl_Order (sUserCode, sUserId, nClientOrderNo, nMarketSegmentId, nToken, sSymbol, sSeries, sInstrumentName, " +
-                    "sExpiryDate, sStrikePrice, sOptionType, nBuySell, nQuantity, nDisclosedQty, nPrice, nTriggerPrice, nValidity, nOrderType, sProductType, sStatus) " +
-                    "VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13, @p14, @p15, @p16, @p17, @p18, 'PENDING')",
+                    "sExpiryDate, sStrikePrice, sOptionType, nBuySell, nQuantity, nDisclosedQty, nPrice, nTriggerPrice, nValidity, nOrderType, sProductType, sStatus, " +
+                    "nMappedSegmentId, nDays, nMarketLot, nPriceTick, sParticipantId, nOrderTime) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, " +
+                    "@p11, @p12, @p13, @p14, @p15, @p16, @p17, @p18, 'PENDING', @p19, @p20, @p21, @p22, @p23, @p24)",
                     UserCode(Get(f, "4"), Get(f, "59")), Get(f, "59"), Number(Get(f, "10")), Number(Get(f, "1")), Number(Get(f, "7")), Get(f, "31"), Get(f, "32"),
                     Get(f, "43"), Get(f, "33"), Get(f, "34"), Get(f, "35"), Number(Get(f, "11")), Number(Get(f, "12")), Number(Get(f, "13")), Amount(Get(f, "14")),
-                    Amount(Get(f, "15")), Number(Get(f, "16")), Number(Get(f, "72")), Get(f, "368"));
+                    Amount(Get(f, "15")), Number(Get(f, "16")), Number(Get(f, "72")), Get(f, "368"), IxtaRix.CommonMethods.ConvertToMappedSegmentId(Get(f, "1")),
+                    Number(Get(f, "21")), Number(Get(f, "47")), Number(Get(f, "48")), Get(f, "60") + Get(f, "404"), Number(Get(f, "254")));
             else if (code == "121" && Get(f, "22") == "2")
                 Execute("octrans", "UPDATE tbl_Order SET nQuantity = @p1, nDisclosedQty = @p2, nPrice = @p3, nTriggerPrice = @p4, nValidity = @p5, nOrderType = @p6, " +
                     "sStatus = 'PENDING' WHERE nGatewayOrderNo = @p0", Get(f, "28"), Number(Get(f, "12")), Number(Get(f, "13")), Amount(Get(f, "14")),

@@ -12,15 +12,21 @@ namespace BackEnd.Tests
 
         public OrderTests()
         {
-            user = TradingLibraryTests.Trader();
+            user = LoggedIn();
+            Site.Sql("DELETE FROM tbl_Order WHERE nGatewayOrderNo > 2", "octrans");
+            Site.Sql("DELETE FROM tbl_GatewayMessage", "octrans");
+        }
+
+        internal static User LoggedIn()
+        {
+            User user = TradingLibraryTests.Trader();
             // the state that TRADER1's login leaves: dealer code, manager version, session and allowed exchanges
             user.UserCode = "D00002";
             user.ManagerVersion = "10.0.0.5";
             user.OCToken = "SESSION1";
             foreach (string strKey in "1 2 4 8 16 64 256 512 1024 2048 4096 8192 16384 32768 65536 262144 524288 1048576 8388608 134217728 268435456 536870912".Split(' '))
                 user.ExchangesAllowed[strKey] = "ON";
-            Site.Sql("DELETE FROM tbl_Order", "octrans");
-            Site.Sql("DELETE FROM tbl_GatewayMessage", "octrans");
+            return user;
         }
 
         private static string Order(string strExchange, string strInstrument, string strSymbol, string strToken, string strQuantity, string strPrice, params string[] more)
@@ -34,9 +40,9 @@ namespace BackEnd.Tests
         }
 
         // the n-th request the gateway stand-in read, waiting for it a few seconds
-        private static string Received(int n)
+        internal static string Received(int n, int iSeconds = 5)
         {
-            for (int i = 0; i < 50; i++)
+            for (int i = 0; i < iSeconds * 10; i++)
             {
                 object message = Site.Sql("SELECT sMessage FROM tbl_GatewayMessage ORDER BY nId LIMIT 1 OFFSET " + (n - 1), "octrans");
                 if (message != null)
@@ -57,7 +63,7 @@ namespace BackEnd.Tests
         {
             Assert.Equal("0|Order submitted", new OrderEntry().SubmitOrder(Order("NSE", "EQUITIES", "INFY", "1594", "10", "1500", "SERIES", "EQ", "PRODUCTTYPE", "DELIVERY"), user));
             Assert.Equal("64=121|1=1|4=SESSION1|7=1594|72=1|11=1|12=10|13=0|14=150000|15=0|16=1|59=TRADER1|368=D|22=1|43=|31=INFY|32=EQ|33=|34=0|35=|47=1|48=5|254=0|60=|10=1|486=|462=|", Received(1));
-            Assert.Equal("PENDING", Site.Sql("SELECT sStatus FROM tbl_Order WHERE sUserCode = 'D00002' AND nClientOrderNo = 1", "octrans"));
+            Assert.Equal("PENDING", Site.Sql("SELECT sStatus FROM tbl_Order WHERE nGatewayOrderNo > 2 AND nClientOrderNo = 1", "octrans"));
 
             Assert.Equal("0|Order submitted", new OrderEntry().SubmitOrder(Order("BSE", "EQUITIES", "INFY", "500209", "10", "1500", "SERIES", "A", "PRODUCTTYPE", "DELIVERY", "VALIDITY", "EOSESS"), user));
             Assert.Contains("|1=3|", Received(2));
@@ -93,18 +99,18 @@ namespace BackEnd.Tests
         {
             new OrderEntry().SubmitOrder(Order("NSE", "EQUITIES", "INFY", "1594", "10", "1500", "SERIES", "EQ", "PRODUCTTYPE", "DELIVERY"), user);
             Received(1);
-            string strGatewayOrderNo = Convert.ToString(Site.Sql("SELECT nGatewayOrderNo FROM tbl_Order", "octrans"));
+            string strGatewayOrderNo = Convert.ToString(Site.Sql("SELECT nGatewayOrderNo FROM tbl_Order WHERE nGatewayOrderNo > 2", "octrans"));
 
             Assert.Equal("0|Order submitted", new OrderEntry().SubmitOrder(Order("NSE", "EQUITIES", "INFY", "1594", "20", "1505", "SERIES", "EQ", "PRODUCTTYPE", "DELIVERY",
                 "GWORDERNO", strGatewayOrderNo, "EXCHANGEORDNO", "1100000000012345", "ORDERTIME", "1260000000"), user));
             Assert.Contains("|18=1100000000012345|368=D|22=2|", Received(2));
             Assert.Contains("|28=" + strGatewayOrderNo + "|", Received(2));
-            Assert.Equal(20, Convert.ToInt32(Site.Sql("SELECT nQuantity FROM tbl_Order", "octrans")));
+            Assert.Equal(20, Convert.ToInt32(Site.Sql("SELECT nQuantity FROM tbl_Order WHERE nGatewayOrderNo > 2", "octrans")));
 
             // the front end's cancel request is handed on as it is
             new OrderEntry().SubmitOrder(Order("NSE", "EQUITIES", "INFY", "1594", "20", "1505", "987", "CANCELORDER", "GWORDERNO", strGatewayOrderNo), user);
             Assert.Contains("987=CANCELORDER", Received(3));
-            Assert.Equal("CANCELLED", Site.Sql("SELECT sStatus FROM tbl_Order", "octrans"));
+            Assert.Equal("CANCELLED", Site.Sql("SELECT sStatus FROM tbl_Order WHERE nGatewayOrderNo > 2", "octrans"));
 
             GatewayManager.SubmitOrderForCancellation("64=2070|28=" + strGatewayOrderNo + "|", user.UserInfo.OCTransMsmqpath);
             Assert.Equal("64=2070|28=" + strGatewayOrderNo + "|", Received(4));

@@ -435,7 +435,7 @@ namespace IxtaRix
                     addToOrderString(((int)Enumerations.OrderFileFieldRename.BUY_SELL_INDICATOR).ToString(),
                         _strBuyOrSell);
                     addToOrderString(((int)Enumerations.OrderFileFieldRename.ORIGINAL_QTY).ToString(),
-                        _strOriginalQty);
+                        strOriginalQty);
                     addToOrderString(((int)Enumerations.OrderFileFieldRename.DISCLOSED_QTY).ToString(),
                         _strDisclosedQty);
                     addToOrderString(((int)Enumerations.OrderFileFieldRename.PRICE).ToString(),

@@ -161,7 +161,7 @@ namespace IxtaRix
                         try
                         {
                             dbWATemplate.ExecuteNonQuery("stp_orderbookcolumnview", iColumnProfileId_, strUserCode_);
-                            dsTemplateDetails = dbWATemplate.ExecuteDataSet("stp_WAGetReportTemplateDetailsForSL", iColumnProfileId_, strUserCode_, strTemplateName_, strProfileName_, bCalledFromFinalytics);
+                            dsTemplateDetails = bCalledFromSL ? dbWATemplate.ExecuteDataSet("stp_WAGetReportTemplateDetailsForSL", iColumnProfileId_, strUserCode_, strTemplateName_, strProfileName_, bCalledFromFinalytics) : dbWATemplate.ExecuteDataSet("stp_WAGetReportTemplateDetails", iColumnProfileId_, strUserCode_, strTemplateName_, strProfileName_);
                         }
                         catch (Exception ex)
                         {
