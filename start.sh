@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Starts the sites on this machine: the auth site on 127.0.0.1:8080 and the charts site on 127.0.0.1:8081
 # (fastcgi-mono-server4 behind nginx),
-# with the stand-in token servers at the URLs that the WEBADMIN params give, and the gateway stand-in of the trading library.
+# with the stand-in token servers at the URLs that the WEBADMIN params give, the gateway stand-in of the trading library
+# and the stand-in of its OC session store, OC REST API and cache service.
 # Run `bash .ci/run` once before: it installs what is missing, loads db/ and builds out/.
 set -e
 cd "$(dirname "$0")"
@@ -22,6 +23,12 @@ mono stubs/TokenServers/bin/Debug/net48/TokenServers.exe "$(param VERISIGN_ISSUE
 queues=$(mysql -N -r -uroot webadmin -e "SELECT OCMsmqpath FROM tbl_UserInfo UNION SELECT OCTransMsmqpath FROM tbl_UserInfo")
 pkill -f Gateway.exe 2>/dev/null || true
 mono stubs/Gateway/bin/Debug/net48/Gateway.exe $queues >/dev/null 2>$RUN/gateway.log &
+
+# the stand-in of the OC session store, the OC REST API and the cache service, at the trading params' CACHE_SERVICE_URL
+pkill -f Services.exe 2>/dev/null || true
+cache=$(mysql -N -r -uroot webadmin -e "SELECT sParamValue FROM tbl_ApplicationParams WHERE nProductId = 1 AND sParamName = 'CACHE_SERVICE_URL'")
+mono stubs/Services/bin/Debug/net48/Services.exe "$cache" "$(mysql -N -r -uroot webadmin -e "SELECT OCMsmqpath FROM tbl_UserInfo WHERE sUserId = 'TRADER1'")" \
+  >/dev/null 2>$RUN/services.log &
 
 start_site() { # name port fastcgi-port
   pkill -f "fastcgi-mono-server4.*tcp:127.0.0.1:$3" 2>/dev/null || true

@@ -9,7 +9,7 @@ USE odin;
 
 CREATE TABLE tbl_DealerCode (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, sDealerCode VARCHAR(6) NOT NULL, sGroupCode VARCHAR(6) NOT NULL,
   PRIMARY KEY (sUserId, sGroupId));
-INSERT INTO tbl_DealerCode VALUES ('DEALER1', 'GRP1', 'D00001', 'G00001'), ('TRADER1', 'GRP1', 'D00002', 'G00001');
+INSERT INTO tbl_DealerCode VALUES ('DEALER1', 'GRP1', 'D00001', 'G00001'), ('TRADER1', 'GRP1', 'D00002', 'G00001'), ('RESTUSER', 'GRP1', 'D00003', 'G00001');
 
 CREATE TABLE tbl_ManagerVersion (nVersionNumber VARCHAR(20) NOT NULL);
 INSERT INTO tbl_ManagerVersion VALUES ('10.0.0.5');
@@ -226,5 +226,50 @@ END //
 CREATE PROCEDURE stp_GetMaxAlertNumberLanteTor(IN sUserCode VARCHAR(20), IN sDay VARCHAR(50))
 BEGIN
   SELECT CAST(IFNULL(MAX(a.nAlertNo), 0) AS SIGNED INTEGER) FROM tbl_UserAlertNumber a WHERE a.sUserCode = sUserCode AND DATE(a.dtCreated) = CURDATE();
+END //
+DELIMITER ;
+
+-- the segments each dealer may trade (mapped segment id, 1 allowed), the manager's view of its users' logins
+CREATE TABLE tbl_UserSegment (sUserId VARCHAR(50) NOT NULL, nMarketSegmentId INT NOT NULL, nValue INT NOT NULL, PRIMARY KEY (sUserId, nMarketSegmentId));
+INSERT INTO tbl_UserSegment SELECT 'TRADER1', k.n, IF(k.n IN (1, 2, 8, 16, 2048), 1, 0) FROM (SELECT 1 AS n UNION SELECT 2 UNION SELECT 4 UNION SELECT 8
+  UNION SELECT 16 UNION SELECT 64 UNION SELECT 256 UNION SELECT 512 UNION SELECT 1024 UNION SELECT 2048 UNION SELECT 4096 UNION SELECT 8192 UNION SELECT 16384
+  UNION SELECT 32768 UNION SELECT 65536 UNION SELECT 262144 UNION SELECT 524288 UNION SELECT 1048576 UNION SELECT 8388608 UNION SELECT 134217728
+  UNION SELECT 268435456 UNION SELECT 536870912) k;
+INSERT INTO tbl_UserSegment SELECT 'RESTUSER', s.nMarketSegmentId, s.nValue FROM tbl_UserSegment s WHERE s.sUserId = 'TRADER1';
+
+DELIMITER //
+-- table 0: the manager version; 1: dealer and group codes; 2: the allowed segments; 5: news; 6: the encrypted password
+CREATE PROCEDURE stp_GetODINLoginRelatedDetails(IN sUserId VARCHAR(50))
+BEGIN
+  SELECT v.nVersionNumber FROM tbl_ManagerVersion v;
+  SELECT d.sDealerCode, d.sGroupCode FROM tbl_DealerCode d WHERE d.sUserId = sUserId;
+  SELECT s.nMarketSegmentId, s.nValue FROM tbl_UserSegment s WHERE s.sUserId = sUserId;
+  SELECT 1 FROM DUAL WHERE 1 = 0;
+  SELECT 1 FROM DUAL WHERE 1 = 0;
+  SELECT 1 FROM DUAL WHERE 1 = 0;
+  SELECT '' AS encryptedPwd;
+END //
+
+CREATE PROCEDURE stp_GetMarketSegmentMaster()
+BEGIN
+  SELECT DISTINCT s.nMarketSegmentId, s.nMarketSegmentId AS nMask FROM tbl_UserSegment s;
+END //
+
+CREATE PROCEDURE stp_GetAllowedMarketSegments(IN sUserId VARCHAR(50), IN sGroupCode VARCHAR(20))
+BEGIN
+  SELECT s.nMarketSegmentId, s.nValue FROM tbl_UserSegment s WHERE s.sUserId = sUserId;
+END //
+
+CREATE PROCEDURE stp_GetUserExchangeAllowed(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  SELECT CAST(SUM(IF(s.nValue = 1, s.nMarketSegmentId, 0)) AS CHAR) AS nViewingSegmentId, SUM(IF(s.nValue = 1, s.nMarketSegmentId, 0)) AS nLoginSegmentId
+    FROM tbl_UserSegment s WHERE s.sUserId = sUserId HAVING COUNT(*) > 0;
+END //
+
+-- the segments of a mask of mapped segment ids
+CREATE PROCEDURE stp_MarketsAllowedForDiet(IN sViewingSegments VARCHAR(20))
+BEGIN
+  SELECT CAST(s.nMarketSegmentId AS CHAR) AS nMarketSegmentId, IF((CAST(sViewingSegments AS UNSIGNED) & s.nMarketSegmentId) <> 0, 'ON', 'OFF') AS nValue
+    FROM (SELECT DISTINCT nMarketSegmentId FROM tbl_UserSegment) s;
 END //
 DELIMITER ;

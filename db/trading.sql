@@ -1,15 +1,18 @@
 -- The trading library's other databases, reached through UserInfo and the trading params: the order interface's
--- profile (ocprofile) and transaction (octrans) databases, the market feed (feed), the payment gateway (pg) and mutual funds (mf)
+-- profile (ocprofile) and transaction (octrans) databases, the market feed (feed), the payment gateway (pg) and mutual funds (mf);
+-- and what the cache service stand-in keeps (cache)
 DROP DATABASE IF EXISTS ocprofile;
 DROP DATABASE IF EXISTS octrans;
 DROP DATABASE IF EXISTS feed;
 DROP DATABASE IF EXISTS pg;
 DROP DATABASE IF EXISTS mf;
+DROP DATABASE IF EXISTS cache;
 CREATE DATABASE ocprofile CHARACTER SET utf8mb4;
 CREATE DATABASE octrans CHARACTER SET utf8mb4;
 CREATE DATABASE feed CHARACTER SET utf8mb4;
 CREATE DATABASE pg CHARACTER SET utf8mb4;
 CREATE DATABASE mf CHARACTER SET utf8mb4;
+CREATE DATABASE cache CHARACTER SET utf8mb4;
 CREATE USER IF NOT EXISTS 'backend'@'localhost' IDENTIFIED BY 'backend';
 CREATE USER IF NOT EXISTS 'backend'@'127.0.0.1' IDENTIFIED BY 'backend';
 GRANT ALL ON ocprofile.* TO 'backend'@'localhost';
@@ -22,6 +25,8 @@ GRANT ALL ON pg.* TO 'backend'@'localhost';
 GRANT ALL ON pg.* TO 'backend'@'127.0.0.1';
 GRANT ALL ON mf.* TO 'backend'@'localhost';
 GRANT ALL ON mf.* TO 'backend'@'127.0.0.1';
+GRANT ALL ON cache.* TO 'backend'@'localhost';
+GRANT ALL ON cache.* TO 'backend'@'127.0.0.1';
 
 USE ocprofile;
 -- the login state that the order interface keeps for each user code (written when it answers a login request)
@@ -33,8 +38,9 @@ CREATE TABLE tbl_OCLoginStatus (sUserCode VARCHAR(20) PRIMARY KEY, nLogonStatus 
 DELIMITER //
 CREATE PROCEDURE stp_GetAllOCDetailsForUser(IN sUserCode VARCHAR(20), IN sExchangesAllowed VARCHAR(100))
 BEGIN
-  SELECT CAST(l.nLogonStatus AS CHAR) AS nLogonStatus, l.sSessionId, l.nLogonStatusCode, l.sGroupId, l.nExpiryDays, l.sLogonMessage,
-         l.nLastLogonTime, l.nLoginAllowed, l.nStatus, l.sUserCode AS UserCode, l.TermId, l.nViewAllowed, l.nLoginType
+  SELECT CAST(l.nLogonStatus AS CHAR) AS nLogonStatus, l.sSessionId, l.nLogonStatusCode, l.sGroupId, CAST(l.nExpiryDays AS CHAR) AS nExpiryDays,
+         l.sLogonMessage, CAST(l.nLastLogonTime AS CHAR) AS nLastLogonTime, CAST(l.nLoginAllowed AS CHAR) AS nLoginAllowed, CAST(l.nStatus AS CHAR) AS nStatus,
+         l.sUserCode AS UserCode, l.TermId, CAST(l.nViewAllowed AS CHAR) AS nViewAllowed, CAST(l.nLoginType AS CHAR) AS nLoginType
     FROM tbl_OCLoginStatus l WHERE l.sUserCode = sUserCode;
 END //
 DELIMITER ;
@@ -238,3 +244,119 @@ BEGIN
   SELECT c.sResponseString FROM tbl_OrderMessageConfig c;
 END //
 DELIMITER ;
+
+USE ocprofile;
+-- the order interface's users: the password as the library sends it at login (hexadecimal), and the dealer settings
+CREATE TABLE tbl_OCUser (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, sUserCode VARCHAR(20) NOT NULL, sHexPassword VARCHAR(200) NOT NULL,
+  nProductTypeAllowed BIGINT NOT NULL, nAdminInitCanAllowed INT NOT NULL DEFAULT 0, sMarketProtection VARCHAR(50) NOT NULL DEFAULT '',
+  sNewFeatLic VARCHAR(20) NOT NULL DEFAULT '0', nCategory INT NOT NULL DEFAULT 1, sParticipantCode VARCHAR(20) NOT NULL DEFAULT '',
+  PRIMARY KEY (sUserId, sGroupId));
+INSERT INTO tbl_OCUser VALUES ('TRADER1', 'GRP1', 'D00002', '0x5472616465313233', 15, 1, '', '0', 1, 'P0001');
+-- the segments of the segment masks (a mapped segment id is its own bit) and the product types of each segment
+CREATE TABLE tbl_MarketSegmentMaster (nMarketSegmentId INT PRIMARY KEY, nMask INT NOT NULL);
+INSERT INTO tbl_MarketSegmentMaster SELECT DISTINCT s.nMarketSegmentId, s.nMarketSegmentId FROM odin.tbl_UserSegment s;
+CREATE TABLE tbl_CRPProductType (sUserId VARCHAR(50) NOT NULL, nMarketSegmentId INT NOT NULL, sProductTypes VARCHAR(100) NOT NULL,
+  PRIMARY KEY (sUserId, nMarketSegmentId));
+INSERT INTO tbl_CRPProductType VALUES ('TRADER1', 1, 'MARGIN|DELIVERY'), ('TRADER1', 2, 'INTRADAY|CARRYFORWARD');
+
+DELIMITER //
+-- table 0: the group; 1: whether the order interface takes hexadecimal passwords; 2: its licensed features; 4: the dealer settings;
+-- 5: the MCX-SX equity disclosed quantity percentage
+CREATE PROCEDURE stp_GetOCLoginRelatedDetails(IN sUserId VARCHAR(50), IN sCounter VARCHAR(50), IN sFromSessionLogin VARCHAR(5), IN sPassword VARCHAR(200),
+  IN sHexPassword VARCHAR(200))
+BEGIN
+  SELECT o.sGroupId FROM tbl_OCUser o WHERE o.sUserId = sUserId;
+  SELECT '1' AS IsNewOC;
+  SELECT o.sNewFeatLic FROM tbl_OCUser o WHERE o.sUserId = sUserId;
+  SELECT 1 FROM DUAL WHERE 1 = 0;
+  SELECT CAST(o.nProductTypeAllowed AS CHAR) AS sClo1, o.nAdminInitCanAllowed, '' AS sCol3, o.sMarketProtection AS sClo5, o.sNewFeatLic
+    FROM tbl_OCUser o WHERE o.sUserId = sUserId;
+  SELECT '0' AS sDQPercentage;
+END //
+
+CREATE PROCEDURE stp_GetGroupId(IN sUserId VARCHAR(50))
+BEGIN
+  SELECT o.sGroupId FROM tbl_OCUser o WHERE o.sUserId = sUserId LIMIT 1;
+END //
+
+-- 0 when the session is live at the order interface (a login answered with code 0 and not logged out), else 1
+CREATE PROCEDURE stp_CheckAndUpdateSessionId(IN sSessionId VARCHAR(64), IN cEncrypted CHAR(1), IN cUpdate CHAR(1), IN sUserId VARCHAR(50))
+BEGIN
+  DECLARE nResult INT;
+  SELECT IF(COUNT(*) > 0, 0, 1) INTO nResult FROM tbl_OCLoginStatus l
+   WHERE l.sSessionId = sSessionId AND l.sSessionId <> '' AND l.nLogonStatus = 1 AND l.nLogonStatusCode = '0';
+  SELECT nResult;
+END //
+
+CREATE PROCEDURE stp_GetSessionId(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sSessionId VARCHAR(64))
+BEGIN
+  SELECT COUNT(*) > 0 FROM tbl_OCLoginStatus l JOIN tbl_OCUser o ON o.sUserCode = l.sUserCode
+   WHERE o.sUserId = sUserId AND l.sSessionId = sSessionId AND l.nLogonStatus = 1;
+END //
+
+-- the sessions of the front end at the order interface
+CREATE TABLE tbl_XPlazaSession (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, sSessionId VARCHAR(64) NOT NULL, PRIMARY KEY (sUserId, sSessionId));
+
+CREATE PROCEDURE stp_ODINXPlazaInsert(IN sUserId VARCHAR(50), IN sSessionId VARCHAR(64), IN sGroupId VARCHAR(50))
+BEGIN
+  REPLACE INTO tbl_XPlazaSession VALUES (sUserId, IFNULL(sGroupId, ''), sSessionId);
+END //
+
+CREATE PROCEDURE stp_ODINXPlazaDelete(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sSessionId VARCHAR(64))
+BEGIN
+  DELETE FROM tbl_XPlazaSession WHERE tbl_XPlazaSession.sUserId = sUserId AND tbl_XPlazaSession.sSessionId = sSessionId;
+END //
+
+CREATE PROCEDURE stp_GetOCVersion()
+BEGIN
+  SELECT '1';
+END //
+
+CREATE PROCEDURE stp_IsNSEFAOCOLAllowed()
+BEGIN
+  SELECT '0';
+END //
+
+CREATE PROCEDURE stp_GetOCDealerSettingsForLanteTor()
+BEGIN
+  SELECT CAST(o.nProductTypeAllowed AS CHAR) AS sClo1, o.nAdminInitCanAllowed, '' AS sCol3, o.sMarketProtection AS sClo5, o.sNewFeatLic FROM tbl_OCUser o LIMIT 1;
+END //
+
+CREATE PROCEDURE stp_GetOdinCategory(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  SELECT o.nCategory AS Category, o.sParticipantCode FROM tbl_OCUser o WHERE o.sUserId = sUserId;
+END //
+
+CREATE PROCEDURE stp_GetCRPProductTypes(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  SELECT c.nMarketSegmentId, c.sProductTypes FROM tbl_CRPProductType c WHERE c.sUserId = sUserId;
+END //
+
+CREATE PROCEDURE stp_GetMarketSegmentMaster()
+BEGIN
+  SELECT m.nMarketSegmentId, m.nMask FROM tbl_MarketSegmentMaster m;
+END //
+DELIMITER ;
+
+USE octrans;
+DELIMITER //
+-- table 0: login switch and participant codes; 1: margin switches; 2: the allowed segments (mapped id, 1 or 0); 3: the product switch
+CREATE PROCEDURE stp_BasicUserDetails(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  SELECT 2075 AS LoginAllowed, o.sParticipantCode, o.sParticipantCode AS sDervParticipantCode, 0 AS nParticipantType FROM ocprofile.tbl_OCUser o WHERE o.sUserId = sUserId;
+  SELECT 1 AS nMarginPlusAllowed, 1 AS nMarginAllowed, 0 AS nBracketOrdAllowedSegments;
+  SELECT a.nMarketSegmentId, IF(a.nValue = 1, 'ON', 'OFF') AS nValue FROM odin.tbl_UserSegment a WHERE a.sUserId = sUserId;
+  SELECT CAST(o.nProductTypeAllowed AS CHAR) AS sClo1 FROM ocprofile.tbl_OCUser o WHERE o.sUserId = sUserId;
+END //
+DELIMITER ;
+
+USE ocprofile;
+-- the OC session store: the tokens the front end registered (createsession)
+CREATE TABLE tbl_OCSessionStore (sUserId VARCHAR(50) NOT NULL, sToken VARCHAR(64) NOT NULL, PRIMARY KEY (sToken));
+-- RESTUSER reaches the order interface through its REST API (password Rest123)
+INSERT INTO tbl_OCUser (sUserId, sGroupId, sUserCode, sHexPassword, nProductTypeAllowed) VALUES ('RESTUSER', 'GRP1', 'D00003', '0x52657374313233', 15);
+
+USE cache;
+-- the user data the cache service keeps, by route, user and type (data as posted, JSON)
+CREATE TABLE tbl_CacheEntry (sRoute VARCHAR(100) NOT NULL, sUserId VARCHAR(50) NOT NULL, sType VARCHAR(50) NOT NULL, sData TEXT NOT NULL,
+  PRIMARY KEY (sRoute, sUserId, sType));

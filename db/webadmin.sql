@@ -368,7 +368,7 @@ INSERT INTO tbl_ApplicationParams VALUES
  (1, 'WEBADMINREAD_CONN_STRING', 'Server=127.0.0.1;Database=webadmin;User ID=backend;Password=backend'),
  (1, 'OCPROFILEDB_CONN_STRING', 'Server=127.0.0.1;Database=ocprofile;User ID=backend;Password=backend'),
  (1, 'OCRESTCALL_TIMEOUTVALUE', '5000'),
- (1, 'LOGIN_SLEEP_INTERVAL', '200'),
+ (1, 'LOGIN_SLEEP_INTERVAL', '1000'),
  (1, 'LOGIN_DBPOLL_COUNT', '10'),
  (1, 'MSMQ_COMPRESSION_ENABLED', 'OFF'),
  (1, 'OC_MSMQ_PATH', 'localhost\\private$\\octrans'),
@@ -583,5 +583,214 @@ CREATE PROCEDURE stp_WAGetColumnTemplatesForRedis(IN nType INT, IN nColumnProfil
 BEGIN
   SELECT c.nColumnProfileId, c.sColumnId, c.sColumnName, c.sDisplayName, c.cIsDefault, c.nColumnWidth FROM tbl_ReportColumn c
    WHERE IFNULL(nColumnProfileId, 0) = 0 OR c.nColumnProfileId = nColumnProfileId ORDER BY c.nColumnProfileId, c.sColumnId;
+END //
+DELIMITER ;
+
+-- ---------------------------------------------------------------- trading users: login, sessions, PTN
+-- TRADER1 logs in at the order interface through the gateway (password Trade123, checked there); WEBUSER, LOCKUSER and IDLEUSER
+-- log in here (password Web123, stored as GenericMethods.EncryptPassword gives it); every PTN is 1234, stored the same way
+INSERT INTO tbl_WAUser (nWAUserId, sLoginUserId, sLoginGroupId, sPassword, sPTN) VALUES
+ (2001, 'TRADER1', 'GRP1', '', 'GHK4xpACpNw='), (2002, 'WEBUSER', 'GRP1', 'UtcICVCay3k=', 'GHK4xpACpNw='),
+ (2003, 'LOCKUSER', 'GRP1', 'UtcICVCay3k=', 'GHK4xpACpNw='), (2004, 'IDLEUSER', 'GRP1', 'UtcICVCay3k=', 'GHK4xpACpNw=');
+-- nStatus 1 active, 0 inactive, 2 locked (after 3 failed logins); nLoginAllowed and nMarginPlusAllowed are segment masks
+CREATE TABLE tbl_TradingUser (nWAUserId INT PRIMARY KEY, sUserName VARCHAR(100) NOT NULL, bLoginThroughOdin INT NOT NULL, bOdinUser INT NOT NULL,
+  sUserCode VARCHAR(20) NOT NULL, nLoginAllowed INT NOT NULL, nMarginPlusAllowed INT NOT NULL, nProductAllowed INT NOT NULL, nMarginAllowed INT NOT NULL,
+  nBracketOrderSegments BIGINT NOT NULL, nStatus INT NOT NULL DEFAULT 1, nFailedLogins INT NOT NULL DEFAULT 0, nVendorId INT NOT NULL DEFAULT 0);
+INSERT INTO tbl_TradingUser VALUES
+ (2001, 'Trader One', 1, 1, 'D00002', 2075, 1, 15, 1, 0, 1, 0, 0), (2002, 'Web User', 0, 0, 'W00001', 1, 0, 7, 1, 0, 1, 0, 0),
+ (2003, 'Locked User', 0, 0, 'W00002', 1, 0, 7, 1, 0, 2, 3, 0), (2004, 'Idle User', 0, 0, 'W00003', 1, 0, 7, 1, 0, 0, 0, 0);
+INSERT INTO tbl_WAUser (nWAUserId, sLoginUserId, sLoginGroupId, sPassword, sPTN) VALUES (2005, 'RESTUSER', 'GRP1', '', 'GHK4xpACpNw=');
+INSERT INTO tbl_TradingUser VALUES (2005, 'Rest User', 1, 1, 'D00003', 2075, 1, 15, 1, 0, 1, 0, 0);
+-- TRADER1's OC sessions are also kept by the session store; RESTUSER's order interface is its REST API (OCType 1)
+UPDATE tbl_UserInfo SET OCSessionRedisURL = 'http://127.0.0.1:8093/' WHERE sUserId = 'TRADER1';
+INSERT INTO tbl_UserInfo (sUserId, sGroupId, UserUniqueId, OMConString, OFConString, OCProfileDBConString, OCTransactionDBConString,
+  OCMsmqpath, OCTransMsmqpath, OCType, LoginThroughOdin, OdinUser)
+SELECT 'RESTUSER', 'GRP1', '2005', i.OMConString, i.OFConString, i.OCProfileDBConString, i.OCTransactionDBConString, 'http://127.0.0.1:8093/',
+       'http://127.0.0.1:8093/', 1, 1, 1 FROM tbl_UserInfo i WHERE i.sUserId = 'TRADER1';
+INSERT INTO tbl_UserInfo (sUserId, sGroupId, UserUniqueId, OMConString, OFConString, OCProfileDBConString, OCTransactionDBConString,
+  OCMsmqpath, OCTransMsmqpath, LoginThroughOdin, OdinUser)
+SELECT u.sLoginUserId, 'GRP1', CAST(u.nWAUserId AS CHAR), i.OMConString, i.OFConString, i.OCProfileDBConString, i.OCTransactionDBConString, i.OCMsmqpath,
+       i.OCTransMsmqpath, 0, 0 FROM tbl_WAUser u JOIN tbl_UserInfo i ON i.sUserId = 'TRADER1' WHERE u.nWAUserId IN (2002, 2003, 2004);
+CREATE TABLE tbl_WASession (nWAUserId INT NOT NULL, sSessionId VARCHAR(64) NOT NULL, sClientIP VARCHAR(50) NOT NULL DEFAULT '', nProductId INT NOT NULL DEFAULT 0,
+  dtLogin DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP, PRIMARY KEY (nWAUserId, sSessionId));
+CREATE TABLE tbl_PTNRequest (nId INT AUTO_INCREMENT PRIMARY KEY, sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL,
+  dtRequest DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP);
+INSERT INTO tbl_MsgMaster VALUES ('3', 'User is locked'), ('4', 'User is inactive');
+
+DELIMITER //
+-- table 0: the login switches, identity and UserInfo columns; 1: product switches; 4: the order interface's login counter;
+-- 7: allied products; 8: the 2FA vendor; 10: the MPIN (tables 2, 3, 5, 6 and 9 are not read)
+CREATE PROCEDURE stp_GetWALoginRelatedDetails(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sOCUserIdForHA VARCHAR(50))
+BEGIN
+  SELECT t.bLoginThroughOdin, t.bOdinUser, u.nWAUserId, t.sUserCode, t.nLoginAllowed, t.nMarginPlusAllowed, i.UserUniqueId, i.OMConString, i.OFConString,
+         i.OCProfileDBConString, i.OCTransactionDBConString, i.OCMsmqpath, i.OCTransMsmqpath, i.OCSessionRedisURL, i.OCType, i.ManagerInstanceId, i.MultiOC,
+         i.LoginThroughOdin, i.OdinUser, i.SSOEnabled
+    FROM tbl_WAUser u JOIN tbl_TradingUser t ON t.nWAUserId = u.nWAUserId LEFT JOIN tbl_UserInfo i ON i.sUserId = u.sLoginUserId AND i.sGroupId = u.sLoginGroupId
+   WHERE u.sLoginUserId = sUserId AND (IFNULL(sGroupId, '') = '' OR u.sLoginGroupId = sGroupId);
+  SELECT t.nProductAllowed, t.nMarginAllowed, t.nBracketOrderSegments FROM tbl_WAUser u JOIN tbl_TradingUser t ON t.nWAUserId = u.nWAUserId
+   WHERE u.sLoginUserId = sUserId AND (IFNULL(sGroupId, '') = '' OR u.sLoginGroupId = sGroupId);
+  SELECT 1 FROM DUAL WHERE 1 = 0;
+  SELECT 1 FROM DUAL WHERE 1 = 0;
+  SELECT '0' AS Counter;
+  SELECT 1 FROM DUAL WHERE 1 = 0;
+  SELECT 1 FROM DUAL WHERE 1 = 0;
+  SELECT '0' AS nAlliedProductAllowed;
+  SELECT t.nVendorId FROM tbl_WAUser u JOIN tbl_TradingUser t ON t.nWAUserId = u.nWAUserId WHERE u.sLoginUserId = sUserId;
+  SELECT 1 FROM DUAL WHERE 1 = 0;
+  SELECT '' AS sMPIN, 0 AS nMPINInvalidAttempt;
+END //
+
+-- a web login: sAuthCode 0 with a new session id (sOCToken), 2 wrong password (locked at the third), 3 locked, 4 inactive;
+-- a new password, when given, replaces the password
+CREATE PROCEDURE stp_WALogin(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sPassword VARCHAR(200), IN sNewPassword VARCHAR(200),
+  IN sClientIP VARCHAR(50), IN nProductMode INT, IN nForceLogin INT)
+BEGIN
+  DECLARE nUser INT;
+  DECLARE nState INT;
+  DECLARE sStored VARCHAR(200);
+  DECLARE sSession VARCHAR(64) DEFAULT REPLACE(UUID(), '-', '');
+  SELECT u.nWAUserId, t.nStatus, u.sPassword INTO nUser, nState, sStored FROM tbl_WAUser u JOIN tbl_TradingUser t ON t.nWAUserId = u.nWAUserId
+   WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+  IF nUser IS NULL THEN
+    SELECT '2' AS sAuthCode, m.sMessage AS sAuthMsg, '' AS sOCToken FROM tbl_MsgMaster m WHERE m.sMsgCode = '2';
+  ELSEIF nState = 2 THEN
+    SELECT '3' AS sAuthCode, m.sMessage AS sAuthMsg, '' AS sOCToken FROM tbl_MsgMaster m WHERE m.sMsgCode = '3';
+  ELSEIF nState = 0 THEN
+    SELECT '4' AS sAuthCode, m.sMessage AS sAuthMsg, '' AS sOCToken FROM tbl_MsgMaster m WHERE m.sMsgCode = '4';
+  ELSEIF sStored <> sPassword THEN
+    UPDATE tbl_TradingUser t SET t.nFailedLogins = t.nFailedLogins + 1, t.nStatus = IF(t.nFailedLogins + 1 >= 3, 2, t.nStatus) WHERE t.nWAUserId = nUser;
+    SELECT '2' AS sAuthCode, m.sMessage AS sAuthMsg, '' AS sOCToken FROM tbl_MsgMaster m WHERE m.sMsgCode = '2';
+  ELSE
+    IF IFNULL(sNewPassword, '') <> '' THEN
+      UPDATE tbl_WAUser u SET u.sPassword = sNewPassword WHERE u.nWAUserId = nUser;
+    END IF;
+    UPDATE tbl_TradingUser t SET t.nFailedLogins = 0 WHERE t.nWAUserId = nUser;
+    INSERT INTO tbl_WASession (nWAUserId, sSessionId, sClientIP, nProductId) VALUES (nUser, sSession, IFNULL(sClientIP, ''), IFNULL(nProductMode, 0));
+    SELECT '0' AS sAuthCode, '' AS sAuthMsg, sSession AS sOCToken;
+  END IF;
+END //
+
+CREATE PROCEDURE stp_SetSession(IN sUserId VARCHAR(50), IN sSessionId VARCHAR(64))
+BEGIN
+  INSERT IGNORE INTO tbl_WASession (nWAUserId, sSessionId) SELECT u.nWAUserId, sSessionId FROM tbl_WAUser u WHERE u.sLoginUserId = sUserId;
+END //
+
+-- ends the user's web sessions (one when its id is given)
+CREATE PROCEDURE stp_DeleteSession(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sClientIP VARCHAR(50), IN sSessionId VARCHAR(64))
+BEGIN
+  DELETE s FROM tbl_WASession s JOIN tbl_WAUser u ON u.nWAUserId = s.nWAUserId
+   WHERE u.sLoginUserId = sUserId AND (IFNULL(sGroupId, '') = '' OR u.sLoginGroupId = sGroupId)
+     AND (IFNULL(sSessionId, '') = '' OR s.sSessionId = sSessionId);
+END //
+
+-- 1 when the session is the user's live web session
+CREATE PROCEDURE stp_WACheckSession(IN nWAUserId INT, IN sSessionId VARCHAR(64))
+BEGIN
+  DECLARE nValid INT;
+  SELECT COUNT(*) > 0 INTO nValid FROM tbl_WASession s WHERE s.nWAUserId = nWAUserId AND s.sSessionId = sSessionId;
+  SELECT nValid;
+END //
+
+CREATE PROCEDURE stp_WACheckSessionByUserId(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sSessionId VARCHAR(64))
+BEGIN
+  DECLARE nValid INT;
+  SELECT COUNT(*) > 0 INTO nValid FROM tbl_WASession s JOIN tbl_WAUser u ON u.nWAUserId = s.nWAUserId
+   WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId AND s.sSessionId = sSessionId;
+  SELECT nValid;
+END //
+
+CREATE PROCEDURE stp_WAGetSessionId(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN nProductId INT)
+BEGIN
+  SELECT s.sSessionId FROM tbl_WASession s JOIN tbl_WAUser u ON u.nWAUserId = s.nWAUserId
+   WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId ORDER BY s.dtLogin DESC LIMIT 1;
+END //
+
+CREATE PROCEDURE stp_GetUserName(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  SELECT t.sUserName FROM tbl_WAUser u JOIN tbl_TradingUser t ON t.nWAUserId = u.nWAUserId
+   WHERE u.sLoginUserId = sUserId AND (IFNULL(sGroupId, '') = '' OR u.sLoginGroupId = sGroupId);
+END //
+
+CREATE PROCEDURE stp_WAInsertPTNRequest(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  DECLARE nRequest INT;
+  INSERT INTO tbl_PTNRequest (sUserId, sGroupId) VALUES (sUserId, sGroupId);
+  SET nRequest = LAST_INSERT_ID();
+  SELECT nRequest;
+END //
+DELIMITER ;
+
+-- TRADER1's second factor: a Verisign token (vendor 1); its mobile 9123456780 and e-mail cipher@example.com (as GenericMethods.Compress gives them)
+INSERT INTO tbl_UserToken (nWAUserId, sTokenId, nVendorId, nLoginLevelStatus) VALUES (2001, 'VSMT00000001', 1, 1);
+UPDATE tbl_WAUser u SET u.sMobileNo = x'1F8B0800000000000003B334343236313533B7300000A8544D230A000000',
+  u.sEmail = x'1F8B08000000000000034BCE2CC8482D7248AD48CC2DC849D54BCECF0500FF531C1512000000' WHERE u.nWAUserId = 2001;
+CREATE TABLE tbl_PasswordRequest (nId INT AUTO_INCREMENT PRIMARY KEY, nWAUserId INT NOT NULL, sClientIP VARCHAR(50) NOT NULL DEFAULT '',
+  dtRequest DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP);
+
+DELIMITER //
+CREATE PROCEDURE stp_WAGetSecondLevelAuthDetails(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  SELECT t.nVendorId, t.sTokenId, t.nTokenState FROM tbl_UserToken t JOIN tbl_WAUser u ON u.nWAUserId = t.nWAUserId
+   WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+END //
+
+-- 1 when the mobile number (and, with nCheckAnswer 1, the security answer) and e-mail are the user's: a new password is asked for
+CREATE PROCEDURE stp_WAValidateDataAndSendPwd(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN nQuestionCode INT, IN sAnswer VARCHAR(200),
+  IN nCheckAnswer INT, IN sEmail VARBINARY(200), IN nFlag INT, IN sClientIP VARCHAR(50), IN sClientMAC VARCHAR(50), IN sMobileNo VARBINARY(200))
+BEGIN
+  DECLARE nUser INT;
+  DECLARE nResult INT DEFAULT 0;
+  SELECT u.nWAUserId INTO nUser FROM tbl_WAUser u WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId
+     AND u.sMobileNo = sMobileNo AND u.sEmail = sEmail AND (nCheckAnswer = 0 OR INSTR(IFNULL(u.sUserQuestionAnswers, ''), sAnswer) > 0);
+  IF nUser IS NOT NULL THEN
+    INSERT INTO tbl_PasswordRequest (nWAUserId, sClientIP) VALUES (nUser, IFNULL(sClientIP, ''));
+    SET nResult = 1;
+  END IF;
+  SELECT nResult;
+END //
+
+CREATE PROCEDURE stp_WAValidateData(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sMobileNo VARBINARY(200))
+BEGIN
+  DECLARE nResult INT;
+  SELECT COUNT(*) INTO nResult FROM tbl_WAUser u WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId AND u.sMobileNo = sMobileNo;
+  SELECT nResult;
+END //
+
+CREATE PROCEDURE stp_UnlockUserTokenDetails(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sTokenId VARCHAR(50), IN nVendorId INT,
+  IN nAuthStatus INT, IN nTokenState INT)
+BEGIN
+  UPDATE tbl_UserToken t JOIN tbl_WAUser u ON u.nWAUserId = t.nWAUserId
+     SET t.sTokenId = sTokenId, t.nVendorId = nVendorId, t.nAuthStatus = nAuthStatus, t.nTokenState = nTokenState, t.nLoginAttempts = 0
+   WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+END //
+
+CREATE PROCEDURE stp_UpdateTokenState(IN sTokenId VARCHAR(50), IN nTokenState INT)
+BEGIN
+  UPDATE tbl_UserToken t SET t.nTokenState = nTokenState WHERE t.sTokenId = sTokenId;
+  SELECT t.nWAUserId, t.sTokenId, t.nTokenState FROM tbl_UserToken t WHERE t.sTokenId = sTokenId;
+END //
+
+CREATE PROCEDURE stp_GetProductAllowed(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  SELECT t.nProductAllowed FROM tbl_WAUser u JOIN tbl_TradingUser t ON t.nWAUserId = u.nWAUserId
+   WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+END //
+
+-- the user of a live web session
+CREATE PROCEDURE stp_WAGetUserDetailsForDiet(IN sSessionId VARCHAR(64))
+BEGIN
+  SELECT u.sLoginUserId AS sUserId, u.sLoginGroupId AS sGroupID FROM tbl_WASession s JOIN tbl_WAUser u ON u.nWAUserId = s.nWAUserId
+   WHERE s.sSessionId = sSessionId;
+END //
+
+CREATE PROCEDURE stp_WAEQSIPCheckSession(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sSessionId VARCHAR(64), IN sProduct VARCHAR(30))
+BEGIN
+  SELECT u.sLoginUserId AS sUserId, u.sLoginGroupId AS sGroupID, s.sSessionId FROM tbl_WASession s JOIN tbl_WAUser u ON u.nWAUserId = s.nWAUserId
+   WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId AND s.sSessionId = sSessionId;
+END //
+
+CREATE PROCEDURE stp_LoginFailedAttemptsCount(IN sUserCode VARCHAR(20))
+BEGIN
+  SELECT t.nFailedLogins FROM tbl_TradingUser t WHERE t.sUserCode = sUserCode;
 END //
 DELIMITER ;

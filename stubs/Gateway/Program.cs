@@ -3,7 +3,8 @@
 // inflated as the library compresses it), keeps every request it reads in octrans.tbl_GatewayMessage, and records
 // what the library reads back: orders in octrans.tbl_Order (a new order is pending with the next gateway order
 // number, a modify changes it, a cancel cancels it) and the login state of the order interface in
-// ocprofile.tbl_OCLoginStatus (a login is answered as logged in with a new session id, a logout ends it).
+// ocprofile.tbl_OCLoginStatus (a login with the user's password is answered with a new session id, another is refused, a logout
+// ends it and drops it from the OC session store).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -89,14 +90,24 @@ namespace Gateway
             else if (code == "121" && Get(f, "22") == "3")
                 Execute("octrans", "UPDATE tbl_Order SET sStatus = 'CANCELLED' WHERE nGatewayOrderNo = @p0", Get(f, "28"));
             else if (code == "269" || code == "271")
+            {
+                // the password (68) must be the user's; a change of password (271, with the session's token 4) stores the new one (69)
+                bool bKnown = Convert.ToInt32(Scalar("ocprofile", "SELECT COUNT(*) FROM tbl_OCUser WHERE sUserId = @p0 AND sGroupId = @p1 AND sHexPassword = @p2",
+                    Get(f, "67"), Get(f, "396"), Hex(Get(f, "68")))) > 0;
+                if (bKnown && code == "271")
+                    Execute("ocprofile", "UPDATE tbl_OCUser SET sHexPassword = @p2 WHERE sUserId = @p0 AND sGroupId = @p1", Get(f, "67"), Get(f, "396"), Hex(Get(f, "69")));
                 Execute("ocprofile", "REPLACE INTO tbl_OCLoginStatus (sUserCode, nLogonStatus, sSessionId, nLogonStatusCode, sGroupId, sLogonMessage) " +
-                    "SELECT d.sDealerCode, 1, @p2, '0', @p1, 'Logged in' FROM odin.tbl_DealerCode d WHERE d.sUserId = @p0 AND d.sGroupId = @p1",
-                    Get(f, "67"), Get(f, "396"), Guid.NewGuid().ToString("N"));
+                    "SELECT o.sUserCode, 1, @p2, @p3, @p1, @p4 FROM tbl_OCUser o WHERE o.sUserId = @p0 AND o.sGroupId = @p1", Get(f, "67"), Get(f, "396"),
+                    bKnown ? (code == "271" ? Get(f, "4") : Guid.NewGuid().ToString("N")) : "", bKnown ? "0" : "2", bKnown ? "Logged in" : "Invalid user id or password");
+            }
             else if (code == "108")
+            {
                 Execute("ocprofile", "UPDATE tbl_OCLoginStatus SET nLogonStatus = 0 WHERE sSessionId = @p0", Get(f, "4"));
+                Execute("ocprofile", "DELETE FROM tbl_OCSessionStore WHERE sToken = @p0", Get(f, "4"));
+            }
             else if (code == "257")
-                Execute("ocprofile", "UPDATE tbl_OCLoginStatus l JOIN odin.tbl_DealerCode d ON d.sDealerCode = l.sUserCode SET l.nLogonStatus = 0 " +
-                    "WHERE d.sUserId = @p0 AND d.sGroupId = @p1", Get(f, "67"), Get(f, "396"));
+                Execute("ocprofile", "UPDATE tbl_OCLoginStatus l JOIN tbl_OCUser o ON o.sUserCode = l.sUserCode SET l.nLogonStatus = 0 " +
+                    "WHERE o.sUserId = @p0 AND o.sGroupId = @p1", Get(f, "67"), Get(f, "396"));
             // kept last, once what it changed is recorded
             Execute("octrans", "INSERT INTO tbl_GatewayMessage (sQueue, sLabel, sMessage) VALUES (@p0, @p1, @p2)", queue, label, text);
         }
@@ -112,6 +123,24 @@ namespace Gateway
                 command.Parameters.AddWithValue("@p0", session);
                 command.Parameters.AddWithValue("@p1", userId);
                 return Convert.ToString(command.ExecuteScalar() ?? userId);
+            }
+        }
+
+        // a password as the library sends it at login: "0x" and the hexadecimal codes of its characters
+        private static string Hex(string value)
+        {
+            return value.StartsWith("0x") ? value.ToUpper().Replace("0X", "0x") : "0x" + string.Concat(value.Select(c => ((int)c).ToString("X")));
+        }
+
+        private static object Scalar(string database, string sql, params object[] values)
+        {
+            using (MySqlConnection connection = new MySqlConnection(Db + database))
+            {
+                connection.Open();
+                MySqlCommand command = new MySqlCommand(sql, connection);
+                for (int i = 0; i < values.Length; i++)
+                    command.Parameters.AddWithValue("@p" + i, values[i]);
+                return command.ExecuteScalar();
             }
         }
 

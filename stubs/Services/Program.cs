@@ -1,0 +1,130 @@
+// Stand-in for three outside services of the trading library that can't be had here, on the URL given as argument
+// (CACHE_SERVICE_URL, and the users' OCSessionRedisURL and REST order-interface path point at it):
+// - the OC session store: createsession keeps a user's session token, checkOCSession answers whether it is kept
+//   (the gateway stand-in drops it at logout);
+// - the OC REST API: Authenticate (CHECKNUPDATE) answers whether the session is live at the order interface, and
+//   SendRequestToLanteTorGateway hands the request on to the gateway queue and answers with the gateway's login state;
+// - the cache service: a posted { type, userId, data } is kept in cache.tbl_CacheEntry, as the cache keeps it; what is
+//   asked for and not kept is answered e-404, and the library then reads its database.
+using System;
+using System.IO;
+using System.Linq;
+using System.Messaging;
+using System.Net;
+using System.Text;
+using System.Threading;
+using IxtaRix;
+using MySqlConnector;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Services
+{
+    internal static class Program
+    {
+        private const string Db = "Server=127.0.0.1;User ID=backend;Password=backend;Database=";
+        private static string gatewayQueue;
+
+        private static void Main(string[] args)
+        {
+            gatewayQueue = args[1];
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add(args[0]);
+            listener.Start();
+            Console.Error.WriteLine("services stand-in on " + args[0]);
+            while (true)
+            {
+                HttpListenerContext context = listener.GetContext();
+                ThreadPool.QueueUserWorkItem(_ => Serve(context));
+            }
+        }
+
+        private static void Serve(HttpListenerContext context)
+        {
+            try
+            {
+                string route = context.Request.Url.AbsolutePath.Trim('/');
+                JObject body = JObject.Parse(new StreamReader(context.Request.InputStream).ReadToEnd() is string s && s.Length > 0 ? s : "{}");
+                object reply;
+                if (route == "createsession")
+                {
+                    Execute("ocprofile", "REPLACE INTO tbl_OCSessionStore (sUserId, sToken) VALUES (@p0, @p1)", (string)body["sUserId"], (string)body["sToken"]);
+                    reply = new { status = true };
+                }
+                else if (route == "checkOCSession")
+                    reply = new { status = Count("ocprofile", "SELECT COUNT(*) FROM tbl_OCSessionStore WHERE sToken = @p0", (string)body["sToken"]) > 0 };
+                else if (route == "Authenticate")
+                    reply = new { message = LiveSession((string)body["session_id"]) ? "TRUE" : "FALSE" };
+                else if (route == "SendRequestToLanteTorGateway")
+                    reply = Convert.ToBase64String(Encoding.UTF8.GetBytes(HandOn(Encoding.UTF8.GetString(Convert.FromBase64String((string)body["msg"])))));
+                else if (context.Request.HttpMethod == "GET")
+                    reply = new { isSuccess = false, code = "e-404", message = "not kept", data = (object)null };
+                else
+                {
+                    Execute("cache", "REPLACE INTO tbl_CacheEntry (sRoute, sUserId, sType, sData) VALUES (@p0, @p1, @p2, @p3)", route, (string)body["userId"] ?? "",
+                        (string)body["type"] ?? "", (body["data"] ?? new JObject()).ToString(Formatting.None));
+                    reply = new { isSuccess = true, code = "s-200", message = "", data = body["data"] };
+                }
+                byte[] bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(reply));
+                context.Response.ContentType = "application/json";
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            }
+            catch (Exception ex)
+            {
+                Console.Error.WriteLine(ex);
+                context.Response.StatusCode = 500;
+            }
+            context.Response.Close();
+        }
+
+        private static bool LiveSession(string token)
+        {
+            return Count("ocprofile", "SELECT COUNT(*) FROM tbl_OCLoginStatus WHERE sSessionId = @p0 AND sSessionId <> '' AND nLogonStatus = 1 AND nLogonStatusCode = '0'", token) > 0;
+        }
+
+        // the request goes to the gateway queue; once the gateway has read it, the answer carries the login state of the user it names
+        private static string HandOn(string request)
+        {
+            MessageQueue queue = new MessageQueue(gatewayQueue) { Formatter = new BinaryMessageFormatter() };
+            queue.Send(new Message(Encoding.UTF8.GetBytes(request), new BinaryMessageFormatter()));
+            for (int i = 0; i < 50 && Count("octrans", "SELECT COUNT(*) FROM tbl_GatewayMessage WHERE sMessage = @p0", request) == 0; i++)
+                Thread.Sleep(100);
+            string code = CommonMethods.FindValue(request, Constants.TAG_MSG_TYPE.ToString());
+            string[] login = Row("ocprofile", "SELECT l.sSessionId, l.nLogonStatusCode, l.sGroupId, l.sLogonMessage, l.sUserCode FROM tbl_OCLoginStatus l " +
+                "JOIN tbl_OCUser o ON o.sUserCode = l.sUserCode WHERE o.sUserId = @p0", CommonMethods.FindValue(request, "67"));
+            return string.Join("|", new[] { Constants.TAG_VERSION + "=" + Constants.C_CONFIRMATION_PROTOCOL_VERSION, Constants.TAG_MSG_TYPE + "=" + code,
+                Constants.TAG_MESSAGE_SEQ_NO + "=", Constants.TAG_MSG_CREATION_TIME + "=" + DateTime.Now.ToString("ddMMyyyy HHmmss"),
+                Constants.TAG_SESSIONID + "=" + login[0], Constants.TAG_LOGON_STATUS_CODE + "=" + (login[1] == "" ? "0" : login[1]), Constants.TAG_GROUPID + "=" + login[2],
+                Constants.TAG_PASS_EXPIRY_DAYS + "=0", Constants.TAG_LOGON_MSG + "=" + login[3], Constants.TAG_LASTLOGONTIME + "=0", Constants.TAG_LOGINALLOWED + "=1",
+                Constants.TAG_STATUS + "=1", Constants.TAG_TERMINALID + "=", Constants.TAG_LOGIN_TYPE + "=0" }) + "|";
+        }
+
+        private static MySqlCommand Command(MySqlConnection connection, string sql, object[] values)
+        {
+            connection.Open();
+            MySqlCommand command = new MySqlCommand(sql, connection);
+            for (int i = 0; i < values.Length; i++)
+                command.Parameters.AddWithValue("@p" + i, values[i]);
+            return command;
+        }
+
+        private static void Execute(string database, string sql, params object[] values)
+        {
+            using (MySqlConnection connection = new MySqlConnection(Db + database))
+                Command(connection, sql, values).ExecuteNonQuery();
+        }
+
+        private static long Count(string database, string sql, params object[] values)
+        {
+            using (MySqlConnection connection = new MySqlConnection(Db + database))
+                return Convert.ToInt64(Command(connection, sql, values).ExecuteScalar());
+        }
+
+        private static string[] Row(string database, string sql, params object[] values)
+        {
+            using (MySqlConnection connection = new MySqlConnection(Db + database))
+            using (MySqlDataReader reader = Command(connection, sql, values).ExecuteReader())
+                return reader.Read() ? Enumerable.Range(0, reader.FieldCount).Select(i => Convert.ToString(reader.GetValue(i))).ToArray() : new[] { "", "", "", "", "" };
+        }
+    }
+}
