@@ -376,7 +376,10 @@ INSERT INTO tbl_ApplicationParams VALUES
  (1, 'LLFC_API_URL', 'http://127.0.0.1:8094/'),
  (1, 'MANAGER_VERSION_INTEGRATED_10X_LIST', '10.0.0.5'),
  (1, 'MANAGER_VERSION_10X_LIST', '10.0.0.5'),
- (1, 'MANAGER_VERSION_10XPLUSCRP_LIST', '10.0.0.5');
+ (1, 'MANAGER_VERSION_10XPLUSCRP_LIST', '10.0.0.5'),
+ (1, 'FINALYTICS_API_KEY', 'FinKey01'),
+ (1, 'APP_MPIN_MAX_INVALID_ATTEMPT', '3'),
+ (1, 'APP_MPIN_LAST_CHECK_COUNT', '3');
 
 CREATE TABLE tbl_MsgMaster (sMsgCode VARCHAR(20) PRIMARY KEY, sMessage VARCHAR(300) NOT NULL);
 INSERT INTO tbl_MsgMaster VALUES
@@ -592,13 +595,21 @@ DELIMITER ;
 INSERT INTO tbl_WAUser (nWAUserId, sLoginUserId, sLoginGroupId, sPassword, sPTN) VALUES
  (2001, 'TRADER1', 'GRP1', '', 'GHK4xpACpNw='), (2002, 'WEBUSER', 'GRP1', 'UtcICVCay3k=', 'GHK4xpACpNw='),
  (2003, 'LOCKUSER', 'GRP1', 'UtcICVCay3k=', 'GHK4xpACpNw='), (2004, 'IDLEUSER', 'GRP1', 'UtcICVCay3k=', 'GHK4xpACpNw=');
+-- MPINUSER (password Web123) also logs in with its MPIN 2580: sMPIN as CommonMethods.EncryptTDES gives it with FINALYTICS_API_KEY,
+-- sMPINPassword as the login sends it (GenericMethods.EncryptPassword)
+CREATE TABLE tbl_UserMPIN (nWAUserId INT PRIMARY KEY, sMPIN VARCHAR(200) NOT NULL, sUDID VARCHAR(200) NOT NULL DEFAULT '',
+  nMPINInvalidAttempt INT NOT NULL DEFAULT 0, dtExpiry DATE NOT NULL, sMPINPassword VARCHAR(200) NOT NULL DEFAULT '');
+CREATE TABLE tbl_UserMPINHistory (nId INT AUTO_INCREMENT PRIMARY KEY, nWAUserId INT NOT NULL, sMPIN VARCHAR(200) NOT NULL);
+INSERT INTO tbl_WAUser (nWAUserId, sLoginUserId, sLoginGroupId, sPassword, sPTN) VALUES (2006, 'MPINUSER', 'GRP1', 'UtcICVCay3k=', 'GHK4xpACpNw=');
+INSERT INTO tbl_UserMPIN VALUES (2006, 'GBiP/eaVsP0=', '', 0, CURRENT_DATE + INTERVAL 30 DAY, '3Uq5C55GDxk=');
 -- nStatus 1 active, 0 inactive, 2 locked (after 3 failed logins); nLoginAllowed and nMarginPlusAllowed are segment masks
 CREATE TABLE tbl_TradingUser (nWAUserId INT PRIMARY KEY, sUserName VARCHAR(100) NOT NULL, bLoginThroughOdin INT NOT NULL, bOdinUser INT NOT NULL,
   sUserCode VARCHAR(20) NOT NULL, nLoginAllowed INT NOT NULL, nMarginPlusAllowed INT NOT NULL, nProductAllowed INT NOT NULL, nMarginAllowed INT NOT NULL,
   nBracketOrderSegments BIGINT NOT NULL, nStatus INT NOT NULL DEFAULT 1, nFailedLogins INT NOT NULL DEFAULT 0, nVendorId INT NOT NULL DEFAULT 0);
 INSERT INTO tbl_TradingUser VALUES
  (2001, 'Trader One', 1, 1, 'D00002', 2075, 1, 15, 1, 0, 1, 0, 0), (2002, 'Web User', 0, 0, 'W00001', 1, 0, 7, 1, 0, 1, 0, 0),
- (2003, 'Locked User', 0, 0, 'W00002', 1, 0, 7, 1, 0, 2, 3, 0), (2004, 'Idle User', 0, 0, 'W00003', 1, 0, 7, 1, 0, 0, 0, 0);
+ (2003, 'Locked User', 0, 0, 'W00002', 1, 0, 7, 1, 0, 2, 3, 0), (2004, 'Idle User', 0, 0, 'W00003', 1, 0, 7, 1, 0, 0, 0, 0),
+ (2006, 'MPIN User', 0, 0, 'W00004', 1, 0, 7, 1, 0, 1, 0, 0);
 INSERT INTO tbl_WAUser (nWAUserId, sLoginUserId, sLoginGroupId, sPassword, sPTN) VALUES (2005, 'RESTUSER', 'GRP1', '', 'GHK4xpACpNw=');
 INSERT INTO tbl_TradingUser VALUES (2005, 'Rest User', 1, 1, 'D00003', 2075, 1, 15, 1, 0, 1, 0, 0);
 -- TRADER1's OC sessions are also kept by the session store; RESTUSER's order interface is its REST API (OCType 1)
@@ -610,19 +621,21 @@ SELECT 'RESTUSER', 'GRP1', '2005', i.OMConString, i.OFConString, i.OCProfileDBCo
 INSERT INTO tbl_UserInfo (sUserId, sGroupId, UserUniqueId, OMConString, OFConString, OCProfileDBConString, OCTransactionDBConString,
   OCMsmqpath, OCTransMsmqpath, LoginThroughOdin, OdinUser)
 SELECT u.sLoginUserId, 'GRP1', CAST(u.nWAUserId AS CHAR), i.OMConString, i.OFConString, i.OCProfileDBConString, i.OCTransactionDBConString, i.OCMsmqpath,
-       i.OCTransMsmqpath, 0, 0 FROM tbl_WAUser u JOIN tbl_UserInfo i ON i.sUserId = 'TRADER1' WHERE u.nWAUserId IN (2002, 2003, 2004);
+       i.OCTransMsmqpath, 0, 0 FROM tbl_WAUser u JOIN tbl_UserInfo i ON i.sUserId = 'TRADER1' WHERE u.nWAUserId IN (2002, 2003, 2004, 2006);
 CREATE TABLE tbl_WASession (nWAUserId INT NOT NULL, sSessionId VARCHAR(64) NOT NULL, sClientIP VARCHAR(50) NOT NULL DEFAULT '', nProductId INT NOT NULL DEFAULT 0,
   dtLogin DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP, PRIMARY KEY (nWAUserId, sSessionId));
 CREATE TABLE tbl_PTNRequest (nId INT AUTO_INCREMENT PRIMARY KEY, sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL,
   dtRequest DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP);
-INSERT INTO tbl_MsgMaster VALUES ('3', 'User is locked'), ('4', 'User is inactive');
+INSERT INTO tbl_MsgMaster VALUES ('3', 'User is locked'), ('4', 'User is inactive'), ('103', 'MPIN has expired, set a new one'),
+ ('104', 'MPIN cannot be one of the last {0}'), ('105', 'MPIN attempts exceeded, MPIN reset'), ('106', 'Invalid MPIN, last attempt left'),
+ ('107', 'Invalid MPIN, attempt {0} of {1}'), ('108', 'MPIN not set');
 
 DELIMITER //
 -- table 0: the login switches, identity and UserInfo columns; 1: product switches; 4: the order interface's login counter;
 -- 7: allied products; 8: the 2FA vendor; 10: the MPIN (tables 2, 3, 5, 6 and 9 are not read)
 CREATE PROCEDURE stp_GetWALoginRelatedDetails(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sOCUserIdForHA VARCHAR(50))
 BEGIN
-  SELECT t.bLoginThroughOdin, t.bOdinUser, u.nWAUserId, t.sUserCode, t.nLoginAllowed, t.nMarginPlusAllowed, i.UserUniqueId, i.OMConString, i.OFConString,
+  SELECT t.bLoginThroughOdin, t.bOdinUser, u.nWAUserId, u.sLoginGroupId, t.sUserCode, t.nLoginAllowed, t.nMarginPlusAllowed, i.UserUniqueId, i.OMConString, i.OFConString,
          i.OCProfileDBConString, i.OCTransactionDBConString, i.OCMsmqpath, i.OCTransMsmqpath, i.OCSessionRedisURL, i.OCType, i.ManagerInstanceId, i.MultiOC,
          i.LoginThroughOdin, i.OdinUser, i.SSOEnabled
     FROM tbl_WAUser u JOIN tbl_TradingUser t ON t.nWAUserId = u.nWAUserId LEFT JOIN tbl_UserInfo i ON i.sUserId = u.sLoginUserId AND i.sGroupId = u.sLoginGroupId
@@ -637,7 +650,8 @@ BEGIN
   SELECT '0' AS nAlliedProductAllowed;
   SELECT t.nVendorId FROM tbl_WAUser u JOIN tbl_TradingUser t ON t.nWAUserId = u.nWAUserId WHERE u.sLoginUserId = sUserId;
   SELECT 1 FROM DUAL WHERE 1 = 0;
-  SELECT '' AS sMPIN, 0 AS nMPINInvalidAttempt;
+  SELECT m.sMPIN, m.sUDID, m.nMPINInvalidAttempt, DATEDIFF(m.dtExpiry, CURDATE()) AS ExpiryDaysRem
+    FROM tbl_UserMPIN m JOIN tbl_WAUser u ON u.nWAUserId = m.nWAUserId WHERE u.sLoginUserId = sUserId AND m.sMPIN <> '';
 END //
 
 -- a web login: sAuthCode 0 with a new session id (sOCToken), 2 wrong password (locked at the third), 3 locked, 4 inactive;
@@ -657,7 +671,7 @@ BEGIN
     SELECT '3' AS sAuthCode, m.sMessage AS sAuthMsg, '' AS sOCToken FROM tbl_MsgMaster m WHERE m.sMsgCode = '3';
   ELSEIF nState = 0 THEN
     SELECT '4' AS sAuthCode, m.sMessage AS sAuthMsg, '' AS sOCToken FROM tbl_MsgMaster m WHERE m.sMsgCode = '4';
-  ELSEIF sStored <> sPassword THEN
+  ELSEIF sStored <> sPassword AND NOT EXISTS (SELECT 1 FROM tbl_UserMPIN m WHERE m.nWAUserId = nUser AND m.sMPINPassword = sPassword) THEN
     UPDATE tbl_TradingUser t SET t.nFailedLogins = t.nFailedLogins + 1, t.nStatus = IF(t.nFailedLogins + 1 >= 3, 2, t.nStatus) WHERE t.nWAUserId = nUser;
     SELECT '2' AS sAuthCode, m.sMessage AS sAuthMsg, '' AS sOCToken FROM tbl_MsgMaster m WHERE m.sMsgCode = '2';
   ELSE
@@ -792,5 +806,40 @@ END //
 CREATE PROCEDURE stp_LoginFailedAttemptsCount(IN sUserCode VARCHAR(20))
 BEGIN
   SELECT t.nFailedLogins FROM tbl_TradingUser t WHERE t.sUserCode = sUserCode;
+END //
+DELIMITER ;
+
+DELIMITER //
+-- 1 Save: a new MPIN (valid 30 days, kept in the history); 2 ResetMPIN: an invalid attempt more; 3: the MPIN's expiry extended
+CREATE PROCEDURE stp_SetUserMPIN(IN nAction INT, IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sMPIN VARCHAR(200))
+BEGIN
+  DECLARE nUser INT;
+  SELECT u.nWAUserId INTO nUser FROM tbl_WAUser u WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+  IF nAction = 1 THEN
+    INSERT INTO tbl_UserMPINHistory (nWAUserId, sMPIN) SELECT m.nWAUserId, m.sMPIN FROM tbl_UserMPIN m WHERE m.nWAUserId = nUser;
+    UPDATE tbl_UserMPIN m SET m.sMPIN = sMPIN, m.nMPINInvalidAttempt = 0, m.dtExpiry = CURRENT_DATE + INTERVAL 30 DAY WHERE m.nWAUserId = nUser;
+  ELSEIF nAction = 2 THEN
+    UPDATE tbl_UserMPIN m SET m.nMPINInvalidAttempt = m.nMPINInvalidAttempt + 1 WHERE m.nWAUserId = nUser;
+  ELSE
+    UPDATE tbl_UserMPIN m SET m.dtExpiry = CURRENT_DATE + INTERVAL 30 DAY WHERE m.nWAUserId = nUser;
+  END IF;
+  SELECT IF(ROW_COUNT() > 0, '1', '0') AS Valid;
+END //
+
+CREATE PROCEDURE stp_GetUserOldMPINs(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  SELECT h.sMPIN FROM tbl_UserMPINHistory h JOIN tbl_WAUser u ON u.nWAUserId = h.nWAUserId
+   WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId ORDER BY h.nId DESC LIMIT 3;
+END //
+
+-- the forgotten password of a user whose MPIN attempts ran out: a request is kept and 1 answered
+CREATE PROCEDURE stp_WAValidateDataAndSendForgotPwdReq(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sEmail VARBINARY(200), IN sMobileNo VARBINARY(200),
+  IN sPAN VARCHAR(20), IN n1 INT, IN n2 INT, IN sDOB VARCHAR(20), IN nReason INT, IN sClientIP VARCHAR(50), IN sClientMAC VARCHAR(50))
+BEGIN
+  DECLARE nResult INT DEFAULT 0;
+  INSERT INTO tbl_PasswordRequest (nWAUserId, sClientIP) SELECT u.nWAUserId, IFNULL(sClientIP, '') FROM tbl_WAUser u
+   WHERE u.sLoginUserId = sUserId AND u.sLoginGroupId = sGroupId;
+  SET nResult = ROW_COUNT();
+  SELECT nResult;
 END //
 DELIMITER ;

@@ -17,6 +17,7 @@ namespace BackEnd.Tests
             Site.Sql("UPDATE tbl_TradingUser SET nFailedLogins = 0, nStatus = IF(nWAUserId = 2003, 2, IF(nWAUserId = 2004, 0, 1))");
             Site.Sql("UPDATE tbl_WAUser SET sPTN = 'GHK4xpACpNw=' WHERE nWAUserId BETWEEN 2001 AND 2005");
             Site.Sql("DELETE FROM tbl_GatewayMessage", "octrans");
+            Site.Sql("UPDATE tbl_UserMPIN SET nMPINInvalidAttempt = 0");
         }
 
         public void Dispose()
@@ -101,6 +102,15 @@ namespace BackEnd.Tests
             Assert.Equal(2, Site.Sql("SELECT nStatus FROM tbl_TradingUser WHERE nWAUserId = 2002"));
             Assert.False(Login("LOCKUSER", "Web123").IsLogonSuccess);
             Assert.False(Login("IDLEUSER", "Web123").IsLogonSuccess);
+        }
+
+        [Fact]
+        public void MpinUserLogsInWithItsMpin()
+        {
+            Assert.True(new User("MPINUSER", "2580", "", "GRP1", "127.0.0.1", 1, "", false, false, false, "", false, "", true, "M").IsLogonSuccess);
+            Assert.False(new User("MPINUSER", "1111", "", "GRP1", "127.0.0.1", 1, "", false, false, false, "", false, "", true, "M").IsLogonSuccess);
+            Assert.Equal(1, Site.Sql("SELECT nMPINInvalidAttempt FROM tbl_UserMPIN WHERE nWAUserId = 2006"));
+            Assert.False(new User("WEBUSER", "Web123", "", "GRP1", "127.0.0.1", 1, "", false, false, false, "", false, "", true, "M").IsLogonSuccess);
         }
 
         [Fact]
