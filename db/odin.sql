@@ -273,3 +273,101 @@ BEGIN
     FROM (SELECT DISTINCT nMarketSegmentId FROM tbl_UserSegment) s;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- scrip lookups
+-- the NIFTY index (instrument INDEX) and a banned scrip list
+INSERT INTO tbl_ScripMaster (nSegmentId, nMarketSegmentId, nToken, sSymbol, sSeries, nRegularLot, nPriceTick, sInstrumentName, sSecurityDesc, nBasePrice) VALUES
+ (1, 1, 26000, 'NIFTY', 'XX', 1, 5, 'INDEX', 'NIFTY 50', 2400000);
+CREATE TABLE tbl_BannedSecurity (nMarketSegmentId INT NOT NULL, nToken INT NOT NULL, PRIMARY KEY (nMarketSegmentId, nToken));
+INSERT INTO tbl_BannedSecurity VALUES (1, 22);
+
+DELIMITER //
+CREATE PROCEDURE stp_SymbolLookUpforAPI(IN nSegmentId INT, IN sInstrumentName VARCHAR(10), IN sToken VARCHAR(20), IN sSymbol VARCHAR(50),
+  IN sSeries VARCHAR(10), IN sExpiryDate VARCHAR(20), IN sStrikePrice VARCHAR(20), IN sOptionType VARCHAR(2), IN cTradeable CHAR(1), IN sSecurityDesc VARCHAR(100))
+BEGIN
+  CALL stp_SymbolLookUpforLanteTor(nSegmentId, sInstrumentName, sToken, sSymbol, sSeries, sExpiryDate, sStrikePrice, sOptionType, cTradeable, sSecurityDesc);
+END //
+
+CREATE PROCEDURE stp_SymbolLookUpForBulkOrder(IN nSegmentId INT, IN sInstrumentName VARCHAR(10), IN sToken VARCHAR(20), IN sSymbol VARCHAR(50),
+  IN sSeries VARCHAR(10), IN sExpiryDate VARCHAR(20), IN sStrikePrice VARCHAR(20), IN sOptionType VARCHAR(2), IN cTradeable CHAR(1), IN sSecurityDesc VARCHAR(100))
+BEGIN
+  CALL stp_SymbolLookUpforLanteTor(nSegmentId, sInstrumentName, sToken, sSymbol, sSeries, sExpiryDate, sStrikePrice, sOptionType, cTradeable, sSecurityDesc);
+END //
+
+CREATE PROCEDURE stp_SymbolLookUpforiWin(IN nSegmentId INT, IN sInstrumentName VARCHAR(10), IN sToken VARCHAR(20), IN sSymbol VARCHAR(50),
+  IN sSeries VARCHAR(10), IN sExpiryDate VARCHAR(20), IN sStrikePrice VARCHAR(20), IN sOptionType VARCHAR(2), IN cTradeable CHAR(1), IN sSecurityDesc VARCHAR(100),
+  IN nTradeable INT, IN nFromiWin INT)
+BEGIN
+  CALL stp_SymbolLookUpforLanteTor(nSegmentId, sInstrumentName, sToken, sSymbol, sSeries, sExpiryDate, sStrikePrice, sOptionType, cTradeable, sSecurityDesc);
+END //
+
+-- the choices of a scrip of a segment (normal id), instrument and symbol, narrowed by expiry, strike and option type when given:
+-- tables 0-3 the series, expiries, strikes and option types; 4-9 the symbol, token, decimal locator, lot, tick and SPOS of the first scrip
+CREATE PROCEDURE stp_ScripDetailsforLanteTor(IN sExchange VARCHAR(10), IN sInstrumentName VARCHAR(10), IN sSymbol VARCHAR(50), IN sExpiry VARCHAR(20),
+  IN sStrikePrice VARCHAR(20), IN sFlag VARCHAR(5), IN sOptionType VARCHAR(2))
+BEGIN
+  CREATE TEMPORARY TABLE IF NOT EXISTS tmp_ScripChoice AS SELECT * FROM tbl_ScripMaster WHERE 1 = 0;
+  DELETE FROM tmp_ScripChoice;
+  INSERT INTO tmp_ScripChoice SELECT s.* FROM tbl_ScripMaster s
+   WHERE s.nSegmentId = sExchange AND s.sInstrumentName = IF(IFNULL(sInstrumentName, '') = 'EQUITIES', '', IFNULL(sInstrumentName, '')) AND s.sSymbol = sSymbol
+     AND (IFNULL(sExpiry, '') IN ('', '0') OR UPPER(DATE_FORMAT(TIMESTAMPADD(SECOND, s.nExpiryDate, '1980-01-01'), '%d%b%Y')) = UPPER(sExpiry))
+     AND (IFNULL(sStrikePrice, '') IN ('', '0') OR s.nStrikePrice / s.nPriceBdAttribute = sStrikePrice)
+     AND (IFNULL(sOptionType, '') = '' OR s.sOptionType = sOptionType);
+  SELECT DISTINCT c.sSeries AS Series FROM tmp_ScripChoice c;
+  SELECT DISTINCT IF(c.nExpiryDate > 0, UPPER(DATE_FORMAT(TIMESTAMPADD(SECOND, c.nExpiryDate, '1980-01-01'), '%d%b%Y')), '01JAN2020') AS ExpiryDate FROM tmp_ScripChoice c;
+  SELECT DISTINCT CAST(c.nStrikePrice / c.nPriceBdAttribute AS DECIMAL(18,2)) AS StrikePrice FROM tmp_ScripChoice c WHERE c.nStrikePrice > 0;
+  SELECT DISTINCT c.sOptionType AS OptionType FROM tmp_ScripChoice c WHERE c.sOptionType <> 'XX';
+  SELECT c.sSymbol FROM tmp_ScripChoice c ORDER BY c.nToken LIMIT 1;
+  SELECT c.nToken FROM tmp_ScripChoice c ORDER BY c.nToken LIMIT 1;
+  SELECT c.nPriceBdAttribute FROM tmp_ScripChoice c ORDER BY c.nToken LIMIT 1;
+  SELECT c.nRegularLot FROM tmp_ScripChoice c ORDER BY c.nToken LIMIT 1;
+  SELECT c.nPriceTick FROM tmp_ScripChoice c ORDER BY c.nToken LIMIT 1;
+  SELECT c.SPOS FROM tmp_ScripChoice c ORDER BY c.nToken LIMIT 1;
+END //
+
+-- the token of a symbol's scrip (the token given, else the first one)
+CREATE PROCEDURE stp_GetTokenSegmentMore(IN sSymbol VARCHAR(50), IN sToken VARCHAR(20))
+BEGIN
+  SELECT s.nToken FROM tbl_ScripMaster s WHERE s.sSymbol = sSymbol AND (IFNULL(sToken, '') IN ('', '0') OR s.nToken = sToken) ORDER BY s.nToken LIMIT 1;
+END //
+
+-- the underlying of a derivative: the future of the same symbol and expiry, else the symbol's cash scrip or index
+CREATE PROCEDURE stp_GetUnderlyingTokenForLanteTor(IN sToken VARCHAR(20), IN sMarketSegmentId VARCHAR(20))
+BEGIN
+  SELECT u.nToken AS nAssetToken FROM tbl_ScripMaster d JOIN tbl_ScripMaster u ON u.sSymbol = d.sSymbol AND u.nToken <> d.nToken
+     AND ((u.sInstrumentName LIKE 'FUT%' AND u.nExpiryDate = d.nExpiryDate AND d.sInstrumentName LIKE 'OPT%') OR u.sInstrumentName IN ('', 'INDEX'))
+   WHERE d.nToken = sToken AND sMarketSegmentId IN (d.nSegmentId, d.nMarketSegmentId)
+   ORDER BY u.sInstrumentName LIKE 'FUT%' DESC LIMIT 1;
+END //
+
+CREATE PROCEDURE stp_GetIndexScripMasterForLanteTor()
+BEGIN
+  SELECT s.nMarketSegmentId, s.nToken, s.sSymbol, s.sSecurityDesc FROM tbl_ScripMaster s WHERE s.sInstrumentName = 'INDEX' ORDER BY s.nToken;
+END //
+
+CREATE PROCEDURE stp_GetIndexScripMasterForSL()
+BEGIN
+  CALL stp_GetIndexScripMasterForLanteTor();
+END //
+
+-- the scrips of a spread contract: here none is seeded, so a token answers itself
+CREATE PROCEDURE stp_GetTokensForSpreadContracts(IN nMarketSegmentId INT, IN sToken VARCHAR(20))
+BEGIN
+  SELECT s.nMarketSegmentId, s.nToken FROM tbl_ScripMaster s WHERE s.nMarketSegmentId = nMarketSegmentId AND s.nToken = sToken;
+END //
+
+CREATE PROCEDURE stp_OFSGetUnderlyingToken(IN sMarketSegmentId VARCHAR(20), IN sSymbol VARCHAR(50))
+BEGIN
+  DECLARE nAsset INT;
+  SELECT s.nToken INTO nAsset FROM tbl_ScripMaster s WHERE s.nMarketSegmentId = sMarketSegmentId AND s.sSymbol = sSymbol AND s.sInstrumentName = '' LIMIT 1;
+  SELECT nAsset;
+END //
+
+-- 1 when the scrip is banned
+CREATE PROCEDURE stp_ODINCheckBannedSecurity(IN nMarketSegmentId INT, IN nToken INT)
+BEGIN
+  DECLARE nBanned INT;
+  SELECT COUNT(*) INTO nBanned FROM tbl_BannedSecurity b WHERE b.nMarketSegmentId = nMarketSegmentId AND b.nToken = nToken;
+  SELECT nBanned;
+END //
+DELIMITER ;

@@ -360,3 +360,133 @@ USE cache;
 -- the user data the cache service keeps, by route, user and type (data as posted, JSON)
 CREATE TABLE tbl_CacheEntry (sRoute VARCHAR(100) NOT NULL, sUserId VARCHAR(50) NOT NULL, sType VARCHAR(50) NOT NULL, sData TEXT NOT NULL,
   PRIMARY KEY (sRoute, sUserId, sType));
+
+USE ocprofile;
+DELIMITER //
+-- the scrip master of the order interface (mapped segment id, or every segment), in the lookups' columns
+CREATE PROCEDURE stp_GetScripMasterRevamp(IN sMarketSegmentId VARCHAR(20))
+BEGIN
+  SELECT s.sSymbol, s.sSeries, s.nExpiryDate, s.nMarketSegmentId, s.sOptionType, s.nStrikePrice, s.nToken, s.nRegularLot, s.nPriceTick,
+         s.nPriceBdAttribute, s.sInstrumentName, s.sSecurityDesc, s.ISINCode, s.nFIIFlag, s.nMarginTypeIndicator, s.sGlobalNormalFlag, s.SPOS, s.SPOSTYPE
+    FROM odin.tbl_ScripMaster s WHERE IFNULL(sMarketSegmentId, '') = '' OR s.nMarketSegmentId = sMarketSegmentId ORDER BY s.nMarketSegmentId, s.nToken;
+END //
+
+CREATE PROCEDURE stp_GetScripMasterMinRevamp(IN sMarketSegmentId VARCHAR(20))
+BEGIN
+  CALL stp_GetScripMasterRevamp(sMarketSegmentId);
+END //
+
+CREATE PROCEDURE stp_GetISINCodeForToken(IN nToken INT, IN nMarketSegmentId INT)
+BEGIN
+  SELECT s.ISINCode FROM odin.tbl_ScripMaster s WHERE s.nToken = nToken AND nMarketSegmentId IN (s.nMarketSegmentId, s.nSegmentId) LIMIT 1;
+END //
+DELIMITER ;
+
+USE feed;
+-- the market status of each segment (mapped id) and market type (1 normal, 7 AMO)
+CREATE TABLE tbl_MarketStatus (nMarketSegmentId INT NOT NULL, nMarketType INT NOT NULL, nSessionType INT NOT NULL DEFAULT 0, nMarketStatus INT NOT NULL,
+  nSessionId INT NOT NULL DEFAULT 0, nLastUpdateTime VARCHAR(30) NOT NULL DEFAULT '', PRIMARY KEY (nMarketSegmentId, nMarketType));
+INSERT INTO tbl_MarketStatus VALUES (1, 1, 0, 1, 0, ''), (1, 7, 0, 2, 0, ''), (2, 1, 0, 1, 0, ''), (8, 1, 0, 2, 0, '');
+
+DELIMITER //
+CREATE PROCEDURE stp_GetMarketStatus()
+BEGIN
+  SELECT m.nMarketSegmentId, m.nMarketType, m.nSessionType, m.nMarketStatus, m.nSessionId, m.nLastUpdateTime FROM tbl_MarketStatus m;
+END //
+DELIMITER ;
+
+USE ocprofile;
+-- market watch profiles: the user's named lists of scrips (normal segment id, token) and the predefined ones (user code '')
+CREATE TABLE tbl_Profile (sUserCode VARCHAR(20) NOT NULL, nProfileId INT NOT NULL, sProfileName VARCHAR(50) NOT NULL, cDefault CHAR(1) NOT NULL DEFAULT 'D',
+  sTemplateName VARCHAR(50) NOT NULL DEFAULT '', PRIMARY KEY (sUserCode, nProfileId));
+CREATE TABLE tbl_ProfileScrip (sUserCode VARCHAR(20) NOT NULL, nProfileId INT NOT NULL, nSeq INT NOT NULL, nSegmentId INT NOT NULL, nToken INT NOT NULL,
+  PRIMARY KEY (sUserCode, nProfileId, nSeq));
+INSERT INTO tbl_Profile VALUES ('D00002', 1, 'MY WATCH', 'Y', ''), ('', 100, 'NIFTY LEADERS', 'D', '');
+INSERT INTO tbl_ProfileScrip VALUES ('D00002', 1, 1, 1, 1594), ('D00002', 1, 2, 3, 500209), ('D00002', 1, 3, 2, 35001), ('', 100, 1, 1, 1594), ('', 100, 2, 1, 22);
+
+DELIMITER //
+-- table 0: the profile's scrips (mapped segment id); table 1: the user's default profile
+CREATE PROCEDURE stp_GetProfileDetailsRevamp(IN sUserCode VARCHAR(20), IN sProfileId VARCHAR(20), IN cFlag CHAR(1))
+BEGIN
+  SELECT s.nToken AS TokenNo, s.nMarketSegmentId AS MarketSegmentId, s.sSymbol AS Symbol, s.sOptionType AS OptionType, s.nStrikePrice AS StrikePrice,
+         s.sInstrumentName AS InstrumentName, s.nExpiryDate AS ExpiryDate, s.sSeries AS Series, s.nRegularLot AS MarketLot, s.nPriceTick AS PriceTick,
+         s.nPriceBdAttribute AS DecimalLocator, s.ISINCode AS ISIN, s.nToken AS OldToken, s.SPOS, s.SPOSTYPE, 0 AS ActualFaceValue, 0 AS CouponRate, 0 AS Frequency,
+         0 AS Redumption, '' AS SettlementDate, 0 AS MonthsInYear, 0 AS DaysInMonth, '' AS LIP, '' AS NIP, 0 AS Period, 0 AS NoOfCoupons
+    FROM tbl_ProfileScrip p JOIN odin.tbl_ScripMaster s ON s.nSegmentId = p.nSegmentId AND s.nToken = p.nToken
+   WHERE p.sUserCode = sUserCode AND p.nProfileId = sProfileId ORDER BY p.nSeq;
+  SELECT p.nProfileId AS ProfileId, p.sProfileName AS ProfileName FROM tbl_Profile p WHERE p.sUserCode = sUserCode AND p.cDefault = 'Y';
+END //
+
+CREATE PROCEDURE stp_GetSystemProfileDetails(IN sProfileName VARCHAR(50), IN nProfileId INT)
+BEGIN
+  CALL stp_GetProfileDetailsRevamp('', nProfileId, 'N');
+END //
+
+-- saves the profile (name, default flag, template) with the scrips of <ScripDetails><Sequence SegmentId Token Num/></ScripDetails>
+CREATE PROCEDURE stp_SaveProfileTempDetails(IN sUserCode VARCHAR(20), IN sProfileName VARCHAR(50), IN nProfileId INT, IN sTemplateName VARCHAR(50),
+  IN cDefault CHAR(1), IN sScripXml TEXT, IN nColumnProfileId INT, IN sAssignedColumns VARCHAR(500), IN sSortColumn VARCHAR(10),
+  IN sAssignedProfiles VARCHAR(100), IN cTemplateDefault CHAR(1))
+BEGIN
+  DECLARE i INT DEFAULT 1;
+  DECLARE n INT DEFAULT ExtractValue(sScripXml, 'count(//Sequence)');
+  IF cDefault = 'Y' THEN
+    UPDATE tbl_Profile p SET p.cDefault = 'D' WHERE p.sUserCode = sUserCode;
+  END IF;
+  REPLACE INTO tbl_Profile VALUES (sUserCode, nProfileId, sProfileName, cDefault, IFNULL(sTemplateName, ''));
+  DELETE FROM tbl_ProfileScrip WHERE tbl_ProfileScrip.sUserCode = sUserCode AND tbl_ProfileScrip.nProfileId = nProfileId;
+  WHILE i <= n DO
+    INSERT INTO tbl_ProfileScrip VALUES (sUserCode, nProfileId, i, ExtractValue(sScripXml, CONCAT('//Sequence[', i, ']/@SegmentId')),
+      ExtractValue(sScripXml, CONCAT('//Sequence[', i, ']/@Token')));
+    SET i = i + 1;
+  END WHILE;
+END //
+
+CREATE PROCEDURE stp_RemoveCurrentProfileRevamp(IN sUserCode VARCHAR(20), IN nProfileId INT, IN n1 INT, IN n2 INT, IN cFlag CHAR(1))
+BEGIN
+  DELETE FROM tbl_ProfileScrip WHERE tbl_ProfileScrip.sUserCode = sUserCode AND tbl_ProfileScrip.nProfileId = nProfileId;
+  DELETE FROM tbl_Profile WHERE tbl_Profile.sUserCode = sUserCode AND tbl_Profile.nProfileId = nProfileId;
+END //
+
+CREATE PROCEDURE stp_ProfileRename(IN sUserCode VARCHAR(20), IN sOldName VARCHAR(50), IN sNewName VARCHAR(50), IN nProfileId INT)
+BEGIN
+  UPDATE tbl_Profile p SET p.sProfileName = sNewName WHERE p.sUserCode = sUserCode AND p.nProfileId = nProfileId AND p.sProfileName = sOldName;
+END //
+
+CREATE PROCEDURE stp_GetProfileTemplateName(IN sUserCode VARCHAR(20), IN sProfileName VARCHAR(50))
+BEGIN
+  SELECT p.sTemplateName FROM tbl_Profile p WHERE p.sUserCode = sUserCode AND p.sProfileName = sProfileName;
+END //
+
+-- the user's profiles (ProfileId, ProfileName, bDefault 1 for the default one, the number of scrips)
+CREATE PROCEDURE stp_GetProfileListRevamp(IN sUserCode VARCHAR(20))
+BEGIN
+  SELECT p.nProfileId AS ProfileId, p.sProfileName AS ProfileName, IF(p.cDefault = 'Y', '1', '0') AS bDefault, '0' AS bLastViewedMobile,
+         (SELECT COUNT(*) FROM tbl_ProfileScrip s WHERE s.sUserCode = p.sUserCode AND s.nProfileId = p.nProfileId) AS nScripCount
+    FROM tbl_Profile p WHERE p.sUserCode = sUserCode ORDER BY p.nProfileId;
+END //
+
+CREATE PROCEDURE stp_GetProfileListRevampForSL(IN sUserCode VARCHAR(20))
+BEGIN
+  CALL stp_GetProfileListRevamp(sUserCode);
+END //
+
+CREATE PROCEDURE stp_GetProfileListRevampForFinalytics(IN sUserCode VARCHAR(20), IN bScripCount INT)
+BEGIN
+  CALL stp_GetProfileListRevamp(sUserCode);
+END //
+
+CREATE PROCEDURE stp_GetProfileListDetailsForSL(IN sUserCode VARCHAR(20), IN sProfileId VARCHAR(20))
+BEGIN
+  CALL stp_GetProfileDetailsRevamp(sUserCode, sProfileId, 'N');
+END //
+
+CREATE PROCEDURE stp_GetProfileListDetailsRevampiWin(IN sUserCode VARCHAR(20), IN sProfileId VARCHAR(20))
+BEGIN
+  CALL stp_GetProfileDetailsRevamp(sUserCode, sProfileId, 'N');
+END //
+DELIMITER ;
+
+USE cache;
+-- the publishers that OMEx lists
+CREATE TABLE tbl_OMExPublisher (sPublisherCode VARCHAR(20) PRIMARY KEY, sPublisherName VARCHAR(100) NOT NULL);
+INSERT INTO tbl_OMExPublisher VALUES ('P01', 'Research Desk'), ('P02', 'Market Wire');

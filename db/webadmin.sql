@@ -843,3 +843,34 @@ BEGIN
   SELECT nResult;
 END //
 DELIMITER ;
+
+-- profile 3: the market watch columns (MWProcess's tags), and the templates named after each profile
+INSERT INTO tbl_ReportColumn (nColumnProfileId, sColumnId, sColumnName, sDisplayName) VALUES
+ (3, '1', 'Exchange', 'Exch.'), (3, '31', 'Symbol', 'Symbol'), (3, '8', 'LTP', 'LTP'), (3, '3', 'Buy Price', 'Buy Prc'), (3, '6', 'Sell Price', 'Sell Prc'),
+ (3, '76', 'Close', 'Close'), (3, '380', 'DPR', 'DPR');
+INSERT INTO tbl_ReportTemplate (nColumnProfileId, sUserCode, nTemplateName, sAssignedColumnsIDs, sAssignedColumnsNames) VALUES
+ (3, '', 'DEFAULT', '1|31|8|3|6|76|380', 'Exch.|Symbol|LTP|Buy Prc|Sell Prc|Close|DPR');
+CREATE TABLE tbl_ColumnTemplateProfile (sUserCode VARCHAR(20) NOT NULL, sProfileName VARCHAR(50) NOT NULL, sTemplateName VARCHAR(50) NOT NULL,
+  PRIMARY KEY (sUserCode, sProfileName));
+
+DELIMITER //
+CREATE PROCEDURE stp_WASetTemplateDetails(IN nColumnProfileId INT, IN sUserCode VARCHAR(20), IN sTemplateName VARCHAR(50), IN sAssignedColumns VARCHAR(500),
+  IN sSortColumn VARCHAR(10), IN sAssignedProfiles VARCHAR(100), IN sDefault VARCHAR(5))
+BEGIN
+  REPLACE INTO tbl_ReportTemplate (nColumnProfileId, sUserCode, nTemplateName, sAssignedColumnsIDs, sAssignedColumnsNames, sAssignedProfiles, sSortByColumn, cIsDefault)
+  VALUES (nColumnProfileId, sUserCode, IF(IFNULL(sTemplateName, '') = '', 'DEFAULT', sTemplateName), IFNULL(sAssignedColumns, ''), '', IFNULL(sAssignedProfiles, ''),
+          IFNULL(sSortColumn, ''), IF(sDefault = '1', '1', '0'));
+END //
+
+CREATE PROCEDURE stp_WAInsertUpdateColumnTemplate(IN sTemplateName VARCHAR(50), IN sProfileName VARCHAR(50), IN sUserCode VARCHAR(20))
+BEGIN
+  REPLACE INTO tbl_ColumnTemplateProfile VALUES (sUserCode, sProfileName, sTemplateName);
+END //
+
+CREATE PROCEDURE stp_WARenameProfileInColumnTemplate(IN sUserCode VARCHAR(20), IN sOldName VARCHAR(50), IN sNewName VARCHAR(50))
+BEGIN
+  UPDATE tbl_ColumnTemplateProfile t SET t.sProfileName = sNewName WHERE t.sUserCode = sUserCode AND t.sProfileName = sOldName;
+END //
+DELIMITER ;
+UPDATE tbl_ApplicationParams SET sParamValue = 'http://127.0.0.1:8093/' WHERE nProductId = 1 AND sParamName = 'LLFC_API_URL';
+INSERT INTO tbl_ApplicationParams VALUES (1, 'OMEX_API_URL', 'http://127.0.0.1:8093/'), (1, 'MARKET_PRICE_FROM_LLFC', 'OFF');

@@ -1,9 +1,11 @@
-// Stand-in for three outside services of the trading library that can't be had here, on the URL given as argument
-// (CACHE_SERVICE_URL, and the users' OCSessionRedisURL and REST order-interface path point at it):
+// Stand-in for five outside services of the trading library that can't be had here, on the URL given as argument
+// (CACHE_SERVICE_URL, LLFC_API_URL, OMEX_API_URL, and the users' OCSessionRedisURL and REST order-interface path point at it):
 // - the OC session store: createsession keeps a user's session token, checkOCSession answers whether it is kept
 //   (the gateway stand-in drops it at logout);
 // - the OC REST API: Authenticate (CHECKNUPDATE) answers whether the session is live at the order interface, and
 //   SendRequestToLanteTorGateway hands the request on to the gateway queue and answers with the gateway's login state;
+// - the LLFC market feed: GetBroadcastData answers the feed rows of the scrips asked for;
+// - OMEx: PublisherList answers the publishers of cache.tbl_OMExPublisher;
 // - the cache service: a posted { type, userId, data } is kept in cache.tbl_CacheEntry, as the cache keeps it; what is
 //   asked for and not kept is answered e-404, and the library then reads its database.
 using System;
@@ -57,6 +59,11 @@ namespace Services
                     reply = new { message = LiveSession((string)body["session_id"]) ? "TRUE" : "FALSE" };
                 else if (route == "SendRequestToLanteTorGateway")
                     reply = Convert.ToBase64String(Encoding.UTF8.GetBytes(HandOn(Encoding.UTF8.GetString(Convert.FromBase64String((string)body["msg"])))));
+                else if (route == "GetBroadcastData")
+                    reply = Broadcast((string)body["request"]);
+                else if (route == "PublisherList")
+                    reply = new { status = true, data = Rows("cache", "SELECT sPublisherCode, sPublisherName FROM tbl_OMExPublisher ORDER BY sPublisherCode")
+                        .Select(r => new { sPublisherCode = r[0], sPublisherName = r[1] }) };
                 else if (context.Request.HttpMethod == "GET")
                     reply = new { isSuccess = false, code = "e-404", message = "not kept", data = (object)null };
                 else
@@ -97,6 +104,35 @@ namespace Services
                 Constants.TAG_SESSIONID + "=" + login[0], Constants.TAG_LOGON_STATUS_CODE + "=" + (login[1] == "" ? "0" : login[1]), Constants.TAG_GROUPID + "=" + login[2],
                 Constants.TAG_PASS_EXPIRY_DAYS + "=0", Constants.TAG_LOGON_MSG + "=" + login[3], Constants.TAG_LASTLOGONTIME + "=0", Constants.TAG_LOGINALLOWED + "=1",
                 Constants.TAG_STATUS + "=1", Constants.TAG_TERMINALID + "=", Constants.TAG_LOGIN_TYPE + "=0" }) + "|";
+        }
+
+        // the touchline of each "1=<mapped segment>$6=<token>" of the request, one "#" a scrip, in the market watch's tags
+        private static string Broadcast(string request)
+        {
+            StringBuilder sbReply = new StringBuilder();
+            foreach (string strScrip in request.Split('|').Where(p => p.Contains("$")))
+            {
+                string[] arrScrip = strScrip.Split('$');
+                string[] row = Row("feed", "SELECT nBestFiveBuyPrice1, nBestFiveSellPrice1, nLastTradedPrice, nClose, pDPR, nDecimalLocator FROM tbl_TouchLine " +
+                    "WHERE nMarketSegmentId = @p0 AND nToken = @p1", arrScrip[0].Split('=')[1], arrScrip[1].Split('=')[1]);
+                if (row[0] == "")
+                    continue;
+                sbReply.Append((int)LORVETRO.Configuration.eScripInfo.MarketSegmentId + "=" + arrScrip[0].Split('=')[1] + "|" + (int)LORVETRO.Configuration.eScripInfo.Token + "=" +
+                    arrScrip[1].Split('=')[1] + "|" + (int)LORVETRO.Configuration.eScripInfo.BestBuyPrice1 + "=" + row[0] + "|" + (int)LORVETRO.Configuration.eScripInfo.BestSellPrice1 +
+                    "=" + row[1] + "|" + (int)LORVETRO.Configuration.eScripInfo.LastTradedPrice + "=" + row[2] + "|" + (int)LORVETRO.Configuration.eScripInfo.Close + "=" + row[3] +
+                    "|" + (int)LORVETRO.Configuration.eScripInfo.DPR + "=" + row[4] + "|" + (int)LORVETRO.Configuration.eScripInfo.DecimalLocator + "=" + row[5] + "#");
+            }
+            return sbReply.ToString();
+        }
+
+        private static System.Collections.Generic.List<string[]> Rows(string database, string sql)
+        {
+            System.Collections.Generic.List<string[]> rows = new System.Collections.Generic.List<string[]>();
+            using (MySqlConnection connection = new MySqlConnection(Db + database))
+            using (MySqlDataReader reader = Command(connection, sql, new object[0]).ExecuteReader())
+                while (reader.Read())
+                    rows.Add(Enumerable.Range(0, reader.FieldCount).Select(i => Convert.ToString(reader.GetValue(i))).ToArray());
+            return rows;
         }
 
         private static MySqlCommand Command(MySqlConnection connection, string sql, object[] values)

@@ -516,6 +516,8 @@ namespace IxtaRix
                 DataView dvTemp = dsProfileDetails.Tables[0].DefaultView;
                 dvTemp.RowFilter = "Symbol <> '" + string.Empty + "'";
                 dsRetProfileDetails.Tables.Add(dvTemp.ToTable());
+                if (dsProfileDetails.Tables.Count > 1)
+                    dsRetProfileDetails.Tables.Add(dsProfileDetails.Tables[1].Copy());
 
             }
             catch (Exception)

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Data;
+using System.Linq;
+using IxtaRix;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    // Scrips of the scrip master (db/odin.sql), their feed rows (db/trading.sql) and TRADER1's (D00002) market watch profiles
+    public class ScripTests : IDisposable
+    {
+        private readonly User user;
+
+        public ScripTests()
+        {
+            user = OrderTests.LoggedIn();
+            Site.Sql("DELETE FROM tbl_ProfileScrip WHERE sUserCode = 'D00002' AND nProfileId > 1", "ocprofile");
+            Site.Sql("DELETE FROM tbl_Profile WHERE sUserCode = 'D00002' AND nProfileId > 1", "ocprofile");
+        }
+
+        public void Dispose()
+        {
+            DaldeRel.ConfigManager.MARKET_PRICE_FROM_LLFC = "OFF";
+        }
+
+        private static Scrip Search(int iSegment, string strSymbol, int iToken)
+        {
+            return new Scrip { MarketSegmentId = iSegment, Symbol = strSymbol, TokenNo = iToken, InstrumentName = "", Series = "", ExpiryDate = "", StrikePrice = "",
+                OptionType = "", SecurityDesc = "" };
+        }
+
+        [Fact]
+        public void ScripsAreLookedUpBySymbolAndByToken()
+        {
+            Assert.Equal(1594, Scrip.GetLookupFromDbForAPI(user.UserInfo.OMConString, Search(1, "INFY", -1)).Single().TokenNo);
+            Assert.Equal("ACC", Scrip.GetLookupFromDbForAPI(user.UserInfo.OMConString, Search(1, "", 22)).Single().Symbol);
+            Assert.Empty(Scrip.GetLookupFromDbForAPI(user.UserInfo.OMConString, Search(1, "NOSUCH", -1)));
+        }
+
+        [Fact]
+        public void ScripDetailsAndRelatedTokensComeFromTheScripMaster()
+        {
+            string strOM = user.UserInfo.OMConString;
+            string strDetails = ExchangeManager.GetScripDetails(strOM, "2", "OPTIDX", "NIFTY", "", "", "", "N");
+            Assert.Contains("\"Expiry\":[\"30DEC2026\"],\"StrikePrice\":[\"24000.00\"],\"OptionType\":[\"CE\"],\"Symbol\":\"NIFTY\",\"Token\":\"35002\"", strDetails);
+            Assert.Equal("35001", ExchangeManager.GetUnderlyingTokenForLanteTor(strOM, "35002", "2"));
+            Assert.Equal("26000", ExchangeManager.GetUnderlyingTokenForLanteTor(strOM, "35001", "2"));
+            Assert.Equal("26000", GatewayManager.GetIndexScripMaster(strOM).Tables[0].Rows[0]["nToken"].ToString());
+            Assert.Equal(1594, GatewayManager.GetUnderlyingTokenForOFS("1", "INFY", strOM));
+            Assert.True(CommonMethods.CheckIfBannedScrip(1, 22, strOM));
+            Assert.False(CommonMethods.CheckIfBannedScrip(1, 1594, strOM));
+        }
+
+        [Fact]
+        public void ProfileIsSavedRenamedAndRemoved()
+        {
+            string strOCP = user.UserInfo.OCProfileDBConString;
+            Profile watch = new Profile(strOCP, "1", "MY WATCH", "D00002");
+            Assert.True(watch.IsDefault);
+            Assert.Equal(new[] { 1594, 500209, 35001 }, watch.ScripList.Select(s => s.TokenNo));
+
+            Profile added = new Profile(strOCP, "2", "BANKS", "D00002");
+            Assert.Empty(added.ScripList);
+            added.ScripList.Add(watch.ScripList[0]);
+            added.ScripList.Add(watch.ScripList[2]);
+            Assert.Equal(0, added.Save(strOCP));
+            Assert.Equal(new[] { "MY WATCH", "BANKS" }, Profile.GetProfileListFromDb("D00002", strOCP).Tables[0].Rows.Cast<DataRow>().Select(r => r["ProfileName"]));
+            Assert.Equal(new[] { 1594, 35001 }, new Profile(strOCP, "2", "BANKS", "D00002").ScripList.Select(s => s.TokenNo));
+
+            added.ProfileRename("D00002", "BANKS", "LENDERS", 2, strOCP);
+            Assert.Equal("LENDERS", Profile.GetProfileListFromDb("D00002", strOCP).Tables[0].Rows[1]["ProfileName"]);
+            Assert.Equal(0, added.Remove(strOCP));
+            Assert.Single(Profile.GetProfileListFromDb("D00002", strOCP).Tables[0].Rows);
+        }
+
+        [Fact]
+        public void MarketWatchAnswersTheProfilesFeedValues()
+        {
+            Collection<Scrip> scrips = new Profile(user.UserInfo.OCProfileDBConString, "1", "MY WATCH", "D00002").ScripList;
+            Func<string[]> ltps = () => MWProcess.GetMWDataSet(scrips, user.UserInfo.OFConString, 1).Tables[0].Rows.Cast<DataRow>()
+                .Select(r => r["nToken"] + "=" + r["nLastTradedPrice"]).ToArray();
+            Assert.Equal(new[] { "1594=150000", "500209=150010", "35001=2410000" }, ltps());
+            DaldeRel.ConfigManager.MARKET_PRICE_FROM_LLFC = "ON";
+            Assert.Equal(new[] { "1594=150000", "500209=150010", "35001=2410000" }, ltps());
+        }
+
+        [Fact]
+        public void MarketStatusAnswersFromItsRows()
+        {
+            System.Collections.Hashtable status = CommonMethods.GetMarketStatus(user.UserInfo.OFConString);
+            Assert.NotEqual(string.Empty, status[1]);
+        }
+    }
+}
