@@ -110,11 +110,6 @@ BEGIN
    WHERE s.nMarketSegmentId = nMarketSegmentId AND s.nToken = sToken ORDER BY o.nStrikePrice;
 END //
 
--- the previous close (paise) of a scrip
-CREATE PROCEDURE stp_GetBhavCopyDataForLanteTor(IN nMarketSegmentId INT, IN sToken VARCHAR(20))
-BEGIN
-  SELECT s.nBasePrice AS PrevClose FROM tbl_ScripMaster s WHERE s.nMarketSegmentId = nMarketSegmentId AND s.nToken = sToken;
-END //
 DELIMITER ;
 
 -- the ODIN manager's order messages (confirmations, modifications, cancellations, trades) of each client, as FormatOrderMessage reads them;
@@ -369,5 +364,64 @@ BEGIN
   DECLARE nBanned INT;
   SELECT COUNT(*) INTO nBanned FROM tbl_BannedSecurity b WHERE b.nMarketSegmentId = nMarketSegmentId AND b.nToken = nToken;
   SELECT nBanned;
+END //
+DELIMITER ;
+
+-- ---------------------------------------------------------------- scrip and reference data
+-- the OTS cut-off prices of a scrip and each scrip's previous day
+CREATE TABLE tbl_OTSCutOff (nMarketSegmentId INT NOT NULL, nToken INT NOT NULL, FloorPrice INT NOT NULL, CapPrice INT NOT NULL, SetPrice INT NOT NULL,
+  IsCutOffAllowed INT NOT NULL, PRIMARY KEY (nMarketSegmentId, nToken));
+INSERT INTO tbl_OTSCutOff VALUES (1, 1594, 140000, 160000, 150000, 1);
+CREATE TABLE tbl_BhavCopy (nMarketSegmentId INT NOT NULL, nToken INT NOT NULL, PrevOpen INT NOT NULL, PrevHigh INT NOT NULL, PrevLow INT NOT NULL,
+  PrevClose INT NOT NULL, PrevVolume INT NOT NULL, PrevValue BIGINT NOT NULL, FiftyTwoWeekHigh INT NOT NULL, FiftyTwoWeekLow INT NOT NULL,
+  PRIMARY KEY (nMarketSegmentId, nToken));
+INSERT INTO tbl_BhavCopy VALUES (1, 1594, 148000, 150500, 147500, 149000, 110000, 16390000000, 172000, 135000),
+ (2, 35001, 2390000, 2405000, 2385000, 2400000, 4800, 11520000000, 2600000, 2100000);
+
+DELIMITER //
+-- a scrip's previous day (paise); its base price when no bhav copy row is kept
+CREATE PROCEDURE stp_GetBhavCopyDataForLanteTor(IN nMarketSegmentId INT, IN sToken VARCHAR(20))
+BEGIN
+  SELECT IFNULL(b.PrevOpen, s.nBasePrice) AS PrevOpen, IFNULL(b.PrevHigh, s.nBasePrice) AS PrevHigh, IFNULL(b.PrevLow, s.nBasePrice) AS PrevLow,
+         IFNULL(b.PrevClose, s.nBasePrice) AS PrevClose, IFNULL(b.PrevVolume, 0) AS PrevVolume, IFNULL(b.PrevValue, 0) AS PrevValue,
+         IFNULL(b.FiftyTwoWeekHigh, 0) AS FiftyTwoWeekHigh, IFNULL(b.FiftyTwoWeekLow, 0) AS FiftyTwoWeekLow, 0 AS PrevOpenInterest
+    FROM tbl_ScripMaster s LEFT JOIN tbl_BhavCopy b ON b.nMarketSegmentId = s.nSegmentId AND b.nToken = s.nToken
+   WHERE nMarketSegmentId IN (s.nMarketSegmentId, s.nSegmentId) AND s.nToken = sToken LIMIT 1;
+END //
+
+-- the scrips whose symbol starts with the text
+CREATE PROCEDURE stp_SearchScrips(IN sSymbol VARCHAR(50), IN nFlag INT)
+BEGIN
+  SELECT s.nMarketSegmentId, s.nToken, s.sSymbol, s.sSeries, s.sInstrumentName, s.sSecurityDesc FROM tbl_ScripMaster s
+   WHERE s.sSymbol LIKE CONCAT(sSymbol, '%') ORDER BY s.sSymbol, s.nMarketSegmentId, s.nToken;
+END //
+
+CREATE PROCEDURE stp_GetOTSCutOffParams(IN nMarketSegmentId INT, IN nToken INT)
+BEGIN
+  SELECT o.FloorPrice, o.CapPrice, o.SetPrice, o.IsCutOffAllowed FROM tbl_OTSCutOff o
+   WHERE nMarketSegmentId IN (o.nMarketSegmentId) AND o.nToken = nToken;
+END //
+
+CREATE PROCEDURE stp_GetScripDataForLanteTor(IN nMarketSegmentId INT, IN nToken INT)
+BEGIN
+  SELECT s.nPriceTick, s.nRegularLot, s.nPriceBdAttribute, s.sSymbol, s.sSeries, s.sInstrumentName FROM tbl_ScripMaster s
+   WHERE nMarketSegmentId IN (s.nMarketSegmentId, s.nSegmentId) AND s.nToken = nToken LIMIT 1;
+END //
+
+-- the token of the reference rate (the currency future) of a cross-currency symbol
+CREATE PROCEDURE stp_GetRefRateCrossCurForSymbol(IN sMarketSegmentId VARCHAR(20), IN sSymbol VARCHAR(50))
+BEGIN
+  DECLARE nRefToken INT;
+  SELECT s.nToken INTO nRefToken FROM tbl_ScripMaster s WHERE sMarketSegmentId IN (s.nMarketSegmentId, s.nSegmentId) AND s.sSymbol = sSymbol
+   AND s.sInstrumentName = 'FUTCUR' ORDER BY s.nExpiryDate LIMIT 1;
+  SELECT nRefToken;
+END //
+
+CREATE PROCEDURE stp_GetRefRateCrossCurByToken(IN sMarketSegmentId VARCHAR(20), IN nToken INT)
+BEGIN
+  DECLARE nRefToken INT;
+  SELECT r.nToken INTO nRefToken FROM tbl_ScripMaster s JOIN tbl_ScripMaster r ON r.sSymbol = s.sSymbol AND r.sInstrumentName = 'FUTCUR'
+   WHERE sMarketSegmentId IN (s.nMarketSegmentId, s.nSegmentId) AND s.nToken = nToken ORDER BY r.nExpiryDate LIMIT 1;
+  SELECT nRefToken;
 END //
 DELIMITER ;

@@ -100,6 +100,7 @@ INSERT INTO tbl_TouchLine (nMarketSegmentId, nToken, nTotalQuantityTraded, nLast
  (1, 1594, 120000, 150000, 149000, 149500, 151000, 148500, '1341.00-1639.00', 50, 149995, 40, 150005),
  (8, 500209, 80000, 150010, 149000, 149500, 151000, 148500, '1341.00-1639.00', 20, 150000, 30, 150020),
  (2, 35001, 5000, 2410000, 2400000, 2400000, 2420000, 2395000, '2160.00-2640.00', 75, 2409950, 150, 2410050);
+UPDATE tbl_TouchLine SET nPercentageChange = (nLastTradedPrice - nClose) * 100 / nClose;
 
 DELIMITER //
 -- the scrips listed in <ScripDetails><Sequence SegmentId=".." Token=".." Num=".."/>...</ScripDetails>, in that order
@@ -490,3 +491,22 @@ USE cache;
 -- the publishers that OMEx lists
 CREATE TABLE tbl_OMExPublisher (sPublisherCode VARCHAR(20) PRIMARY KEY, sPublisherName VARCHAR(100) NOT NULL);
 INSERT INTO tbl_OMExPublisher VALUES ('P01', 'Research Desk'), ('P02', 'Market Wire');
+
+USE feed;
+-- the indices' values (paise)
+CREATE TABLE tbl_IndexFeed (nMarketSegmentId INT NOT NULL, nToken INT NOT NULL, nCurrentIndexValue INT NOT NULL, nClose INT NOT NULL,
+  nDecimalLocator INT NOT NULL DEFAULT 100, PRIMARY KEY (nMarketSegmentId, nToken));
+INSERT INTO tbl_IndexFeed VALUES (1, 26000, 2412000, 2400000, 100);
+
+DELIMITER //
+CREATE PROCEDURE stp_GetIndexData()
+BEGIN
+  SELECT i.nToken, i.nCurrentIndexValue, i.nClose, i.nMarketSegmentId, i.nDecimalLocator FROM tbl_IndexFeed i ORDER BY i.nToken;
+END //
+
+-- one scrip's touchline and best five (segment mapped id, token)
+CREATE PROCEDURE stp_GetMarketWatchData(IN sScripXml TEXT, IN sType VARCHAR(5), IN nMarketSegmentId INT, IN nToken INT)
+BEGIN
+  SELECT t.* FROM tbl_TouchLine t WHERE t.nMarketSegmentId = nMarketSegmentId AND t.nToken = nToken;
+END //
+DELIMITER ;

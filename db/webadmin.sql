@@ -874,3 +874,27 @@ END //
 DELIMITER ;
 UPDATE tbl_ApplicationParams SET sParamValue = 'http://127.0.0.1:8093/' WHERE nProductId = 1 AND sParamName = 'LLFC_API_URL';
 INSERT INTO tbl_ApplicationParams VALUES (1, 'OMEX_API_URL', 'http://127.0.0.1:8093/'), (1, 'MARKET_PRICE_FROM_LLFC', 'OFF');
+
+-- ---------------------------------------------------------------- indices, columns and column preferences
+CREATE TABLE tbl_IndexInfoMaster (IndexSegId INT NOT NULL, nMarketSegmentId INT NOT NULL, Token INT NOT NULL, Exchange VARCHAR(20) NOT NULL,
+  PRIMARY KEY (IndexSegId, Token));
+INSERT INTO tbl_IndexInfoMaster VALUES (1, 1, 26000, 'NSE');
+-- every column the front end can show, and each column profile's preferred columns
+CREATE TABLE tbl_WAMasterLanteTorColumn (sColumnId VARCHAR(10) PRIMARY KEY, sColumnName VARCHAR(50) NOT NULL, nColumnWidth INT NOT NULL DEFAULT 80,
+  cFilterType CHAR(1) NOT NULL DEFAULT 'T', cFullTypeName VARCHAR(20) NOT NULL DEFAULT 'Text');
+INSERT INTO tbl_WAMasterLanteTorColumn (sColumnId, sColumnName) SELECT DISTINCT c.sColumnId, c.sColumnName FROM tbl_ReportColumn c
+  WHERE c.nColumnProfileId = 1;
+CREATE TABLE tbl_WAUserColumnPreference (nColumnProfileId INT PRIMARY KEY, sColumnPreference VARCHAR(500) NOT NULL);
+INSERT INTO tbl_WAUserColumnPreference SELECT t.nColumnProfileId, t.sAssignedColumnsIDs FROM tbl_ReportTemplate t WHERE t.sUserCode = '';
+
+DELIMITER //
+CREATE PROCEDURE stp_GetIndexInfoMaster()
+BEGIN
+  SELECT i.IndexSegId, i.nMarketSegmentId, i.Token, i.Exchange FROM tbl_IndexInfoMaster i;
+END //
+
+CREATE PROCEDURE stp_WAUserColumnPreference()
+BEGIN
+  SELECT p.nColumnProfileId, p.sColumnPreference FROM tbl_WAUserColumnPreference p;
+END //
+DELIMITER ;

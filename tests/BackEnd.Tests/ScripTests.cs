@@ -53,6 +53,27 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void RepliesAndReferenceDataAnswerFromTheirRows()
+        {
+            string strOM = user.UserInfo.OMConString, strOF = user.UserInfo.OFConString, strWA = DaldeRel.GenericConfigManager.WEBADMIN_CONN_STRING;
+            string strBestFive = new BestFive("1", "1594", strOF).BestFiveResponseData;
+            Assert.StartsWith("63=FT3.0|64=128|65=|66=", strBestFive);
+            Assert.Contains("|1=1|", strBestFive);
+            Assert.Contains("|7=1594|79=120000|8=150000|54=0.67|", strBestFive);
+            Assert.Contains("|11=1|12=50$14=149995$37=|", strBestFive);
+            Assert.Contains("|18=2412000|399=100|76=2400000|7=26000", GatewayManager.GetIndexSubscriptionResponse("26000", strOF));
+
+            Assert.Equal(new[] { "INFY", "INFY" }, IxtaRix.CommonMethods.GetScripDetails("INF", 0, strOM).Rows.Cast<DataRow>().Select(r => r["sSymbol"]));
+            Assert.Equal("160000", IxtaRix.CommonMethods.GetOTSCutOffParams(strOM, "1", "1594").Rows[0]["CapPrice"].ToString());
+            Assert.Equal(new[] { "5", "75" }, IxtaRix.CommonMethods.ReturnScripData(strOM, 2, 35001).Take(2));
+            Assert.Equal(8001, IxtaRix.CommonMethods.GetRefRate("13", "USDINR", strOM));
+            Assert.Equal("148000|150500|147500|149000|110000|16390000000|172000|135000|0", IxtaRix.CommonMethods.GetBhavCopyData(strOM, 1, 1594));
+            Assert.Equal("1=1$5040=1$7=26000$200=NSE", IxtaRix.CommonMethods.GetIndexInfoMaster(strWA));
+            Assert.Contains("506", IxtaRix.CommonMethods.GetLanteTorColumns().Rows.Cast<DataRow>().Select(r => (string)r["sColumnId"]));
+            Assert.Equal("1|43|31|11|12|14|905|28|368", IxtaRix.CommonMethods.GetColumPreference("2"));
+        }
+
+        [Fact]
         public void ProfileIsSavedRenamedAndRemoved()
         {
             string strOCP = user.UserInfo.OCProfileDBConString;

@@ -858,7 +858,7 @@ namespace IxtaRix
                 else
                 {
                     Database db = DatabaseFactory.CreateDatabase(GenericConfigManager.WEBADMIN_CONN_STRING, true);
-                    DataSet dsLanteTorList = db.ExecuteDataSet(CommandType.Text, "select sColumnId, sColumnName, nColumnWidth, cFilterType, cFullTypeName from tbl_WAMasterLanteTorColumn (nolock)");
+                    DataSet dsLanteTorList = db.ExecuteDataSet(CommandType.Text, "select sColumnId, sColumnName, nColumnWidth, cFilterType, cFullTypeName from tbl_WAMasterLanteTorColumn");
                     if (dsLanteTorList != null && dsLanteTorList.Tables.Count > 0) dtLanteTorColumns = dsLanteTorList.Tables[0];                    
                 }                
             }
