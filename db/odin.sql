@@ -425,3 +425,40 @@ BEGIN
   SELECT nRefToken;
 END //
 DELIMITER ;
+
+-- the broker's messages to its users (SendMsgTime in UTC) and the price data of the market movement chart
+CREATE TABLE tbl_AdminMessage (nId INT AUTO_INCREMENT PRIMARY KEY, sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, Message VARCHAR(500) NOT NULL,
+  SendMsgTime DATETIME NOT NULL);
+INSERT INTO tbl_AdminMessage (sUserId, sGroupId, Message, SendMsgTime) VALUES ('TRADER1', 'GRP1', 'Margin call due by 15:00', '2026-12-10 04:30:00');
+
+DELIMITER //
+CREATE PROCEDURE stp_GetAdminMessages(IN sUserId VARCHAR(50), IN n1 INT, IN sGroupId VARCHAR(50), IN n2 INT, IN n3 INT)
+BEGIN
+  SELECT a.nId AS MsgSrNo, DATE_FORMAT(a.SendMsgTime, '%Y-%m-%d %H:%i:%s') AS SendMsgTime, a.Message, 'B' AS MsgType FROM tbl_AdminMessage a
+   WHERE a.sUserId = sUserId AND a.sGroupId = sGroupId ORDER BY a.nId DESC;
+END //
+
+CREATE PROCEDURE stp_GetScripDataForMarketMovement(IN nMarketSegmentId INT, IN nToken INT)
+BEGIN
+  SELECT 1 AS nPriceNum, 1 AS nPriceDen, 0 AS nAVMBuyMargin, 0 AS nAVMSellMargin, s.nRegularLot, s.nPriceBdAttribute FROM tbl_ScripMaster s
+   WHERE nMarketSegmentId IN (s.nMarketSegmentId, s.nSegmentId) AND s.nToken = nToken LIMIT 1;
+END //
+DELIMITER ;
+
+DELIMITER //
+-- the reference rate (the nearest currency future's base price) of the currency scrips of <ScripDetails><Sequence SegmentId Token/></ScripDetails>
+CREATE PROCEDURE stp_GetReferenceRateData(IN sScripXml TEXT)
+BEGIN
+  DECLARE i INT DEFAULT 1;
+  DECLARE n INT DEFAULT ExtractValue(sScripXml, 'count(//Sequence)');
+  CREATE TEMPORARY TABLE IF NOT EXISTS tmp_RefScrip (nOrder INT, nMarketSegmentId INT, nToken INT);
+  DELETE FROM tmp_RefScrip;
+  WHILE i <= n DO
+    INSERT INTO tmp_RefScrip VALUES (i, ExtractValue(sScripXml, CONCAT('//Sequence[', i, ']/@SegmentId')), ExtractValue(sScripXml, CONCAT('//Sequence[', i, ']/@Token')));
+    SET i = i + 1;
+  END WHILE;
+  SELECT m.nMarketSegmentId, m.nToken, m.nBasePrice AS nReferenceRate, m.nPriceBdAttribute AS nDecimalLocator FROM tmp_RefScrip s
+    JOIN tbl_ScripMaster m ON m.nMarketSegmentId = s.nMarketSegmentId AND m.nToken = s.nToken ORDER BY s.nOrder;
+END //
+DELIMITER ;
+UPDATE tbl_ScripMaster SET nBasePrice = 832000000 WHERE nToken = 8001;

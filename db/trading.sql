@@ -510,3 +510,85 @@ BEGIN
   SELECT t.* FROM tbl_TouchLine t WHERE t.nMarketSegmentId = nMarketSegmentId AND t.nToken = nToken;
 END //
 DELIMITER ;
+
+USE feed;
+-- each minute's prices of a scrip (Time in seconds from 1 Jan 1980)
+CREATE TABLE tbl_MarketMovement (nMarketSegmentId INT NOT NULL, nToken INT NOT NULL, nTime INT NOT NULL, nOpen INT NOT NULL, nHigh INT NOT NULL, nLow INT NOT NULL,
+  nClose INT NOT NULL, nVolume INT NOT NULL, PRIMARY KEY (nMarketSegmentId, nToken, nTime));
+INSERT INTO tbl_MarketMovement VALUES (1, 1594, 1480000000, 149500, 149800, 149400, 149700, 1200), (1, 1594, 1480000060, 149700, 150100, 149600, 150000, 900);
+
+DELIMITER //
+CREATE PROCEDURE stp_GetAuctionStatus(IN nMarketSegmentId INT)
+BEGIN
+  SELECT m.nMarketSegmentId, m.nMarketType, m.nSessionType, m.nMarketStatus, m.nSessionId FROM tbl_MarketStatus m WHERE m.nMarketSegmentId = nMarketSegmentId;
+END //
+
+CREATE PROCEDURE stp_GetAllAuctionStatus()
+BEGIN
+  SELECT m.nMarketSegmentId, m.nMarketType, m.nSessionType, m.nMarketStatus, m.nSessionId FROM tbl_MarketStatus m;
+END //
+
+CREATE PROCEDURE stp_GetPeriodicMarketMovementData(IN nToken INT, IN nMarketSegmentId INT, IN nWithSeconds INT)
+BEGIN
+  SELECT m.nTime AS Time, m.nOpen, m.nHigh, m.nLow, m.nClose, (m.nHigh + m.nLow + m.nClose) DIV 3 AS nATP, m.nVolume AS nTotalQtyTraded,
+         m.nVolume * ((m.nHigh + m.nLow + m.nClose) DIV 3) AS nTotalvalueTraded FROM tbl_MarketMovement m
+   WHERE m.nToken = nToken AND m.nMarketSegmentId = nMarketSegmentId ORDER BY m.nTime;
+END //
+DELIMITER ;
+
+USE ocprofile;
+-- the exchanges' messages, and the order interface's and manager's clocks
+CREATE TABLE tbl_ExchMessage (nId INT AUTO_INCREMENT PRIMARY KEY, SegmentId INT NOT NULL, sMessage VARCHAR(500) NOT NULL,
+  dtMessage DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP);
+INSERT INTO tbl_ExchMessage (SegmentId, sMessage) VALUES (1, 'Market opens at 09:15'), (2, 'F&O expiry on 30 Dec');
+
+DELIMITER //
+CREATE PROCEDURE stp_GetExchMessages(IN nMarketSegmentId INT, IN nHours INT, IN nFromiWin INT)
+BEGIN
+  SELECT e.SegmentId, DATE_FORMAT(e.dtMessage, '%d/%m/%Y %H:%i') AS `Date & Time`, e.sMessage AS Message FROM tbl_ExchMessage e
+   WHERE (IFNULL(nMarketSegmentId, 0) = 0 OR e.SegmentId = nMarketSegmentId)
+     AND (IFNULL(nHours, 0) = 0 OR e.dtMessage >= NOW() - INTERVAL nHours HOUR) ORDER BY e.nId DESC;
+END //
+DELIMITER ;
+
+USE octrans;
+DELIMITER //
+-- the manager's and the order interface's clocks (the same machine here)
+CREATE PROCEDURE stp_GetManagerDateTime(IN sUserCode VARCHAR(20))
+BEGIN
+  SELECT DATE_FORMAT(NOW(), '%d/%m/%Y %H:%i:%s') AS ManagerDateTime;
+END //
+
+CREATE PROCEDURE stp_GetLBSManagerDateTime(IN sUserCode VARCHAR(20))
+BEGIN
+  SELECT DATE_FORMAT(NOW(), '%d/%m/%Y %H:%i:%s') AS ManagerDateTime;
+END //
+
+CREATE PROCEDURE stp_GetOCManagerDiff(IN sUserCode VARCHAR(20))
+BEGIN
+  SELECT 0 AS nDiff;
+END //
+
+CREATE PROCEDURE stp_GetManagerCurrentDateTime(IN sUserCode VARCHAR(20))
+BEGIN
+  SELECT DATE_FORMAT(NOW(), '%d/%m/%Y %H:%i:%s') AS ManagerDateTime;
+END //
+DELIMITER ;
+
+USE feed;
+DELIMITER //
+-- the DPR and lifetime high and low of the scrips of <ScripDetails><Sequence SegmentId Token/></ScripDetails>
+CREATE PROCEDURE stp_GetDPRLifeTimeHighLowForLanteTor(IN sScripXml TEXT)
+BEGIN
+  DECLARE i INT DEFAULT 1;
+  DECLARE n INT DEFAULT ExtractValue(sScripXml, 'count(//Sequence)');
+  CREATE TEMPORARY TABLE IF NOT EXISTS tmp_DPRScrip (nOrder INT, nMarketSegmentId INT, nToken INT);
+  DELETE FROM tmp_DPRScrip;
+  WHILE i <= n DO
+    INSERT INTO tmp_DPRScrip VALUES (i, ExtractValue(sScripXml, CONCAT('//Sequence[', i, ']/@SegmentId')), ExtractValue(sScripXml, CONCAT('//Sequence[', i, ']/@Token')));
+    SET i = i + 1;
+  END WHILE;
+  SELECT t.nMarketSegmentId, t.nToken, t.pDPR, t.nLifeTimeHigh, t.nLifeTimeLow, t.nDecimalLocator FROM tmp_DPRScrip s
+    JOIN tbl_TouchLine t ON t.nMarketSegmentId = s.nMarketSegmentId AND t.nToken = s.nToken ORDER BY s.nOrder;
+END //
+DELIMITER ;

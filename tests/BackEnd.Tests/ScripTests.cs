@@ -102,15 +102,26 @@ namespace BackEnd.Tests
             Func<string[]> ltps = () => MWProcess.GetMWDataSet(scrips, user.UserInfo.OFConString, 1).Tables[0].Rows.Cast<DataRow>()
                 .Select(r => r["nToken"] + "=" + r["nLastTradedPrice"]).ToArray();
             Assert.Equal(new[] { "1594=150000", "500209=150010", "35001=2410000" }, ltps());
+            string strXml = CommonMethods.CreateScripXml(scrips, 1);
+            Assert.Equal("1341.00-1639.00", MWProcess.GetDPRLifeTimeHighLow(strXml, user.UserInfo.OFConString).Tables[0].Rows[0]["pDPR"]);
+            Assert.Equal("832000000", MWProcess.GetReferenceRateDataSet("<ScripDetails><Sequence SegmentId=\"2048\" Token=\"8001\" Num=\"1\" /></ScripDetails>",
+                user.UserInfo.OMConString).Tables[0].Rows[0]["nReferenceRate"].ToString());
             DaldeRel.ConfigManager.MARKET_PRICE_FROM_LLFC = "ON";
             Assert.Equal(new[] { "1594=150000", "500209=150010", "35001=2410000" }, ltps());
         }
 
         [Fact]
-        public void MarketStatusAnswersFromItsRows()
+        public void MarketStatusMessagesAndMovementAnswerFromTheirRows()
         {
-            System.Collections.Hashtable status = CommonMethods.GetMarketStatus(user.UserInfo.OFConString);
+            string strOF = user.UserInfo.OFConString;
+            System.Collections.Hashtable status = CommonMethods.GetMarketStatus(strOF);
             Assert.NotEqual(string.Empty, status[1]);
+            Assert.Equal(3, CommonMethods.GetAuctionStatus(strOF, 1).Tables[0].Rows.Count + CommonMethods.GetAuctionStatus(strOF, 2).Tables[0].Rows.Count);
+            Assert.Equal("10/12/2026 10:00", Reports.GetBrokerMessages(user.UserInfo.OMConString, "TRADER1", "GRP1").Rows[0]["Date & Time"]);
+            Assert.Equal("Market opens at 09:15", Reports.GetExchangeMessages(user.UserInfo.OCProfileDBConString, 1, 0).Rows[0]["Message"]);
+            DataTable movement = Reports.GetMarketMovement(user.UserInfo.OMConString, strOF, 1594, 1, 0);
+            Assert.Equal(2, movement.Rows.Count);
+            Assert.Equal(DateTime.Now.ToString("dd/MM/yyyy"), CommonMethods.GetOCDateTime(user.UserInfo.OCTransactionDBConString, "D00002").Tables[0].Rows[0][0].ToString().Substring(0, 10));
         }
     }
 }
