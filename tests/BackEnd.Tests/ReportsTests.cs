@@ -116,6 +116,10 @@ namespace BackEnd.Tests
             Assert.Equal("1000000001", messages.Rows[0]["Cli. Ord. No."].ToString().Substring(0, 10));
             Assert.Contains("ACC", (string)messages.Rows[0]["Message Details"]);
             Assert.Contains("2100", (string)messages.Rows[1]["Message Details"]);
+            DataTable interactive = Reports.GetOrderMessages(user.UserInfo.OMConString, user.UserCode, user.UserId, user.ManagerVersion, false, "1480000030", true,
+                user.UserInfo.OCTransactionDBConString);
+            Assert.Contains("Trade no: 50000001", (string)interactive.Rows.Cast<DataRow>().Single()["Message Details"]);
+            Assert.Equal("NSE EQUITIES 1594 INFY EQ", OrderMessage.GetScripDesc(1, "NSE", "EQUITIES", "INFY", "EQ", "", "", "", "1594").Trim());
         }
     }
 }
