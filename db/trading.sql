@@ -254,11 +254,12 @@ CREATE TABLE tbl_OCUser (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT 
   PRIMARY KEY (sUserId, sGroupId));
 INSERT INTO tbl_OCUser VALUES ('TRADER1', 'GRP1', 'D00002', '0x5472616465313233', 15, 1, '', '0', 1, 'P0001');
 -- the segments of the segment masks (a mapped segment id is its own bit) and the product types of each segment
+-- (bits: 1 margin, 2 delivery, 4 margin plus, 8 MTF, 64 PTST)
 CREATE TABLE tbl_MarketSegmentMaster (nMarketSegmentId INT PRIMARY KEY, nMask INT NOT NULL);
 INSERT INTO tbl_MarketSegmentMaster SELECT DISTINCT s.nMarketSegmentId, s.nMarketSegmentId FROM odin.tbl_UserSegment s;
 CREATE TABLE tbl_CRPProductType (sUserId VARCHAR(50) NOT NULL, nMarketSegmentId INT NOT NULL, sProductTypes VARCHAR(100) NOT NULL,
   PRIMARY KEY (sUserId, nMarketSegmentId));
-INSERT INTO tbl_CRPProductType VALUES ('TRADER1', 1, 'MARGIN|DELIVERY'), ('TRADER1', 2, 'INTRADAY|CARRYFORWARD');
+INSERT INTO tbl_CRPProductType VALUES ('TRADER1', 1, '3'), ('TRADER1', 2, '3'), ('TRADER1', 8, '3'), ('TRADER1', 16, '3'), ('TRADER1', 2048, '3');
 
 DELIMITER //
 -- table 0: the group; 1: whether the order interface takes hexadecimal passwords; 2: its licensed features; 4: the dealer settings;
@@ -318,11 +319,6 @@ BEGIN
   SELECT '0';
 END //
 
-CREATE PROCEDURE stp_GetOCDealerSettingsForLanteTor()
-BEGIN
-  SELECT CAST(o.nProductTypeAllowed AS CHAR) AS sClo1, o.nAdminInitCanAllowed, '' AS sCol3, o.sMarketProtection AS sClo5, o.sNewFeatLic FROM tbl_OCUser o LIMIT 1;
-END //
-
 CREATE PROCEDURE stp_GetOdinCategory(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
 BEGIN
   SELECT o.nCategory AS Category, o.sParticipantCode FROM tbl_OCUser o WHERE o.sUserId = sUserId;
@@ -341,6 +337,11 @@ DELIMITER ;
 
 USE octrans;
 DELIMITER //
+CREATE PROCEDURE stp_GetOCDealerSettingsForLanteTor()
+BEGIN
+  SELECT CAST(o.nProductTypeAllowed AS CHAR) AS sClo1, o.nAdminInitCanAllowed, '' AS sCol3, o.sMarketProtection AS sClo5, o.sNewFeatLic FROM ocprofile.tbl_OCUser o LIMIT 1;
+END //
+
 -- table 0: login switch and participant codes; 1: margin switches; 2: the allowed segments (mapped id, 1 or 0); 3: the product switch
 CREATE PROCEDURE stp_BasicUserDetails(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
 BEGIN

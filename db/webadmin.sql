@@ -378,6 +378,7 @@ INSERT INTO tbl_ApplicationParams VALUES
  (1, 'MANAGER_VERSION_10X_LIST', '10.0.0.5'),
  (1, 'MANAGER_VERSION_10XPLUSCRP_LIST', '10.0.0.5'),
  (1, 'FINALYTICS_API_KEY', 'FinKey01'),
+ (1, 'CONST_MAX_BULKORDERALLWOEDINGRID', '50'),
  (1, 'APP_MPIN_MAX_INVALID_ATTEMPT', '3'),
  (1, 'APP_MPIN_LAST_CHECK_COUNT', '3');
 
@@ -491,6 +492,11 @@ INSERT INTO tbl_MsgMaster VALUES
 CREATE TABLE tbl_DynamicProductType (sDefaultProductType VARCHAR(30) PRIMARY KEY, sDescription VARCHAR(50) NOT NULL);
 INSERT INTO tbl_DynamicProductType VALUES ('MARGIN', 'MARGIN'), ('DELIVERY', 'DELIVERY'), ('INTRADAY', 'INTRADAY'), ('MTF', 'MTF'),
  ('MARGINPLUS', 'MARGIN PLUS'), ('PTST', 'PTST'), ('OFS', 'OFS');
+-- the order in which each web admin exchange lists its product types
+CREATE TABLE tbl_ExchangeProductType (nExchangeId INT NOT NULL, nSequence INT NOT NULL, sProductType VARCHAR(30) NOT NULL, PRIMARY KEY (nExchangeId, nSequence));
+INSERT INTO tbl_ExchangeProductType SELECT e.n, p.n, p.s FROM (SELECT 1 AS n UNION SELECT 2 UNION SELECT 3 UNION SELECT 4 UNION SELECT 5 UNION SELECT 6
+  UNION SELECT 7 UNION SELECT 8 UNION SELECT 9 UNION SELECT 10 UNION SELECT 33) e, (SELECT 1 AS n, 'MARGIN' AS s UNION SELECT 2, 'DELIVERY'
+  UNION SELECT 3, 'INTRADAY' UNION SELECT 4, 'CARRYFORWARD' UNION SELECT 5, 'MTF' UNION SELECT 6, 'PTST' UNION SELECT 7, 'OFS') p;
 
 -- the databases, queues and order interface of each trading user (UserInfo)
 CREATE TABLE tbl_UserInfo (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, UserUniqueId VARCHAR(20) NOT NULL,
@@ -514,6 +520,12 @@ END //
 CREATE PROCEDURE stp_GetDynamicProductTypes()
 BEGIN
   SELECT p.sDefaultProductType, p.sDescription FROM tbl_DynamicProductType p;
+END //
+
+CREATE PROCEDURE stp_GetProductTypesForExchanges(IN nExchangeId INT)
+BEGIN
+  SELECT COALESCE(d.sDescription, e.sProductType) AS sProductType FROM tbl_ExchangeProductType e
+    LEFT JOIN tbl_DynamicProductType d ON d.sDefaultProductType = e.sProductType WHERE e.nExchangeId = nExchangeId ORDER BY e.nSequence;
 END //
 
 CREATE PROCEDURE stp_GetUserInfo(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sSingleInterface VARCHAR(5))

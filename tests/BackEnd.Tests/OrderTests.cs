@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Data;
+using System.Linq;
 using System.Threading;
 using IxtaRix;
 using Xunit;
@@ -24,7 +27,7 @@ namespace BackEnd.Tests
             user.UserCode = "D00002";
             user.ManagerVersion = "10.0.0.5";
             user.OCToken = "SESSION1";
-            foreach (string strKey in "1 2 4 8 16 64 256 512 1024 2048 4096 8192 16384 32768 65536 262144 524288 1048576 8388608 134217728 268435456 536870912".Split(' '))
+            foreach (string strKey in "1 2 4 8 16 64 256 512 1024 2048 4096 8192 16384 32768 65536 262144 524288 1048576 8388608 134217728 268435456 536870912 2097152".Split(' '))
                 user.ExchangesAllowed[strKey] = "ON";
             return user;
         }
@@ -92,6 +95,38 @@ namespace BackEnd.Tests
             Assert.StartsWith("1|Exchange segment not allowed", new OrderEntry().SubmitOrder(Order("BSE", "EQUITIES", "INFY", "500209", "10", "1500", "SERIES", "A",
                 "PRODUCTTYPE", "DELIVERY", "VALIDITY", "EOSESS"), user));
             Assert.Equal(0L, Messages());
+        }
+
+        [Fact]
+        public void BulkFileRefusesItsBadRowsAndSendsTheOthersNumberedInTurn()
+        {
+            // the upload checks the file for the user that the databases hold, whose BSE segment is switched off here
+            Site.Sql("UPDATE tbl_UserSegment SET nValue = 0 WHERE sUserId = 'TRADER1' AND nMarketSegmentId = 8", "odin");
+            DataSet dsChecked;
+            try
+            {
+                dsChecked = Site.InWebRequest(() => new BulkOrderEntry().UploadBulkOrderFileForHTML("MarketSegment,InstrumentName,Symbol,Series,ExpiryDate," +
+                    "StrikePrice,OptionType,ProductType,BuySell,OrderType,TotalQuantity,Price,DisclosedQuantity,TriggerPrice,Validity,Days,ProtPer\n" +
+                    "NSE,EQUITIES,INFY,EQ,,,,MARGIN,BUY,RL,10,1500,,,DAY,,\n" +
+                    "NSE,EQUITIES,NOSUCH,EQ,,,,MARGIN,BUY,RL,10,1500,,,DAY,,\n" +
+                    "BSE,EQUITIES,INFY,A,,,,MARGIN,SELL,RL,5,1500,,,EOSESS,,\n" +
+                    "NSE,OPTIDX,NIFTY,,30DEC2026,24000,CE,CARRYFORWARD,BUY,RL,75,100,,,DAY,,\n", "TRADER1", "GRP1", "D00002"));
+            }
+            finally
+            {
+                Site.Sql("UPDATE tbl_UserSegment SET nValue = 1 WHERE sUserId = 'TRADER1' AND nMarketSegmentId = 8", "odin");
+            }
+            Assert.Equal(new[] { "1594", "35002" }, dsChecked.Tables[0].Rows.Cast<DataRow>().Select(dr => dr["Token"].ToString()));
+            Assert.Equal(new[] { "No records found", "|Exchange segment not allowed" }, dsChecked.Tables[1].Rows.Cast<DataRow>().Select(dr => dr["ErrorMessage"].ToString()));
+            Assert.Equal(0L, Messages());
+
+            DataSet dsSent = new BulkOrderEntry().SubmitBulkOrder(dsChecked.Tables[0], user, new Hashtable());
+            Assert.Equal(2, dsSent.Tables[0].Rows.Count);
+            Assert.Contains("|7=1594|", Received(1));
+            Assert.Contains("|10=1|", Received(1));
+            Assert.Contains("|7=35002|", Received(2));
+            Assert.Contains("|368=D|22=1|43=OPTIDX|31=NIFTY|", Received(2));
+            Assert.Contains("|10=2|", Received(2));
         }
 
         [Fact]

@@ -3,8 +3,11 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Messaging;
 using System.Net;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
+using System.Web;
+using System.Web.Hosting;
 using System.Xml.Linq;
 using AuthConstants;
 using MySqlConnector;
@@ -99,6 +102,26 @@ namespace BackEnd.Tests
         {
             while (ReceiveEbuzz() != null)
             {
+            }
+        }
+
+        // the web host's part for the library calls that read the request: its application folder is the example's
+        // output folder; the log and the queues read their settings before the request sends that reading to the web host
+        public static T InWebRequest<T>(Func<T> call)
+        {
+            RuntimeHelpers.RunClassConstructor(typeof(ErrorLog).TypeHandle);
+            RuntimeHelpers.RunClassConstructor(typeof(MessageQueue).TypeHandle);
+            string strApplicationPath = Path.Combine(Root, "Example/bin/Debug/net48/");
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            AppDomain.CurrentDomain.SetData(".appPath", strApplicationPath);
+            HttpContext.Current = new HttpContext(new SimpleWorkerRequest("/", strApplicationPath, "Default.aspx", "", TextWriter.Null));
+            try
+            {
+                return call();
+            }
+            finally
+            {
+                HttpContext.Current = null;
             }
         }
 

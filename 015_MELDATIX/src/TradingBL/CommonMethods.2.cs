@@ -386,7 +386,7 @@ namespace IxtaRix
 
                 if ((strICEX == "ON") & bCommodityDerv)
                 {
-                    strValidityString = strValidityString + 18 + strColon;
+                    strValidityString = strValidityString + 34 + strColon;
                     strValidityString = strValidityString + "DAY" + strEqual + 1 + strDollar;
                     strValidityString = strValidityString + "IOC" + strEqual + 4 + strDollar;
                     strValidityString = strValidityString + "GTC" + strEqual + 3 + strDollar;

@@ -73,6 +73,9 @@ namespace IxtaRix
                     case "ICEX":
                         objExchange = new ICEX();
                         break;
+                    case "UCX":
+                        objExchange = new UCX();
+                        break;
                 }
 
                 if (objExchange != null)
@@ -85,6 +88,8 @@ namespace IxtaRix
                         if (arrRejectMsg[0] == "0")
                             successVal = GatewayManager.SubmitOrderToGateway(order, ocToken, clientID, userCode, strOCConnection, strOCMsmqPath, strOdinFeedConnection, MULTIOC, strODINCon);
                     }
+                    else if (strPageName == "BLKOE" && arrRejectMsg[0] == "0")
+                        successVal = 0;
                 }
                 else
                 {
@@ -101,7 +106,7 @@ namespace IxtaRix
                     if (strMsg.Split('|')[0] == "0")
                         strMsg = "0" + "|" + MsgManager.GetMsgCodeValue("OE36");
                     else
-                        strMsg = "0" + "|" + strMsg.Split('|')[1];
+                        strMsg = "1" + "|" + strMsg.Split('|')[1];
                 }
             }
             catch (Exception ex)

@@ -374,6 +374,8 @@ namespace IxtaRix
                     try
                     {
                         LoadAllowedMarketSegments(UserId, userinfo.OMConString);
+                        DataSet dsODIN = dsODINLoginDetails ?? GetODINLoginRelatedDetails(UserId, userinfo.OMConString);
+                        ManagerVersion = Convert.ToString(dsODIN.Tables[0].Rows[0]["nVersionNumber"]);
                     }
                     catch
                     { }
