@@ -123,5 +123,23 @@ namespace BackEnd.Tests
             Assert.Equal(2, movement.Rows.Count);
             Assert.Equal(DateTime.Now.ToString("dd/MM/yyyy"), CommonMethods.GetOCDateTime(user.UserInfo.OCTransactionDBConString, "D00002").Tables[0].Rows[0][0].ToString().Substring(0, 10));
         }
+
+        [Fact]
+        public void RequestCachesHoldTheScripMasterAndThePublishersAndTheHostsFilesGiveTheTimings()
+        {
+            Site.InWebRequest(() =>
+            {
+                Assert.Equal(0, Scrip.CreateScripCache());
+                Assert.Equal("NIFTY", Scrip.GetScripFromCache("35002", "2").Single().Symbol);
+                Scrip scrip = Scrip.GetScripFromCache("1594", "1").Single();
+                Assert.Equal(0, scrip.IsScripPresent());
+                scrip.Symbol = "TCS";
+                Assert.Equal(1, scrip.IsScripPresent());
+
+                Assert.Equal("P01=Research Desk,P02=Market Wire", string.Join(",", CommonMethods.LoadPublisherListFromOMEx().Select(kv => kv.Key + "=" + kv.Value)));
+                Assert.Equal("NSE|09:15|15:30|16:00|08:57#BSE|09:15|15:30|15:45|08:59#MCX|09:00|23:30|23:45|08:55", CommonMethods.GetMktTimingsForSL());
+                return 0;
+            });
+        }
     }
 }

@@ -114,7 +114,7 @@ namespace BackEnd.Tests
             string strApplicationPath = Path.Combine(Root, "Example/bin/Debug/net48/");
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             AppDomain.CurrentDomain.SetData(".appPath", strApplicationPath);
-            HttpContext.Current = new HttpContext(new SimpleWorkerRequest("/", strApplicationPath, "Default.aspx", "", TextWriter.Null));
+            HttpContext.Current = new HttpContext(new SimpleWorkerRequest("Default.aspx", "", TextWriter.Null));
             try
             {
                 return call();
