@@ -6,7 +6,8 @@
 //   SendRequestToLanteTorGateway hands the request on to the gateway queue and answers with the gateway's login state;
 // - the LLFC market feed: GetBroadcastData answers the feed rows of the scrips asked for;
 // - OMEx: PublisherList answers the publishers of cache.tbl_OMExPublisher;
-// - the cache service: a posted { type, userId, data } is kept in cache.tbl_CacheEntry, as the cache keeps it; what is
+// - the cache service: getStockView answers the user's holdings from the rows that the OM database holds (odin);
+//   a posted { type, userId, data } is kept in cache.tbl_CacheEntry, as the cache keeps it; what is
 //   asked for and not kept is answered e-404, and the library then reads its database.
 using System;
 using System.IO;
@@ -64,6 +65,9 @@ namespace Services
                 else if (route == "PublisherList")
                     reply = new { status = true, data = Rows("cache", "SELECT sPublisherCode, sPublisherName FROM tbl_OMExPublisher ORDER BY sPublisherCode")
                         .Select(r => new { sPublisherCode = r[0], sPublisherName = r[1] }) };
+                else if (route == "getStockView")
+                    reply = new { isSuccess = true, code = "s-200", message = "", data = Objects("odin", "CALL stp_GenerateClientDPReceivableView(@p0, @p1, @p2, @p3, @p4, @p5)",
+                        (string)body["userId"], (string)body["groupId"], (int)body["exchId"], (string)body["symbol"], (string)body["isin"], (int)body["combine"]) };
                 else if (context.Request.HttpMethod == "GET")
                     reply = new { isSuccess = false, code = "e-404", message = "not kept", data = (object)null };
                 else
@@ -154,6 +158,17 @@ namespace Services
         {
             using (MySqlConnection connection = new MySqlConnection(Db + database))
                 return Convert.ToInt64(Command(connection, sql, values).ExecuteScalar());
+        }
+
+        // the rows as objects named by their columns
+        private static JArray Objects(string database, string sql, params object[] values)
+        {
+            JArray rows = new JArray();
+            using (MySqlConnection connection = new MySqlConnection(Db + database))
+            using (MySqlDataReader reader = Command(connection, sql, values).ExecuteReader())
+                while (reader.Read())
+                    rows.Add(new JObject(Enumerable.Range(0, reader.FieldCount).Select(i => new JProperty(reader.GetName(i), reader.GetValue(i)))));
+            return rows;
         }
 
         private static string[] Row(string database, string sql, params object[] values)
