@@ -21,6 +21,8 @@ mono stubs/TokenServers/bin/Debug/net48/TokenServers.exe "$(param VERISIGN_ISSUE
 
 # the gateway stand-in reads the trading users' gateway queues (login and orders)
 queues=$(mysql -N -r -uroot webadmin -e "SELECT OCMsmqpath FROM tbl_UserInfo UNION SELECT OCTransMsmqpath FROM tbl_UserInfo")
+# and, as the RMS server, the RMSQS requests of the trading library's users (the queue the host hands the library)
+queues="$queues localhost\\private\$\\rmsqsrequest_trading"
 pkill -f Gateway.exe 2>/dev/null || true
 mono stubs/Gateway/bin/Debug/net48/Gateway.exe $queues >/dev/null 2>$RUN/gateway.log &
 

@@ -496,3 +496,64 @@ BEGIN
    ORDER BY h.sSymbol, h.sExchange;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- RMSQS requests: the transactions the RMS server has answered
+CREATE TABLE tbl_RMSTransaction (sTransactionId VARCHAR(50) PRIMARY KEY, sDealerCode VARCHAR(10) NOT NULL, nTypeId INT NOT NULL);
+DELIMITER //
+CREATE PROCEDURE stp_GetTransactionTypeId(IN sTransactionId VARCHAR(50))
+BEGIN
+  SELECT CAST(IFNULL(MAX(t.nTypeId), 0) AS CHAR) AS nTypeId FROM tbl_RMSTransaction t WHERE t.sTransactionId = sTransactionId;
+END //
+DELIMITER ;
+
+-- ---------------------------------------------------------------- funds view: each user's limits by line, per product
+CREATE TABLE tbl_ClientFunds (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, nLine INT NOT NULL, sSign VARCHAR(2) NOT NULL,
+  sDescription VARCHAR(100) NOT NULL, nTrading DECIMAL(16, 2) NOT NULL, nIPO DECIMAL(16, 2) NOT NULL DEFAULT 0, nMF DECIMAL(16, 2) NOT NULL DEFAULT 0,
+  PRIMARY KEY (sUserId, sGroupId, nLine));
+INSERT INTO tbl_ClientFunds VALUES ('TRADER1', 'GRP1', 1, '', 'Opening Balance', 500000.00, 20000.00, 10000.00),
+ ('TRADER1', 'GRP1', 2, '-', 'Margin Used', 125000.00, 0, 0), ('TRADER1', 'GRP1', 3, '=', 'Available Margin', 375000.00, 20000.00, 10000.00),
+ ('RESTUSER', 'GRP1', 1, '', 'Opening Balance', 80000.00, 0, 0), ('RESTUSER', 'GRP1', 3, '=', 'Available Margin', 80000.00, 0, 0);
+
+DELIMITER //
+CREATE PROCEDURE stp_GenerateClientFundsView(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN nSegment INT, IN nPeriodicity INT, IN nFlag INT)
+BEGIN
+  SELECT f.sSign, f.sDescription, f.nTrading, f.nIPO, f.nMF, f.nTrading + f.nIPO + f.nMF AS nTotal FROM tbl_ClientFunds f
+   WHERE f.sUserId = sUserId AND f.sGroupId = sGroupId ORDER BY f.nLine;
+END //
+
+-- the funds view of the REST API: one product's column ('' : trading)
+CREATE PROCEDURE stp_RMSBasedStockWatchAndFundsView_RESTAPI(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN nSegment INT, IN nPeriodicity INT,
+  IN nFlag INT, IN sProduct VARCHAR(20))
+BEGIN
+  SELECT f.sSign, f.sDescription, CASE sProduct WHEN 'IPO' THEN f.nIPO WHEN 'MF' THEN f.nMF ELSE f.nTrading END AS nAmount FROM tbl_ClientFunds f
+   WHERE f.sUserId = sUserId AND f.sGroupId = sGroupId ORDER BY f.nLine;
+END //
+DELIMITER ;
+
+-- ---------------------------------------------------------------- net position: each user's bought and sold quantities and values of the day
+CREATE TABLE tbl_NetPosition (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, nMarketSegmentId INT NOT NULL, nToken INT NOT NULL,
+  sExchange VARCHAR(10) NOT NULL, sInstrumentName VARCHAR(10) NOT NULL, sSymbol VARCHAR(50) NOT NULL, sSeries VARCHAR(10) NOT NULL, nExpiryDate INT NOT NULL,
+  nStrikePrice INT NOT NULL, sOptionType VARCHAR(2) NOT NULL, sProductType VARCHAR(5) NOT NULL, nBuyQuantity INT NOT NULL, nBuyValue DECIMAL(16, 2) NOT NULL,
+  nSellQuantity INT NOT NULL, nSellValue DECIMAL(16, 2) NOT NULL, nRegularLot INT NOT NULL DEFAULT 1, nPriceTick INT NOT NULL DEFAULT 5,
+  PRIMARY KEY (sUserId, sGroupId, nMarketSegmentId, nToken, sProductType));
+INSERT INTO tbl_NetPosition VALUES ('TRADER1', 'GRP1', 1, 1594, 'NSE', 'EQUITIES', 'INFY', 'EQ', 0, -1, 'XX', 'M', 20, 30000.00, 5, 7600.00, 1, 5),
+ ('TRADER1', 'GRP1', 2, 35001, 'NSE', 'FUTIDX', 'NIFTY', 'XX', 1483056000, -1, 'XX', 'M', 0, 0, 75, 1808250.00, 75, 5),
+ ('RESTUSER', 'GRP1', 8, 500209, 'BSE', 'EQUITIES', 'INFY', 'A', 0, -1, 'XX', 'D', 10, 15000.00, 0, 0, 1, 5);
+
+DELIMITER //
+-- a user's positions of a product ('' : all) and segment (0: all), with the net quantity, value and average prices
+CREATE PROCEDURE stp_ComputeClientsPosition(IN sUserId VARCHAR(50), IN sDealer VARCHAR(20), IN sProductType VARCHAR(5), IN nMarketSegmentId INT,
+  IN nPosition INT, IN cType CHAR(1), IN n1 INT, IN n2 INT, IN n3 INT, IN sGroupId VARCHAR(50), IN n4 INT, IN nCombinedToken INT)
+BEGIN
+  SELECT p.nToken, p.nMarketSegmentId, p.sExchange, p.sInstrumentName, p.sSymbol, p.sSeries, p.nExpiryDate, p.nStrikePrice, p.sOptionType, 100 AS nDecimalLocator,
+    p.sProductType, p.nBuyQuantity - p.nSellQuantity AS nNetQuantity,
+    ROUND(IF(p.nBuyQuantity = p.nSellQuantity, 0, (p.nBuyValue - p.nSellValue) / (p.nBuyQuantity - p.nSellQuantity)), 2) AS nAvgNetPrice,
+    p.nSellValue - p.nBuyValue AS nNetValue, p.nBuyQuantity, ROUND(IF(p.nBuyQuantity = 0, 0, p.nBuyValue / p.nBuyQuantity), 2) AS nAvgBuyPrice, p.nBuyValue,
+    p.nSellQuantity, ROUND(IF(p.nSellQuantity = 0, 0, p.nSellValue / p.nSellQuantity), 2) AS nAvgSellPrice, p.nSellValue, p.nRegularLot, 1 AS nPriceNum,
+    1 AS nPriceDen, 0 AS nAVMBuyMargin, 0 AS nAVMSellMargin, p.nPriceTick, 0 AS nCFNetAvgPrice, 0 AS nCFBuyValue, 0 AS nCFSellValue, 0 AS nBrokerageValue
+    FROM tbl_NetPosition p
+   WHERE p.sUserId = sUserId AND p.sGroupId = sGroupId AND (IFNULL(sProductType, '') = '' OR p.sProductType = sProductType)
+     AND (IFNULL(nMarketSegmentId, 0) = 0 OR p.nMarketSegmentId = nMarketSegmentId)
+   ORDER BY p.nMarketSegmentId, p.nToken;
+END //
+DELIMITER ;

@@ -81,12 +81,28 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
 
         public DataSet ExecuteDataSet(DbCommand command)
         {
-            using (MySqlConnection connection = Open((MySqlCommand)command))
+            MySqlCommand mySqlCommand = command as MySqlCommand ?? FromCommandText(command);
+            using (MySqlConnection connection = Open(mySqlCommand))
             {
                 DataSet dataSet = new DataSet();
-                new MySqlDataAdapter((MySqlCommand)command).Fill(dataSet);
+                new MySqlDataAdapter(mySqlCommand).Fill(dataSet);
                 return dataSet;
             }
+        }
+
+        // a text command of another provider: "Exec procedure arguments" calls the same procedure, with the same named parameters
+        private static MySqlCommand FromCommandText(DbCommand command)
+        {
+            string text = command.CommandText.Trim();
+            if (text.StartsWith("Exec ", StringComparison.OrdinalIgnoreCase))
+            {
+                string[] parts = text.Substring(5).Trim().Split(new[] { ' ' }, 2);
+                text = "CALL " + parts[0] + "(" + (parts.Length > 1 ? parts[1] : string.Empty) + ")";
+            }
+            MySqlCommand mySqlCommand = new MySqlCommand(text);
+            foreach (DbParameter parameter in command.Parameters)
+                mySqlCommand.Parameters.AddWithValue(parameter.ParameterName, parameter.Value);
+            return mySqlCommand;
         }
 
         public int ExecuteNonQuery(string storedProcedureName, params object[] parameterValues)

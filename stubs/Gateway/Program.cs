@@ -4,7 +4,8 @@
 // what the library reads back: orders in octrans.tbl_Order (a new order is pending with the next gateway order
 // number, a modify changes it, a cancel cancels it) and the login state of the order interface in
 // ocprofile.tbl_OCLoginStatus (a login with the user's password is answered with a new session id, another is refused, a logout
-// ends it and drops it from the OC session store).
+// ends it and drops it from the OC session store). An RMSQS request (label RMSQSRequestMsg, the binary layout of the
+// library) is answered as the RMS server answers it: its transaction id is marked done in odin.tbl_RMSTransaction.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,6 +31,11 @@ namespace Gateway
                     try
                     {
                         Message message = queue.Receive(TimeSpan.FromMilliseconds(200));
+                        if (message.Label == "RMSQSRequestMsg")
+                        {
+                            RmsRequest(message);
+                            continue;
+                        }
                         byte[] body = (byte[])message.Body;
                         string text = Encoding.UTF8.GetString(body);
                         if (text.IndexOf('=') < 0)
@@ -45,6 +51,17 @@ namespace Gateway
                     }
                 }
             }
+        }
+
+        // the dealer code at 26 and the transaction id at 74 (99-byte request of a 10.x manager), or 2 bytes before (97 bytes)
+        private static void RmsRequest(Message message)
+        {
+            byte[] body = new byte[message.BodyStream.Length];
+            message.BodyStream.Position = 0;
+            message.BodyStream.Read(body, 0, body.Length);
+            int shift = body.Length == 99 ? 0 : 2;
+            Execute("odin", "INSERT INTO tbl_RMSTransaction (sTransactionId, sDealerCode, nTypeId) VALUES (@p0, @p1, 1)",
+                Encoding.ASCII.GetString(body, 74 - shift, body.Length - 74 + shift).TrimEnd('\0'), Encoding.ASCII.GetString(body, 26 - shift, 6).TrimEnd('\0'));
         }
 
         // tag=value fields of a request; the first value of a tag counts

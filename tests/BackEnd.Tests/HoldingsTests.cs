@@ -6,7 +6,8 @@ using Xunit;
 
 namespace BackEnd.Tests
 {
-    // Holdings of the trading users (db/odin.sql), read from the OM database or from the cache-service stand-in
+    // Holdings and funds of the trading users (db/odin.sql), read from the OM database or from the cache-service stand-in,
+    // and the RMSQS request that the gateway stand-in answers as the RMS server
     public class HoldingsTests : IDisposable
     {
         private readonly User user = OrderTests.LoggedIn();
@@ -45,6 +46,46 @@ namespace BackEnd.Tests
             Assert.Equal(new[] { "1594", "22" }, Reports.GetStockViewDataFromRedis("TRADER1", "GRP1", "D00002", 0, "", "", "").Rows.Cast<DataRow>()
                 .Select(dr => dr["nToken"].ToString()).OrderByDescending(s => s.Length));
             Assert.Equal(trader, Holdings("TRADER1"));
+        }
+
+        [Fact]
+        public void FundsAreEachUsersOwnAndTheCommandOfTheAdvancedViewRuns()
+        {
+            Func<DataTable, string[]> lines = dt => dt.Rows.Cast<DataRow>().Select(dr => string.Join(" ", dr.ItemArray.Select(Convert.ToString))).ToArray();
+            Assert.Equal(new[] { " Opening Balance 500000.00 20000.00 10000.00 530000.00", "- Margin Used 125000.00 0.00 0.00 125000.00",
+                "= Available Margin 375000.00 20000.00 10000.00 405000.00" }, lines(Reports.GetFundsView(user.UserInfo.OMConString, "TRADER1", "GRP1", 1)));
+            Assert.Equal("Total", Reports.GetFundsView(user.UserInfo.OMConString, "RESTUSER", "GRP1", 1).Columns[5].ColumnName);
+            Assert.Equal(new[] { " Opening Balance 80000.00", "= Available Margin 80000.00" }, lines(Reports.GetAdvancedFundsView(user.UserInfo.OMConString, "RESTUSER", "GRP1", 1)));
+            Assert.Equal(new[] { " Opening Balance 20000.00", "- Margin Used 0.00", "= Available Margin 20000.00" },
+                lines(Reports.GetAdvancedFundsView(user.UserInfo.OMConString, "TRADER1", "GRP1", 1, "IPO")));
+            Assert.Empty(lines(Reports.GetFundsView(user.UserInfo.OMConString, "WEBUSER", "GRP1", 1)));
+        }
+
+        [Fact]
+        public void RmsRequestReachesTheRmsServerInItsLayoutAndItsAnswerIsRead()
+        {
+            Site.Sql("DELETE FROM tbl_RMSTransaction", "odin");
+            Assert.Equal("Y", Reports.GenerateRMSQSRequest(user.UserInfo.OMConString, "TRADER1", "GRP1", "D00002", "G00001", 2, @"localhost\private$\rmsqsrequest_trading", "10.0.0.5"));
+            Assert.StartsWith("TRADER1-2-" + DateTime.Now.ToString("ddMMyy"), (string)Site.Sql("SELECT sTransactionId FROM tbl_RMSTransaction WHERE sDealerCode = 'D00002'", "odin"));
+        }
+
+        [Fact]
+        public void MarginReportRequestIsOnItsQueueOnlyWhenItIsWritten()
+        {
+            string strQueue = @"localhost\private$\rmsqsrequest_marginreport";
+            System.Messaging.MessageQueue queue = new System.Messaging.MessageQueue(strQueue);
+            Assert.Equal("Y", Reports.GenerateRMSQSReqForMarginReport(user.UserInfo.OMConString, "TRADER1", "GRP1", "D00002", "G00001", strQueue, "10.0.0.5", 3, 2, 2));
+            System.Messaging.Message message = queue.Receive(TimeSpan.FromSeconds(2));
+            byte[] body = new byte[message.BodyStream.Length];
+            message.BodyStream.Position = 0;
+            message.BodyStream.Read(body, 0, body.Length);
+            Assert.Equal(38, body.Length);
+            Assert.Equal(2, BitConverter.ToInt32(body, 22));
+            Assert.Equal("D00002", System.Text.Encoding.ASCII.GetString(body, 26, 6));
+            Assert.Equal(3, BitConverter.ToInt16(body, 32));
+
+            // no queue to write to: not sent
+            Assert.Equal("N", Reports.GenerateRMSQSReqForMarginReport(user.UserInfo.OMConString, "TRADER1", "GRP1", "D00002", "G00001", null, "10.0.0.5", 3, 2, 2));
         }
     }
 }

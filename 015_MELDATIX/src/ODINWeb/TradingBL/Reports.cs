@@ -213,6 +213,7 @@ namespace IxtaRix
                         //writing to mqueue
                         string strMQRes = WriteRMSQSQueueMarginReport(strUserId, strGroupId, strDealerCode,
                             strGroupCode, intRMSMessageCode, intRMSRequestType, strTranReqID, strRMSQSPath, strManagerVersion, intReportType, intMarketSegmentId);
+                        strStatus = strMQRes;
                     }
                 }
             }
@@ -220,7 +221,7 @@ namespace IxtaRix
             {
                 ErrorLog.WriteLog("Reports.cs", "GenerateRMSQSRequest", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
             }
-            return strStatus = "Y";
+            return strStatus;
         }
 
 
