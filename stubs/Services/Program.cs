@@ -6,7 +6,8 @@
 //   SendRequestToLanteTorGateway hands the request on to the gateway queue and answers with the gateway's login state;
 // - the LLFC market feed: GetBroadcastData answers the feed rows of the scrips asked for;
 // - OMEx: PublisherList answers the publishers of cache.tbl_OMExPublisher;
-// - the cache service: getStockView answers the user's holdings from the rows that the OM database holds (odin);
+// - the cache service: getStockView and getNetPosition answer the user's holdings and positions from the rows that the
+//   OM database holds (odin);
 //   a posted { type, userId, data } is kept in cache.tbl_CacheEntry, as the cache keeps it; what is
 //   asked for and not kept is answered e-404, and the library then reads its database.
 using System;
@@ -68,6 +69,17 @@ namespace Services
                 else if (route == "getStockView")
                     reply = new { isSuccess = true, code = "s-200", message = "", data = Objects("odin", "CALL stp_GenerateClientDPReceivableView(@p0, @p1, @p2, @p3, @p4, @p5)",
                         (string)body["userId"], (string)body["groupId"], (int)body["exchId"], (string)body["symbol"], (string)body["isin"], (int)body["combine"]) };
+                else if (route == "getNetPosition")
+                    reply = new { isSuccess = true, code = "s-200", message = "", data = Objects("odin", "SELECT p.nMarketSegmentId AS MarketSegmentId, p.nToken AS Token, " +
+                        "p.sInstrumentName AS InstrumentName, p.sSymbol AS Symbol, p.sSeries AS Series, p.nExpiryDate AS ExpiryDate, p.nStrikePrice AS StrikePrice, " +
+                        "p.sOptionType AS OptionType, p.nBuyQuantity AS BuyQuantity, p.nBuyValue AS BuyValue, IF(p.nBuyQuantity = 0, 0, p.nBuyValue / p.nBuyQuantity) AS " +
+                        "TradedBuyAvgPrice, p.nSellQuantity AS SellQuantity, p.nSellValue AS SellValue, IF(p.nSellQuantity = 0, 0, p.nSellValue / p.nSellQuantity) AS " +
+                        "TradedSellAvgPrice, p.nBuyQuantity - p.nSellQuantity AS TradedNetQuantity, p.nSellValue - p.nBuyValue AS TradedNetValue, IF(p.nBuyQuantity = " +
+                        "p.nSellQuantity, 0, (p.nBuyValue - p.nSellValue) / (p.nBuyQuantity - p.nSellQuantity)) AS TradedNetAvgPrice, p.sProductType AS ProductType, " +
+                        "p.nRegularLot AS RegularLot, 1 AS PriceNumerator, 1 AS PriceDenominator, 0 AS GeneralNumerator, 0 AS GeneralDenominator, 100 AS DecimalLocator, " +
+                        "p.nPriceTick AS PriceTick, 0 AS ReferanceRate, 0 AS AllowedNetQty, p.nMarketSegmentId AS PreferredSegmentId, p.nToken AS PreferredMTMToken " +
+                        "FROM tbl_NetPosition p WHERE p.sUserId = @p0 AND (@p1 = '' OR p.sProductType = @p1) AND (@p2 IN ('', '0') OR p.nMarketSegmentId = @p2) " +
+                        "ORDER BY p.nMarketSegmentId, p.nToken", (string)body["userId"], (string)body["prod_type"] ?? "", (string)body["mktseg_id"] ?? "") };
                 else if (context.Request.HttpMethod == "GET")
                     reply = new { isSuccess = false, code = "e-404", message = "not kept", data = (object)null };
                 else

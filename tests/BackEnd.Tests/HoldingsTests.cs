@@ -6,7 +6,7 @@ using Xunit;
 
 namespace BackEnd.Tests
 {
-    // Holdings and funds of the trading users (db/odin.sql), read from the OM database or from the cache-service stand-in,
+    // Holdings, net positions and funds of the trading users (db/odin.sql), read from the OM database or from the cache-service stand-in,
     // and the RMSQS request that the gateway stand-in answers as the RMS server
     public class HoldingsTests : IDisposable
     {
@@ -86,6 +86,32 @@ namespace BackEnd.Tests
 
             // no queue to write to: not sent
             Assert.Equal("N", Reports.GenerateRMSQSReqForMarginReport(user.UserInfo.OMConString, "TRADER1", "GRP1", "D00002", "G00001", null, "10.0.0.5", 3, 2, 2));
+        }
+
+        // symbol, product, net quantity, average net price and net value of each position
+        private string[] Positions(string strUserId, string strProductType = "")
+        {
+            DataTable dtTemplate = new DataTable();
+            foreach (string strColumn in ("Token SegmentId 1 43 31 32 33 34 35 368 999 997 998 2 994 993 5 996 995 nPriceNum nPriceDen nGenNum nGenDen nDecimalLocator " +
+                "PriceTick 1104 1103 BrokerageValue MaxSingleTransactionQty").Split(' ').Concat(new[] { "Regular Lot", "CF Buy Value", "CF Sell Value" }))
+                dtTemplate.Columns.Add(strColumn);
+            DataTable dtPositions = Reports.GetNetPosition(user.UserInfo.OMConString, "1", strProductType, strUserId, "GRP1", false, "0", "", dtTemplate);
+            return dtPositions.Rows.Cast<DataRow>().Select(dr => string.Join(" ", dr["31"], dr["368"], dr["999"], dr["997"], dr["998"])).ToArray();
+        }
+
+        [Fact]
+        public void NetPositionsAreEachUsersOwnAndAUserWithoutTradesHasNone()
+        {
+            Assert.Equal(new[] { "INFY M 15 1493.33 -22400.00", "NIFTY M -75 24110.00 1808250.00" }, Positions("TRADER1"));
+            Assert.Equal(new[] { "INFY D 10 1500.00 -15000.00" }, Positions("RESTUSER"));
+            Assert.Empty(Positions("TRADER1", "D"));
+            Assert.Empty(Positions("WEBUSER"));
+
+            // the cache service answers the same quantities and values
+            DaldeRel.ConfigManager.USER_DATA_IN_REDIS_FLAG = DaldeRel.ConfigManager.USER_REPORT_IN_REDIS_FLAG = "ON";
+            Assert.Equal(new[] { "INFY M 15 -22400", "NIFTY M -75 1808250" }, Reports.GetNetPositionDataFromRedis("TRADER1", "D00002", "", "1", -1, "0", "", "").Rows
+                .Cast<DataRow>().Select(dr => string.Join(" ", dr["sSymbol"], dr["sProductType"], dr["nNetQuantity"], dr["nNetValue"])));
+            Assert.Empty(Reports.GetNetPositionDataFromRedis("WEBUSER", "", "", "1", -1, "0", "", "").Rows);
         }
     }
 }
