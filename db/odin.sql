@@ -557,3 +557,20 @@ BEGIN
    ORDER BY p.nMarketSegmentId, p.nToken;
 END //
 DELIMITER ;
+
+DELIMITER //
+-- the summary of a user's funds view: table 0 the status, table 1 the lines
+CREATE PROCEDURE stp_RMSBasedFundsViewSummary(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN nPeriodicity INT, IN nProductAllowed INT)
+BEGIN
+  DECLARE nLines INT DEFAULT (SELECT COUNT(*) FROM tbl_ClientFunds f WHERE f.sUserId = sUserId AND f.sGroupId = sGroupId);
+  SELECT IF(nLines > 0, 'Success', 'Failure') AS Status, IF(nLines > 0, '', 'No limits set for the user') AS ErrorMsg;
+  SELECT f.sSign, f.sDescription, f.nTrading + IF(nProductAllowed > 1, f.nIPO + f.nMF, 0) AS nAmount FROM tbl_ClientFunds f
+   WHERE f.sUserId = sUserId AND f.sGroupId = sGroupId ORDER BY f.nLine;
+END //
+
+-- the lines of the funds view
+CREATE PROCEDURE stp_GetFundsViewHierarchy()
+BEGIN
+  SELECT DISTINCT f.nLine, f.sSign, f.sDescription FROM tbl_ClientFunds f ORDER BY f.nLine;
+END //
+DELIMITER ;

@@ -593,3 +593,15 @@ BEGIN
     JOIN tbl_TouchLine t ON t.nMarketSegmentId = s.nMarketSegmentId AND t.nToken = s.nToken ORDER BY s.nOrder;
 END //
 DELIMITER ;
+
+USE pg;
+-- the funds of users who trade through the payment gateway only (no ODIN limits): IPO and mutual fund money
+CREATE TABLE tbl_NonOdinFunds (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, nLine INT NOT NULL, sSign VARCHAR(2) NOT NULL,
+  sDescription VARCHAR(100) NOT NULL, nIPO DECIMAL(16, 2) NOT NULL, nMF DECIMAL(16, 2) NOT NULL, PRIMARY KEY (sUserId, sGroupId, nLine));
+INSERT INTO tbl_NonOdinFunds VALUES ('WEBUSER', 'GRP1', 1, '', 'Funds Transferred', 15000.00, 5000.00), ('WEBUSER', 'GRP1', 2, '=', 'Available', 15000.00, 5000.00);
+DELIMITER //
+CREATE PROCEDURE stp_GenerateFundsViewForNonOdinUser(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  SELECT f.sSign, f.sDescription, f.nIPO, f.nMF, f.nIPO + f.nMF AS nTotal FROM tbl_NonOdinFunds f WHERE f.sUserId = sUserId AND f.sGroupId = sGroupId ORDER BY f.nLine;
+END //
+DELIMITER ;

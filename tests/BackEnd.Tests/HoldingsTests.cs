@@ -59,6 +59,14 @@ namespace BackEnd.Tests
             Assert.Equal(new[] { " Opening Balance 20000.00", "- Margin Used 0.00", "= Available Margin 20000.00" },
                 lines(Reports.GetAdvancedFundsView(user.UserInfo.OMConString, "TRADER1", "GRP1", 1, "IPO")));
             Assert.Empty(lines(Reports.GetFundsView(user.UserInfo.OMConString, "WEBUSER", "GRP1", 1)));
+
+            Assert.Equal(new[] { " Opening Balance 80000.00", "= Available Margin 80000.00" }, lines(Reports.GetAdvancedFundsViewForRestAPI(user.UserInfo.OMConString, "RESTUSER", "GRP1", 1)));
+            Assert.Equal(new[] { " Opening Balance 530000.00", "- Margin Used 125000.00", "= Available Margin 405000.00" },
+                lines(Reports.RMSBasedFundsViewSummary(user.UserInfo.OMConString, "TRADER1", "GRP1", 1, 2)));
+            Assert.Null(Reports.RMSBasedFundsViewSummary(user.UserInfo.OMConString, "WEBUSER", "GRP1", 1));
+            Assert.Equal(new[] { "1  Opening Balance", "2 - Margin Used", "3 = Available Margin" }, lines(Reports.GetFundsDescription(user.UserInfo.OMConString, "TRADER1", "GRP1", 1)));
+            Assert.Equal(new[] { " Funds Transferred 15000.00 5000.00 20000.00", "= Available 15000.00 5000.00 20000.00" },
+                lines(Reports.GetNonOdinUserFundsView("Server=127.0.0.1;Database=pg;User ID=backend;Password=backend", "WEBUSER", "GRP1")));
         }
 
         [Fact]
