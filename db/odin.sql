@@ -574,3 +574,48 @@ BEGIN
   SELECT DISTINCT f.nLine, f.sSign, f.sDescription FROM tbl_ClientFunds f ORDER BY f.nLine;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- client limits by periodicity (3: NSE equities, 13: NSE derivatives), logins, sell-off priority
+CREATE TABLE tbl_ClientLimit (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, sUserCode VARCHAR(20) NOT NULL, nPeriodicity BIGINT NOT NULL,
+  IntrumentType VARCHAR(20) NOT NULL, Periodicity VARCHAR(20) NOT NULL, Deposit DECIMAL(16, 2) NOT NULL, GrossExposureLimit DECIMAL(16, 2) NOT NULL,
+  MaxGrossExposure DECIMAL(16, 2) NOT NULL, NetExposureLimit DECIMAL(16, 2) NOT NULL, MaxNetExposure DECIMAL(16, 2) NOT NULL,
+  NetSaleExposureLimit DECIMAL(16, 2) NOT NULL, MaxNetSaleExposure DECIMAL(16, 2) NOT NULL, NetPositionLimit DECIMAL(16, 2) NOT NULL,
+  MaxNetPosition DECIMAL(16, 2) NOT NULL, TurnoverLimit DECIMAL(16, 2) NOT NULL, MaxTurnOver DECIMAL(16, 2) NOT NULL, IMLimit DECIMAL(16, 2) NOT NULL,
+  MaxIM DECIMAL(16, 2) NOT NULL, MTMLossLimit DECIMAL(16, 2) NOT NULL, PRIMARY KEY (sUserId, sGroupId, nPeriodicity));
+INSERT INTO tbl_ClientLimit VALUES
+ ('TRADER1', 'GRP1', 'D00002', 3, 'EQUITIES', 'Daily', 500000, 2000000, 150000, 1000000, 100000, 1000000, 20000, 1000000, 120000, 5000000, 230000, 400000, 125000, 50000),
+ ('TRADER1', 'GRP1', 'D00002', 13, 'FUTIDX', 'Daily', 0, 3000000, 1808250, 2000000, 0, 2000000, 1808250, 2000000, 1808250, 9000000, 1808250, 300000, 180000, 60000),
+ ('RESTUSER', 'GRP1', 'D00003', 3, 'EQUITIES', 'Daily', 80000, 400000, 15000, 200000, 15000, 200000, 0, 200000, 15000, 800000, 15000, 80000, 15000, 10000);
+CREATE TABLE tbl_LoginLogoff (nId INT AUTO_INCREMENT PRIMARY KEY, sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, nLoginLogoffTime VARCHAR(20) NOT NULL,
+  cLoginLogoff CHAR(1) NOT NULL, sIPAddress VARCHAR(40) NOT NULL);
+INSERT INTO tbl_LoginLogoff (sUserId, sGroupId, nLoginLogoffTime, cLoginLogoff, sIPAddress) VALUES
+ ('TRADER1', 'GRP1', '10/12/2026 09:01:12', 'I', '127.0.0.1'), ('TRADER1', 'GRP1', '10/12/2026 15:40:05', 'O', '127.0.0.1');
+
+DELIMITER //
+CREATE PROCEDURE stp_GetClientLimits(IN sUserId VARCHAR(50), IN cType CHAR(1), IN n1 INT, IN n2 INT, IN n3 INT, IN sGroupId VARCHAR(50))
+BEGIN
+  SELECT l.nPeriodicity, l.IntrumentType, l.Periodicity, l.Deposit, l.GrossExposureLimit, l.MaxGrossExposure, l.NetExposureLimit, l.MaxNetExposure,
+    l.NetSaleExposureLimit, l.MaxNetSaleExposure, l.NetPositionLimit, l.MaxNetPosition, l.TurnoverLimit, l.MaxTurnOver, l.IMLimit, l.MaxIM, l.MTMLossLimit
+    FROM tbl_ClientLimit l WHERE l.sUserId = sUserId AND l.sGroupId = sGroupId ORDER BY l.nPeriodicity;
+END //
+
+-- the limits of a dealer, as the RMS server answers them to an integrated manager
+CREATE PROCEDURE stp_GetRMSQSClientLimits(IN sUserCode VARCHAR(20), IN n1 INT)
+BEGIN
+  SELECT l.nPeriodicity, l.IntrumentType, l.Periodicity, l.Deposit, l.GrossExposureLimit, l.MaxGrossExposure, l.NetExposureLimit, l.MaxNetExposure,
+    l.NetSaleExposureLimit, l.MaxNetSaleExposure, l.NetPositionLimit, l.MaxNetPosition, l.TurnoverLimit, l.MaxTurnOver, l.IMLimit, l.MaxIM, l.MTMLossLimit
+    FROM tbl_ClientLimit l WHERE l.sUserCode = sUserCode ORDER BY l.nPeriodicity;
+END //
+
+CREATE PROCEDURE stp_GetLoginLogoff(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  SELECT l.sUserId AS sDealerId, l.nLoginLogoffTime, l.cLoginLogoff, l.sIPAddress FROM tbl_LoginLogoff l
+   WHERE l.sUserId = sUserId AND l.sGroupId = sGroupId ORDER BY l.nId DESC;
+END //
+
+-- 0: the pool stock is sold before the DP stock
+CREATE PROCEDURE stp_GetDPPOOLPriority()
+BEGIN
+  SELECT 0 AS nPriority;
+END //
+DELIMITER ;

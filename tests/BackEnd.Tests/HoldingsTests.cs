@@ -121,5 +121,20 @@ namespace BackEnd.Tests
                 .Cast<DataRow>().Select(dr => string.Join(" ", dr["sSymbol"], dr["sProductType"], dr["nNetQuantity"], dr["nNetValue"])));
             Assert.Empty(Reports.GetNetPositionDataFromRedis("WEBUSER", "", "", "1", -1, "0", "", "").Rows);
         }
+
+        [Fact]
+        public void LimitsConnectionsAndSellOffChoicesAnswerFromTheUsersRows()
+        {
+            DataSet dsLimits = Reports.GetLimitsSet(user.UserInfo.OMConString, "TRADER1", "GRP1", user.ExchangesAllowed, "D00002", "10.0.0.5");
+            DataRow drUtilized = dsLimits.Tables[0].Rows[0], drAvailable = dsLimits.Tables[0].Rows[1];
+            Assert.Equal(new[] { "UTILIZED (Max Margin)", "125000.00", "180000.00" }, new[] { drUtilized["Description"], drUtilized["NSE EQ"], drUtilized["NSE DERV"] });
+            Assert.Equal(new[] { "AVAILABLE BALANCE", "275000.00", "120000.00" }, new[] { drAvailable["Description"], drAvailable["NSE EQ"], drAvailable["NSE DERV"] });
+            Assert.Equal(new[] { "EQUITIES", "FUTIDX" }, dsLimits.Tables[1].Rows.Cast<DataRow>().Select(dr => dr["Instru. Type"]));
+            Assert.Equal(new[] { "3" }, Reports.GetPeriodicites(user.UserInfo.OMConString, "RESTUSER", "GRP1").Rows.Cast<DataRow>().Select(dr => dr["nPeriodicity"].ToString()));
+
+            Assert.Equal(new[] { "O 127.0.0.1", "I 127.0.0.1" }, Reports.GetMyConnectionInfo(user.UserInfo.OMConString, "TRADER1", "GRP1").Rows.Cast<DataRow>()
+                .Select(dr => dr["Status"] + " " + dr["IP Address"]));
+            Assert.Equal("TODAY RECV POOL POOLDP DPPOOLFREE", string.Join(" ", Reports.GetSellOffStock(user.UserInfo.OMConString, "10.0.0.5").Rows.Cast<DataRow>().Select(dr => dr["Value"])));
+        }
     }
 }
