@@ -619,3 +619,39 @@ BEGIN
   SELECT 0 AS nPriority;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- margin used by scrip and product, per segment
+CREATE TABLE tbl_MarginUse (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, nMarketSegmentId INT NOT NULL, sExchange VARCHAR(10) NOT NULL,
+  sScrip VARCHAR(50) NOT NULL, sProductType VARCHAR(20) NOT NULL, nMargin DECIMAL(16, 2) NOT NULL, nExposure DECIMAL(16, 2) NOT NULL,
+  nBookedPL DECIMAL(16, 2) NOT NULL, nMTMPL DECIMAL(16, 2) NOT NULL, nTotalLimit DECIMAL(16, 2) NOT NULL, PRIMARY KEY (sUserId, sGroupId, nMarketSegmentId, sScrip, sProductType));
+INSERT INTO tbl_MarginUse VALUES ('TRADER1', 'GRP1', 1, 'NSE', 'INFY EQ', 'MARGIN', 4500.00, 1500.00, 100.00, 1500.00, 400000.00),
+ ('TRADER1', 'GRP1', 2, 'NSE', 'NIFTY 30DEC2026', 'MARGIN', 150000.00, 30000.00, 0, -750.00, 300000.00);
+
+DELIMITER //
+-- nSegments 1: the segments the user has margin in; else the margin of one segment (0: all) by scrip and product
+CREATE PROCEDURE stp_RMSMarginQuery(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN nMarketSegmentId BIGINT, IN nSegments INT, IN n1 INT)
+BEGIN
+  IF nSegments = 1 THEN
+    SELECT DISTINCT m.nMarketSegmentId, m.sExchange FROM tbl_MarginUse m WHERE m.sUserId = sUserId AND m.sGroupId = sGroupId ORDER BY m.nMarketSegmentId;
+  ELSE
+    SELECT m.sExchange AS `Exchange`, m.sScrip AS `Scrip`, m.sProductType AS `Product type`, m.nMargin AS `Margin Utilized`, m.nExposure AS `Exposure Margin`,
+      m.nBookedPL AS `Booked P & L`, m.nMTMPL AS `MTM P & L`, m.nTotalLimit AS `Total Limit`,
+      m.nTotalLimit - m.nMargin - m.nExposure + m.nBookedPL + m.nMTMPL AS `Net Available`
+      FROM tbl_MarginUse m WHERE m.sUserId = sUserId AND m.sGroupId = sGroupId AND (IFNULL(nMarketSegmentId, 0) = 0 OR m.nMarketSegmentId = nMarketSegmentId)
+     ORDER BY m.nMarketSegmentId, m.sScrip;
+  END IF;
+END //
+
+-- the funds view (table 0) with the collateral (table 1) and credit-for-sale (table 2) benefit of each holding (haircut 20%)
+CREATE PROCEDURE stp_RMSBasedStockWatchAndFundsView(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN nSegment INT, IN nPeriodicity INT, IN nFlag INT)
+BEGIN
+  CALL stp_GenerateClientFundsView(sUserId, sGroupId, nSegment, nPeriodicity, nFlag);
+  SELECT h.sSymbol, h.sISINCode, h.nDPQty + h.nPoolQty AS nQuantity, 20 AS nHairCutPercentage,
+    ROUND((h.nDPQty + h.nPoolQty) * IFNULL(t.nLastTradedPrice, 0) / 100 * 0.8, 2) AS nCollateralValue
+    FROM tbl_Holding h LEFT JOIN feed.tbl_TouchLine t ON t.nMarketSegmentId = h.nMarketSegmentId AND t.nToken = h.nToken
+   WHERE h.sUserId = sUserId AND h.sGroupId = sGroupId ORDER BY h.sSymbol;
+  SELECT h.sSymbol, h.sISINCode, h.nRecvQty AS nQuantity, ROUND(h.nRecvQty * IFNULL(t.nLastTradedPrice, 0) / 100 * 0.8, 2) AS nCreditForSale
+    FROM tbl_Holding h LEFT JOIN feed.tbl_TouchLine t ON t.nMarketSegmentId = h.nMarketSegmentId AND t.nToken = h.nToken
+   WHERE h.sUserId = sUserId AND h.sGroupId = sGroupId AND h.nRecvQty > 0 ORDER BY h.sSymbol;
+END //
+DELIMITER ;

@@ -136,5 +136,33 @@ namespace BackEnd.Tests
                 .Select(dr => dr["Status"] + " " + dr["IP Address"]));
             Assert.Equal("TODAY RECV POOL POOLDP DPPOOLFREE", string.Join(" ", Reports.GetSellOffStock(user.UserInfo.OMConString, "10.0.0.5").Rows.Cast<DataRow>().Select(dr => dr["Value"])));
         }
+
+        [Fact]
+        public void MarginAndBenefitReportsAndPricesOfHoldingsAndPositions()
+        {
+            string strOM = user.UserInfo.OMConString;
+            Assert.Equal(new[] { "1 NSE", "2 NSE" }, Reports.GetSegmentForMarginReport(strOM, "TRADER1", "GRP1").Rows.Cast<DataRow>().Select(dr => dr[0] + " " + dr[1]));
+            DataRow drScrip = Reports.GetMarginReport(strOM, "TRADER1", "GRP1", 2, 1).Rows.Cast<DataRow>().Single();
+            Assert.Equal("NIFTY 30DEC2026 MARGIN 180000", string.Join(" ", drScrip["Scrip"], drScrip["Product type"], Convert.ToDouble(drScrip["Utilized Margin"])));
+            DataRow drSegment = Reports.GetMarginReport(strOM, "TRADER1", "GRP1", 1, 2).Rows.Cast<DataRow>().Single();
+            Assert.Equal("400000.00 395600.00", drSegment["Total Limit"] + " " + drSegment["Net Available"]);
+            Assert.Empty(Reports.GetSegmentForMarginReport(strOM, "RESTUSER", "GRP1").Rows);
+
+            Assert.Equal(new[] { "ACC 15 0.00", "INFY 50 60000.00" }, Reports.GetCollateralBenefitReport(strOM, "TRADER1", "GRP1").Rows.Cast<DataRow>()
+                .Select(dr => dr["sSymbol"] + " " + dr["nQuantity"] + " " + dr["nCollateralValue"]));
+            Assert.Equal(new[] { "INFY 5 6000.00" }, Reports.GetCreditForSaleBenefitReport(strOM, "TRADER1", "GRP1", 1).Rows.Cast<DataRow>()
+                .Select(dr => dr["sSymbol"] + " " + dr["nQuantity"] + " " + dr["nCreditForSale"]));
+
+            DataTable dtHolding = new DataTable();
+            dtHolding.Columns.Add("1");
+            dtHolding.Rows.Add("BSE");
+            Assert.Equal("149000", Reports.GetClosePrcForStockView(dtHolding.Rows[0], user.UserInfo.OFConString, "500209"));
+            DataTable dtPosition = new DataTable();
+            dtPosition.Columns.Add("Token");
+            dtPosition.Columns.Add("1");
+            dtPosition.Columns.Add("SegmentId");
+            dtPosition.Rows.Add("35001", "2", "2");
+            Assert.Equal("2410000", Reports.GetMTMForNetPosition(dtPosition, user.UserInfo.OFConString, "35001", 2, "100"));
+        }
     }
 }
