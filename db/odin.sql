@@ -655,3 +655,21 @@ BEGIN
    WHERE h.sUserId = sUserId AND h.sGroupId = sGroupId AND h.nRecvQty > 0 ORDER BY h.sSymbol;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- span margin of a contract, per lot
+CREATE TABLE tbl_SpanMargin (nMarketSegmentId INT NOT NULL, nToken INT NOT NULL, nInitialMarginLong DECIMAL(16, 2) NOT NULL,
+  nInitialMarginShort DECIMAL(16, 2) NOT NULL, nExposureMargin DECIMAL(16, 2) NOT NULL, PRIMARY KEY (nMarketSegmentId, nToken));
+INSERT INTO tbl_SpanMargin VALUES (2, 35001, 120000.00, 120000.00, 36000.00), (2, 35002, 0, 95000.00, 36000.00);
+
+DELIMITER //
+CREATE PROCEDURE stp_MarginCalculation(IN nMarketSegmentId INT, IN nToken INT, IN nLots INT)
+BEGIN
+  SELECT s.nMarketSegmentId AS `Market Segment`, s.sSymbol AS `Symbol`, s.sInstrumentName AS `Instrument Type`,
+    DATE_FORMAT(DATE_ADD('1980-01-01', INTERVAL s.nExpiryDate SECOND), '%d%b%Y') AS `ExpiryDate`, s.nRegularLot AS `Lot Size`,
+    m.nInitialMarginLong * nLots AS `Initial Margin Long`, m.nInitialMarginShort * nLots AS `Initial Margin Short`, m.nExposureMargin * nLots AS `Exposure Margin`,
+    0 AS `Special/Others Long Margin`, 0 AS `Special/Others Short Margin`, (m.nInitialMarginLong + m.nExposureMargin) * nLots AS `Total Margin Long`,
+    (m.nInitialMarginShort + m.nExposureMargin) * nLots AS `Total Margin Short`, 1 AS `CVF`, IF(s.nStrikePrice < 0, '', s.nStrikePrice / 100) AS `Strike Price`
+    FROM tbl_SpanMargin m JOIN tbl_ScripMaster s ON s.nMarketSegmentId = m.nMarketSegmentId AND s.nToken = m.nToken
+   WHERE m.nMarketSegmentId = nMarketSegmentId AND m.nToken = nToken;
+END //
+DELIMITER ;

@@ -605,3 +605,31 @@ BEGIN
   SELECT f.sSign, f.sDescription, f.nIPO, f.nMF, f.nIPO + f.nMF AS nTotal FROM tbl_NonOdinFunds f WHERE f.sUserId = sUserId AND f.sGroupId = sGroupId ORDER BY f.nLine;
 END //
 DELIMITER ;
+
+USE pg;
+-- the periodicities that a manager version combines across exchanges (a bit each)
+CREATE TABLE tbl_ManagerPeriodicity (sManagerVersion VARCHAR(20) PRIMARY KEY, nPeriodicity BIGINT NOT NULL);
+INSERT INTO tbl_ManagerPeriodicity VALUES ('10.0.0.5', 8191);
+DELIMITER //
+CREATE PROCEDURE stp_GetAllExchangeCombinedPeriodicity(IN sManagerVersion VARCHAR(20))
+BEGIN
+  SELECT p.nPeriodicity FROM tbl_ManagerPeriodicity p WHERE p.sManagerVersion = sManagerVersion;
+END //
+DELIMITER ;
+
+USE mf;
+-- the products a user may move funds to (allocation) and from (withdrawal)
+CREATE TABLE tbl_FundAllocProduct (sUserId VARCHAR(50) NOT NULL, sProduct VARCHAR(20) NOT NULL, bAllocation INT NOT NULL, bWithdrawal INT NOT NULL,
+  PRIMARY KEY (sUserId, sProduct));
+INSERT INTO tbl_FundAllocProduct VALUES ('TRADER1', 'EQUITY', 1, 1), ('TRADER1', 'MF', 1, 0), ('TRADER1', 'IPO', 1, 1);
+DELIMITER //
+CREATE PROCEDURE stp_FundAllocConfigGetAllowedProductsAllocation(IN sUserId VARCHAR(50))
+BEGIN
+  SELECT f.sProduct FROM tbl_FundAllocProduct f WHERE f.sUserId = sUserId AND f.bAllocation = 1 ORDER BY f.sProduct;
+END //
+
+CREATE PROCEDURE stp_FundAllocConfigGetAllowedProductsWithdrawal(IN sUserId VARCHAR(50))
+BEGIN
+  SELECT f.sProduct FROM tbl_FundAllocProduct f WHERE f.sUserId = sUserId AND f.bWithdrawal = 1 ORDER BY f.sProduct;
+END //
+DELIMITER ;

@@ -41,6 +41,8 @@ namespace BackEnd.Tests
             Assert.Equal(trader, Holdings("TRADER1"));
             Assert.Equal(new[] { "INFY BSE 7 1500.10 0" }, Holdings("RESTUSER"));
             Assert.Empty(Holdings("WEBUSER"));
+            Assert.Equal(new[] { "ACC", "INFY" }, Reports.GetPortfolioView(user.UserInfo.OMConString, "TRADER1", "GRP1", 0, "", "", StockViewTemplate(), "10.0.0.5",
+                user.UserInfo.OFConString, 0).Rows.Cast<DataRow>().Select(dr => dr["31"].ToString()));
 
             DaldeRel.ConfigManager.USER_DATA_IN_REDIS_FLAG = DaldeRel.ConfigManager.USER_REPORT_IN_REDIS_FLAG = "ON";
             Assert.Equal(new[] { "1594", "22" }, Reports.GetStockViewDataFromRedis("TRADER1", "GRP1", "D00002", 0, "", "", "").Rows.Cast<DataRow>()
@@ -163,6 +165,14 @@ namespace BackEnd.Tests
             dtPosition.Columns.Add("SegmentId");
             dtPosition.Rows.Add("35001", "2", "2");
             Assert.Equal("2410000", Reports.GetMTMForNetPosition(dtPosition, user.UserInfo.OFConString, "35001", 2, "100"));
+
+            DataRow drSpan = Reports.GetSpanMargin(strOM, "2", "35001").Tables[0].Rows.Cast<DataRow>().Single();
+            Assert.Equal("NIFTY FUTIDX 30Dec2026 75 156000.00", string.Join(" ", drSpan["Symbol"], drSpan["Instrument Type"], drSpan["ExpiryDate"], drSpan["Lot Size"], drSpan["Total Margin Long"]));
+            string strPG = "Server=127.0.0.1;Database=pg;User ID=backend;Password=backend", strMF = "Server=127.0.0.1;Database=mf;User ID=backend;Password=backend";
+            Assert.Equal(8191, CommonMethods.GetAllExchangeCombinedPeriodicity(strPG, "TRADER1", "10.0.0.5"));
+            Assert.Equal(4095, CommonMethods.GetAllExchangeCombinedPeriodicity(strPG, "TRADER1", "9.1.0.5"));
+            Assert.Equal("EQUITY IPO MF", string.Join(" ", Reports.GetProducts(strMF, "TRADER1").Rows.Cast<DataRow>().Select(dr => dr[0])));
+            Assert.Equal("EQUITY IPO", string.Join(" ", Reports.GetWithdrawProducts(strMF, "TRADER1").Rows.Cast<DataRow>().Select(dr => dr[0])));
         }
     }
 }
