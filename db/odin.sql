@@ -673,3 +673,16 @@ BEGIN
    WHERE m.nMarketSegmentId = nMarketSegmentId AND m.nToken = nToken;
 END //
 DELIMITER ;
+
+DELIMITER //
+-- a user's stock by ISIN: the holdings of every exchange and the day's net equity position (valued by the caller from the feed)
+CREATE PROCEDURE stp_ConsolidateNetPosition(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  SELECT q.sISINCode AS nISINCode, MIN(q.sSymbol) AS sSymbol, CAST(SUM(q.nQty) AS CHAR) AS nNetAvailable, '0' AS nLTP, '0' AS nCurrentValue
+    FROM (SELECT h.sISINCode, h.sSymbol, h.nDPQty + h.nPoolQty + h.nRecvQty AS nQty FROM tbl_Holding h WHERE h.sUserId = sUserId AND h.sGroupId = sGroupId
+          UNION ALL
+          SELECT s.ISINCode, p.sSymbol, p.nBuyQuantity - p.nSellQuantity FROM tbl_NetPosition p JOIN tbl_ScripMaster s ON s.nMarketSegmentId = p.nMarketSegmentId
+           AND s.nToken = p.nToken WHERE p.sUserId = sUserId AND p.sGroupId = sGroupId AND p.sInstrumentName = 'EQUITIES' AND s.ISINCode <> '') q
+   GROUP BY q.sISINCode ORDER BY MIN(q.sSymbol);
+END //
+DELIMITER ;

@@ -633,3 +633,21 @@ BEGIN
   SELECT f.sProduct FROM tbl_FundAllocProduct f WHERE f.sUserId = sUserId AND f.bWithdrawal = 1 ORDER BY f.sProduct;
 END //
 DELIMITER ;
+
+USE feed;
+DELIMITER //
+-- the last traded price (rupees) of each ISIN of <ISINDetails><Sequence ISINCode/></ISINDetails> that is traded, from its NSE scrip first
+CREATE PROCEDURE stp_GetLTPforConsolidateNetPosition(IN sISINXml TEXT)
+BEGIN
+  DECLARE i INT DEFAULT 1;
+  DECLARE n INT DEFAULT ExtractValue(sISINXml, 'count(//Sequence)');
+  CREATE TEMPORARY TABLE IF NOT EXISTS tmp_ISIN (sISINCode VARCHAR(20));
+  DELETE FROM tmp_ISIN;
+  WHILE i <= n DO
+    INSERT INTO tmp_ISIN VALUES (ExtractValue(sISINXml, CONCAT('//Sequence[', i, ']/@ISINCode')));
+    SET i = i + 1;
+  END WHILE;
+  SELECT i.sISINCode, (SELECT ROUND(t.nLastTradedPrice / 100, 2) FROM odin.tbl_ScripMaster s JOIN tbl_TouchLine t ON t.nMarketSegmentId = s.nMarketSegmentId
+     AND t.nToken = s.nToken WHERE s.ISINCode = i.sISINCode ORDER BY s.nMarketSegmentId LIMIT 1) AS nLTP FROM tmp_ISIN i HAVING nLTP IS NOT NULL;
+END //
+DELIMITER ;

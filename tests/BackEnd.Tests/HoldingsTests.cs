@@ -116,6 +116,8 @@ namespace BackEnd.Tests
             Assert.Equal(new[] { "INFY D 10 1500.00 -15000.00" }, Positions("RESTUSER"));
             Assert.Empty(Positions("TRADER1", "D"));
             Assert.Empty(Positions("WEBUSER"));
+            Assert.Equal(new[] { "ACC 15 0", "INFY 70 105000.00" }, Reports.GetConslidatedNetPos(user.UserInfo.OMConString, user.UserInfo.OFConString, "TRADER1", "GRP1")
+                .Rows.Cast<DataRow>().Select(dr => string.Join(" ", dr["sSymbol"], dr["nNetAvailable"], dr["nCurrentValue"])));
 
             // the cache service answers the same quantities and values
             DaldeRel.ConfigManager.USER_DATA_IN_REDIS_FLAG = DaldeRel.ConfigManager.USER_REPORT_IN_REDIS_FLAG = "ON";
