@@ -489,7 +489,7 @@ BEGIN
     '0' AS sCFSHairCutPercentage, '0' AS sPOOL_CollateralQty, '0' AS sPOOL_SecurityCollateral, '0' AS sPOOL_HairCutPercentage, '0' AS sPOOL_PledgeCollateralQty,
     '0' AS sPOOL_PledgeCollateral, '0' AS sDP_PledgeCollateralQty, '0' AS sDP_PledgeCollateral, '0' AS sPOOL_TradeBased_BlockedQty, '0' AS sShortSellQty,
     h.nBuyAvgPrice, 'B' AS sIndicator, h.sSymbol AS sSecurityDesc, CAST(h.nDPQty + h.nPoolQty AS CHAR) AS DPPOOLFree, h.nToken AS nPrefMTMToken,
-    h.nMarketSegmentId AS nPrefMTMSegId
+    h.nMarketSegmentId AS nPrefMTMSegId, h.nMarketSegmentId AS nMktSegId, '' AS OthSegTkns, 0 AS nDPOrPoolPriority
     FROM tbl_Holding h LEFT JOIN feed.tbl_TouchLine t ON t.nMarketSegmentId = h.nMarketSegmentId AND t.nToken = h.nToken
    WHERE h.sUserId = sUserId AND h.sGroupId = sGroupId AND (nExchange = 0 OR h.nMarketSegmentId = nExchange)
      AND (IFNULL(sSymbol, '') = '' OR h.sSymbol = sSymbol) AND (IFNULL(sISINCode, '') = '' OR h.sISINCode = sISINCode)

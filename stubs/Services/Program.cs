@@ -68,7 +68,7 @@ namespace Services
                         .Select(r => new { sPublisherCode = r[0], sPublisherName = r[1] }) };
                 else if (route == "getStockView")
                     reply = new { isSuccess = true, code = "s-200", message = "", data = Objects("odin", "CALL stp_GenerateClientDPReceivableView(@p0, @p1, @p2, @p3, @p4, @p5)",
-                        (string)body["userId"], (string)body["groupId"], (int)body["exchId"], (string)body["symbol"], (string)body["isin"], (int)body["combine"]) };
+                        (string)body["userId"], (string)body["groupId"], (int?)body["exchId"] ?? 0, (string)body["symbol"] ?? "", (string)body["isin"] ?? "", (int)body["combine"]) };
                 else if (route == "getNetPosition")
                     reply = new { isSuccess = true, code = "s-200", message = "", data = Objects("odin", "SELECT p.nMarketSegmentId AS MarketSegmentId, p.nToken AS Token, " +
                         "p.sInstrumentName AS InstrumentName, p.sSymbol AS Symbol, p.sSeries AS Series, p.nExpiryDate AS ExpiryDate, p.nStrikePrice AS StrikePrice, " +

@@ -48,6 +48,8 @@ namespace BackEnd.Tests
             Assert.Equal(new[] { "1594", "22" }, Reports.GetStockViewDataFromRedis("TRADER1", "GRP1", "D00002", 0, "", "", "").Rows.Cast<DataRow>()
                 .Select(dr => dr["nToken"].ToString()).OrderByDescending(s => s.Length));
             Assert.Equal(trader, Holdings("TRADER1"));
+            Assert.Equal(new[] { "ACC 15 15", "INFY 55 55" }, Reports.GetStockViewLiteDataFromRedis("TRADER1", "GRP1", "D00002", 11, "").Rows.Cast<DataRow>()
+                .Select(dr => string.Join(" ", dr["sSymbol"], dr["TOTALQUANTITY"], dr["TOTALFREEQUANTITY"])));
         }
 
         [Fact]
