@@ -41,6 +41,10 @@ namespace BackEnd.Tests
             Assert.Equal(trader, Holdings("TRADER1"));
             Assert.Equal(new[] { "INFY BSE 7 1500.10 0" }, Holdings("RESTUSER"));
             Assert.Empty(Holdings("WEBUSER"));
+            Func<string, string, string> myHoldings = (strUserId, strAllowed) => string.Join(" ", Reports.GetMyHolding(0, user.UserInfo.OMConString, strUserId, "GRP1", 0,
+                "", "", null, "10.0.0.5", strAllowed, user.UserInfo.OFConString, 0).Rows.Cast<DataRow>().Select(dr => dr["sExchange"] + ":" + dr["sSymbol"]));
+            Assert.Equal("NSE:ACC NSE:INFY", myHoldings("TRADER1", "NSE$BSE"));
+            Assert.Equal("", myHoldings("RESTUSER", "NSE"));
             Assert.Equal(new[] { "ACC", "INFY" }, Reports.GetPortfolioView(user.UserInfo.OMConString, "TRADER1", "GRP1", 0, "", "", StockViewTemplate(), "10.0.0.5",
                 user.UserInfo.OFConString, 0).Rows.Cast<DataRow>().Select(dr => dr["31"].ToString()));
 
