@@ -686,3 +686,72 @@ BEGIN
    GROUP BY q.sISINCode ORDER BY MIN(q.sSymbol);
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- price alerts: one row per alert, the columns in the order the library sets them
+CREATE TABLE tbl_Alert (nMarketSegmentId INT NOT NULL, nStrategyType INT, pDealerCode VARCHAR(20) NOT NULL, nProCli INT, pClient VARCHAR(50), nBaseToken BIGINT,
+  pRemarks VARCHAR(200), pfiller2 VARCHAR(50), pfiller3 VARCHAR(50), pfiller4 VARCHAR(50), lfiller1 BIGINT, lfiller2 BIGINT, lfiller3 BIGINT, lfiller4 BIGINT,
+  nfiller1 INT, nfiller2 INT, nfiller3 INT, nfiller4 INT, nRecords INT, bParam1 VARCHAR(10), bOperator VARCHAR(10), bParam2 VARCHAR(10), fVal1 DOUBLE,
+  nMessageBox INT, nGTC INT, nTriggered VARCHAR(10), nSetTime BIGINT, nLastModifiedTime BIGINT, nTriggeredTime BIGINT, nNoOfTimeTriggered BIGINT,
+  nToken BIGINT NOT NULL, nAlertNumber BIGINT NOT NULL, fDaysUntilExpiration DOUBLE, fDecimals DOUBLE, fPriceFactor DOUBLE, nAlertSecCallPut INT,
+  pInstrumentName VARCHAR(10), pSymbol VARCHAR(50), pSeries VARCHAR(10), nExpiryDate BIGINT, nStrikePrice BIGINT, pOptionType VARCHAR(2), nCALevel INT,
+  fPrevOpen DOUBLE, fPrevHigh DOUBLE, fPrevLow DOUBLE, fPrevClose DOUBLE, fPrevVolume DOUBLE, fPrevValue DOUBLE, f52wkHigh DOUBLE, f52wkLow DOUBLE,
+  fPrevOpenInterest DOUBLE, PRIMARY KEY (pDealerCode, nAlertNumber));
+
+DELIMITER //
+CREATE PROCEDURE stp_InsertAlertDetails(IN nMarketSegmentId INT, IN nStrategyType INT, IN pDealerCode VARCHAR(20), IN nProCli INT, IN pClient VARCHAR(50),
+  IN nBaseToken BIGINT, IN pRemarks VARCHAR(200), IN pfiller2 VARCHAR(50), IN pfiller3 VARCHAR(50), IN pfiller4 VARCHAR(50), IN lfiller1 BIGINT,
+  IN lfiller2 BIGINT, IN lfiller3 BIGINT, IN lfiller4 BIGINT, IN nfiller1 INT, IN nfiller2 INT, IN nfiller3 INT, IN nfiller4 INT, IN nRecords INT,
+  IN bParam1 VARCHAR(10), IN bOperator VARCHAR(10), IN bParam2 VARCHAR(10), IN fVal1 DOUBLE, IN nMessageBox INT, IN nGTC INT, IN nTriggered VARCHAR(10),
+  IN nSetTime BIGINT, IN nLastModifiedTime BIGINT, IN nTriggeredTime BIGINT, IN nNoOfTimeTriggered BIGINT, IN nToken BIGINT, IN nAlertNumber BIGINT,
+  IN fDaysUntilExpiration DOUBLE, IN fDecimals DOUBLE, IN fPriceFactor DOUBLE, IN nAlertSecCallPut INT, IN pInstrumentName VARCHAR(10), IN pSymbol VARCHAR(50),
+  IN pSeries VARCHAR(10), IN nExpiryDate BIGINT, IN nStrikePrice BIGINT, IN pOptionType VARCHAR(2), IN nCALevel INT, IN fPrevOpen DOUBLE, IN fPrevHigh DOUBLE,
+  IN fPrevLow DOUBLE, IN fPrevClose DOUBLE, IN fPrevVolume DOUBLE, IN fPrevValue DOUBLE, IN f52wkHigh DOUBLE, IN f52wkLow DOUBLE, IN fPrevOpenInterest DOUBLE)
+BEGIN
+  INSERT INTO tbl_Alert VALUES (nMarketSegmentId, nStrategyType, pDealerCode, nProCli, pClient, nBaseToken, pRemarks, pfiller2, pfiller3, pfiller4, lfiller1,
+    lfiller2, lfiller3, lfiller4, nfiller1, nfiller2, nfiller3, nfiller4, nRecords, bParam1, bOperator, bParam2, fVal1, nMessageBox, nGTC, nTriggered, nSetTime,
+    nLastModifiedTime, nTriggeredTime, nNoOfTimeTriggered, nToken, nAlertNumber, fDaysUntilExpiration, fDecimals, fPriceFactor, nAlertSecCallPut,
+    pInstrumentName, pSymbol, pSeries, nExpiryDate, nStrikePrice, pOptionType, nCALevel, fPrevOpen, fPrevHigh, fPrevLow, fPrevClose, fPrevVolume, fPrevValue,
+    f52wkHigh, f52wkLow, fPrevOpenInterest);
+  SELECT CAST(nAlertNumber AS CHAR) AS nAlertNumber;
+END //
+
+-- a dealer's alerts, with their set and triggered times as text
+CREATE PROCEDURE stp_GetAlertsForLanteTor(IN sUserCode VARCHAR(20))
+BEGIN
+  SELECT a.*, FROM_UNIXTIME(a.nSetTime, '%d/%m/%Y %H:%i:%s') AS SetTime, IF(a.nTriggeredTime > 0, FROM_UNIXTIME(a.nTriggeredTime, '%d/%m/%Y %H:%i:%s'), '') AS TriggeredTime
+    FROM tbl_Alert a WHERE a.pDealerCode = sUserCode ORDER BY a.nAlertNumber;
+END //
+
+CREATE PROCEDURE stp_GetAlertsLog(IN sUserCode VARCHAR(20))
+BEGIN
+  CALL stp_GetAlertsForLanteTor(sUserCode);
+END //
+
+CREATE PROCEDURE stp_GetAlertsForSpecificScrip(IN sUserCode VARCHAR(20), IN nMarketSegmentId INT, IN nToken BIGINT)
+BEGIN
+  SELECT a.* FROM tbl_Alert a WHERE a.pDealerCode = sUserCode AND a.nMarketSegmentId = nMarketSegmentId AND a.nToken = nToken ORDER BY a.nAlertNumber;
+END //
+
+CREATE PROCEDURE stp_DeleteAlert(IN sDealerCode VARCHAR(20), IN nMarketSegmentId INT, IN nToken BIGINT, IN nAlertNumber BIGINT)
+BEGIN
+  DELETE FROM tbl_Alert WHERE pDealerCode = sDealerCode AND tbl_Alert.nMarketSegmentId = nMarketSegmentId AND tbl_Alert.nToken = nToken
+    AND tbl_Alert.nAlertNumber = nAlertNumber;
+  SELECT CAST(ROW_COUNT() AS CHAR) AS nDeleted;
+END //
+
+-- the alerts whose AlertNumber attributes the XML names, wherever they stand in it
+CREATE PROCEDURE stp_DeleteAlerts(IN sDealerCode VARCHAR(20), IN sAlertXml TEXT)
+BEGIN
+  DELETE FROM tbl_Alert WHERE pDealerCode = sDealerCode AND FIND_IN_SET(nAlertNumber, REPLACE(ExtractValue(sAlertXml, '//@AlertNumber'), ' ', ',')) > 0;
+  SELECT CAST(ROW_COUNT() AS CHAR) AS nDeleted;
+END //
+
+-- 1 when the dealer already has the same condition on the scrip
+CREATE PROCEDURE stp_CheckDuplicateRecord(IN bParam1 VARCHAR(10), IN bOperator VARCHAR(10), IN bParam2 VARCHAR(10), IN fVal1 DOUBLE, IN nMarketSegmentId INT,
+  IN nToken BIGINT, IN sDealerCode VARCHAR(20))
+BEGIN
+  DECLARE nFound INT DEFAULT (SELECT COUNT(*) FROM tbl_Alert a WHERE a.pDealerCode = sDealerCode AND a.nMarketSegmentId = nMarketSegmentId AND a.nToken = nToken
+    AND a.bParam1 = bParam1 AND a.bOperator = bOperator AND a.bParam2 = bParam2 AND a.fVal1 = fVal1);
+  SELECT IF(nFound > 0, 1, 0) AS nDuplicate;
+END //
+DELIMITER ;

@@ -757,7 +757,7 @@ namespace IxtaRix
                 byte[] buf17 = BitConverter.GetBytes(Convert.ToInt64(iStrikePrice));
                 byte[] buf18 = System.Text.Encoding.ASCII.GetBytes(strOptionType);
 
-                byte[] buf19 = BitConverter.GetBytes(Convert.ToInt32(iStrikePrice));
+                byte[] buf19 = BitConverter.GetBytes(Convert.ToInt32(iCALevel));
                 byte[] buf20 = BitConverter.GetBytes(Convert.ToDouble(dblPrevOpen));
                 byte[] buf21 = BitConverter.GetBytes(Convert.ToDouble(dblPrevHigh));
                 byte[] buf22 = BitConverter.GetBytes(Convert.ToDouble(dblPrevLow));

@@ -1,0 +1,82 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Messaging;
+using System.Text;
+using IxtaRix;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    // Price alerts of TRADER1 (D00002): kept in the OM database (db/odin.sql) and sent to the alert engine's queue
+    public class AlertTests
+    {
+        private const string AlertQueue = @"localhost\private$\setalerts_trading";
+        private readonly User user = OrderTests.LoggedIn();
+
+        public AlertTests()
+        {
+            Site.Sql("DELETE FROM tbl_Alert", "odin");
+        }
+
+        // a "last traded price above" alert as the alert screen fills it
+        private static SetAlerts Alert(long lAlertNumber, int iToken, string strSymbol, double dblValue)
+        {
+            return new SetAlerts { AlphaChar = "AL", TimeStamp1 = "", MsgCode = 1001, MarketSegmentId = 1, DealerCode = "D00002", ClientID = "TRADER1",
+                Remarks = "", pFiller2 = "", pFiller3 = "", pFiller4 = "", InstrumentName = "EQUITIES", Symbol = strSymbol, Series = "EQ", OptionType = "XX",
+                Param1 = 1, Operator = 2, Param2 = 0, Val = dblValue, Token = iToken, AlertNumber = lAlertNumber, StrikePrice = -1, CALevel = 3, GTC = 1,
+                SetTime = 1796890000, Records = 1 };
+        }
+
+        private static byte[] Received()
+        {
+            Message message = new MessageQueue(AlertQueue).Receive(TimeSpan.FromSeconds(2));
+            Assert.Equal("SetAlertMsg", message.Label);
+            byte[] body = new byte[message.BodyStream.Length];
+            message.BodyStream.Position = 0;
+            message.BodyStream.Read(body, 0, body.Length);
+            return body;
+        }
+
+        [Fact]
+        public void AlertsAreStoredListedSentAndDeleted()
+        {
+            string strOM = user.UserInfo.OMConString;
+            SetAlerts infy = Alert(1, 1594, "INFY", 1550), acc = Alert(2, 22, "ACC", 2200);
+            Assert.Equal("1", infy.InsertAlertIntoDB(strOM));
+            Assert.Equal("2", acc.InsertAlertIntoDB(strOM));
+            Assert.Equal("INFY ACC", string.Join(" ", infy.GetAlertsData(strOM, "D00002").Rows.Cast<DataRow>().Select(dr => dr["pSymbol"])));
+            Assert.Equal(1550.0, infy.GetAlertsForSpecificScrip(strOM, "D00002", 1, 1594).Rows.Cast<DataRow>().Single()["fVal1"]);
+
+            // the engine's message: 365 bytes, segment, dealer, value, token, alert number, symbol and CA level in their places
+            Assert.Equal("Y", infy.WriteIntoAlertQueue(AlertQueue, "10.0.0.5"));
+            byte[] message = Received();
+            Assert.Equal(365, message.Length);
+            Assert.Equal(1, BitConverter.ToInt16(message, 46));
+            Assert.Equal("D00002", Encoding.ASCII.GetString(message, 50, 6));
+            Assert.Equal(1550.0, BitConverter.ToDouble(message, 194));
+            Assert.Equal(1594, BitConverter.ToInt32(message, 223));
+            Assert.Equal(1, BitConverter.ToInt32(message, 227));
+            Assert.Equal("INFY", Encoding.ASCII.GetString(message, 264, 13).TrimEnd('\0'));
+            Assert.Equal(3, BitConverter.ToInt16(message, 291));
+
+            Assert.Equal("1", infy.DeleteAlertFromDB(strOM, "D00002", 1, 1594, 1));
+            Assert.Equal("ACC", string.Join(" ", infy.GetAlertsData(strOM, "D00002").Rows.Cast<DataRow>().Select(dr => dr["pSymbol"])));
+        }
+
+        [Fact]
+        public void DuplicateAlertIsFoundAndSeveralAreDeletedAtOnce()
+        {
+            string strOM = user.UserInfo.OMConString;
+            Alert(1, 1594, "INFY", 1550).InsertAlertIntoDB(strOM);
+            Alert(2, 22, "ACC", 2200).InsertAlertIntoDB(strOM);
+            Alert(3, 1594, "INFY", 1600).InsertAlertIntoDB(strOM);
+            Assert.Equal(1, CommonMethods.IsDuplicateRecord(strOM, "1", "2", "0", "1550", "1594", "1", "D00002"));
+            Assert.Equal(0, CommonMethods.IsDuplicateRecord(strOM, "1", "2", "0", "1575", "1594", "1", "D00002"));
+
+            Assert.Equal("2", new SetAlerts().DeleteAlertsFromDB(strOM, "D00002", "<Alerts><Alert AlertNumber=\"1\" /><Alert AlertNumber=\"3\" /></Alerts>"));
+            Assert.Equal("ACC", string.Join(" ", new SetAlerts().GetAlertsData(strOM, "D00002").Rows.Cast<DataRow>().Select(dr => dr["pSymbol"])));
+        }
+    }
+}
