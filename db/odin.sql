@@ -755,3 +755,21 @@ BEGIN
   SELECT IF(nFound > 0, 1, 0) AS nDuplicate;
 END //
 DELIMITER ;
+
+DELIMITER //
+-- a dealer's changed alert: its condition, value, switches and the scrip's reference values
+CREATE PROCEDURE stp_UpdateAlertDetails(IN sDealerCode VARCHAR(20), IN nMarketSegmentId INT, IN nToken BIGINT, IN pRemarks VARCHAR(200), IN bParam1 VARCHAR(10),
+  IN bOperator VARCHAR(10), IN bParam2 VARCHAR(10), IN fVal1 DOUBLE, IN nMessageBox INT, IN nGTC INT, IN nSetTime BIGINT, IN nLastModifiedTime BIGINT,
+  IN nAlertNumber BIGINT, IN fDecimals DOUBLE, IN fPriceFactor DOUBLE, IN nAlertSecCallPut INT, IN nExpiryDate BIGINT, IN nStrikePrice BIGINT,
+  IN pOptionType VARCHAR(2), IN nCALevel INT, IN fPrevOpen DOUBLE, IN fPrevHigh DOUBLE, IN fPrevLow DOUBLE, IN fPrevClose DOUBLE, IN fPrevVolume DOUBLE,
+  IN fPrevValue DOUBLE, IN f52wkHigh DOUBLE, IN f52wkLow DOUBLE, IN fPrevOpenInterest DOUBLE)
+BEGIN
+  UPDATE tbl_Alert a SET a.pRemarks = pRemarks, a.bParam1 = bParam1, a.bOperator = bOperator, a.bParam2 = bParam2, a.fVal1 = fVal1, a.nMessageBox = nMessageBox,
+    a.nGTC = nGTC, a.nSetTime = nSetTime, a.nLastModifiedTime = nLastModifiedTime, a.fDecimals = fDecimals, a.fPriceFactor = fPriceFactor,
+    a.nAlertSecCallPut = nAlertSecCallPut, a.nExpiryDate = nExpiryDate, a.nStrikePrice = nStrikePrice, a.pOptionType = pOptionType, a.nCALevel = nCALevel,
+    a.fPrevOpen = fPrevOpen, a.fPrevHigh = fPrevHigh, a.fPrevLow = fPrevLow, a.fPrevClose = fPrevClose, a.fPrevVolume = fPrevVolume, a.fPrevValue = fPrevValue,
+    a.f52wkHigh = f52wkHigh, a.f52wkLow = f52wkLow, a.fPrevOpenInterest = fPrevOpenInterest
+   WHERE a.pDealerCode = sDealerCode AND a.nMarketSegmentId = nMarketSegmentId AND a.nToken = nToken AND a.nAlertNumber = nAlertNumber;
+  SELECT CAST(ROW_COUNT() AS CHAR) AS nUpdated;
+END //
+DELIMITER ;

@@ -35,7 +35,8 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
 
         public DbCommand GetStoredProcCommand(string storedProcedureName, params object[] parameterValues)
         {
-            MySqlCommand command = new MySqlCommand(storedProcedureName);
+            // a bracketed name ([stp_...]) names the same procedure
+            MySqlCommand command = new MySqlCommand(storedProcedureName.Trim('[', ']'));
             command.CommandType = CommandType.StoredProcedure;
             PendingValues.Add(command, parameterValues ?? new object[0]);
             return command;

@@ -9,7 +9,8 @@ using Xunit;
 
 namespace BackEnd.Tests
 {
-    // Price alerts of TRADER1 (D00002): kept in the OM database (db/odin.sql) and sent to the alert engine's queue
+    // Price alerts of TRADER1 (D00002): kept in the OM database (db/odin.sql) and sent to the alert engine's queue, which only
+    // needs to receive them
     public class AlertTests
     {
         private const string AlertQueue = @"localhost\private$\setalerts_trading";
@@ -47,7 +48,9 @@ namespace BackEnd.Tests
             Assert.Equal("1", infy.InsertAlertIntoDB(strOM));
             Assert.Equal("2", acc.InsertAlertIntoDB(strOM));
             Assert.Equal("INFY ACC", string.Join(" ", infy.GetAlertsData(strOM, "D00002").Rows.Cast<DataRow>().Select(dr => dr["pSymbol"])));
-            Assert.Equal(1550.0, infy.GetAlertsForSpecificScrip(strOM, "D00002", 1, 1594).Rows.Cast<DataRow>().Single()["fVal1"]);
+            infy.Val = 1560;
+            Assert.Equal("1", infy.UpdateAlertIntoDB(strOM));
+            Assert.Equal(1560.0, infy.GetAlertsForSpecificScrip(strOM, "D00002", 1, 1594).Rows.Cast<DataRow>().Single()["fVal1"]);
 
             // the engine's message: 365 bytes, segment, dealer, value, token, alert number, symbol and CA level in their places
             Assert.Equal("Y", infy.WriteIntoAlertQueue(AlertQueue, "10.0.0.5"));
@@ -55,7 +58,7 @@ namespace BackEnd.Tests
             Assert.Equal(365, message.Length);
             Assert.Equal(1, BitConverter.ToInt16(message, 46));
             Assert.Equal("D00002", Encoding.ASCII.GetString(message, 50, 6));
-            Assert.Equal(1550.0, BitConverter.ToDouble(message, 194));
+            Assert.Equal(1560.0, BitConverter.ToDouble(message, 194));
             Assert.Equal(1594, BitConverter.ToInt32(message, 223));
             Assert.Equal(1, BitConverter.ToInt32(message, 227));
             Assert.Equal("INFY", Encoding.ASCII.GetString(message, 264, 13).TrimEnd('\0'));
