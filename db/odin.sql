@@ -773,3 +773,33 @@ BEGIN
   SELECT CAST(ROW_COUNT() AS CHAR) AS nUpdated;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- alert conditions: parameters (0 LTP ... 11), operators, and the predefined conditions of the Nesper engine
+CREATE TABLE tbl_AlertConditions (nParamId INT PRIMARY KEY, sParamName VARCHAR(50) NOT NULL);
+INSERT INTO tbl_AlertConditions VALUES (0, 'LTP'), (1, 'Open'), (2, 'High'), (3, 'Low'), (4, 'Volume'), (5, 'Buy Quantity'), (6, 'Sell Quantity'),
+ (7, 'Open Interest'), (8, '% Change'), (9, 'Close'), (10, 'Trades'), (11, 'ATP');
+CREATE TABLE tbl_AlertSign (nOperator INT PRIMARY KEY, sSign VARCHAR(5) NOT NULL);
+INSERT INTO tbl_AlertSign VALUES (0, '>='), (1, '<='), (2, '>'), (3, '<'), (4, '=');
+CREATE TABLE tbl_PredefinedCondition (nPredefinedId INT PRIMARY KEY, nParam1 INT NOT NULL, nParam2 INT NOT NULL, nOperator INT NOT NULL);
+INSERT INTO tbl_PredefinedCondition SELECT 100 + c.nParamId * 10 + s.nOperator, c.nParamId, -1, s.nOperator FROM tbl_AlertConditions c, tbl_AlertSign s;
+
+DELIMITER //
+CREATE PROCEDURE stp_GetAlertSign()
+BEGIN
+  SELECT s.nOperator, s.sSign FROM tbl_AlertSign s ORDER BY s.nOperator;
+END //
+
+-- the predefined condition of a parameter compared with a value (nParam2 -1) or with another parameter
+CREATE PROCEDURE stp_GetPredefinedIds(IN nParam1 INT, IN nParam2 INT, IN nOperator INT)
+BEGIN
+  SELECT p.nPredefinedId FROM tbl_PredefinedCondition p WHERE p.nParam1 = nParam1 AND p.nOperator = nOperator AND (p.nParam2 = nParam2 OR p.nParam2 = -1)
+   ORDER BY p.nParam2 = nParam2 DESC LIMIT 1;
+END //
+
+-- the previous day's values of a scrip that has no bhav copy: all zero
+CREATE PROCEDURE stp_GetDummyBhavCopyDataForLanteTor(IN nMarketSegmentId INT, IN sToken VARCHAR(20))
+BEGIN
+  SELECT 0 AS PrevOpen, 0 AS PrevHigh, 0 AS PrevLow, 0 AS PrevClose, 0 AS PrevVolume, 0 AS PrevValue, 0 AS FiftyTwoWeekHigh, 0 AS FiftyTwoWeekLow,
+    0 AS PrevOpenInterest;
+END //
+DELIMITER ;

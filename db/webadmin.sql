@@ -381,6 +381,7 @@ INSERT INTO tbl_ApplicationParams VALUES
  (1, 'CONST_MAX_BULKORDERALLWOEDINGRID', '50'),
  (1, 'RMS_MESSAGE_CODE', '30180'),
  (1, 'RMS_DBPOLL_COUNT', '10'),
+ (1, 'NESPER_ALERT_MSMQ_PATH', 'localhost\\private$\\nesperalerts'),
  (1, 'APP_MPIN_MAX_INVALID_ATTEMPT', '3'),
  (1, 'APP_MPIN_LAST_CHECK_COUNT', '3');
 

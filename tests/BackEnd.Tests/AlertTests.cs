@@ -81,5 +81,29 @@ namespace BackEnd.Tests
             Assert.Equal("2", new SetAlerts().DeleteAlertsFromDB(strOM, "D00002", "<Alerts><Alert AlertNumber=\"1\" /><Alert AlertNumber=\"3\" /></Alerts>"));
             Assert.Equal("ACC", string.Join(" ", new SetAlerts().GetAlertsData(strOM, "D00002").Rows.Cast<DataRow>().Select(dr => dr["pSymbol"])));
         }
+
+        [Fact]
+        public void NesperAlertReachesTheEngineQueueWithItsPredefinedCondition()
+        {
+            string strOM = user.UserInfo.OMConString;
+            SetAlerts lists = new SetAlerts();
+            Assert.Equal(">", lists.GetAlertSign(strOM).Tables[0].Rows.Cast<DataRow>().Single(dr => dr["nOperator"].ToString() == "2")["sSign"]);
+            Assert.Equal("LTP", lists.GetAlertConditions(strOM).Rows[0]["sParamName"]);
+            Assert.Equal("102", lists.GetPreDefinedIds(strOM, 0, -1, 2).Rows[0]["nPredefinedId"].ToString());
+
+            // LTP (0) above (2) 1550 on NSE INFY
+            Assert.Equal("Y", SetAlerts.PerformNesperAlertAction("D00002", strOM, "TRADER1", "GRP1",
+                "1003=infy above|Param1=0|Param2=-1|Operator=2|Modes Allowed=1|GTC=1|Use Value=1550|399=100|1=1|7=1594|", "10.0.0.5", 1));
+            Message message = new MessageQueue(DaldeRel.ConfigManager.NESPER_ALERT_MSMQ_PATH).Receive(TimeSpan.FromSeconds(2));
+            Assert.Equal("MSMQ", message.Label);
+            byte[] body = new byte[message.BodyStream.Length];
+            message.BodyStream.Position = 0;
+            message.BodyStream.Read(body, 0, body.Length);
+            Assert.Equal(2427, body.Length);
+            Assert.Equal(1001, BitConverter.ToInt16(body, 7));
+            Assert.Equal(1, BitConverter.ToInt32(body, 22));
+            Assert.Equal("TRADER1", Encoding.ASCII.GetString(body, 26, 16).TrimEnd('\0'));
+            Assert.Equal(102, BitConverter.ToInt32(body, 50));
+        }
     }
 }
