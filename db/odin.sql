@@ -803,3 +803,42 @@ BEGIN
     0 AS PrevOpenInterest;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- event scanner: its conditions, and the scan a dealer runs (one at a time)
+CREATE TABLE tbl_EventScannerCondition (sScannerId VARCHAR(10) PRIMARY KEY, sGroupId VARCHAR(30) NOT NULL, sScannerName VARCHAR(100) NOT NULL,
+  nPriceDisplay INT NOT NULL);
+INSERT INTO tbl_EventScannerCondition VALUES ('102', 'Bulish Conditions', 'LTP crosses above', 1), ('113', 'Bearish Conditions', 'Open below previous close', 0),
+ ('120', 'Misc Conditions', 'Volume spurt', 0), ('130', 'Pivot Points', 'LTP above pivot', 0);
+CREATE TABLE tbl_EventScannerQuery (sUserCode VARCHAR(20) PRIMARY KEY, sConditions VARCHAR(2000) NOT NULL, sScrips VARCHAR(2000) NOT NULL,
+  sRemark VARCHAR(200) NOT NULL, nProfileID INT NOT NULL, nMsgAllowed INT NOT NULL, nRecords INT NOT NULL);
+
+DELIMITER //
+CREATE PROCEDURE stp_GetEventScannerConditions()
+BEGIN
+  SELECT c.sScannerId, c.sGroupId, c.sScannerName, c.nPriceDisplay FROM tbl_EventScannerCondition c ORDER BY c.sScannerId;
+END //
+
+CREATE PROCEDURE stp_SaveEventScannerAlertQueries(IN sUserCode VARCHAR(20), IN sConditions VARCHAR(2000), IN sScrips VARCHAR(2000), IN sRemark VARCHAR(200),
+  IN nProfileID INT, IN nMsgAllowed INT, IN nRecords INT)
+BEGIN
+  REPLACE INTO tbl_EventScannerQuery VALUES (sUserCode, sConditions, sScrips, sRemark, nProfileID, nMsgAllowed, nRecords);
+END //
+
+CREATE PROCEDURE stp_GetEventScannerAlertQueries(IN sUserCode VARCHAR(20))
+BEGIN
+  SELECT q.nProfileID, q.nMsgAllowed, q.sConditions, q.sRemark, q.nRecords, q.sScrips FROM tbl_EventScannerQuery q WHERE q.sUserCode = sUserCode;
+END //
+
+-- the query stamps the scanner gave the running scan: one a condition and scrip, numbered in turn, each with the predefined id of its condition
+CREATE PROCEDURE stp_GetQueryStampIds(IN sRemark VARCHAR(200), IN sUserId VARCHAR(50))
+BEGIN
+  SELECT s.seq AS QueryStampId, SUBSTRING_INDEX(SUBSTRING_INDEX(SUBSTRING_INDEX(q.sConditions, ',', (s.seq - 1) %
+      (LENGTH(q.sConditions) - LENGTH(REPLACE(q.sConditions, ',', ''))) + 1), ',', -1), '#', 1) AS QueryId
+    FROM tbl_EventScannerQuery q JOIN seq_1_to_10000 s ON s.seq <= q.nRecords WHERE q.sRemark = sRemark ORDER BY s.seq;
+END //
+
+CREATE PROCEDURE stp_DelEventScannerAlertQueries(IN sUserCode VARCHAR(20))
+BEGIN
+  DELETE FROM tbl_EventScannerQuery WHERE tbl_EventScannerQuery.sUserCode = sUserCode;
+END //
+DELIMITER ;

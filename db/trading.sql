@@ -477,9 +477,11 @@ BEGIN
   CALL stp_GetProfileListRevamp(sUserCode);
 END //
 
+-- the scrips of a profile for the event scanner: the fourth column "1=<segment>$7=<token>"
 CREATE PROCEDURE stp_GetProfileListDetailsForSL(IN sUserCode VARCHAR(20), IN sProfileId VARCHAR(20))
 BEGIN
-  CALL stp_GetProfileDetailsRevamp(sUserCode, sProfileId, 'N');
+  SELECT ps.nProfileId, p.sProfileName, ps.nSeq, CONCAT('1=', ps.nSegmentId, '$7=', ps.nToken) AS sScrip FROM tbl_ProfileScrip ps
+    JOIN tbl_Profile p ON p.sUserCode = ps.sUserCode AND p.nProfileId = ps.nProfileId WHERE ps.sUserCode = sUserCode AND ps.nProfileId = sProfileId ORDER BY ps.nSeq;
 END //
 
 CREATE PROCEDURE stp_GetProfileListDetailsRevampiWin(IN sUserCode VARCHAR(20), IN sProfileId VARCHAR(20))

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.IO;
+using DaldeRel;
 using System.Linq;
 using System.Messaging;
 using System.Text;
@@ -19,6 +19,15 @@ namespace BackEnd.Tests
         public AlertTests()
         {
             Site.Sql("DELETE FROM tbl_Alert", "odin");
+            try
+            {
+                MessageQueue nesper = new MessageQueue(DaldeRel.ConfigManager.NESPER_ALERT_MSMQ_PATH);
+                while (true)
+                    nesper.Receive(TimeSpan.FromMilliseconds(200));
+            }
+            catch (MessageQueueException)
+            {
+            }
         }
 
         // a "last traded price above" alert as the alert screen fills it
@@ -104,6 +113,42 @@ namespace BackEnd.Tests
             Assert.Equal(1, BitConverter.ToInt32(body, 22));
             Assert.Equal("TRADER1", Encoding.ASCII.GetString(body, 26, 16).TrimEnd('\0'));
             Assert.Equal(102, BitConverter.ToInt32(body, 50));
+        }
+
+        // the next message on the Nesper engine's queue: its label and body
+        private static byte[] NesperMessage(out string strLabel)
+        {
+            Message message = new MessageQueue(DaldeRel.ConfigManager.NESPER_ALERT_MSMQ_PATH).Receive(TimeSpan.FromSeconds(2));
+            strLabel = message.Label;
+            byte[] body = new byte[message.BodyStream.Length];
+            message.BodyStream.Position = 0;
+            message.BodyStream.Read(body, 0, body.Length);
+            return body;
+        }
+
+        [Fact]
+        public void EventScanIsSentSavedListedAndStopped()
+        {
+            string strOM = user.UserInfo.OMConString, strLabel, strConditions = "102#1$1550,113#2$900,";
+            Site.Sql("DELETE FROM tbl_EventScannerQuery", "odin");
+            GenericResponse sent = new SetAlerts().SetEventScannerConditions(user.UserInfo.OCProfileDBConString, "1", "D00002", "TRADER1", "GRP1", "10.0.0.5", 1,
+                "scan", strConditions);
+            Assert.True(sent.ResponseStatus);
+            Assert.Equal("1=1594|8=500209|2=35001|", sent.ResponseString);
+            byte[] body = NesperMessage(out strLabel);
+            Assert.Equal("MSMQ", strLabel);
+            Assert.Equal(2452, body.Length);
+            Assert.Equal(1001, BitConverter.ToInt16(body, 7));
+
+            ((SetAlerts)sent.ResponseObject).SaveEventScannerAlertQueries(strOM, "D00002", strConditions, sent.ResponseString, "scan", 1, 1);
+            GenericResponse saved = new SetAlerts().GetEventScannerConditions("D00002", strOM);
+            Assert.Equal("83=1|Modes Allowed=1", saved.ResponseString);
+            DataRow drCondition = saved.ResponseDataset.Tables["Bulish"].Rows.Cast<DataRow>().Single();
+            Assert.Equal("102 1 1550", string.Join(" ", drCondition["sScannerId"], drCondition["isAlertSet"], drCondition["nPrice"]));
+
+            Assert.True(new SetAlerts().StopEventScanner(strOM, "D00002", "TRADER1", "GRP1", "10.0.0.5").ResponseStatus);
+            Assert.Equal(3008, BitConverter.ToInt16(NesperMessage(out strLabel), 7));
+            Assert.Empty(SetAlerts.GetEventScannerAlertQueries(strOM, "D00002").Tables[0].Rows);
         }
     }
 }
