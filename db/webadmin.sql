@@ -913,3 +913,50 @@ BEGIN
   SELECT p.nColumnProfileId, p.sColumnPreference FROM tbl_WAUserColumnPreference p;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- filter watch: the properties a condition compares, and each user's saved conditions
+CREATE TABLE tbl_FilterProperty (nPropertyId INT PRIMARY KEY, sPropertyName VARCHAR(50) NOT NULL);
+INSERT INTO tbl_FilterProperty VALUES (0, 'LTP'), (1, 'Open'), (2, 'High'), (3, 'Low'), (4, 'Volume'), (9, 'Close');
+CREATE TABLE tbl_FilterPropertyMap (nSourceId INT NOT NULL, nTargetId INT NOT NULL, PRIMARY KEY (nSourceId, nTargetId));
+INSERT INTO tbl_FilterPropertyMap VALUES (0, 1), (0, 2), (0, 3), (0, 9), (4, 4);
+CREATE TABLE tbl_UserCondition (sUserId VARCHAR(50) NOT NULL, sConditionName VARCHAR(100) NOT NULL, sConditionInfo VARCHAR(2000) NOT NULL,
+  sConditionMode VARCHAR(20) NOT NULL, PRIMARY KEY (sUserId, sConditionName));
+CREATE TABLE tbl_PredefinedConditionId (nPredefinedId INT NOT NULL, nConditionId INT NOT NULL, sConditionName VARCHAR(100) NOT NULL,
+  PRIMARY KEY (nPredefinedId, nConditionId));
+INSERT INTO tbl_PredefinedConditionId VALUES (102, 1, 'LTP above a value'), (102, 2, 'LTP above previous close');
+
+DELIMITER //
+CREATE PROCEDURE stp_GetAllProperties()
+BEGIN
+  SELECT p.nPropertyId, p.sPropertyName FROM tbl_FilterProperty p ORDER BY p.nPropertyId;
+END //
+
+CREATE PROCEDURE stp_GetMappedProperties(IN nSourceId INT)
+BEGIN
+  SELECT p.nPropertyId, p.sPropertyName FROM tbl_FilterPropertyMap m JOIN tbl_FilterProperty p ON p.nPropertyId = m.nTargetId
+   WHERE m.nSourceId = nSourceId ORDER BY p.nPropertyId;
+END //
+
+CREATE PROCEDURE stp_GetConditionIds(IN nPredefinedId INT)
+BEGIN
+  SELECT c.nConditionId, c.sConditionName FROM tbl_PredefinedConditionId c WHERE c.nPredefinedId = nPredefinedId ORDER BY c.nConditionId;
+END //
+
+-- a saved condition replaces the user's condition of the same name; the answer lists the user's conditions
+CREATE PROCEDURE stp_SaveUserConditions(IN sUserId VARCHAR(50), IN sConditionName VARCHAR(100), IN sConditionInfo VARCHAR(2000), IN sConditionMode VARCHAR(20))
+BEGIN
+  REPLACE INTO tbl_UserCondition VALUES (sUserId, sConditionName, sConditionInfo, sConditionMode);
+  CALL stp_GetUserConditions(sUserId);
+END //
+
+CREATE PROCEDURE stp_GetUserConditions(IN sUserId VARCHAR(50))
+BEGIN
+  SELECT c.sConditionName, c.sConditionInfo, c.sConditionMode FROM tbl_UserCondition c WHERE c.sUserId = sUserId ORDER BY c.sConditionName;
+END //
+
+CREATE PROCEDURE stp_DeleteUserConditions(IN sUserId VARCHAR(50), IN sConditionName VARCHAR(100))
+BEGIN
+  DELETE FROM tbl_UserCondition WHERE tbl_UserCondition.sUserId = sUserId AND tbl_UserCondition.sConditionName = sConditionName;
+  CALL stp_GetUserConditions(sUserId);
+END //
+DELIMITER ;

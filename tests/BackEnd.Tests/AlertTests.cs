@@ -150,5 +150,23 @@ namespace BackEnd.Tests
             Assert.Equal(3008, BitConverter.ToInt16(NesperMessage(out strLabel), 7));
             Assert.Empty(SetAlerts.GetEventScannerAlertQueries(strOM, "D00002").Tables[0].Rows);
         }
+
+        [Fact]
+        public void FilterWatchConditionsAreSavedListedAndDeletedWithTheirProperties()
+        {
+            string strWA = DaldeRel.GenericConfigManager.WEBADMIN_CONN_STRING;
+            FilterWatchAlert filterWatch = new FilterWatchAlert();
+            Site.Sql("DELETE FROM tbl_UserCondition");
+            filterWatch.SaveCondition("TRADER1", "BREAKOUT", "0&eq;2&eq;1550", "1", strWA);
+            filterWatch.SaveCondition("TRADER1", "VOLUME", "4&eq;0&eq;100000", "1", strWA);
+            Assert.Equal("BREAKOUT 0=2=1550,VOLUME 4=0=100000", string.Join(",", filterWatch.GetAlertConditions("TRADER1", strWA).Tables[0].Rows.Cast<DataRow>()
+                .Select(dr => dr["sConditionName"] + " " + dr["sConditionInfo"])));
+            Assert.Equal("VOLUME", filterWatch.DeleteConditions("TRADER1", "BREAKOUT", strWA).Tables[0].Rows.Cast<DataRow>().Single()["sConditionName"]);
+            Assert.Empty(filterWatch.GetAlertConditions("WEBUSER", strWA).Tables[0].Rows);
+
+            Assert.Equal(6, filterWatch.GetAllProperties(strWA).Tables[0].Rows.Count);
+            Assert.Equal("Open High Low Close", string.Join(" ", filterWatch.GetTargetPropertiesDetails(strWA, "0").Tables[0].Rows.Cast<DataRow>().Select(dr => dr["sPropertyName"])));
+            Assert.Equal(2, filterWatch.GetConditionIds(strWA, 102).Rows.Count);
+        }
     }
 }
