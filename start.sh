@@ -2,7 +2,7 @@
 # Starts the sites on this machine: the auth site on 127.0.0.1:8080 and the charts site on 127.0.0.1:8081
 # (fastcgi-mono-server4 behind nginx),
 # with the stand-in token servers at the URLs that the WEBADMIN params give, the gateway stand-in of the trading library
-# and the stand-in of its OC session store, OC REST API and cache service.
+# and the stand-in of its OC session store, OC REST API and cache service, and of the filter-watch engine's FeedCache service.
 # Run `bash .ci/run` once before: it installs what is missing, loads db/ and builds out/.
 set -e
 cd "$(dirname "$0")"
@@ -31,6 +31,10 @@ pkill -f Services.exe 2>/dev/null || true
 cache=$(mysql -N -r -uroot webadmin -e "SELECT sParamValue FROM tbl_ApplicationParams WHERE nProductId = 1 AND sParamName = 'CACHE_SERVICE_URL'")
 mono stubs/Services/bin/Debug/net48/Services.exe "$cache" "$(mysql -N -r -uroot webadmin -e "SELECT OCMsmqpath FROM tbl_UserInfo WHERE sUserId = 'TRADER1'")" \
   >/dev/null 2>$RUN/services.log &
+
+# the stand-in of the filter-watch engine's FeedCache service, at the client endpoint of the example's and the tests' config
+pkill -f FeedCache.exe 2>/dev/null || true
+mono stubs/FeedCache/bin/Debug/net48/FeedCache.exe http://127.0.0.1:8095/FeedCache >/dev/null 2>$RUN/feedcache.log &
 
 start_site() { # name port fastcgi-port
   pkill -f "fastcgi-mono-server4.*tcp:127.0.0.1:$3" 2>/dev/null || true

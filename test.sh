@@ -23,6 +23,7 @@ pkill -f fastcgi-mono-server4 || true
 pkill -f TokenServers.exe || true
 pkill -f Gateway.exe || true
 pkill -f Services.exe || true
+pkill -f FeedCache.exe || true
 [ -f out/run/nginx.pid ] && kill "$(cat out/run/nginx.pid)" || true
 set -e
 passed=$(grep -oE 'Passed: +[0-9]+' out/run/test.log | tail -1 | grep -oE '[0-9]+' || echo 0)

@@ -168,5 +168,27 @@ namespace BackEnd.Tests
             Assert.Equal("Open High Low Close", string.Join(" ", filterWatch.GetTargetPropertiesDetails(strWA, "0").Tables[0].Rows.Cast<DataRow>().Select(dr => dr["sPropertyName"])));
             Assert.Equal(2, filterWatch.GetConditionIds(strWA, 102).Rows.Count);
         }
+
+        // a filter-watch request for the scrips of segments 1, 2 and 8 (one each) with the given conditions
+        private static FilterWatchAlert FilterWatch(params FilterWatchAlertDetails[] conditions)
+        {
+            return new FilterWatchAlert { AlphaChar = "", TimeStamp1 = "", GroupId = "GRP1", ClientID = "TRADER1", EvtScannerRemarks = "watch", AlertSubscriptionType = 1,
+                arrAlertDetails = conditions, Tokens = new System.Collections.Generic.Dictionary<string, string> { { "1", "1594" }, { "2", "35001" }, { "8", "500209" } } };
+        }
+
+        private static FilterWatchAlertDetails Condition(int iProperty1, int iOperator, int iProperty2, string strValue)
+        {
+            return new FilterWatchAlertDetails { ConditionProperty1 = iProperty1, Operator = iOperator, ConditionProperty2 = iProperty2, QueryInputs = new[] { strValue, "0" } };
+        }
+
+        [Fact]
+        public void FilterWatchAnswersTheScripsThatMeetEveryCondition()
+        {
+            // LTP above 1500 (INFY on BSE, NIFTY) and above the previous close (all three)
+            string strReply = FilterWatch(Condition(0, 2, -1, "1500"), Condition(0, 2, 9, "0")).WriteFilterWatchAlert("10.0.0.5");
+            Assert.Equal(new[] { "1=2|7=35001|2=24000|3=24200|5=23950|6=24000|8=24100|", "1=8|7=500209|2=1495|3=1510|5=1485|6=1490|8=1500.1|" },
+                strReply.TrimEnd('$').Split('$').Select(s => s.Substring(0, s.IndexOf("9="))));
+            Assert.Equal("", FilterWatch(Condition(4, 0, -1, "1000000")).WriteFilterWatchAlert("10.0.0.5"));
+        }
     }
 }

@@ -375,7 +375,7 @@ namespace IxtaRix
             {
                 byte[] arrResponse = SendFilerWatchRequestToEngine(strManagerVersion, tm);
 
-                ParsedResponse = ParseResponse(arrResponse);
+                ParsedResponse += ParseResponse(arrResponse);
             }
 
             return ParsedResponse;
@@ -487,11 +487,11 @@ namespace IxtaRix
                         double dVWAPChange = nVWAPChange / 100d;
                         double dPercentChange = nPercentChange / 100d;
 
-                        FilterWatchResponse.Append("1=" + nToken + "|7=" + nExchangeSegment + "|");
+                        FilterWatchResponse.Append("1=" + nExchangeSegment + "|7=" + nToken + "|");
 
-                        FilterWatchResponse.Append("2=" + nOpen + "|3=" + dHigh + "|");
+                        FilterWatchResponse.Append("2=" + (double)nOpen / nPriceDivisor + "|3=" + dHigh + "|");
 
-                        FilterWatchResponse.Append("5=" + nLow + "|6=" + dLCPrice + "|");
+                        FilterWatchResponse.Append("5=" + (double)nLow / nPriceDivisor + "|6=" + dLCPrice + "|");
 
                         FilterWatchResponse.Append("8=" + dLTPrice + "|9=" + nLTQuantity + "|74=" + sLtt + "|");
 
