@@ -842,3 +842,58 @@ BEGIN
   DELETE FROM tbl_EventScannerQuery WHERE tbl_EventScannerQuery.sUserCode = sUserCode;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- Nesper alerts: the alerts the Nesper engine keeps for a user (the price alert's columns, the user and the
+-- predefined condition), seeded as the engine would have written them
+CREATE TABLE tbl_NesperAlert LIKE tbl_Alert;
+ALTER TABLE tbl_NesperAlert ADD sUserId VARCHAR(50) NOT NULL DEFAULT '', ADD nPredefinedId INT NOT NULL DEFAULT 0;
+INSERT INTO tbl_NesperAlert (nMarketSegmentId, pDealerCode, nToken, nAlertNumber, pSymbol, pSeries, bParam1, bOperator, bParam2, fVal1, nTriggered, nSetTime,
+  nTriggeredTime, pRemarks, sUserId, nPredefinedId) VALUES
+ (1, 'D00002', 1594, 1, 'INFY', 'EQ', '0', '2', '-1', 1550, '0', 1796890000, 0, 'INFY ABOVE', 'TRADER1', 102),
+ (8, 'D00002', 500209, 2, 'INFY', 'A', '0', '3', '-1', 1400, '1', 1796890000, 1796893600, 'INFY BELOW', 'TRADER1', 103);
+
+DELIMITER //
+CREATE PROCEDURE stp_NesperAuditAlertReport(IN sUserId VARCHAR(50))
+BEGIN
+  SELECT n.* FROM tbl_NesperAlert n WHERE n.sUserId = sUserId ORDER BY n.nAlertNumber;
+END //
+
+-- the user's alerts on the scrips of <ScripDetails><Sequence SegmentId Token/></ScripDetails>
+CREATE PROCEDURE stp_NesperAuditAlertReportForSelectedScrip(IN sUserId VARCHAR(50), IN sScripXml TEXT)
+BEGIN
+  SELECT n.* FROM tbl_NesperAlert n WHERE n.sUserId = sUserId AND FIND_IN_SET(n.nToken, REPLACE(ExtractValue(sScripXml, '//@Token'), ' ', ',')) > 0
+   ORDER BY n.nAlertNumber;
+END //
+
+-- the alerts that have triggered, with their set and triggered times as text
+CREATE PROCEDURE stp_NesperAlertReportLogs(IN sUserId VARCHAR(50))
+BEGIN
+  SELECT n.*, FROM_UNIXTIME(n.nSetTime, '%d/%m/%Y %H:%i:%s') AS SetTime, FROM_UNIXTIME(n.nTriggeredTime, '%d/%m/%Y %H:%i:%s') AS TriggeredTime
+    FROM tbl_NesperAlert n WHERE n.sUserId = sUserId AND n.nTriggered = '1' ORDER BY n.nAlertNumber;
+END //
+
+CREATE PROCEDURE stp_NesperAlertReportLogsForSelectedScrip(IN sUserId VARCHAR(50), IN sScripXml TEXT)
+BEGIN
+  SELECT n.* FROM tbl_NesperAlert n WHERE n.sUserId = sUserId AND n.nTriggered = '1'
+     AND FIND_IN_SET(n.nToken, REPLACE(ExtractValue(sScripXml, '//@Token'), ' ', ',')) > 0 ORDER BY n.nAlertNumber;
+END //
+
+-- the alerts that are still waiting to trigger
+CREATE PROCEDURE stp_NesperGlobalAlert(IN sUserId VARCHAR(50))
+BEGIN
+  SELECT n.* FROM tbl_NesperAlert n WHERE n.sUserId = sUserId AND n.nTriggered = '0' ORDER BY n.nAlertNumber;
+END //
+
+CREATE PROCEDURE stp_NesperAlertForSpecificScrip(IN sUserId VARCHAR(50), IN nMarketSegmentId INT, IN nToken BIGINT)
+BEGIN
+  SELECT n.* FROM tbl_NesperAlert n WHERE n.sUserId = sUserId AND n.nMarketSegmentId = nMarketSegmentId AND n.nToken = nToken ORDER BY n.nAlertNumber;
+END //
+
+-- 1 when the dealer already has the predefined condition with the value on the scrip
+CREATE PROCEDURE stp_CheckNesperDuplicateRecord(IN nPredefinedId INT, IN fVal1 DOUBLE, IN nMarketSegmentId INT, IN nToken BIGINT, IN sDealerCode VARCHAR(20))
+BEGIN
+  DECLARE nFound INT DEFAULT (SELECT COUNT(*) FROM tbl_NesperAlert n WHERE n.pDealerCode = sDealerCode AND n.nPredefinedId = nPredefinedId
+    AND n.fVal1 = fVal1 AND n.nMarketSegmentId = nMarketSegmentId AND n.nToken = nToken);
+  SELECT IF(nFound > 0, 1, 0) AS nDuplicate;
+END //
+DELIMITER ;

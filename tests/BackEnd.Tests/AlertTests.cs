@@ -113,6 +113,15 @@ namespace BackEnd.Tests
             Assert.Equal(1, BitConverter.ToInt32(body, 22));
             Assert.Equal("TRADER1", Encoding.ASCII.GetString(body, 26, 16).TrimEnd('\0'));
             Assert.Equal(102, BitConverter.ToInt32(body, 50));
+
+            // the engine's alerts of the user: all, still waiting, triggered, of one scrip; a duplicate is found
+            Assert.Equal(2, lists.GetNesperAlertsData(strOM, "TRADER1").Rows.Count);
+            Assert.Equal("INFY ABOVE", lists.GetNesperAlerts(strOM, "TRADER1").Rows.Cast<DataRow>().Single()["pRemarks"]);
+            Assert.Equal("INFY BELOW", lists.GetNesperAlertLog(strOM, "TRADER1").Rows.Cast<DataRow>().Single()["pRemarks"]);
+            Assert.Equal("INFY BELOW", lists.GetNesperAlertsForSpecificScrip(strOM, "TRADER1", 8, 500209).Rows.Cast<DataRow>().Single()["pRemarks"]);
+            Assert.Equal(1, lists.GetNesperAlertsDataForSS(strOM, "TRADER1", "<ScripDetails><Sequence SegmentId=\"1\" Token=\"1594\" /></ScripDetails>").Rows.Count);
+            Assert.Equal(1, CommonMethods.IsDuplicateNesperRecord(strOM, "102", "1550", "1594", "1", "D00002"));
+            Assert.Equal(0, CommonMethods.IsDuplicateNesperRecord(strOM, "102", "1600", "1594", "1", "D00002"));
         }
 
         // the next message on the Nesper engine's queue: its label and body
@@ -184,6 +193,7 @@ namespace BackEnd.Tests
         [Fact]
         public void FilterWatchAnswersTheScripsThatMeetEveryCondition()
         {
+            Site.UseProcessConfiguration();
             // LTP above 1500 (INFY on BSE, NIFTY) and above the previous close (all three)
             string strReply = FilterWatch(Condition(0, 2, -1, "1500"), Condition(0, 2, 9, "0")).WriteFilterWatchAlert("10.0.0.5");
             Assert.Equal(new[] { "1=2|7=35001|2=24000|3=24200|5=23950|6=24000|8=24100|", "1=8|7=500209|2=1495|3=1510|5=1485|6=1490|8=1500.1|" },

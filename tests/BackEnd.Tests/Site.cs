@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Messaging;
 using System.Net;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
@@ -106,7 +107,7 @@ namespace BackEnd.Tests
         }
 
         // the web host's part for the library calls that read the request: its application folder is the example's
-        // output folder; the log and the queues read their settings before the request sends that reading to the web host
+        // output folder; the log and the queues read their settings before the request
         public static T InWebRequest<T>(Func<T> call)
         {
             RuntimeHelpers.RunClassConstructor(typeof(ErrorLog).TypeHandle);
@@ -122,7 +123,17 @@ namespace BackEnd.Tests
             finally
             {
                 HttpContext.Current = null;
+                UseProcessConfiguration();
             }
+        }
+
+        // once System.Web starts in the process, it makes the web host's configuration the process's: the test process takes
+        // its own back (its App.config) for the library calls that read it
+        public static void UseProcessConfiguration()
+        {
+            Type clientConfiguration = typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem");
+            typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic)
+                .SetValue(null, Activator.CreateInstance(clientConfiguration, true));
         }
 
         private static string FindRoot()
