@@ -73,6 +73,12 @@ namespace BackEnd.Tests
             Assert.Equal("INFY", Encoding.ASCII.GetString(message, 264, 13).TrimEnd('\0'));
             Assert.Equal(3, BitConverter.ToInt16(message, 291));
 
+            // the alert screen's scrip, its previous day and the alert log
+            Assert.StartsWith("1=1|7=1594|31=INFY|32=EQ|", infy.GetScripData(strOM, 1594, 1));
+            Assert.Equal(149000.0, Convert.ToDouble(infy.GetBhavCopyData(strOM, 1, 1594, 1).Rows[0]["PrevClose"]));
+            Assert.Equal("0", infy.GetBhavCopyData(strOM, 1, 1594, 0).Rows[0]["PrevClose"].ToString());
+            Assert.Equal("1 2", string.Join(" ", Reports.GetAlertsLog(strOM, "TRADER1", "GRP1", "D00002").Rows.Cast<DataRow>().Select(dr => dr["AlertNumber"])));
+
             Assert.Equal("1", infy.DeleteAlertFromDB(strOM, "D00002", 1, 1594, 1));
             Assert.Equal("ACC", string.Join(" ", infy.GetAlertsData(strOM, "D00002").Rows.Cast<DataRow>().Select(dr => dr["pSymbol"])));
         }
