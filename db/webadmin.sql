@@ -960,3 +960,43 @@ BEGIN
   CALL stp_GetUserConditions(sUserId);
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- mailbox: mails between the clients and the admin, by subject category
+CREATE TABLE tbl_SubCategoryMaster (nSubCategoryId INT PRIMARY KEY, sSubCategoryName VARCHAR(100) NOT NULL);
+INSERT INTO tbl_SubCategoryMaster VALUES (1, 'Funds'), (2, 'Orders'), (3, 'Others');
+CREATE TABLE tbl_ClientMail (nID INT AUTO_INCREMENT PRIMARY KEY, sClientId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, sClientName VARCHAR(100) NOT NULL,
+  sAdminName VARCHAR(100) NOT NULL, nSubCategoryId INT NOT NULL, sContent VARCHAR(4000) NOT NULL, dtSentDate DATETIME NOT NULL, nReadStatus INT NOT NULL,
+  nReplyStatus INT NOT NULL);
+
+DELIMITER //
+-- a mail (nID 0: a new one) ; 0 when it is kept
+CREATE PROCEDURE stp_WAInsertClientMail(IN nID INT, IN sClientId VARCHAR(50), IN sGroupId VARCHAR(50), IN sClientName VARCHAR(100), IN sAdminName VARCHAR(100),
+  IN nSubCategoryId INT, IN sContent VARCHAR(4000), IN nReadStatus INT, IN nReplyStatus INT)
+BEGIN
+  INSERT INTO tbl_ClientMail (sClientId, sGroupId, sClientName, sAdminName, nSubCategoryId, sContent, dtSentDate, nReadStatus, nReplyStatus)
+    VALUES (sClientId, sGroupId, sClientName, sAdminName, nSubCategoryId, sContent, NOW(), nReadStatus, nReplyStatus);
+  SELECT 0 AS nResult;
+END //
+
+CREATE PROCEDURE stp_WAGetSubCatogeryMasterDetails()
+BEGIN
+  SELECT c.nSubCategoryId, c.sSubCategoryName FROM tbl_SubCategoryMaster c ORDER BY c.nSubCategoryId;
+END //
+
+-- the mails of a client (nID 0: all; dates dd/MM/yyyy and category when given), newest first; flag R opens mail nID: it is read from then on
+CREATE PROCEDURE stp_WAGetClientMailDetails(IN nID INT, IN sClientId VARCHAR(50), IN sGroupId VARCHAR(50), IN sFlag VARCHAR(5), IN sFromDate VARCHAR(20),
+  IN sToDate VARCHAR(20), IN sSubCategoryId VARCHAR(10))
+BEGIN
+  IF sFlag = 'R' THEN
+    UPDATE tbl_ClientMail SET nReadStatus = 1 WHERE tbl_ClientMail.nID = nID;
+  END IF;
+  SELECT m.nID, m.sClientId, m.sGroupId, m.sClientName, m.sAdminName, m.nSubCategoryId, c.sSubCategoryName, m.sContent, m.dtSentDate, m.nReadStatus,
+         m.nReplyStatus
+    FROM tbl_ClientMail m JOIN tbl_SubCategoryMaster c ON c.nSubCategoryId = m.nSubCategoryId
+   WHERE (nID = 0 OR m.nID = nID) AND (IFNULL(sClientId, '') = '' OR m.sClientId = sClientId) AND (IFNULL(sGroupId, '') = '' OR m.sGroupId = sGroupId)
+     AND (IFNULL(sFromDate, '') = '' OR DATE(m.dtSentDate) >= STR_TO_DATE(sFromDate, '%d/%m/%Y'))
+     AND (IFNULL(sToDate, '') = '' OR DATE(m.dtSentDate) <= STR_TO_DATE(sToDate, '%d/%m/%Y'))
+     AND (IFNULL(sSubCategoryId, '') IN ('', '0') OR m.nSubCategoryId = sSubCategoryId)
+   ORDER BY m.nID DESC;
+END //
+DELIMITER ;

@@ -225,7 +225,8 @@ namespace IxtaRix
                     strSubCategoryName = Convert.ToString(dt.Rows[0]["sSubCategoryName"]);
                     if (Convert.ToString(dt.Rows[0]["dtSentDate"]) != "")
                         dtSentDate = Convert.ToDateTime(dt.Rows[0]["dtSentDate"]);
-                    sReplyStatus = Convert.ToBoolean(dt.Rows[0]["nReadStatus"]);
+                    sReadStatus = Convert.ToBoolean(dt.Rows[0]["nReadStatus"]);
+                    sReplyStatus = Convert.ToBoolean(dt.Rows[0]["nReplyStatus"]);
                     strContent = Convert.ToString(dt.Rows[0]["sContent"]);
                     strSubCategory = Convert.ToString(dt.Rows[0]["nSubCategoryId"]);
                     strAdminName = Convert.ToString(dt.Rows[0]["sAdminName"]);
