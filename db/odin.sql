@@ -232,6 +232,10 @@ INSERT INTO tbl_UserSegment SELECT 'TRADER1', k.n, IF(k.n IN (1, 2, 8, 16, 2048)
   UNION SELECT 268435456 UNION SELECT 536870912 UNION SELECT 2097152) k;
 INSERT INTO tbl_UserSegment SELECT 'RESTUSER', s.nMarketSegmentId, s.nValue FROM tbl_UserSegment s WHERE s.sUserId = 'TRADER1';
 
+-- the news categories each dealer follows
+CREATE TABLE tbl_UserNewsCategory (sUserCode VARCHAR(20) NOT NULL, nCategoryId INT NOT NULL, sCategoryName VARCHAR(50) NOT NULL, PRIMARY KEY (sUserCode, nCategoryId));
+INSERT INTO tbl_UserNewsCategory VALUES ('D00002', 1, 'Corporate Announcements'), ('D00002', 3, 'Market Commentary');
+
 DELIMITER //
 -- table 0: the manager version; 1: dealer and group codes; 2: the allowed segments; 5: news; 6: the encrypted password
 CREATE PROCEDURE stp_GetODINLoginRelatedDetails(IN sUserId VARCHAR(50))
@@ -241,7 +245,8 @@ BEGIN
   SELECT s.nMarketSegmentId, s.nValue FROM tbl_UserSegment s WHERE s.sUserId = sUserId;
   SELECT 1 FROM DUAL WHERE 1 = 0;
   SELECT 1 FROM DUAL WHERE 1 = 0;
-  SELECT 1 FROM DUAL WHERE 1 = 0;
+  SELECT n.nCategoryId, n.sCategoryName FROM tbl_UserNewsCategory n JOIN tbl_DealerCode d ON d.sDealerCode = n.sUserCode WHERE d.sUserId = sUserId
+   ORDER BY n.nCategoryId;
   SELECT '' AS encryptedPwd;
 END //
 
@@ -895,5 +900,12 @@ BEGIN
   DECLARE nFound INT DEFAULT (SELECT COUNT(*) FROM tbl_NesperAlert n WHERE n.pDealerCode = sDealerCode AND n.nPredefinedId = nPredefinedId
     AND n.fVal1 = fVal1 AND n.nMarketSegmentId = nMarketSegmentId AND n.nToken = nToken);
   SELECT IF(nFound > 0, 1, 0) AS nDuplicate;
+END //
+DELIMITER ;
+
+DELIMITER //
+CREATE PROCEDURE stp_GetUserNewsCategoriesForLanteTor(IN sUserCode VARCHAR(20))
+BEGIN
+  SELECT n.nCategoryId, n.sCategoryName FROM tbl_UserNewsCategory n WHERE n.sUserCode = sUserCode ORDER BY n.nCategoryId;
 END //
 DELIMITER ;

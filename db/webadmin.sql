@@ -1000,3 +1000,27 @@ BEGIN
    ORDER BY m.nID DESC;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- users' screen preferences (INFOPAGE 1/0, ONLINEMSGMODE) and the interop segments of a single-interface template
+CREATE TABLE tbl_UserPreference (sUserCode VARCHAR(20) NOT NULL, sPreference VARCHAR(30) NOT NULL, sValue VARCHAR(50) NOT NULL, PRIMARY KEY (sUserCode, sPreference));
+INSERT INTO tbl_UserPreference VALUES ('D00002', 'ONLINEMSGMODE', 'POPUP');
+CREATE TABLE tbl_InteropDetail (sTemplateId VARCHAR(20) NOT NULL, nMarketSegmentId INT NOT NULL, nInteropSegmentId INT NOT NULL,
+  PRIMARY KEY (sTemplateId, nMarketSegmentId));
+INSERT INTO tbl_InteropDetail VALUES ('1', 1, 8), ('1', 8, 1);
+
+DELIMITER //
+CREATE PROCEDURE stp_GetUserPreference(IN sUserCode VARCHAR(20), IN sPreference VARCHAR(30))
+BEGIN
+  SELECT p.sValue FROM tbl_UserPreference p WHERE p.sUserCode = sUserCode AND p.sPreference = sPreference;
+END //
+
+CREATE PROCEDURE stp_SaveUserPreference(IN sUserCode VARCHAR(20), IN sPreference VARCHAR(30), IN sValue VARCHAR(50))
+BEGIN
+  REPLACE INTO tbl_UserPreference VALUES (sUserCode, sPreference, sValue);
+END //
+
+CREATE PROCEDURE stp_GetInteropDetails(IN sTemplateId VARCHAR(20))
+BEGIN
+  SELECT i.nMarketSegmentId, i.nInteropSegmentId FROM tbl_InteropDetail i WHERE i.sTemplateId = sTemplateId ORDER BY i.nMarketSegmentId;
+END //
+DELIMITER ;

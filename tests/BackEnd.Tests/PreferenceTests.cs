@@ -1,0 +1,32 @@
+using System.Data;
+using System.Linq;
+using IxtaRix;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    // TRADER1's (D00002) news categories (OM database) and screen preferences (WEBADMIN)
+    public class PreferenceTests
+    {
+        private readonly User user = OrderTests.LoggedIn();
+
+        [Fact]
+        public void NewsCategoriesAndPreferencesAreTheUsersOwn()
+        {
+            DaldeRel.GenericResponse news = new NewsDetails().GetNewsCategoriesForUser("D00002", user.UserInfo.OMConString);
+            Assert.Equal("Corporate Announcements,Market Commentary", string.Join(",", news.ResponseDataset.Tables[0].Rows.Cast<DataRow>().Select(dr => dr["sCategoryName"])));
+            Assert.False(new NewsDetails().GetNewsCategoriesForUser("D00003", user.UserInfo.OMConString).ResponseStatus);
+
+            Site.Sql("DELETE FROM tbl_UserPreference WHERE sPreference = 'INFOPAGE'");
+            UserPreferences preferences = new UserPreferences { UserCode = "D00002" };
+            preferences.GetInfoPagePreference(user, null);
+            Assert.False(preferences.IsInfoPagePrefExists);
+            Assert.True(preferences.SaveInfoPagePreference(user, true));
+            preferences.GetInfoPagePreference(user, null);
+            Assert.True(preferences.isInfoPageDefault);
+            preferences.GetOnlineMsgModePreference();
+            Assert.Equal("POPUP", preferences.OnlineMsgMode);
+            Assert.Equal(2, InteropConfiguration.getInteropDetails("1").Rows.Count);
+        }
+    }
+}
