@@ -120,3 +120,11 @@ BEGIN
    ORDER BY e.nLastUpdateTime;
 END //
 DELIMITER ;
+
+DELIMITER //
+-- the time of a scrip's last tick (the library passes the token first)
+CREATE PROCEDURE stp_GetLastUpdateTimeOfTick(IN sToken VARCHAR(20), IN sMarketSegment VARCHAR(10))
+BEGIN
+  SELECT CAST(IFNULL(MAX(t.nLastUpdateTime), 0) AS CHAR) AS nLastUpdateTime FROM tbl_MarketTick t WHERE t.nMarketSegmentId = sMarketSegment AND t.nToken = sToken;
+END //
+DELIMITER ;

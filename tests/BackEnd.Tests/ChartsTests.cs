@@ -72,5 +72,15 @@ namespace BackEnd.Tests
                 Assert.Equal(Get(query), new StreamReader(inflater, Encoding.ASCII).ReadToEnd());
             Assert.Equal(compressed.Length, Convert.ToInt32(Site.Sql("SELECT nCompressDataLength FROM tbl_ChartServerLog ORDER BY nLogId DESC LIMIT 1 OFFSET 1")));
         }
+
+        [Fact]
+        public void TradingLibraryReadsTicksAndTheirLastUpdateTime()
+        {
+            IxtaRix.Charts charts = new IxtaRix.Charts("Server=127.0.0.1;Database=charts;User ID=backend;Password=backend");
+            System.Data.DataTable ticks = charts.GetTickData("1", "22", "0", 1).Tables[0];
+            Assert.NotEmpty(ticks.Rows);
+            Assert.Equal(ticks.Rows[ticks.Rows.Count - 1]["nLastUpdateTime"].ToString(), charts.GetLastUpdatedtime("1", "22"));
+            Assert.Equal("0", charts.GetLastUpdatedtime("1", "999"));
+        }
     }
 }
