@@ -1024,3 +1024,26 @@ BEGIN
   SELECT i.nMarketSegmentId, i.nInteropSegmentId FROM tbl_InteropDetail i WHERE i.sTemplateId = sTemplateId ORDER BY i.nMarketSegmentId;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- the trading front end's menu (by product: 0 always, 1 trading, 2 MF, 3 IPO ...) and its forms' session and view-state types
+CREATE TABLE tbl_TradingMenu (nMenuId INT PRIMARY KEY, nParentId INT NOT NULL, nProductId INT NOT NULL, sMenuName VARCHAR(50) NOT NULL, sUrl VARCHAR(200) NOT NULL);
+INSERT INTO tbl_TradingMenu VALUES (1, 0, 0, 'Home', 'Home.aspx'), (2, 0, 1, 'Trading', ''), (3, 2, 1, 'Order Entry', 'OrderEntry.aspx'),
+ (4, 2, 1, 'Order Book', 'OrderBook.aspx'), (5, 0, 2, 'Mutual Funds', 'MF.aspx'), (6, 0, 3, 'IPO', 'IPO.aspx');
+CREATE TABLE tbl_FormConfig (sFormId VARCHAR(50) PRIMARY KEY, nSessionType INT NOT NULL, nViewStateType INT NOT NULL);
+INSERT INTO tbl_FormConfig VALUES ('OrderEntry', 1, 0), ('OrderBook', 1, 1), ('Home', 0, 1);
+
+DELIMITER //
+-- the menu items of the products of <ProductsAllowed><Product ProductId/></ProductsAllowed>
+CREATE PROCEDURE stp_GetTradingMenu(IN sProductsXml TEXT)
+BEGIN
+  SELECT m.nMenuId, m.nParentId, m.nProductId, m.sMenuName, m.sUrl FROM tbl_TradingMenu m
+   WHERE FIND_IN_SET(m.nProductId, REPLACE(ExtractValue(sProductsXml, '//@ProductId'), ' ', ',')) > 0 ORDER BY m.nMenuId;
+END //
+
+-- table 0: each form's session type; 1: its view-state type
+CREATE PROCEDURE stp_GetFormConfigDetails()
+BEGIN
+  SELECT f.sFormId, f.nSessionType AS nType FROM tbl_FormConfig f ORDER BY f.sFormId;
+  SELECT f.sFormId, f.nViewStateType AS nType FROM tbl_FormConfig f ORDER BY f.sFormId;
+END //
+DELIMITER ;

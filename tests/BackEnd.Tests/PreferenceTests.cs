@@ -5,7 +5,7 @@ using Xunit;
 
 namespace BackEnd.Tests
 {
-    // TRADER1's (D00002) news categories (OM database) and screen preferences (WEBADMIN)
+    // TRADER1's (D00002) news categories (OM database), screen preferences and the front end's menu and form settings (WEBADMIN)
     public class PreferenceTests
     {
         private readonly User user = OrderTests.LoggedIn();
@@ -27,6 +27,19 @@ namespace BackEnd.Tests
             preferences.GetOnlineMsgModePreference();
             Assert.Equal("POPUP", preferences.OnlineMsgMode);
             Assert.Equal(2, InteropConfiguration.getInteropDetails("1").Rows.Count);
+        }
+
+        [Fact]
+        public void MenuAndFormSettingsAreCachedFromTheirRows()
+        {
+            Site.InWebRequest(() =>
+            {
+                Assert.Equal("Home,Trading,Order Entry,Order Book", string.Join(",", LanteTorMenu.GetMenuFromCache().Tables[0].Rows.Cast<DataRow>().Select(dr => dr["sMenuName"])));
+                Assert.Equal(1, LanteTorFormManager.GetSessionTypeFromCache("OrderEntry"));
+                Assert.Equal(0, LanteTorFormManager.GetViewStateTypeFromCache("OrderEntry"));
+                Assert.Equal(1, LanteTorFormManager.GetViewStateTypeFromCache("NoSuchForm"));
+                return 0;
+            });
         }
     }
 }
