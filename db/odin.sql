@@ -909,3 +909,17 @@ BEGIN
   SELECT n.nCategoryId, n.sCategoryName FROM tbl_UserNewsCategory n WHERE n.sUserCode = sUserCode ORDER BY n.nCategoryId;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- collateral: each holding's DP details for the collateral screen, and the block logic (0: block on request)
+DELIMITER //
+CREATE PROCEDURE stp_GetODINDPGatewayDetails(IN sISINCode VARCHAR(20), IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  SELECT h.sISINCode, h.sSymbol, h.sExchange, CONCAT('BO', h.nToken) AS sBeneficiaryId, h.nDPQty, h.nPoolQty, h.nBuyAvgPrice FROM tbl_Holding h
+   WHERE h.sUserId = sUserId AND h.sGroupId = sGroupId AND (IFNULL(sISINCode, '') = '' OR h.sISINCode = sISINCode) ORDER BY h.sSymbol;
+END //
+
+CREATE PROCEDURE stp_GetCollBlockLogic()
+BEGIN
+  SELECT 0 AS nBlockLogic;
+END //
+DELIMITER ;

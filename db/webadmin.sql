@@ -1047,3 +1047,13 @@ BEGIN
   SELECT f.sFormId, f.nViewStateType AS nType FROM tbl_FormConfig f ORDER BY f.sFormId;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- the dealer id of each manager (by its IP address) for payment-gateway collateral requests
+CREATE TABLE tbl_ManagerDealer (sManagerIp VARCHAR(40) PRIMARY KEY, sDealerId VARCHAR(20) NOT NULL);
+INSERT INTO tbl_ManagerDealer VALUES ('127.0.0.1', 'PGDEALER');
+DELIMITER //
+CREATE PROCEDURE stp_GetManagerDealerID(IN sManagerIp VARCHAR(40))
+BEGIN
+  SELECT d.sDealerId FROM tbl_ManagerDealer d WHERE d.sManagerIp = sManagerIp;
+END //
+DELIMITER ;
