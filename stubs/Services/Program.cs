@@ -8,7 +8,8 @@
 // - OMEx: PublisherList answers the publishers of cache.tbl_OMExPublisher;
 // - the cache service: getStockView and getNetPosition answer the user's holdings and positions from the rows that the
 //   OM database holds (odin);
-//   a posted { type, userId, data } is kept in cache.tbl_CacheEntry, as the cache keeps it; what is
+//   a posted { type, userId, data } is kept in cache.tbl_CacheEntry, as the cache keeps it (a column template or
+//   preference under its profile, and given back by GET route/profile or route/user/profile); what is
 //   asked for and not kept is answered e-404, and the library then reads its database.
 using System;
 using System.IO;
@@ -81,11 +82,23 @@ namespace Services
                         "FROM tbl_NetPosition p WHERE p.sUserId = @p0 AND (@p1 = '' OR p.sProductType = @p1) AND (@p2 IN ('', '0') OR p.nMarketSegmentId = @p2) " +
                         "ORDER BY p.nMarketSegmentId, p.nToken", (string)body["userId"], (string)body["prod_type"] ?? "", (string)body["mktseg_id"] ?? "") };
                 else if (context.Request.HttpMethod == "GET")
-                    reply = new { isSuccess = false, code = "e-404", message = "not kept", data = (object)null };
+                {
+                    // route/profile or route/user/profile
+                    string[] parts = route.Split('/');
+                    string[] kept = parts.Length < 2 ? null : Row("cache", "SELECT sData FROM tbl_CacheEntry WHERE sRoute = @p0 AND sUserId = @p1 AND sType = ''",
+                        parts[0] + "/" + parts[parts.Length - 1], parts.Length > 2 ? parts[1] : "");
+                    reply = kept != null && kept[0] != "" ? (object)new { isSuccess = true, code = "s-200", message = "", data = JToken.Parse(kept[0]) }
+                        : new { isSuccess = false, code = "e-404", message = "not kept", data = (object)null };
+                }
                 else
                 {
-                    Execute("cache", "REPLACE INTO tbl_CacheEntry (sRoute, sUserId, sType, sData) VALUES (@p0, @p1, @p2, @p3)", route, (string)body["userId"] ?? "",
-                        (string)body["type"] ?? "", (body["data"] ?? new JObject()).ToString(Formatting.None));
+                    // a column template or preference is kept under its profile, as the cache gives it back
+                    JToken data = body["data"] ?? new JObject();
+                    JToken profile = body["nColumnProfileId"] ?? (data is JObject ? data["nColumnProfileId"] : null);
+                    if (data is JObject && data["data"] != null)
+                        data = data["data"];
+                    Execute("cache", "REPLACE INTO tbl_CacheEntry (sRoute, sUserId, sType, sData) VALUES (@p0, @p1, @p2, @p3)", profile == null ? route : route + "/" + profile,
+                        (string)body["userId"] ?? "", (string)body["type"] ?? "", data.ToString(Formatting.None));
                     reply = new { isSuccess = true, code = "s-200", message = "", data = body["data"] };
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(reply));

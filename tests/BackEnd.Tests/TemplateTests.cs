@@ -1,0 +1,46 @@
+using System.Data;
+using System.Linq;
+using IxtaRix;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    // The report column templates (WEBADMIN) and their copy in the cache-service stand-in
+    public class TemplateTests
+    {
+        public TemplateTests()
+        {
+            OrderTests.LoggedIn();
+        }
+
+        private static string Names(DataTable dtColumns)
+        {
+            return string.Join(",", dtColumns.Rows.Cast<DataRow>().Select(dr => dr["sColumnId"] + "=" + dr["sDisplayName"]));
+        }
+
+        [Fact]
+        public void ColumnTemplateComesFromTheDatabaseUntilTheCacheServiceHoldsIt()
+        {
+            Site.Sql("DELETE FROM tbl_CacheEntry WHERE sRoute LIKE 'WA%'", "cache");
+            DaldeRel.ConfigManager.USER_DATA_IN_REDIS_FLAG = "ON";
+            try
+            {
+                // a miss reads the database and gives the cache the columns; then the cache answers, even after the database changes
+                string strColumns = Names(Template.GetWAColumnDetails(2));
+                Assert.StartsWith("1=Exch.,11=B/S,", strColumns);
+                Site.Sql("UPDATE tbl_ReportColumn SET sDisplayName = 'Exchange' WHERE nColumnProfileId = 2 AND sColumnId = '1'");
+                Assert.Equal(strColumns, Names(Template.GetWAColumnDetails(2)));
+
+                Assert.True(Template.SyncUserColumnPreference("TRADER1", 2, "1|31|12", "MYTEMPLATE").ResponseStatus);
+                Assert.Equal("{\"ColPreference\":\"1|31|12\",\"Template\":\"MYTEMPLATE\"}",
+                    Site.Sql("SELECT sData FROM tbl_CacheEntry WHERE sRoute = 'WAUserColumnPreference/2' AND sUserId = 'TRADER1'", "cache"));
+            }
+            finally
+            {
+                DaldeRel.ConfigManager.USER_DATA_IN_REDIS_FLAG = string.Empty;
+                Site.Sql("UPDATE tbl_ReportColumn SET sDisplayName = 'Exch.' WHERE nColumnProfileId = 2 AND sColumnId = '1'");
+            }
+            Assert.StartsWith("1=Exch.,", Names(Template.GetWAColumnDetails(2)));
+        }
+    }
+}
