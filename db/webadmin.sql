@@ -381,6 +381,7 @@ INSERT INTO tbl_ApplicationParams VALUES
  (1, 'CONST_MAX_BULKORDERALLWOEDINGRID', '50'),
  (1, 'RMS_MESSAGE_CODE', '30180'),
  (1, 'RMS_DBPOLL_COUNT', '10'),
+ (1, 'ADDENDUM_NOTICE_BUTTONS_TEXT', 'Accept|Reject'),
  (1, 'NESPER_ALERT_MSMQ_PATH', 'localhost\\private$\\nesperalerts'),
  (1, 'APP_MPIN_MAX_INVALID_ATTEMPT', '3'),
  (1, 'APP_MPIN_LAST_CHECK_COUNT', '3');
@@ -1055,5 +1056,78 @@ DELIMITER //
 CREATE PROCEDURE stp_GetManagerDealerID(IN sManagerIp VARCHAR(40))
 BEGIN
   SELECT d.sDealerId FROM tbl_ManagerDealer d WHERE d.sManagerIp = sManagerIp;
+END //
+DELIMITER ;
+
+-- ---------------------------------------------------------------- addendum notices (status 1: active) shown to users between their dates until accepted, and the users' answers
+CREATE TABLE tbl_Notice (nNoticeId INT AUTO_INCREMENT PRIMARY KEY, sTitle VARCHAR(200) NOT NULL, sDescription VARCHAR(4000) NOT NULL, dtFrom DATE NOT NULL,
+  dtTo DATE NOT NULL, sEnteredBy VARCHAR(50) NOT NULL, sStatus VARCHAR(5) NOT NULL, nActionOnReject INT NOT NULL DEFAULT 0, sLogOffMessage VARCHAR(200) NOT NULL DEFAULT '',
+  nShowCheckBox INT NOT NULL DEFAULT 0, sCheckBoxLabel VARCHAR(200) NOT NULL DEFAULT '', sRepeatOn VARCHAR(20) NOT NULL DEFAULT '', sSegmentAllowed VARCHAR(20) NOT NULL DEFAULT '');
+CREATE TABLE tbl_NoticeStatus (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, nNoticeId INT NOT NULL, sIPAddress VARCHAR(40) NOT NULL,
+  sMACAddress VARCHAR(40) NOT NULL, nStatus INT NOT NULL, nProduct INT NOT NULL, dtAnswered DATETIME NOT NULL, PRIMARY KEY (sUserId, sGroupId, nNoticeId));
+
+DELIMITER //
+-- mode I adds a notice, U changes it, D removes it (nothing answered when done; WA310: the title exists, WA4: the dates are wrong);
+-- any other mode lists the notices (id 0: all)
+CREATE PROCEDURE stp_NoticeMaster(IN sMode VARCHAR(5), IN sDescription VARCHAR(4000), IN sTitle VARCHAR(200), IN sFromDate VARCHAR(20), IN sToDate VARCHAR(20),
+  IN sEnteredBy VARCHAR(50), IN nNoticeId INT, IN sStatus VARCHAR(5))
+BEGIN
+  IF sMode IN ('I', 'U') AND (STR_TO_DATE(sFromDate, '%d/%m/%Y') IS NULL OR STR_TO_DATE(sToDate, '%d/%m/%Y') < STR_TO_DATE(sFromDate, '%d/%m/%Y')) THEN
+    SELECT 'WA4';
+  ELSEIF sMode = 'I' AND EXISTS (SELECT 1 FROM tbl_Notice n WHERE n.sTitle = sTitle) THEN
+    SELECT 'WA310';
+  ELSEIF sMode = 'I' THEN
+    INSERT INTO tbl_Notice (sTitle, sDescription, dtFrom, dtTo, sEnteredBy, sStatus)
+      VALUES (sTitle, sDescription, STR_TO_DATE(sFromDate, '%d/%m/%Y'), STR_TO_DATE(sToDate, '%d/%m/%Y'), sEnteredBy, sStatus);
+  ELSEIF sMode = 'U' THEN
+    UPDATE tbl_Notice n SET n.sTitle = sTitle, n.sDescription = sDescription, n.dtFrom = STR_TO_DATE(sFromDate, '%d/%m/%Y'),
+      n.dtTo = STR_TO_DATE(sToDate, '%d/%m/%Y'), n.sEnteredBy = sEnteredBy, n.sStatus = sStatus WHERE n.nNoticeId = nNoticeId;
+  ELSEIF sMode = 'D' THEN
+    DELETE FROM tbl_Notice WHERE tbl_Notice.nNoticeId = nNoticeId;
+  ELSE
+    SELECT n.nNoticeId, n.sTitle, n.sDescription, DATE_FORMAT(n.dtFrom, '%d/%m/%Y') AS sFromDate, DATE_FORMAT(n.dtTo, '%d/%m/%Y') AS sToDate, n.sEnteredBy, n.sStatus
+      FROM tbl_Notice n WHERE nNoticeId = 0 OR n.nNoticeId = nNoticeId ORDER BY n.nNoticeId;
+  END IF;
+END //
+
+-- mode A keeps a user's answer to a notice (nothing answered when done); any other mode lists the user's answers
+CREATE PROCEDURE stp_NoticeStatus(IN sMode VARCHAR(5), IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN nNoticeId INT, IN sIPAddress VARCHAR(40),
+  IN sMACAddress VARCHAR(40), IN nStatus INT, IN nProduct INT)
+BEGIN
+  IF sMode = 'A' THEN
+    REPLACE INTO tbl_NoticeStatus VALUES (sUserId, sGroupId, nNoticeId, IFNULL(sIPAddress, ''), IFNULL(sMACAddress, ''), nStatus, nProduct, NOW());
+  ELSE
+    SELECT s.nNoticeId, n.sTitle, s.nStatus, s.dtAnswered FROM tbl_NoticeStatus s JOIN tbl_Notice n ON n.nNoticeId = s.nNoticeId
+     WHERE s.sUserId = sUserId AND s.sGroupId = sGroupId ORDER BY s.nNoticeId;
+  END IF;
+END //
+
+-- the active notices of today that the user has not accepted, each list joined by |
+CREATE PROCEDURE stp_GetAccepetdNoticeStatus(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN nActionOnReject INT)
+BEGIN
+  SELECT IFNULL(GROUP_CONCAT(n.sDescription ORDER BY n.nNoticeId SEPARATOR '|'), '') AS `Notice List`,
+    IFNULL(GROUP_CONCAT(n.nNoticeId ORDER BY n.nNoticeId SEPARATOR '|'), '') AS `Notice ID List`,
+    IFNULL(GROUP_CONCAT(n.sTitle ORDER BY n.nNoticeId SEPARATOR '|'), '') AS `Notice Title List`,
+    IFNULL(GROUP_CONCAT(n.nActionOnReject ORDER BY n.nNoticeId SEPARATOR '|'), '') AS ActionOnRejectList,
+    IFNULL(GROUP_CONCAT(n.sLogOffMessage ORDER BY n.nNoticeId SEPARATOR '|'), '') AS LogOffMessageList,
+    IFNULL(GROUP_CONCAT(n.nShowCheckBox ORDER BY n.nNoticeId SEPARATOR '|'), '') AS ShowCheckBoxList,
+    IFNULL(GROUP_CONCAT(n.sCheckBoxLabel ORDER BY n.nNoticeId SEPARATOR '|'), '') AS CheckBoxLabelList,
+    IFNULL(GROUP_CONCAT(n.sRepeatOn ORDER BY n.nNoticeId SEPARATOR '|'), '') AS RepeatOn,
+    IFNULL(GROUP_CONCAT(n.sSegmentAllowed ORDER BY n.nNoticeId SEPARATOR '|'), '') AS SegmentAllowed
+    FROM tbl_Notice n
+   WHERE n.sStatus = '1' AND CURDATE() BETWEEN n.dtFrom AND n.dtTo
+     AND NOT EXISTS (SELECT 1 FROM tbl_NoticeStatus s WHERE s.sUserId = sUserId AND s.sGroupId = sGroupId AND s.nNoticeId = n.nNoticeId AND s.nStatus = 1);
+END //
+
+CREATE PROCEDURE stp_GetNoticeAcceptanceDetails()
+BEGIN
+  SELECT s.sUserId, s.sGroupId, s.nNoticeId, n.sTitle, s.nStatus, s.sIPAddress, s.dtAnswered FROM tbl_NoticeStatus s JOIN tbl_Notice n ON n.nNoticeId = s.nNoticeId
+   ORDER BY s.nNoticeId, s.sUserId;
+END //
+
+CREATE PROCEDURE stp_GetIndividualNoticeDetails(IN nNoticeId INT, IN nStatus INT)
+BEGIN
+  SELECT n.nNoticeId, n.sTitle, n.sDescription, DATE_FORMAT(n.dtFrom, '%d/%m/%Y') AS sFromDate, DATE_FORMAT(n.dtTo, '%d/%m/%Y') AS sToDate, n.sStatus
+    FROM tbl_Notice n WHERE n.nNoticeId = nNoticeId;
 END //
 DELIMITER ;
