@@ -93,6 +93,11 @@ namespace BackEnd.Tests
             Assert.Equal("LENDERS", Profile.GetProfileListFromDb("D00002", strOCP).Tables[0].Rows[1]["ProfileName"]);
             Assert.Equal(0, added.Remove(strOCP));
             Assert.Single(Profile.GetProfileListFromDb("D00002", strOCP).Tables[0].Rows);
+
+            // the market watch opens the user's default profile, from the list the front end keeps on the user
+            user.ProfileList = Profile.GetProfileListFromDb("D00002", strOCP).Tables[0];
+            DataRow drOpened = MWProcess.getMarketWatchProfiles(user).Rows.Cast<DataRow>().Single();
+            Assert.Equal("1 MY WATCH", drOpened["ProfileId"] + " " + drOpened["ProfileName"]);
         }
 
         [Fact]
