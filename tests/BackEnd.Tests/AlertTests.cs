@@ -1,9 +1,9 @@
 using System;
 using System.Data;
-using DaldeRel;
 using System.Linq;
 using System.Messaging;
 using System.Text;
+using DaldeRel;
 using IxtaRix;
 using Xunit;
 
@@ -39,16 +39,6 @@ namespace BackEnd.Tests
                 SetTime = 1796890000, Records = 1 };
         }
 
-        private static byte[] Received()
-        {
-            Message message = new MessageQueue(AlertQueue).Receive(TimeSpan.FromSeconds(2));
-            Assert.Equal("SetAlertMsg", message.Label);
-            byte[] body = new byte[message.BodyStream.Length];
-            message.BodyStream.Position = 0;
-            message.BodyStream.Read(body, 0, body.Length);
-            return body;
-        }
-
         [Fact]
         public void AlertsAreStoredListedSentAndDeleted()
         {
@@ -63,7 +53,7 @@ namespace BackEnd.Tests
 
             // the engine's message: 365 bytes, segment, dealer, value, token, alert number, symbol and CA level in their places
             Assert.Equal("Y", infy.WriteIntoAlertQueue(AlertQueue, "10.0.0.5"));
-            byte[] message = Received();
+            byte[] message = Site.Receive(AlertQueue, "SetAlertMsg");
             Assert.Equal(365, message.Length);
             Assert.Equal(1, BitConverter.ToInt16(message, 46));
             Assert.Equal("D00002", Encoding.ASCII.GetString(message, 50, 6));
@@ -109,11 +99,7 @@ namespace BackEnd.Tests
             // LTP (0) above (2) 1550 on NSE INFY
             Assert.Equal("Y", SetAlerts.PerformNesperAlertAction("D00002", strOM, "TRADER1", "GRP1",
                 "1003=infy above|Param1=0|Param2=-1|Operator=2|Modes Allowed=1|GTC=1|Use Value=1550|399=100|1=1|7=1594|", "10.0.0.5", 1));
-            Message message = new MessageQueue(DaldeRel.ConfigManager.NESPER_ALERT_MSMQ_PATH).Receive(TimeSpan.FromSeconds(2));
-            Assert.Equal("MSMQ", message.Label);
-            byte[] body = new byte[message.BodyStream.Length];
-            message.BodyStream.Position = 0;
-            message.BodyStream.Read(body, 0, body.Length);
+            byte[] body = Site.Receive(DaldeRel.ConfigManager.NESPER_ALERT_MSMQ_PATH, "MSMQ");
             Assert.Equal(2427, body.Length);
             Assert.Equal(1001, BitConverter.ToInt16(body, 7));
             Assert.Equal(1, BitConverter.ToInt32(body, 22));
@@ -130,28 +116,16 @@ namespace BackEnd.Tests
             Assert.Equal(0, CommonMethods.IsDuplicateNesperRecord(strOM, "102", "1600", "1594", "1", "D00002"));
         }
 
-        // the next message on the Nesper engine's queue: its label and body
-        private static byte[] NesperMessage(out string strLabel)
-        {
-            Message message = new MessageQueue(DaldeRel.ConfigManager.NESPER_ALERT_MSMQ_PATH).Receive(TimeSpan.FromSeconds(2));
-            strLabel = message.Label;
-            byte[] body = new byte[message.BodyStream.Length];
-            message.BodyStream.Position = 0;
-            message.BodyStream.Read(body, 0, body.Length);
-            return body;
-        }
-
         [Fact]
         public void EventScanIsSentSavedListedAndStopped()
         {
-            string strOM = user.UserInfo.OMConString, strLabel, strConditions = "102#1$1550,113#2$900,";
+            string strOM = user.UserInfo.OMConString, strConditions = "102#1$1550,113#2$900,";
             Site.Sql("DELETE FROM tbl_EventScannerQuery", "odin");
             GenericResponse sent = new SetAlerts().SetEventScannerConditions(user.UserInfo.OCProfileDBConString, "1", "D00002", "TRADER1", "GRP1", "10.0.0.5", 1,
                 "scan", strConditions);
             Assert.True(sent.ResponseStatus);
             Assert.Equal("1=1594|8=500209|2=35001|", sent.ResponseString);
-            byte[] body = NesperMessage(out strLabel);
-            Assert.Equal("MSMQ", strLabel);
+            byte[] body = Site.Receive(DaldeRel.ConfigManager.NESPER_ALERT_MSMQ_PATH, "MSMQ");
             Assert.Equal(2452, body.Length);
             Assert.Equal(1001, BitConverter.ToInt16(body, 7));
 
@@ -162,7 +136,7 @@ namespace BackEnd.Tests
             Assert.Equal("102 1 1550", string.Join(" ", drCondition["sScannerId"], drCondition["isAlertSet"], drCondition["nPrice"]));
 
             Assert.True(new SetAlerts().StopEventScanner(strOM, "D00002", "TRADER1", "GRP1", "10.0.0.5").ResponseStatus);
-            Assert.Equal(3008, BitConverter.ToInt16(NesperMessage(out strLabel), 7));
+            Assert.Equal(3008, BitConverter.ToInt16(Site.Receive(DaldeRel.ConfigManager.NESPER_ALERT_MSMQ_PATH, "MSMQ"), 7));
             Assert.Empty(SetAlerts.GetEventScannerAlertQueries(strOM, "D00002").Tables[0].Rows);
         }
 

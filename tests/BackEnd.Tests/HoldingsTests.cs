@@ -89,12 +89,8 @@ namespace BackEnd.Tests
         public void MarginReportRequestIsOnItsQueueOnlyWhenItIsWritten()
         {
             string strQueue = @"localhost\private$\rmsqsrequest_marginreport";
-            System.Messaging.MessageQueue queue = new System.Messaging.MessageQueue(strQueue);
             Assert.Equal("Y", Reports.GenerateRMSQSReqForMarginReport(user.UserInfo.OMConString, "TRADER1", "GRP1", "D00002", "G00001", strQueue, "10.0.0.5", 3, 2, 2));
-            System.Messaging.Message message = queue.Receive(TimeSpan.FromSeconds(2));
-            byte[] body = new byte[message.BodyStream.Length];
-            message.BodyStream.Position = 0;
-            message.BodyStream.Read(body, 0, body.Length);
+            byte[] body = Site.Receive(strQueue, "RMSQSRequestMsg");
             Assert.Equal(38, body.Length);
             Assert.Equal(2, BitConverter.ToInt32(body, 22));
             Assert.Equal("D00002", System.Text.Encoding.ASCII.GetString(body, 26, 6));

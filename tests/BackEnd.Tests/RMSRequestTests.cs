@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Messaging;
 using System.Net;
 using System.Text;
@@ -22,12 +21,7 @@ namespace BackEnd.Tests
         {
             try
             {
-                Message message = new MessageQueue(path).Receive(TimeSpan.FromSeconds(1));
-                message.BodyStream.Position = 0;
-                MemoryStream body = new MemoryStream();
-                message.BodyStream.CopyTo(body);
-                Assert.Equal("RMSQSRequestMsg", message.Label);
-                return body.ToArray();
+                return Site.Receive(path, "RMSQSRequestMsg", 1);
             }
             catch (MessageQueueException)
             {

@@ -99,6 +99,17 @@ namespace BackEnd.Tests
             }
         }
 
+        // the raw body of the next message on a queue, whose label is the given one
+        public static byte[] Receive(string path, string label, int iSeconds = 2)
+        {
+            Message message = new MessageQueue(path).Receive(TimeSpan.FromSeconds(iSeconds));
+            Assert.Equal(label, message.Label);
+            MemoryStream body = new MemoryStream();
+            message.BodyStream.Position = 0;
+            message.BodyStream.CopyTo(body);
+            return body.ToArray();
+        }
+
         public static void DrainEbuzz()
         {
             while (ReceiveEbuzz() != null)
