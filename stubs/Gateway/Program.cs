@@ -152,13 +152,7 @@ namespace Gateway
         private static object Scalar(string database, string sql, params object[] values)
         {
             using (MySqlConnection connection = new MySqlConnection(Db + database))
-            {
-                connection.Open();
-                MySqlCommand command = new MySqlCommand(sql, connection);
-                for (int i = 0; i < values.Length; i++)
-                    command.Parameters.AddWithValue("@p" + i, values[i]);
-                return command.ExecuteScalar();
-            }
+                return Command(connection, sql, values).ExecuteScalar();
         }
 
         private static long Number(string value)
@@ -176,13 +170,17 @@ namespace Gateway
         private static void Execute(string database, string sql, params object[] values)
         {
             using (MySqlConnection connection = new MySqlConnection(Db + database))
-            {
-                connection.Open();
-                MySqlCommand command = new MySqlCommand(sql, connection);
-                for (int i = 0; i < values.Length; i++)
-                    command.Parameters.AddWithValue("@p" + i, values[i]);
-                command.ExecuteNonQuery();
-            }
+                Command(connection, sql, values).ExecuteNonQuery();
+        }
+
+        // the statement on the opened connection, with its values as @p0, @p1 ...
+        private static MySqlCommand Command(MySqlConnection connection, string sql, object[] values)
+        {
+            connection.Open();
+            MySqlCommand command = new MySqlCommand(sql, connection);
+            for (int i = 0; i < values.Length; i++)
+                command.Parameters.AddWithValue("@p" + i, values[i]);
+            return command;
         }
     }
 }
