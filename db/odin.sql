@@ -454,15 +454,8 @@ DELIMITER //
 -- the reference rate (the nearest currency future's base price) of the currency scrips of <ScripDetails><Sequence SegmentId Token/></ScripDetails>
 CREATE PROCEDURE stp_GetReferenceRateData(IN sScripXml TEXT)
 BEGIN
-  DECLARE i INT DEFAULT 1;
-  DECLARE n INT DEFAULT ExtractValue(sScripXml, 'count(//Sequence)');
-  CREATE TEMPORARY TABLE IF NOT EXISTS tmp_RefScrip (nOrder INT, nMarketSegmentId INT, nToken INT);
-  DELETE FROM tmp_RefScrip;
-  WHILE i <= n DO
-    INSERT INTO tmp_RefScrip VALUES (i, ExtractValue(sScripXml, CONCAT('//Sequence[', i, ']/@SegmentId')), ExtractValue(sScripXml, CONCAT('//Sequence[', i, ']/@Token')));
-    SET i = i + 1;
-  END WHILE;
-  SELECT m.nMarketSegmentId, m.nToken, m.nBasePrice AS nReferenceRate, m.nPriceBdAttribute AS nDecimalLocator FROM tmp_RefScrip s
+  CALL feed.stp_ScripsOfXml(sScripXml);
+  SELECT m.nMarketSegmentId, m.nToken, m.nBasePrice AS nReferenceRate, m.nPriceBdAttribute AS nDecimalLocator FROM feed.tmp_Scrip s
     JOIN tbl_ScripMaster m ON m.nMarketSegmentId = s.nMarketSegmentId AND m.nToken = s.nToken ORDER BY s.nOrder;
 END //
 DELIMITER ;

@@ -103,8 +103,9 @@ INSERT INTO tbl_TouchLine (nMarketSegmentId, nToken, nTotalQuantityTraded, nLast
 UPDATE tbl_TouchLine SET nPercentageChange = (nLastTradedPrice - nClose) * 100 / nClose;
 
 DELIMITER //
--- the scrips listed in <ScripDetails><Sequence SegmentId=".." Token=".." Num=".."/>...</ScripDetails>, in that order
-CREATE PROCEDURE stp_GetMarketWatchDetailsRevamp(IN sScripXml TEXT)
+-- the scrips listed in <ScripDetails><Sequence SegmentId=".." Token=".." Num=".."/>...</ScripDetails>, in that order, in the
+-- session's tmp_Scrip (nOrder, nMarketSegmentId, nToken)
+CREATE PROCEDURE stp_ScripsOfXml(IN sScripXml TEXT)
 BEGIN
   DECLARE i INT DEFAULT 1;
   DECLARE n INT DEFAULT ExtractValue(sScripXml, 'count(//Sequence)');
@@ -114,6 +115,12 @@ BEGIN
     INSERT INTO tmp_Scrip VALUES (i, ExtractValue(sScripXml, CONCAT('//Sequence[', i, ']/@SegmentId')), ExtractValue(sScripXml, CONCAT('//Sequence[', i, ']/@Token')));
     SET i = i + 1;
   END WHILE;
+END //
+
+-- the feed rows of the scrips of the XML, in its order
+CREATE PROCEDURE stp_GetMarketWatchDetailsRevamp(IN sScripXml TEXT)
+BEGIN
+  CALL stp_ScripsOfXml(sScripXml);
   SELECT t.* FROM tmp_Scrip s JOIN tbl_TouchLine t ON t.nMarketSegmentId = s.nMarketSegmentId AND t.nToken = s.nToken ORDER BY s.nOrder;
 END //
 
@@ -583,15 +590,8 @@ DELIMITER //
 -- the DPR and lifetime high and low of the scrips of <ScripDetails><Sequence SegmentId Token/></ScripDetails>
 CREATE PROCEDURE stp_GetDPRLifeTimeHighLowForLanteTor(IN sScripXml TEXT)
 BEGIN
-  DECLARE i INT DEFAULT 1;
-  DECLARE n INT DEFAULT ExtractValue(sScripXml, 'count(//Sequence)');
-  CREATE TEMPORARY TABLE IF NOT EXISTS tmp_DPRScrip (nOrder INT, nMarketSegmentId INT, nToken INT);
-  DELETE FROM tmp_DPRScrip;
-  WHILE i <= n DO
-    INSERT INTO tmp_DPRScrip VALUES (i, ExtractValue(sScripXml, CONCAT('//Sequence[', i, ']/@SegmentId')), ExtractValue(sScripXml, CONCAT('//Sequence[', i, ']/@Token')));
-    SET i = i + 1;
-  END WHILE;
-  SELECT t.nMarketSegmentId, t.nToken, t.pDPR, t.nLifeTimeHigh, t.nLifeTimeLow, t.nDecimalLocator FROM tmp_DPRScrip s
+  CALL stp_ScripsOfXml(sScripXml);
+  SELECT t.nMarketSegmentId, t.nToken, t.pDPR, t.nLifeTimeHigh, t.nLifeTimeLow, t.nDecimalLocator FROM tmp_Scrip s
     JOIN tbl_TouchLine t ON t.nMarketSegmentId = s.nMarketSegmentId AND t.nToken = s.nToken ORDER BY s.nOrder;
 END //
 DELIMITER ;
