@@ -720,6 +720,12 @@ BEGIN
     FROM tbl_Alert a WHERE a.pDealerCode = sUserCode ORDER BY a.nAlertNumber;
 END //
 
+-- the set time of an alert, given as the alert lists show it, in seconds
+CREATE PROCEDURE stp_SetAlertTimeLanteTor(IN sSetTime VARCHAR(30))
+BEGIN
+  SELECT CAST(UNIX_TIMESTAMP(STR_TO_DATE(sSetTime, '%d/%m/%Y %H:%i:%s')) AS CHAR) AS nSetTime;
+END //
+
 CREATE PROCEDURE stp_GetAlertsLog(IN sUserCode VARCHAR(20))
 BEGIN
   CALL stp_GetAlertsForLanteTor(sUserCode);

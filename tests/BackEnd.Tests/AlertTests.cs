@@ -44,9 +44,11 @@ namespace BackEnd.Tests
         {
             string strOM = user.UserInfo.OMConString;
             SetAlerts infy = Alert(1, 1594, "INFY", 1550), acc = Alert(2, 22, "ACC", 2200);
+            infy.SetTime = Convert.ToInt64(infy.GetSetTimeForAlerts(strOM, "10/12/2026 09:15:00"));
             Assert.Equal("1", infy.InsertAlertIntoDB(strOM));
             Assert.Equal("2", acc.InsertAlertIntoDB(strOM));
             Assert.Equal("INFY ACC", string.Join(" ", infy.GetAlertsData(strOM, "D00002").Rows.Cast<DataRow>().Select(dr => dr["pSymbol"])));
+            Assert.Equal("10/12/2026 09:15:00", infy.GetAlertsData(strOM, "D00002").Rows[0]["SetTime"]);
             infy.Val = 1560;
             Assert.Equal("1", infy.UpdateAlertIntoDB(strOM));
             Assert.Equal(1560.0, infy.GetAlertsForSpecificScrip(strOM, "D00002", 1, 1594).Rows.Cast<DataRow>().Single()["fVal1"]);
