@@ -1102,10 +1102,17 @@ BEGIN
   END IF;
 END //
 
--- the active notices of today that the user has not accepted, each list joined by |
-CREATE PROCEDURE stp_GetAccepetdNoticeStatus(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN nActionOnReject INT)
+-- the active notices of today that the user has not accepted, each list joined by | (a row each when a product is named)
+CREATE PROCEDURE stp_GetAccepetdNoticeStatus(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN nActionOnReject INT, IN sProduct VARCHAR(20))
 BEGIN
-  SELECT IFNULL(GROUP_CONCAT(n.sDescription ORDER BY n.nNoticeId SEPARATOR '|'), '') AS `Notice List`,
+  IF sProduct IS NOT NULL THEN
+    SELECT n.nNoticeId, n.sTitle, n.sDescription, n.nActionOnReject, n.sLogOffMessage, n.nShowCheckBox, n.sCheckBoxLabel, n.sRepeatOn, n.sSegmentAllowed
+      FROM tbl_Notice n
+     WHERE n.sStatus = '1' AND CURDATE() BETWEEN n.dtFrom AND n.dtTo
+       AND NOT EXISTS (SELECT 1 FROM tbl_NoticeStatus s WHERE s.sUserId = sUserId AND s.sGroupId = sGroupId AND s.nNoticeId = n.nNoticeId AND s.nStatus = 1)
+     ORDER BY n.nNoticeId;
+  ELSE
+    SELECT IFNULL(GROUP_CONCAT(n.sDescription ORDER BY n.nNoticeId SEPARATOR '|'), '') AS `Notice List`,
     IFNULL(GROUP_CONCAT(n.nNoticeId ORDER BY n.nNoticeId SEPARATOR '|'), '') AS `Notice ID List`,
     IFNULL(GROUP_CONCAT(n.sTitle ORDER BY n.nNoticeId SEPARATOR '|'), '') AS `Notice Title List`,
     IFNULL(GROUP_CONCAT(n.nActionOnReject ORDER BY n.nNoticeId SEPARATOR '|'), '') AS ActionOnRejectList,
@@ -1117,6 +1124,7 @@ BEGIN
     FROM tbl_Notice n
    WHERE n.sStatus = '1' AND CURDATE() BETWEEN n.dtFrom AND n.dtTo
      AND NOT EXISTS (SELECT 1 FROM tbl_NoticeStatus s WHERE s.sUserId = sUserId AND s.sGroupId = sGroupId AND s.nNoticeId = n.nNoticeId AND s.nStatus = 1);
+  END IF;
 END //
 
 CREATE PROCEDURE stp_GetNoticeAcceptanceDetails()

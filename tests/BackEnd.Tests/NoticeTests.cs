@@ -53,5 +53,18 @@ namespace BackEnd.Tests
             Assert.Equal("TRADER1", new AddedumNotice().GetNoticeAcceptanceDetails().ResponseDataset.Tables[0].Rows.Cast<DataRow>().Single()["sUserId"]);
             Assert.Equal("New charges", new AddedumNotice { NoticeID = nNoticeId, Status = "1" }.GetIndividualNoticeDetails().ResponseDataset.Tables[0].Rows[0]["sTitle"]);
         }
+
+        [Fact]
+        public void NoticesOfSegmentsTheUserDoesNotTradeAreLeftOut()
+        {
+            foreach (string strTitle in new[] { "All", "NSE", "BSE" })
+                Save(strTitle, DateTime.Today, DateTime.Today);
+            Site.Sql("UPDATE tbl_Notice SET sSegmentAllowed = CASE sTitle WHEN 'NSE' THEN '1' WHEN 'BSE' THEN '8' ELSE '' END");
+
+            // without a segment every notice is listed, with the BSE equity segment (8) the NSE one is left out
+            Assert.Equal("All,NSE,BSE", string.Join(",", ForTrader().GetAccepetdNoticeStatusv2().ResponseDataset.Tables[0].Rows.Cast<DataRow>().Select(dr => dr["sTitle"])));
+            Assert.Equal("All,BSE", string.Join(",", ForTrader().GetAccepetdNoticeStatusv2(8).ResponseDataset.Tables[0].Rows.Cast<DataRow>().Select(dr => dr["sTitle"])));
+            Assert.Equal("All|BSE", ForTrader().GetAccepetdNoticeStatus(8).ResponseDataset.Tables[0].Rows[0]["Notice Title List"]);
+        }
     }
 }

@@ -330,16 +330,16 @@ namespace IxtaRix
                             }
                         }
                         _dt.AcceptChanges();
-                        _ds.Tables.RemoveAt(0);
-                        _ds.Tables.Add(_dt);
-                        response.ResponseStatus = true;
-                        response.ResponseDataset = _ds;
                     }
-                    else
-                    {
-                        response.ResponseStatus = false;
-                        response.Messages.Add(MsgManager.GetMsgCodeValue("WA5"));
-                    }
+                    _ds.Tables.RemoveAt(0);
+                    _ds.Tables.Add(_dt);
+                    response.ResponseStatus = true;
+                    response.ResponseDataset = _ds;
+                }
+                else
+                {
+                    response.ResponseStatus = false;
+                    response.Messages.Add(MsgManager.GetMsgCodeValue("WA5"));
                 }
             }
             catch (Exception ex)
