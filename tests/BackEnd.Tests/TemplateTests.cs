@@ -34,6 +34,13 @@ namespace BackEnd.Tests
                 Assert.True(Template.SyncUserColumnPreference("TRADER1", 2, "1|31|12", "MYTEMPLATE").ResponseStatus);
                 Assert.Equal("{\"ColPreference\":\"1|31|12\",\"Template\":\"MYTEMPLATE\"}",
                     Site.Sql("SELECT sData FROM tbl_CacheEntry WHERE sRoute = 'WAUserColumnPreference/2' AND sUserId = 'TRADER1'", "cache"));
+
+                // the trade book's template: the user's preference from the cache, named from the column list; a user without one gets the database's
+                Template template = new Template(), other = new Template();
+                template.GetReportTemplateDetailsRedis("TRADER1", 2, "D00002", "", "").Wait();
+                Assert.Equal("1|31|12 Exchange|Symbol|Traded Quantity", template.AssignedColumns + " " + template.AssignedColumnNames);
+                other.GetReportTemplateDetailsRedis("RESTUSER", 2, "D00003", "", "").Wait();
+                Assert.Equal("1|43|31|11|12|14|905|28|368", other.AssignedColumns);
             }
             finally
             {
