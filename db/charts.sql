@@ -14,7 +14,8 @@ CREATE TABLE tbl_MarketTick (
   nTotalValueTraded DECIMAL(18,2) NOT NULL, nOpenInterest INT NOT NULL,
   PRIMARY KEY (nMarketSegmentId, nToken, nLastUpdateTime));
 
--- nChartType: 0 daily, 1 weekly, 2 monthly, 3 quarterly, 4 yearly; sData: open,high,low,close,volume
+-- nChartType: 0 daily, 1 weekly, 2 monthly, 3 quarterly, 4 yearly
+-- sData as the feed packs it: open, high above open, low below open, close above low (in paise), volume (the readers unpack it)
 CREATE TABLE tbl_HistoricData (
   nMarketSegmentId INT NOT NULL, nToken INT NOT NULL, nChartType INT NOT NULL, nLastUpdatedDate INT NOT NULL, sData VARCHAR(200) NOT NULL,
   PRIMARY KEY (nMarketSegmentId, nToken, nChartType, nLastUpdatedDate));
@@ -35,9 +36,9 @@ INSERT INTO tbl_MarketTick VALUES
  (2, 35001, @d, 18210.00, 75, 1365750.00, 120000), (2, 35001, @d + 45, 18215.50, 150, 3098075.00, 120150);
 SET @h = TIMESTAMPDIFF(SECOND, '1980-01-01', '2026-12-07');
 INSERT INTO tbl_HistoricData VALUES
- (1, 22, 0, @h, '2430.00,2448.00,2425.10,2440.20,1200000'), (1, 22, 0, @h + 86400, '2440.20,2451.00,2436.00,2447.80,980000'),
- (1, 22, 0, @h + 172800, '2447.80,2452.30,2441.00,2449.90,1110000'), (1, 22, 1, @h, '2401.00,2452.30,2398.00,2449.90,5400000'),
- (2, 35001, 0, @h, '18150.00,18230.00,18120.00,18200.00,320000');
+ (1, 22, 0, @h, '243000,1800,490,1510,1200000'), (1, 22, 0, @h + 86400, '244020,1080,420,1180,980000'),
+ (1, 22, 0, @h + 172800, '244780,450,680,890,1110000'), (1, 22, 1, @h, '240100,5130,300,5190,5400000'),
+ (2, 35001, 0, @h, '1815000,8000,3000,8000,320000');
 INSERT INTO tbl_ContinuousData VALUES
  ('NIFTY', 'I', 0, @h, '18150.00,18230.00,18120.00,18200.00,320000'), ('NIFTY', 'I', 0, @h + 86400, '18200.00,18260.00,18180.00,18240.00,298000'),
  ('NIFTY', 'II', 0, @h, '18250.00,18330.00,18220.00,18300.00,120000');

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Web;
@@ -25,7 +26,7 @@ namespace BackEnd.Tests
         public void StartLoadsConnectionsAndLogsEachRequest()
         {
             long before = AuditRows();
-            Assert.Equal("09/12/2026 00:00:00=2447.80,2452.30,2441.00,2449.90,1110000\r\n",
+            Assert.Equal("09/12/2026 00:00:00=244780,450,680,890,1110000\r\n",
                 Get("TypeOfData=2&Product=2&MarketSegment=1&Token=22&ChartType=0&Records=1"));
             Assert.Equal(before + 1, AuditRows());
             Assert.Equal("LANTETOR|HISTORIC|DAILY|1", (string)Site.Sql("SELECT CONCAT_WS('|', sProductType, sTypeOfChart, sChartType, sRecords) FROM tbl_ChartServerLog ORDER BY nLogId DESC LIMIT 1"));
@@ -81,6 +82,11 @@ namespace BackEnd.Tests
             Assert.NotEmpty(ticks.Rows);
             Assert.Equal(ticks.Rows[ticks.Rows.Count - 1]["nLastUpdateTime"].ToString(), charts.GetLastUpdatedtime("1", "22"));
             Assert.Equal("0", charts.GetLastUpdatedtime("1", "999"));
+
+            // the last two days of the daily chart, unpacked
+            System.Data.DataTable days = IxtaRix.Charts.GetHistoricChartData("1", "22", "", "0", "2", "Server=127.0.0.1;Database=charts;User ID=backend;Password=backend").Tables[0];
+            Assert.Equal("08/12/2026 00:00:00=2440.20,2451.00,2436.00,2447.80,980|09/12/2026 00:00:00=2447.80,2452.30,2441.00,2449.90,1110", string.Join("|",
+                days.Rows.Cast<System.Data.DataRow>().Select(dr => dr["nLastUpdatedDate"] + "=" + string.Join(",", dr["Open"], dr["High"], dr["Low"], dr["Close"], dr["Volume"]))));
         }
     }
 }
