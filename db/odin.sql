@@ -470,28 +470,31 @@ INSERT INTO tbl_Holding VALUES ('TRADER1', 'GRP1', 'NSE', 1, 1594, 'INFY', 'EQ',
  ('RESTUSER', 'GRP1', 'BSE', 8, 500209, 'INFY', 'A', 'INE009A01021', 7, 0, 0, 1500.10);
 
 DELIMITER //
--- a user's holdings of an exchange (0: all), symbol and ISIN (empty: all), valued at the last traded price of the feed
+-- a user's holdings of an exchange (0: all), symbol and ISIN (empty: all), valued at the last traded price of the feed;
+-- with nCombine 0 each ISIN also has its COMBINED row (no token; its preferred MTM scrip and uploaded average price)
 CREATE PROCEDURE stp_GenerateClientDPReceivableView(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN nExchange INT, IN sSymbol VARCHAR(50),
   IN sISINCode VARCHAR(20), IN nCombine INT)
 BEGIN
-  SELECT h.sExchange, h.sISINCode, CAST(ROUND(IFNULL(t.nLastTradedPrice, 0) / 100, 2) AS CHAR) AS sLTP,
+  SELECT IF(c.bCombined, 'COMBINED', h.sExchange) AS sExchange, h.sISINCode, CAST(ROUND(IFNULL(t.nLastTradedPrice, 0) / 100, 2) AS CHAR) AS sLTP,
     CAST(h.nDPQty AS CHAR) AS sDPAvailable, '0' AS sDPBlock, CAST(h.nDPQty AS CHAR) AS sDPFree, CAST(ROUND(h.nDPQty * IFNULL(t.nLastTradedPrice, 0) / 100, 2) AS CHAR) AS sDPValue,
     CAST(h.nRecvQty AS CHAR) AS sRecvAvailable, '0' AS sRecvBlock, CAST(h.nRecvQty AS CHAR) AS sRecvFree, CAST(ROUND(h.nRecvQty * IFNULL(t.nLastTradedPrice, 0) / 100, 2) AS CHAR) AS sRecvValue,
     '0' AS sCurRecvAvailable, '0' AS sCurRecvBlock, '0' AS sCurvRecvFree, '0' AS sCurRecvValue,
     CAST(h.nPoolQty AS CHAR) AS sPOOLAvailable, '0' AS sPOOLBlock, CAST(h.nPoolQty AS CHAR) AS sPOOLFree, CAST(ROUND(h.nPoolQty * IFNULL(t.nLastTradedPrice, 0) / 100, 2) AS CHAR) AS sPOOLValue,
     CAST(h.nDPQty + h.nPoolQty + h.nRecvQty AS CHAR) AS sTotalAvailable, '0' AS sTotalBlock, CAST(h.nDPQty + h.nPoolQty + h.nRecvQty AS CHAR) AS sTotalFree,
     CAST(ROUND((h.nDPQty + h.nPoolQty + h.nRecvQty) * IFNULL(t.nLastTradedPrice, 0) / 100, 2) AS CHAR) AS sTotalValue,
-    0 AS nSellOfToday, 0 AS nSellOfReceivables, 0 AS nSellOfDemat, 0 AS nSellOfPOOL, CAST(h.nToken AS CHAR) AS nToken, h.sSeries, h.sSymbol,
+    0 AS nSellOfToday, 0 AS nSellOfReceivables, 0 AS nSellOfDemat, 0 AS nSellOfPOOL, IF(c.bCombined, '', CAST(h.nToken AS CHAR)) AS nToken, h.sSeries, h.sSymbol,
     h.sSymbol AS sScripName, 0 AS nBenfAccNo, '0' AS sCollateralQty, '0' AS sCollateralPrice, '0' AS sHairCutPercentage, '0' AS sSecurityCollateral,
     '0' AS sCreditForSale, '0' AS sSARCollateralQty, '0' AS sSARSecurityCollateral, '0' AS sTotalSecurityCollateral, '0' AS sSARHairCutPercentage,
     '0' AS sCFSHairCutPercentage, '0' AS sPOOL_CollateralQty, '0' AS sPOOL_SecurityCollateral, '0' AS sPOOL_HairCutPercentage, '0' AS sPOOL_PledgeCollateralQty,
     '0' AS sPOOL_PledgeCollateral, '0' AS sDP_PledgeCollateralQty, '0' AS sDP_PledgeCollateral, '0' AS sPOOL_TradeBased_BlockedQty, '0' AS sShortSellQty,
     h.nBuyAvgPrice, 'B' AS sIndicator, h.sSymbol AS sSecurityDesc, CAST(h.nDPQty + h.nPoolQty AS CHAR) AS DPPOOLFree, h.nToken AS nPrefMTMToken,
-    h.nMarketSegmentId AS nPrefMTMSegId, h.nMarketSegmentId AS nMktSegId, '' AS OthSegTkns, 0 AS nDPOrPoolPriority
+    h.nMarketSegmentId AS nPrefMTMSegId, h.nMarketSegmentId AS nMktSegId, '' AS OthSegTkns, 0 AS nDPOrPoolPriority, h.nBuyAvgPrice AS nUploadedAvgBuyPrice,
+    h.nToken AS nPreferredMTMToken, h.nMarketSegmentId AS nPreferredMTMMarketSegmentId
     FROM tbl_Holding h LEFT JOIN feed.tbl_TouchLine t ON t.nMarketSegmentId = h.nMarketSegmentId AND t.nToken = h.nToken
+    JOIN (SELECT 0 AS bCombined UNION ALL SELECT 1) c ON c.bCombined = 0 OR nCombine = 0
    WHERE h.sUserId = sUserId AND h.sGroupId = sGroupId AND (nExchange = 0 OR h.nMarketSegmentId = nExchange)
      AND (IFNULL(sSymbol, '') = '' OR h.sSymbol = sSymbol) AND (IFNULL(sISINCode, '') = '' OR h.sISINCode = sISINCode)
-   ORDER BY h.sSymbol, h.sExchange;
+   ORDER BY h.sSymbol, c.bCombined, h.sExchange;
 END //
 DELIMITER ;
 

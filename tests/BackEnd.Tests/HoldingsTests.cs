@@ -37,23 +37,43 @@ namespace BackEnd.Tests
         [Fact]
         public void HoldingsAreEachUsersOwnFromTheDatabaseAndFromTheCacheService()
         {
-            string[] trader = { "ACC NSE 15 0.00 -31500", "INFY NSE 55 1500.00 5500" };
+            string[] trader = { "ACC NSE 15 0.00 -31500", "ACC COMBINED 15 0.00 -31500", "INFY NSE 55 1500.00 5500", "INFY COMBINED 55 1500.00 5500" };
             Assert.Equal(trader, Holdings("TRADER1"));
-            Assert.Equal(new[] { "INFY BSE 7 1500.10 0" }, Holdings("RESTUSER"));
+            Assert.Equal(new[] { "INFY BSE 7 1500.10 0", "INFY COMBINED 7 1500.10 0" }, Holdings("RESTUSER"));
             Assert.Empty(Holdings("WEBUSER"));
             Func<string, string, string> myHoldings = (strUserId, strAllowed) => string.Join(" ", Reports.GetMyHolding(0, user.UserInfo.OMConString, strUserId, "GRP1", 0,
                 "", "", null, "10.0.0.5", strAllowed, user.UserInfo.OFConString, 0).Rows.Cast<DataRow>().Select(dr => dr["sExchange"] + ":" + dr["sSymbol"]));
             Assert.Equal("NSE:ACC NSE:INFY", myHoldings("TRADER1", "NSE$BSE"));
             Assert.Equal("", myHoldings("RESTUSER", "NSE"));
-            Assert.Equal(new[] { "ACC", "INFY" }, Reports.GetPortfolioView(user.UserInfo.OMConString, "TRADER1", "GRP1", 0, "", "", StockViewTemplate(), "10.0.0.5",
-                user.UserInfo.OFConString, 0).Rows.Cast<DataRow>().Select(dr => dr["31"].ToString()));
+            Assert.Equal(new[] { "NSE:ACC", "COMBINED:ACC", "NSE:INFY", "COMBINED:INFY" }, Reports.GetPortfolioView(user.UserInfo.OMConString, "TRADER1", "GRP1", 0, "", "",
+                StockViewTemplate(), "10.0.0.5", user.UserInfo.OFConString, 0).Rows.Cast<DataRow>().Select(dr => dr["1"] + ":" + dr["31"]));
 
             DaldeRel.ConfigManager.USER_DATA_IN_REDIS_FLAG = DaldeRel.ConfigManager.USER_REPORT_IN_REDIS_FLAG = "ON";
-            Assert.Equal(new[] { "1594", "22" }, Reports.GetStockViewDataFromRedis("TRADER1", "GRP1", "D00002", 0, "", "", "").Rows.Cast<DataRow>()
-                .Select(dr => dr["nToken"].ToString()).OrderByDescending(s => s.Length));
+            Assert.Equal(new[] { "NSE:22", "COMBINED:", "NSE:1594", "COMBINED:" }, Reports.GetStockViewDataFromRedis("TRADER1", "GRP1", "D00002", 0, "", "", "").Rows
+                .Cast<DataRow>().Select(dr => dr["sExchange"] + ":" + dr["nToken"]));
             Assert.Equal(trader, Holdings("TRADER1"));
             Assert.Equal(new[] { "ACC 15 15", "INFY 55 55" }, Reports.GetStockViewLiteDataFromRedis("TRADER1", "GRP1", "D00002", 11, "").Rows.Cast<DataRow>()
                 .Select(dr => string.Join(" ", dr["sSymbol"], dr["TOTALQUANTITY"], dr["TOTALFREEQUANTITY"])));
+        }
+
+        [Fact]
+        public void PortfolioViewsValueEachIsinFromItsCombinedRow()
+        {
+            // symbol, exchange, quantity, average price, LTP, market value, cost and gain of each ISIN, from the library's two portfolio views
+            Func<DataTable, string> portfolio = dtView => string.Join(" ", dtView.Rows.Cast<DataRow>().Select(dr => string.Join(",", dr["Symbol"], dr["Exchange"],
+                dr["Quantity"], dr["AveragePrice"], dr["LastTradedPrice"], dr["CurrentMarketValue"], dr["InvestmentCost"], dr["UnrealizedGainLoss"])));
+            string strTrader = "ACC,NSE,15,2100.00,0.00,0,31500,-31500 INFY,NSE,55,1400.00,1500.00,82500,77000,5500";
+            Assert.Equal(strTrader, portfolio(Reports.GetStockView(user.UserInfo.OMConString, "TRADER1", "GRP1", 0, "", "", "10.0.0.5", user.UserInfo.OFConString, 0)));
+            Assert.Equal(strTrader, portfolio(Reports_Rest.GetStockView(user.UserInfo.OMConString, "TRADER1", "GRP1", 0, "", "", "10.0.0.5", user.UserInfo.OFConString, 0, "1$3")));
+
+            // the REST stock view keeps the COMBINED rows and those of the exchanges allowed (1 NSE, 3 BSE)
+            DataTable dtTemplate = StockViewTemplate();
+            dtTemplate.Columns.Add("nPreferredMTMToken");
+            dtTemplate.Columns.Add("nPreferredMTMMarketSegmentId");
+            Func<string, string> restView = strAllowed => string.Join(" ", Reports_Rest.GetStockView(user.UserInfo.OMConString, "RESTUSER", "GRP1", 0, "", "",
+                dtTemplate.Clone(), "10.0.0.5", strAllowed, user.UserInfo.OFConString, 0).Rows.Cast<DataRow>().Select(dr => string.Join(",", dr["1"], dr["5015"], dr["nPreferredMTMToken"])));
+            Assert.Equal("BSE,7,500209 COMBINED,7,500209", restView("1$3"));
+            Assert.Equal("COMBINED,7,500209", restView("1"));
         }
 
         [Fact]
