@@ -105,9 +105,11 @@ namespace IxtaRix
             NSECM = 1, BSECM = 8, MSECM = 512, TBill, MIBEX, SLBS
         }
 
+        // the net position window's columns, named by their tags as the database path of GetNetPosition fills them
         public enum ePositionBook
         {
-            Market, Symbol, Series, InstrumentName, ExpDate, StrikePrice, OptionType, Product, BuyQty, AvgBuyPrice, BuyValuePrice, SellQty, AvgSellPrice, SellValue, NetBuySellQty, NetBuySellValue, NetMTM, TabletScrip
+            Market = 1, Symbol = 31, Series = 32, InstrumentName = 43, ExpDate = 33, StrikePrice = 34, OptionType = 35, Product = 368, BuyQty = 2, AvgBuyPrice = 994,
+            BuyValuePrice = 993, SellQty = 5, AvgSellPrice = 996, SellValue = 995, NetBuySellQty = 999, NetBuySellValue = 997, NetMTM = 998, TabletScrip = 1111
         }
 
         // protocol tags, message codes, validities, order types and separators

@@ -380,9 +380,11 @@ BEGIN
     FROM odin.tbl_ScripMaster s WHERE IFNULL(sMarketSegmentId, '') = '' OR s.nMarketSegmentId = sMarketSegmentId ORDER BY s.nMarketSegmentId, s.nToken;
 END //
 
+-- the scrips of a segment with their ISIN, for the reports
 CREATE PROCEDURE stp_GetScripMasterMinRevamp(IN sMarketSegmentId VARCHAR(20))
 BEGIN
-  CALL stp_GetScripMasterRevamp(sMarketSegmentId);
+  SELECT s.nMarketSegmentId, s.nToken, s.sSymbol, s.sSeries, s.sSecurityDesc, s.ISINCode AS sISINCode
+    FROM odin.tbl_ScripMaster s WHERE IFNULL(sMarketSegmentId, '') = '' OR s.nMarketSegmentId = sMarketSegmentId ORDER BY s.nMarketSegmentId, s.nToken;
 END //
 
 CREATE PROCEDURE stp_GetISINCodeForToken(IN nToken INT, IN nMarketSegmentId INT)

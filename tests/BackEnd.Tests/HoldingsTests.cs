@@ -120,15 +120,25 @@ namespace BackEnd.Tests
             Assert.Equal("N", Reports.GenerateRMSQSReqForMarginReport(user.UserInfo.OMConString, "TRADER1", "GRP1", "D00002", "G00001", null, "10.0.0.5", 3, 2, 2));
         }
 
-        // symbol, product, net quantity, average net price and net value of each position
-        private string[] Positions(string strUserId, string strProductType = "")
+        // the net position window's columns
+        private static DataTable PositionTemplate()
         {
             DataTable dtTemplate = new DataTable();
             foreach (string strColumn in ("Token SegmentId 1 43 31 32 33 34 35 368 999 997 998 2 994 993 5 996 995 nPriceNum nPriceDen nGenNum nGenDen nDecimalLocator " +
                 "PriceTick 1104 1103 BrokerageValue MaxSingleTransactionQty").Split(' ').Concat(new[] { "Regular Lot", "CF Buy Value", "CF Sell Value" }))
                 dtTemplate.Columns.Add(strColumn);
-            DataTable dtPositions = Reports.GetNetPosition(user.UserInfo.OMConString, "1", strProductType, strUserId, "GRP1", false, "0", "", dtTemplate);
+            return dtTemplate;
+        }
+
+        // symbol, product, net quantity, average net price and net value of each position
+        private static string[] Positions(DataTable dtPositions)
+        {
             return dtPositions.Rows.Cast<DataRow>().Select(dr => string.Join(" ", dr["31"], dr["368"], dr["999"], dr["997"], dr["998"])).ToArray();
+        }
+
+        private string[] Positions(string strUserId, string strProductType = "")
+        {
+            return Positions(Reports.GetNetPosition(user.UserInfo.OMConString, "1", strProductType, strUserId, "GRP1", false, "0", "", PositionTemplate()));
         }
 
         [Fact]
@@ -146,6 +156,17 @@ namespace BackEnd.Tests
             Assert.Equal(new[] { "INFY M 15 -22400", "NIFTY M -75 1808250" }, Reports.GetNetPositionDataFromRedis("TRADER1", "D00002", "", "1", -1, "0", "", "").Rows
                 .Cast<DataRow>().Select(dr => string.Join(" ", dr["sSymbol"], dr["sProductType"], dr["nNetQuantity"], dr["nNetValue"])));
             Assert.Empty(Reports.GetNetPositionDataFromRedis("WEBUSER", "", "", "1", -1, "0", "", "").Rows);
+
+            // the host's own read of the cache service, parsed into the net position window
+            Newtonsoft.Json.Linq.JObject answer = DaldeRel.RestClientHelper.Post<Newtonsoft.Json.Linq.JObject>(DaldeRel.ConfigManager.CACHE_SERVICE_URL + "getNetPosition",
+                new Newtonsoft.Json.Linq.JObject { { "userId", "TRADER1" }, { "prod_type", "" }, { "mktseg_id", "0" } });
+            Assert.Equal(new[] { "INFY M 15 1493.333333 -22400", "NIFTY M -75 24110 1808250" },
+                Positions(Reports.ParseNetPositionRedisData(answer, "1", "", "TRADER1", "GRP1", false, "0", "", PositionTemplate())));
+
+            // delivery positions in the portfolio form: valued per ISIN at the best price of its exchanges
+            Assert.Equal("INFY,BSE,10,1500.00,1500.10,15001,15000", string.Join(" ", Reports.GetNetPosition(user.UserInfo.OMConString, "1", "", "RESTUSER",
+                "GRP1", false, "0", "", user.UserInfo.OFConString).Rows.Cast<DataRow>().Select(dr => string.Join(",", dr["Symbol"], dr["Exchange"], dr["Quantity"],
+                dr["AveragePrice"], dr["LastTradedPrice"], dr["CurrentMarketValue"], dr["InvestmentCost"]))));
         }
 
         [Fact]
