@@ -156,6 +156,7 @@ namespace BackEnd.Tests
             Assert.Equal(new[] { "INFY M 15 -22400", "NIFTY M -75 1808250" }, Reports.GetNetPositionDataFromRedis("TRADER1", "D00002", "", "1", -1, "0", "", "").Rows
                 .Cast<DataRow>().Select(dr => string.Join(" ", dr["sSymbol"], dr["sProductType"], dr["nNetQuantity"], dr["nNetValue"])));
             Assert.Empty(Reports.GetNetPositionDataFromRedis("WEBUSER", "", "", "1", -1, "0", "", "").Rows);
+            Assert.Equal(new[] { "INFY M 15 1493.333333 -22400", "NIFTY M -75 24110 1808250" }, Positions("TRADER1"));
 
             // the host's own read of the cache service, parsed into the net position window
             Newtonsoft.Json.Linq.JObject answer = DaldeRel.RestClientHelper.Post<Newtonsoft.Json.Linq.JObject>(DaldeRel.ConfigManager.CACHE_SERVICE_URL + "getNetPosition",

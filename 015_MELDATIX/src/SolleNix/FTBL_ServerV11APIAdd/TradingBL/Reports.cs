@@ -75,6 +75,11 @@ namespace IxtaRix
                         dtNetPolDataRedis.Columns.Add("nAllowedNetQty", typeof(int));
                         dtNetPolDataRedis.Columns.Add("nPreferredSegment", typeof(int));
                         dtNetPolDataRedis.Columns.Add("nPreferredMTMToken", typeof(int));
+                        // the cache keeps no carry-forward or brokerage values: the net position shows them empty
+                        dtNetPolDataRedis.Columns.Add("nCFNetAvgPrice", typeof(double));
+                        dtNetPolDataRedis.Columns.Add("nCFBuyValue", typeof(double));
+                        dtNetPolDataRedis.Columns.Add("nCFSellValue", typeof(double));
+                        dtNetPolDataRedis.Columns.Add("nBrokerageValue", typeof(double));
 
                         JArray netposition = (JArray)response.data;
                         foreach (JToken item in netposition)
