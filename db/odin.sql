@@ -925,3 +925,24 @@ BEGIN
   SELECT 0 AS nBlockLogic;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- predefined index portfolios (market watch profiles of an index's scrips)
+CREATE TABLE tbl_IndexPortFolio (sPortFolioName VARCHAR(50) NOT NULL, nMarketSegmentId INT NOT NULL, nToken INT NOT NULL,
+  PRIMARY KEY (sPortFolioName, nMarketSegmentId, nToken));
+INSERT INTO tbl_IndexPortFolio VALUES ('NIFTY 50', 1, 22), ('NIFTY 50', 1, 1594), ('SENSEX', 8, 500209);
+DELIMITER //
+CREATE PROCEDURE stp_GetIndexPortFolioMaster()
+BEGIN
+  SELECT DISTINCT p.sPortFolioName FROM tbl_IndexPortFolio p ORDER BY p.sPortFolioName;
+END //
+
+-- a page (from 1) of the portfolio's scrips, and the number of its scrips
+CREATE PROCEDURE stp_GetIndexPortFolioDetails(IN sPortFolioName VARCHAR(50), IN PageIndex INT, IN PageSize INT, OUT RecordCount VARCHAR(6))
+BEGIN
+  DECLARE nSkip INT DEFAULT (PageIndex - 1) * PageSize;
+  SELECT CAST(COUNT(*) AS CHAR) INTO RecordCount FROM tbl_IndexPortFolio p WHERE p.sPortFolioName = sPortFolioName;
+  SELECT s.nMarketSegmentId, s.nToken, s.sSymbol, s.sSeries, s.sInstrumentName, s.sSecurityDesc
+    FROM tbl_IndexPortFolio p JOIN tbl_ScripMaster s ON s.nMarketSegmentId = p.nMarketSegmentId AND s.nToken = p.nToken
+   WHERE p.sPortFolioName = sPortFolioName ORDER BY s.sSymbol, s.nMarketSegmentId LIMIT nSkip, PageSize;
+END //
+DELIMITER ;

@@ -101,6 +101,18 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void PredefinedIndexProfilesListTheirScripsAPageAtATime()
+        {
+            string strOM = user.UserInfo.OMConString;
+            Assert.Equal(new[] { "NIFTY 50", "SENSEX" }, Profile.GetPredefinedIndexProfileList(strOM).Tables[0].Rows.Cast<DataRow>().Select(r => r["sPortFolioName"]));
+            int nTotal;
+            DataTable dtPage = Profile.GetPredefinedIndexProfileDetails("NIFTY 50", 2, 1, strOM, out nTotal).Tables[0];
+            Assert.Equal("2 INFY 1594", nTotal + " " + dtPage.Rows.Cast<DataRow>().Single()["sSymbol"] + " " + dtPage.Rows[0]["nToken"]);
+            Assert.Empty(Profile.GetPredefinedIndexProfileDetails("NO INDEX", 1, 10, strOM, out nTotal).Tables[0].Rows);
+            Assert.Equal(0, nTotal);
+        }
+
+        [Fact]
         public void MarketWatchAnswersTheProfilesFeedValues()
         {
             Collection<Scrip> scrips = new Profile(user.UserInfo.OCProfileDBConString, "1", "MY WATCH", "D00002").ScripList;
