@@ -946,3 +946,20 @@ BEGIN
    WHERE p.sPortFolioName = sPortFolioName ORDER BY s.sSymbol, s.nMarketSegmentId LIMIT nSkip, PageSize;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------- exercise requests of option positions (message 4002 confirmed, 4007 modified, 4010 cancelled;
+-- type 1 exercise, 0 do not exercise) with the exchange's answer; times in seconds from 1 Jan 1980
+CREATE TABLE tbl_ExplRequest (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, nMarketSegmentId INT NOT NULL, nToken INT NOT NULL,
+  nExplNumber INT NOT NULL, nExType INT NOT NULL, nMessageCode INT NOT NULL, nQuantity INT NOT NULL, nProOrClient INT NOT NULL, sParticipantCode VARCHAR(20) NOT NULL,
+  sRemarks VARCHAR(100) NOT NULL, nErrorCode INT NOT NULL DEFAULT 0, sReasonString VARCHAR(200) NOT NULL DEFAULT '', sErrorMsg VARCHAR(200) NOT NULL DEFAULT '',
+  nTimeStamp INT NOT NULL);
+INSERT INTO tbl_ExplRequest (sUserId, sGroupId, nMarketSegmentId, nToken, nExplNumber, nExType, nMessageCode, nQuantity, nProOrClient, sParticipantCode, sRemarks,
+  nTimeStamp) VALUES ('TRADER1', 'GRP1', 2, 35002, 101, 1, 4002, 75, 2, 'P0001', 'TRADER1', TIMESTAMPDIFF(SECOND, '1980-01-01', '2026-12-10 10:30:00'));
+DELIMITER //
+CREATE PROCEDURE stp_ExplHistory(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
+BEGIN
+  SELECT e.*, s.sInstrumentName, s.sSymbol, s.nExpiryDate, s.nStrikePrice, s.sOptionType
+    FROM tbl_ExplRequest e JOIN tbl_ScripMaster s ON s.nMarketSegmentId = e.nMarketSegmentId AND s.nToken = e.nToken
+   WHERE e.sUserId = sUserId AND e.sGroupId = sGroupId ORDER BY e.nTimeStamp;
+END //
+DELIMITER ;

@@ -239,6 +239,13 @@ CREATE PROCEDURE stp_GetSORLogBook(IN sUserCode VARCHAR(20))
 BEGIN
   SELECT l.* FROM tbl_SORLog l WHERE l.sUserCode = sUserCode ORDER BY l.nId;
 END //
+
+-- the contracts of a symbol in a segment (normal or mapped id), for the exercise entry
+CREATE PROCEDURE stp_GetExEntryDetails(IN sMarketSegmentId VARCHAR(20), IN sSymbol VARCHAR(50))
+BEGIN
+  SELECT s.nMarketSegmentId, s.nToken, s.sInstrumentName, s.sSymbol, s.nExpiryDate, s.nStrikePrice, s.sOptionType, s.nRegularLot
+    FROM odin.tbl_ScripMaster s WHERE sMarketSegmentId IN (s.nMarketSegmentId, s.nSegmentId) AND s.sSymbol = sSymbol ORDER BY s.nExpiryDate, s.nStrikePrice;
+END //
 DELIMITER ;
 
 -- how the order messages are shown: table 0 the survey-failure flag (sData), table 1 its reason text

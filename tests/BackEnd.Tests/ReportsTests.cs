@@ -78,6 +78,11 @@ namespace BackEnd.Tests
             Assert.Equal(new object[] { "50000001", "ACC", "5", "2100.00" }, new[] { trade["Tr.No."], trade["Symbol"], trade["Qty."], trade["Price"] });
 
             Assert.Equal("1500", Convert.ToDouble(Reports.GetSORLogBook(strOCT, user.UserCode).Rows.Cast<DataRow>().Single()["Order Price"]).ToString());
+            DataRow exercise = Reports.GetExHistory(strOM, "TRADER1", "GRP1").Rows.Cast<DataRow>().Single();
+            Assert.Equal("10/12/2026 10:30:00 AM", exercise["Transaction Time"]);
+            Assert.StartsWith(" NSE Exercise :  Confirmed 101 75 OPTIDX NIFTY 30Dec2026 24000.00 CE", (string)exercise["Message"]);
+            Assert.EndsWith("Part Code : P0001 for Client TRADER1", (string)exercise["Message"]);
+            Assert.Equal(new[] { "35001", "35002" }, Reports.GetExEntryDetails(strOCT, 2, "NIFTY").Rows.Cast<DataRow>().Select(r => r["nToken"].ToString()));
             Assert.Equal(0, Reports.GetMaxSOROrderNo("D00009", strOCT));
             Assert.Equal(1, Reports.GetMaxSOROrderNo(user.UserCode, strOCT));
             Site.Sql("INSERT INTO tbl_UserAlertNumber (sUserCode, nAlertNo) VALUES ('D00002', 4)", "odin");
