@@ -221,7 +221,7 @@ namespace IxtaRix
         public const int TAG_BUYORSELL = 11;
         public const int TAG_BUYPRICE = 3;
         public const int TAG_BUYQTY = 2;
-        public const int TAG_CHECK_SUM = 5;
+        public const int TAG_CHECK_SUM = 65;
         public const int TAG_CHG_FROM_PREV = 54;
         public const int TAG_CLIENTORDNO = 10;
         public const int TAG_CLOSE = 76;

@@ -455,7 +455,7 @@ DELIMITER //
 CREATE PROCEDURE stp_GetReferenceRateData(IN sScripXml TEXT)
 BEGIN
   CALL feed.stp_ScripsOfXml(sScripXml);
-  SELECT m.nMarketSegmentId, m.nToken, m.nBasePrice AS nReferenceRate, m.nPriceBdAttribute AS nDecimalLocator FROM feed.tmp_Scrip s
+  SELECT m.nMarketSegmentId, m.nToken, m.sSymbol, m.nBasePrice AS nReferenceRate, m.nPriceBdAttribute AS nDecimalLocator FROM feed.tmp_Scrip s
     JOIN tbl_ScripMaster m ON m.nMarketSegmentId = s.nMarketSegmentId AND m.nToken = s.nToken ORDER BY s.nOrder;
 END //
 DELIMITER ;

@@ -181,7 +181,7 @@ namespace BackEnd.Tests
             Assert.Equal(0, GatewayManager.SendPosConvRequest("1=1|7=1594|31=INFY|32=EQ|", "D00002", "10", "D", "1", "TRADER1", user.UserInfo.OCTransactionDBConString,
                 user.UserInfo.OCTransMsmqpath, "SESSION1", "M"));
             string strRequest = Received(1);
-            Assert.StartsWith("63=FT3.0|64=9003|5=", strRequest);
+            Assert.StartsWith("63=FT3.0|64=9003|65=", strRequest);
             Assert.Contains("|51=SESSION1|1=1|7=1594|31=INFY|32=EQ|10=0|28=0|11=1|12=10|60=TRADER1|14=|38=1|368=D|455=M|", strRequest);
         }
 

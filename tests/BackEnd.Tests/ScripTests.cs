@@ -128,6 +128,38 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void MarketWatchReferenceRateIndexAndOptionChainRepliesCarryTheirValuesInTheirTags()
+        {
+            Collection<Scrip> scrips = new Profile(user.UserInfo.OCProfileDBConString, "1", "MY WATCH", "D00002").ScripList;
+            string[] records = GatewayManager.ProcessMktWatchResponse(MWProcess.GetMWDataSet(scrips, user.UserInfo.OFConString, 1), "MW").Split('#');
+            Assert.Equal(new[] { "1594", "500209", "35001", "" }, records.Select(r => r.Split('|').FirstOrDefault(f => f.StartsWith("7="))?.Substring(2) ?? ""));
+            Assert.StartsWith("63=FT3.0|64=9006|65=", records[0]);
+            Assert.Contains("|1=1|73=1980-01-01 000000|7=1594|79=120000|8=150000|54=+0.67|", records[0]);
+            Assert.Contains("|393=+10.00|80=0|380=1341.00-1639.00|399=100|", records[0]);
+            DataRow drAngular = GatewayManager.ProcessMktWatchResponseForAngular(MWProcess.GetMWDataSet(scrips, user.UserInfo.OFConString, 1), "MW").Tables[0].Rows[2];
+            Assert.Equal("2 35001 2410000 +100.00", string.Join(" ", drAngular["MktSegId"], drAngular["ScripToken"], drAngular["LTP"], drAngular["NetChangeinRs"]));
+
+            Assert.Equal("USDINR~832000000", GatewayManager.ProcessReferenceRateResponse(MWProcess.GetReferenceRateDataSet(
+                "<ScripDetails><Sequence SegmentId=\"2048\" Token=\"8001\" Num=\"1\" /></ScripDetails>", user.UserInfo.OMConString)));
+            DataRow drIndex = GatewayManager.GetIndexData(user.UserInfo.OFConString).Tables[0].Rows.Cast<DataRow>().Single();
+            Assert.Equal("26000 2412000", drIndex["nToken"] + " " + drIndex["nCurrentIndexValue"]);
+
+            // the option chain the host reads from its feed, one strike
+            DataTable dtChain = new DataTable();
+            foreach (string strColumn in new[] { "Decimal Locator", "Symbol", "Series", "Instrument Name", "Expiry Date", "Strike Price", "Option Type", "Security Code",
+                "Underlying Token", "Buy Qty", "Sell Qty", "Buy Price", "Sell Price", "Last Trade Price", "Volume", "NetChangeFromPrevClose", "Percentage Change",
+                "Open Interest", "OI percentage Change", "Last Update Time", "Indicator" })
+                dtChain.Columns.Add(strColumn);
+            dtChain.Rows.Add("100", "NIFTY", "XX", "OPTIDX", "30Dec2026", "24000.00", "CE", "35002", "35001", "75", "150", "9950", "10050", "10000", "3000", "-250",
+                "-2.44", "1200", "5", "10/12/2026 10:00:00", "1");
+            string strSegment = "2";
+            string strChain = GatewayManager.ProcessOptionChainResponse(ref dtChain, ref strSegment);
+            Assert.StartsWith("63=FT3.0|", strChain);
+            Assert.Contains("|34=24000.00|35=CE|7=35002|62=35001|", strChain);
+            Assert.Contains("|393=-2.50|54=-2.44|", strChain);
+        }
+
+        [Fact]
         public void MarketStatusMessagesAndMovementAnswerFromTheirRows()
         {
             string strOF = user.UserInfo.OFConString;
