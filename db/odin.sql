@@ -540,6 +540,12 @@ CREATE TABLE tbl_NetPosition (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50)
 INSERT INTO tbl_NetPosition VALUES ('TRADER1', 'GRP1', 1, 1594, 'NSE', 'EQUITIES', 'INFY', 'EQ', 0, -1, 'XX', 'M', 20, 30000.00, 5, 7600.00, 1, 5),
  ('TRADER1', 'GRP1', 2, 35001, 'NSE', 'FUTIDX', 'NIFTY', 'XX', 1483056000, -1, 'XX', 'M', 0, 0, 75, 1808250.00, 75, 5),
  ('RESTUSER', 'GRP1', 8, 500209, 'BSE', 'EQUITIES', 'INFY', 'A', 0, -1, 'XX', 'D', 10, 15000.00, 0, 0, 1, 5);
+-- each position with its net quantity and value and its average prices (the procedures round them, the cache service does not)
+CREATE VIEW vw_NetPosition AS
+  SELECT p.*, p.nBuyQuantity - p.nSellQuantity AS nNetQuantity, p.nSellValue - p.nBuyValue AS nNetValue,
+    IF(p.nBuyQuantity = p.nSellQuantity, 0, (p.nBuyValue - p.nSellValue) / (p.nBuyQuantity - p.nSellQuantity)) AS nAvgNetPrice,
+    IF(p.nBuyQuantity = 0, 0, p.nBuyValue / p.nBuyQuantity) AS nAvgBuyPrice, IF(p.nSellQuantity = 0, 0, p.nSellValue / p.nSellQuantity) AS nAvgSellPrice
+    FROM tbl_NetPosition p;
 
 DELIMITER //
 -- a user's positions of a product ('' : all) and segment (0: all), with the net quantity, value and average prices
@@ -547,12 +553,10 @@ CREATE PROCEDURE stp_ComputeClientsPosition(IN sUserId VARCHAR(50), IN sDealer V
   IN nPosition INT, IN cType CHAR(1), IN n1 INT, IN n2 INT, IN n3 INT, IN sGroupId VARCHAR(50), IN n4 INT, IN nCombinedToken INT)
 BEGIN
   SELECT p.nToken, p.nMarketSegmentId, p.sExchange, p.sInstrumentName, p.sSymbol, p.sSeries, p.nExpiryDate, p.nStrikePrice, p.sOptionType, 100 AS nDecimalLocator,
-    p.sProductType, p.nBuyQuantity - p.nSellQuantity AS nNetQuantity,
-    ROUND(IF(p.nBuyQuantity = p.nSellQuantity, 0, (p.nBuyValue - p.nSellValue) / (p.nBuyQuantity - p.nSellQuantity)), 2) AS nAvgNetPrice,
-    p.nSellValue - p.nBuyValue AS nNetValue, p.nBuyQuantity, ROUND(IF(p.nBuyQuantity = 0, 0, p.nBuyValue / p.nBuyQuantity), 2) AS nAvgBuyPrice, p.nBuyValue,
-    p.nSellQuantity, ROUND(IF(p.nSellQuantity = 0, 0, p.nSellValue / p.nSellQuantity), 2) AS nAvgSellPrice, p.nSellValue, p.nRegularLot, 1 AS nPriceNum,
+    p.sProductType, p.nNetQuantity, ROUND(p.nAvgNetPrice, 2) AS nAvgNetPrice, p.nNetValue, p.nBuyQuantity, ROUND(p.nAvgBuyPrice, 2) AS nAvgBuyPrice, p.nBuyValue,
+    p.nSellQuantity, ROUND(p.nAvgSellPrice, 2) AS nAvgSellPrice, p.nSellValue, p.nRegularLot, 1 AS nPriceNum,
     1 AS nPriceDen, 0 AS nAVMBuyMargin, 0 AS nAVMSellMargin, p.nPriceTick, 0 AS nCFNetAvgPrice, 0 AS nCFBuyValue, 0 AS nCFSellValue, 0 AS nBrokerageValue
-    FROM tbl_NetPosition p
+    FROM vw_NetPosition p
    WHERE p.sUserId = sUserId AND p.sGroupId = sGroupId AND (IFNULL(sProductType, '') = '' OR p.sProductType = sProductType)
      AND (IFNULL(nMarketSegmentId, 0) = 0 OR p.nMarketSegmentId = nMarketSegmentId)
    ORDER BY p.nMarketSegmentId, p.nToken;
@@ -682,7 +686,7 @@ BEGIN
   SELECT q.sISINCode AS nISINCode, MIN(q.sSymbol) AS sSymbol, CAST(SUM(q.nQty) AS CHAR) AS nNetAvailable, '0' AS nLTP, '0' AS nCurrentValue
     FROM (SELECT h.sISINCode, h.sSymbol, h.nDPQty + h.nPoolQty + h.nRecvQty AS nQty FROM tbl_Holding h WHERE h.sUserId = sUserId AND h.sGroupId = sGroupId
           UNION ALL
-          SELECT s.ISINCode, p.sSymbol, p.nBuyQuantity - p.nSellQuantity FROM tbl_NetPosition p JOIN tbl_ScripMaster s ON s.nMarketSegmentId = p.nMarketSegmentId
+          SELECT s.ISINCode, p.sSymbol, p.nNetQuantity FROM vw_NetPosition p JOIN tbl_ScripMaster s ON s.nMarketSegmentId = p.nMarketSegmentId
            AND s.nToken = p.nToken WHERE p.sUserId = sUserId AND p.sGroupId = sGroupId AND p.sInstrumentName = 'EQUITIES' AND s.ISINCode <> '') q
    GROUP BY q.sISINCode ORDER BY MIN(q.sSymbol);
 END //

@@ -73,13 +73,12 @@ namespace Services
                 else if (route == "getNetPosition")
                     reply = new { isSuccess = true, code = "s-200", message = "", data = Objects("odin", "SELECT p.nMarketSegmentId AS MarketSegmentId, p.nToken AS Token, " +
                         "p.sInstrumentName AS InstrumentName, p.sSymbol AS Symbol, p.sSeries AS Series, p.nExpiryDate AS ExpiryDate, p.nStrikePrice AS StrikePrice, " +
-                        "p.sOptionType AS OptionType, p.nBuyQuantity AS BuyQuantity, p.nBuyValue AS BuyValue, IF(p.nBuyQuantity = 0, 0, p.nBuyValue / p.nBuyQuantity) AS " +
-                        "TradedBuyAvgPrice, p.nSellQuantity AS SellQuantity, p.nSellValue AS SellValue, IF(p.nSellQuantity = 0, 0, p.nSellValue / p.nSellQuantity) AS " +
-                        "TradedSellAvgPrice, p.nBuyQuantity - p.nSellQuantity AS TradedNetQuantity, p.nSellValue - p.nBuyValue AS TradedNetValue, IF(p.nBuyQuantity = " +
-                        "p.nSellQuantity, 0, (p.nBuyValue - p.nSellValue) / (p.nBuyQuantity - p.nSellQuantity)) AS TradedNetAvgPrice, p.sProductType AS ProductType, " +
+                        "p.sOptionType AS OptionType, p.nBuyQuantity AS BuyQuantity, p.nBuyValue AS BuyValue, p.nAvgBuyPrice AS TradedBuyAvgPrice, " +
+                        "p.nSellQuantity AS SellQuantity, p.nSellValue AS SellValue, p.nAvgSellPrice AS TradedSellAvgPrice, p.nNetQuantity AS TradedNetQuantity, " +
+                        "p.nNetValue AS TradedNetValue, p.nAvgNetPrice AS TradedNetAvgPrice, p.sProductType AS ProductType, " +
                         "p.nRegularLot AS RegularLot, 1 AS PriceNumerator, 1 AS PriceDenominator, 0 AS GeneralNumerator, 0 AS GeneralDenominator, 100 AS DecimalLocator, " +
                         "p.nPriceTick AS PriceTick, 0 AS ReferanceRate, 0 AS AllowedNetQty, p.nMarketSegmentId AS PreferredSegmentId, p.nToken AS PreferredMTMToken " +
-                        "FROM tbl_NetPosition p WHERE p.sUserId = @p0 AND (@p1 = '' OR p.sProductType = @p1) AND (@p2 IN ('', '0') OR p.nMarketSegmentId = @p2) " +
+                        "FROM vw_NetPosition p WHERE p.sUserId = @p0 AND (@p1 = '' OR p.sProductType = @p1) AND (@p2 IN ('', '0') OR p.nMarketSegmentId = @p2) " +
                         "ORDER BY p.nMarketSegmentId, p.nToken", (string)body["userId"], (string)body["prod_type"] ?? "", (string)body["mktseg_id"] ?? "") };
                 else if (context.Request.HttpMethod == "GET")
                 {
