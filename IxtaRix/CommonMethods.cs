@@ -79,6 +79,7 @@ namespace IxtaRix
                 case Constants.C_DFM: segment = MarketSegment.DFM; break;
                 case Constants.C_ADX: segment = MarketSegment.ADX; break;
                 case Constants.C_ICEX: segment = MarketSegment.ICEX; break;
+                case Constants.UCX: segment = MarketSegment.Commodity_UCX; break;
                 case "NSE-OTS": segment = MarketSegment.NSEOTS; break;
                 case "MSE-FIM": segment = MarketSegment.MSEFIM; break;
                 default: return string.Empty;
@@ -114,7 +115,7 @@ namespace IxtaRix
                 case Constants.VAL_IMMDT_CANCEL: return "IOC";
                 case Constants.VAL_GOODTILL_CNCEL: return "GTC";
                 case Constants.VAL_GOODTILL_DATE: return "GTD";
-                case Constants.VAL_GOODTILL_TIME: return "GTT";
+                case Constants.VAL_GOODTILL_TIME: return "GTW";
                 case Constants.VAL_END_OF_DAY: return "EOS";
                 case Constants.VAL_FILL_OR_KILL: return "FOK";
                 case Constants.VAL_FILL_AND_KILL: return "FAK";

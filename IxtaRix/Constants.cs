@@ -96,7 +96,7 @@ namespace IxtaRix
 
         public enum CombinedFOSegmentId
         {
-            BFO
+            BFO = 2
         }
 
         // mapped segment ids of the cash markets
@@ -287,14 +287,14 @@ namespace IxtaRix
         public const string UCX = "UCX";
         public const int VAL_ALL_OR_NONE = 7;
         public const int VAL_DAY = 1;
-        public const int VAL_END_OF_DAY = 3;
-        public const int VAL_FILL_AND_KILL = 4;
-        public const int VAL_FILL_OR_KILL = 5;
-        public const int VAL_GOODTILL_CNCEL = 6;
+        public const int VAL_END_OF_DAY = 5;
+        public const int VAL_FILL_AND_KILL = 8;
+        public const int VAL_FILL_OR_KILL = 6;
+        public const int VAL_GOODTILL_CNCEL = 3;
         public const int VAL_GOODTILL_DATE = 2;
-        public const int VAL_GOODTILL_MARKET = 8;
-        public const int VAL_GOODTILL_TIME = 9;
-        public const int VAL_IMMDT_CANCEL = 10;
+        public const int VAL_GOODTILL_MARKET = 9;
+        public const int VAL_GOODTILL_TIME = 10;
+        public const int VAL_IMMDT_CANCEL = 4;
         public const string VS_COMPACTMSG_SEPRATOR = "#";
         public const string VS_EQUAL = "=";
         public const string VS_PIPE = "|";

@@ -96,7 +96,7 @@ namespace IxtaRix
         Commodity_DGX = 21,
         Derivative_DGX = 22,
         Commodity_NCX = 19,
-        Commodity_UCX = 959,
+        Commodity_UCX = 20,
         Interop_NSE_OTS = 33,
         Interop_MSE_FIM = 37,
         Commodity_ICEX = 34,

@@ -89,10 +89,10 @@ BEGIN
    ORDER BY b.nBarStart;
 END //
 
--- the last sRecords rows of the chart type after the last update date, oldest first (the same for continuous data)
+-- the last sRecords rows (empty or 0: all) of the chart type after the last update date, oldest first (the same for continuous data)
 CREATE PROCEDURE stp_GetHistoricTickInfoForChart(IN sMarketSegment VARCHAR(10), IN sToken VARCHAR(20), IN sLastUpdateTime VARCHAR(20), IN sChartType VARCHAR(5), IN sRecords VARCHAR(10))
 BEGIN
-  DECLARE nRecords INT DEFAULT CAST(COALESCE(NULLIF(sRecords, ''), '100000') AS SIGNED);
+  DECLARE nRecords INT DEFAULT CAST(COALESCE(NULLIF(NULLIF(sRecords, ''), '0'), '100000') AS SIGNED);
   SELECT r.nLastUpdatedDate, r.sData FROM (
     SELECT h.nLastUpdatedDate, h.sData FROM tbl_HistoricData h
      WHERE h.nMarketSegmentId = sMarketSegment AND h.nToken = sToken AND h.nChartType = CAST(COALESCE(NULLIF(sChartType, ''), '0') AS SIGNED)
@@ -104,7 +104,7 @@ END //
 CREATE PROCEDURE stp_GetHistoricDataCD(IN sMarketSegment VARCHAR(10), IN sToken VARCHAR(20), IN sLastUpdateTime VARCHAR(20), IN sSymbol VARCHAR(30),
   IN sContinuous VARCHAR(5), IN sChartType VARCHAR(5), IN sRecords VARCHAR(10))
 BEGIN
-  DECLARE nRecords INT DEFAULT CAST(COALESCE(NULLIF(sRecords, ''), '100000') AS SIGNED);
+  DECLARE nRecords INT DEFAULT CAST(COALESCE(NULLIF(NULLIF(sRecords, ''), '0'), '100000') AS SIGNED);
   SELECT r.nLastUpdatedDate, r.sData FROM (
   SELECT c.nLastUpdatedDate, c.sData FROM tbl_ContinuousData c
    WHERE c.sSymbol = sSymbol AND c.sContinuous = sContinuous AND c.nChartType = CAST(COALESCE(NULLIF(sChartType, ''), '0') AS SIGNED)

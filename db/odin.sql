@@ -7,9 +7,15 @@ GRANT ALL ON odin.* TO 'backend'@'localhost';
 GRANT ALL ON odin.* TO 'backend'@'127.0.0.1';
 USE odin;
 
+-- encryptedPwd: the dealer's password as the manager keeps it for an MPIN login (gzip)
 CREATE TABLE tbl_DealerCode (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, sDealerCode VARCHAR(6) NOT NULL, sGroupCode VARCHAR(6) NOT NULL,
-  PRIMARY KEY (sUserId, sGroupId));
-INSERT INTO tbl_DealerCode VALUES ('DEALER1', 'GRP1', 'D00001', 'G00001'), ('TRADER1', 'GRP1', 'D00002', 'G00001'), ('RESTUSER', 'GRP1', 'D00003', 'G00001');
+  encryptedPwd VARBINARY(200) NULL, PRIMARY KEY (sUserId, sGroupId));
+INSERT INTO tbl_DealerCode VALUES ('DEALER1', 'GRP1', 'D00001', 'G00001', NULL), ('TRADER1', 'GRP1', 'D00002', 'G00001', 0x1f8b08000000000002030b294a4c493534320600d453521b08000000),
+ ('RESTUSER', 'GRP1', 'D00003', 'G00001', NULL);
+
+-- the OM database's settings: DP_POOL_PRIORITY 0 the pool stock is sold before the DP stock, COLL_BLOCK_LOGIC the collateral block logic
+CREATE TABLE tbl_Setting (sName VARCHAR(50) PRIMARY KEY, sValue VARCHAR(50) NOT NULL);
+INSERT INTO tbl_Setting VALUES ('DP_POOL_PRIORITY', '0'), ('COLL_BLOCK_LOGIC', '0');
 
 CREATE TABLE tbl_ManagerVersion (nVersionNumber VARCHAR(20) NOT NULL);
 INSERT INTO tbl_ManagerVersion VALUES ('10.0.0.5');
@@ -29,7 +35,8 @@ CREATE TABLE tbl_ScripMaster (nSegmentId INT NOT NULL, nMarketSegmentId INT NOT 
   nStrikePrice INT NOT NULL DEFAULT -1, nRegularLot INT NOT NULL, nPriceTick INT NOT NULL, nPriceBdAttribute INT NOT NULL DEFAULT 100,
   sInstrumentName VARCHAR(10) NOT NULL DEFAULT '', sSecurityDesc VARCHAR(100) NOT NULL DEFAULT '', ISINCode VARCHAR(12) NOT NULL DEFAULT '',
   nFIIFlag INT NOT NULL DEFAULT 0, nMarginTypeIndicator INT NOT NULL DEFAULT 0, sGlobalNormalFlag VARCHAR(2) NOT NULL DEFAULT '0',
-  SPOS VARCHAR(4) NOT NULL DEFAULT '0', SPOSTYPE VARCHAR(4) NOT NULL DEFAULT '0', nBasePrice INT NOT NULL DEFAULT 0, PRIMARY KEY (nMarketSegmentId, nToken));
+  SPOS VARCHAR(4) NOT NULL DEFAULT '0', SPOSTYPE VARCHAR(4) NOT NULL DEFAULT '0', nBasePrice INT NOT NULL DEFAULT 0, nPriceNum INT NOT NULL DEFAULT 1,
+  nPriceDen INT NOT NULL DEFAULT 1, nGeneralNum INT NOT NULL DEFAULT 1, nGeneralDen INT NOT NULL DEFAULT 1, PRIMARY KEY (nMarketSegmentId, nToken));
 INSERT INTO tbl_ScripMaster (nSegmentId, nMarketSegmentId, nToken, sSymbol, sSeries, nExpiryDate, sOptionType, nStrikePrice, nRegularLot,
   nPriceTick, nPriceBdAttribute, sInstrumentName, sSecurityDesc, ISINCode) VALUES
  (1, 1, 1594, 'INFY', 'EQ', 0, 'XX', -1, 1, 5, 100, '', 'INFOSYS LIMITED', 'INE009A01021'),
@@ -41,7 +48,8 @@ INSERT INTO tbl_ScripMaster (nSegmentId, nMarketSegmentId, nToken, sSymbol, sSer
  (5, 16, 430001, 'GOLD', 'XX', 1482883200, 'XX', -1, 1, 100, 100, 'FUTCOM', 'GOLD 28DEC2026', '');
 
 DELIMITER //
--- scrips of a segment (normal id) matching the given fields; an empty field, "0" or 0 matches any value
+-- scrips of a segment (normal id) matching the given fields; an empty field, "0" or 0 matches any value, but for the instrument:
+-- an empty one is the cash market's, unless a token names the scrip
 CREATE PROCEDURE stp_SymbolLookUpforLanteTor(IN nSegmentId INT, IN sInstrumentName VARCHAR(10), IN sToken VARCHAR(20), IN sSymbol VARCHAR(50),
   IN sSeries VARCHAR(10), IN sExpiryDate VARCHAR(20), IN sStrikePrice VARCHAR(20), IN sOptionType VARCHAR(2), IN cTradeable CHAR(1),
   IN sSecurityDesc VARCHAR(100))
@@ -50,7 +58,8 @@ BEGIN
          s.nPriceBdAttribute, s.sInstrumentName, s.sSecurityDesc, s.ISINCode, s.nFIIFlag, s.nMarginTypeIndicator, s.sGlobalNormalFlag,
          s.SPOS, s.SPOSTYPE
     FROM tbl_ScripMaster s
-   WHERE s.nSegmentId = nSegmentId AND s.sInstrumentName = IFNULL(sInstrumentName, '')
+   WHERE s.nSegmentId = nSegmentId
+     AND (s.sInstrumentName = IFNULL(sInstrumentName, '') OR (IFNULL(sInstrumentName, '') = '' AND IFNULL(sToken, '0') NOT IN ('', '0')))
      AND (IFNULL(sToken, '0') IN ('', '0') OR s.nToken = sToken)
      AND (IFNULL(sSymbol, '') = '' OR s.sSymbol = sSymbol)
      AND (IFNULL(sSeries, '') = '' OR s.sSeries = sSeries)
@@ -95,12 +104,16 @@ BEGIN
    WHERE s.nMarketSegmentId = nMarketSegmentId AND s.nToken = sToken;
 END //
 
--- table 0: the underlying future of an option and its warning percentage; table 1: the strikes (rupees) of the options of the same expiry
+-- table 0: the underlying of an option (the same symbol's cash or index scrip of the underlying segment, as FindUnderlyingSegmentID
+-- maps NSE and BSE derivatives; else the future of the same expiry) and its warning percentage;
+-- table 1: the strikes (rupees) of the options of the same expiry
 CREATE PROCEDURE stp_MarginPlusParamForOptions(IN sToken VARCHAR(20), IN nMarketSegmentId INT, IN sInstrumentName VARCHAR(10), IN sSymbol VARCHAR(50),
   IN sExpiryDate VARCHAR(20), IN cFlag CHAR(1))
 BEGIN
-  SELECT f.nToken AS nAssetToken, IFNULL(p.nWarningPercent, 0) AS nWarningPercent
-    FROM tbl_ScripMaster o JOIN tbl_ScripMaster f ON f.nMarketSegmentId = o.nMarketSegmentId AND f.sSymbol = o.sSymbol
+  SELECT IFNULL(u.nToken, f.nToken) AS nAssetToken, IFNULL(p.nWarningPercent, 0) AS nWarningPercent
+    FROM tbl_ScripMaster o
+    LEFT JOIN tbl_ScripMaster u ON u.nSegmentId = CASE o.nSegmentId WHEN 2 THEN 1 WHEN 4 THEN 3 END AND u.sSymbol = o.sSymbol AND u.nExpiryDate = 0
+    LEFT JOIN tbl_ScripMaster f ON f.nMarketSegmentId = o.nMarketSegmentId AND f.sSymbol = o.sSymbol
      AND f.nExpiryDate = o.nExpiryDate AND f.sInstrumentName LIKE 'FUT%'
     LEFT JOIN tbl_MarginPlusParams p ON p.nMarketSegmentId = o.nMarketSegmentId AND p.sInstrumentName = o.sInstrumentName AND p.sProductType = 'MP'
    WHERE o.nMarketSegmentId = nMarketSegmentId AND o.nToken = sToken;
@@ -128,29 +141,34 @@ CREATE TABLE tbl_OrderHistory (nId INT AUTO_INCREMENT PRIMARY KEY, sClientCode V
   nMatchedInd INT NOT NULL DEFAULT 0, cCoverUncover CHAR(1) NOT NULL DEFAULT 'V', nFirstLegPrice INT NOT NULL DEFAULT 0, nSecondLegPrice INT NOT NULL DEFAULT 0,
   nGenNum INT NOT NULL DEFAULT 1, nGenDen INT NOT NULL DEFAULT 1, nPriceNum INT NOT NULL DEFAULT 1, nPriceDen INT NOT NULL DEFAULT 1,
   nProfitOrderPrice INT NOT NULL DEFAULT 0, nSLLimitPrice INT NOT NULL DEFAULT 0, nSLTriggerPrice INT NOT NULL DEFAULT 0, nSLMarketFlag INT NOT NULL DEFAULT 0,
-  nSLJumpPrice INT NOT NULL DEFAULT 0, nLTPJumpPrice INT NOT NULL DEFAULT 0);
+  nSLJumpPrice INT NOT NULL DEFAULT 0, nLTPJumpPrice INT NOT NULL DEFAULT 0, sExchange VARCHAR(10) NOT NULL DEFAULT '', sProductType VARCHAR(5) NOT NULL DEFAULT '');
 INSERT INTO tbl_OrderHistory (sClientCode, sAccountCode, nMessageCode, nMarketSegmentId, nTokenNumber, sSymbol, sSeries, nBuyOrSell, nTotalQuantity,
-  nTotalQuantityRemaining, nQuantityTraded, nPrice, nOrderNumber, nTradeNumber, nTransactionTime, nTimeStamp) VALUES
- ('TRADER1', '100000000101', 2073, 1, 22, 'ACC', 'EQ', 1, 5, 5, 0, 210000, 1100000000000001, 0, 1480000000, 1480000000),
- ('TRADER1', '100000000101', 2222, 1, 22, 'ACC', 'EQ', 1, 5, 0, 5, 210000, 1100000000000001, 50000001, 1480000060, 1480000060);
+  nTotalQuantityRemaining, nQuantityTraded, nPrice, nOrderNumber, nTradeNumber, nTransactionTime, nTimeStamp, sExchange, sProductType) VALUES
+ ('TRADER1', '100000000101', 2073, 1, 22, 'ACC', 'EQ', 1, 5, 5, 0, 210000, 1100000000000001, 0, 1480000000, 1480000000, 'NSE', 'D'),
+ ('TRADER1', '100000000101', 2222, 1, 22, 'ACC', 'EQ', 1, 5, 0, 5, 210000, 1100000000000001, 50000001, 1480000060, 1480000060, 'NSE', 'D');
 
 CREATE TABLE tbl_Brokerage (nMarketSegmentId INT PRIMARY KEY, cExchange VARCHAR(10) NOT NULL, nBrokeragePercent INT NOT NULL, nFlatValue INT NOT NULL,
   nMinFlatValue INT NOT NULL);
 INSERT INTO tbl_Brokerage VALUES (1048576, 'ADX', 15, 0, 100000), (524288, 'DFM', 15, 0, 100000);
 
 DELIMITER //
--- a client's order messages, oldest first; the account code (order id) filters when given
+-- a client's order messages, oldest first; the account code (order id) filters when given, and so do the time from which (0 any),
+-- the status ('A' all, 'T' the trades, another the order messages), symbol, product type, exchange and, when the SOR flag is 1,
+-- the smart orders (those with a smart order id, nSecondLegPrice)
 CREATE PROCEDURE stp_GetOrderHistoryByClient(IN sAccountCodeFilter VARCHAR(30), IN sClientCode VARCHAR(50), IN nFromTime INT, IN cStatus CHAR(1),
-  IN n1 INT, IN n2 INT, IN n3 INT, IN n4 INT, IN sSymbol VARCHAR(50), IN sProductType VARCHAR(5), IN sExchange VARCHAR(20), IN nSegment INT, IN sOrderId VARCHAR(30))
+  IN n1 INT, IN n2 INT, IN n3 INT, IN n4 INT, IN sSymbol VARCHAR(50), IN sProductType VARCHAR(5), IN sExchange VARCHAR(20), IN nIsSOR INT, IN sOrderId VARCHAR(30))
 BEGIN
   SELECT h.*, '' AS sDealerCode, 0 AS nUserID, 0 AS nProOrClient, '' AS sParticipantCode, '' AS sCPBrokerCode, '' AS sRemarks,
          h.nQuantityTraded AS nQuantityTradedToday, '' AS cOpenClose, '' AS cGiveUpFlag, 0 AS nCALevel, NOW() AS dCurrentTime, 0 AS nTableId,
-         '' AS sAmoID, '' AS sGroupAdminCode, '' AS sClientDealerCode, '' AS sLegInfo, 0 AS nPriceDiff, '' AS sProductType, '' AS sQtyUnit,
+         '' AS sAmoID, '' AS sGroupAdminCode, '' AS sClientDealerCode, '' AS sLegInfo, 0 AS nPriceDiff, '' AS sQtyUnit,
          0 AS nHandInst, 0 AS nOMSId, '' AS sBookingRef, '' AS sInitiatorDealerId, '' AS sModifiedDealerId, '' AS cRefreshOrderRequest,
          0 AS nBracketOrderId
     FROM tbl_OrderHistory h
    WHERE h.sClientCode = sClientCode AND (IFNULL(sOrderId, '') = '' OR h.sAccountCode = sOrderId)
-     AND (IFNULL(sSymbol, '') = '' OR h.sSymbol = sSymbol)
+     AND (IFNULL(sSymbol, '') = '' OR h.sSymbol = sSymbol) AND h.nTransactionTime >= IFNULL(nFromTime, 0)
+     AND (IFNULL(cStatus, 'A') IN ('', 'A') OR (cStatus = 'T') = (h.nMessageCode = 2222))
+     AND (IFNULL(sProductType, '') = '' OR h.sProductType = sProductType) AND (IFNULL(sExchange, '') = '' OR h.sExchange = sExchange)
+     AND (IFNULL(nIsSOR, 0) = 0 OR h.nSecondLegPrice <> 0)
    ORDER BY h.nTransactionTime, h.nId;
 END //
 
@@ -186,18 +204,24 @@ BEGIN
    ORDER BY g.nGTDOrderId LIMIT nSkip, nTake;
 END //
 
+-- a page of the days of a GTD order, paged as the GTD order book
 CREATE PROCEDURE stp_GTDOrderSummery(IN sGTDOrderId VARCHAR(20), IN iPage INT, IN iRecords INT)
 BEGIN
+  DECLARE nSkip INT DEFAULT GREATEST(IFNULL(iPage, 1) - 1, 0) * IFNULL(NULLIF(iRecords, 0), 100);
+  DECLARE nTake INT DEFAULT IFNULL(NULLIF(iRecords, 0), 100);
   SELECT d.nGTDOrderId, DATE_FORMAT(d.dtDate, '%d/%m/%Y') AS dtDate, d.nQuantityTraded, d.sStatus FROM tbl_GTDOrderDay d
-   WHERE d.nGTDOrderId = sGTDOrderId ORDER BY d.dtDate;
+   WHERE d.nGTDOrderId = sGTDOrderId ORDER BY d.dtDate LIMIT nSkip, nTake;
 END //
 
 CREATE PROCEDURE stp_GTDOrderDetail(IN sGTDOrderId VARCHAR(20), IN sDate VARCHAR(20), IN iPage INT, IN iRecords INT)
 BEGIN
+  DECLARE nSkip INT DEFAULT GREATEST(IFNULL(iPage, 1) - 1, 0) * IFNULL(NULLIF(iRecords, 0), 100);
+  DECLARE nTake INT DEFAULT IFNULL(NULLIF(iRecords, 0), 100);
   SELECT g.*, DATE_FORMAT(d.dtDate, '%d/%m/%Y') AS dtDate, d.nQuantityTraded, d.sStatus AS sDayStatus FROM tbl_GTDOrder g
     JOIN tbl_GTDOrderDay d ON d.nGTDOrderId = g.nGTDOrderId
    WHERE g.nGTDOrderId = sGTDOrderId
-     AND d.dtDate = COALESCE(STR_TO_DATE(sDate, '%d/%m/%Y'), STR_TO_DATE(sDate, '%Y-%m-%d'));
+     AND d.dtDate = COALESCE(STR_TO_DATE(sDate, '%d/%m/%Y'), STR_TO_DATE(sDate, '%Y-%m-%d'))
+   ORDER BY d.dtDate LIMIT nSkip, nTake;
 END //
 
 -- the trades of the order messages (code 2222) of a client between two dates, in a segment (0 any)
@@ -209,7 +233,7 @@ BEGIN
          IF(h.nExpiryDate > 0, UPPER(DATE_FORMAT(TIMESTAMPADD(SECOND, h.nExpiryDate, '1980-01-01'), '%d%b%Y')), '') AS dtExpiryDate,
          IF(h.nStrikePrice > 0, h.nStrikePrice / h.nDecimalLocator, '') AS StrikePrice, h.sOptionType, IF(h.nMarket = 1, 'MKT', 'RL') AS Type,
          h.nOrderNumber, h.sAccountCode, IF(h.nBuyOrSell = 1, 'B', 'S') AS sBuyOrSell, h.nQuantityTraded AS nOriginalQuantity,
-         h.nPrice / h.nDecimalLocator AS Price, '' AS sProductType, '' AS Settlor, h.nPreMarket, h.nMarket, h.nOrderType, h.nDecimalLocator,
+         h.nPrice / h.nDecimalLocator AS Price, h.sProductType, '' AS Settlor, h.nPreMarket, h.nMarket, h.nOrderType, h.nDecimalLocator,
          h.nLegIndicator, '' AS sSpreadSymbol, 0 AS nSpreadPrice, h.nSecondLegPrice, 0 AS nBracketOrderId
     FROM tbl_OrderHistory h
    WHERE h.nMessageCode = 2222 AND h.sClientCode = sUserId AND (IFNULL(nMarketSegmentId, 0) = 0 OR h.nMarketSegmentId = nMarketSegmentId)
@@ -233,8 +257,10 @@ INSERT INTO tbl_UserSegment SELECT 'TRADER1', k.n, IF(k.n IN (1, 2, 8, 16, 2048)
 INSERT INTO tbl_UserSegment SELECT 'RESTUSER', s.nMarketSegmentId, s.nValue FROM tbl_UserSegment s WHERE s.sUserId = 'TRADER1';
 
 -- the news categories each dealer follows
-CREATE TABLE tbl_UserNewsCategory (sUserCode VARCHAR(20) NOT NULL, nCategoryId INT NOT NULL, sCategoryName VARCHAR(50) NOT NULL, PRIMARY KEY (sUserCode, nCategoryId));
-INSERT INTO tbl_UserNewsCategory VALUES ('D00002', 1, 'Corporate Announcements'), ('D00002', 3, 'Market Commentary');
+-- the news categories of each dealer, under the news vendor's segment that gives them
+CREATE TABLE tbl_UserNewsCategory (sUserCode VARCHAR(20) NOT NULL, nVendorSegmentId INT NOT NULL, nCategoryId INT NOT NULL, sCategoryName VARCHAR(50) NOT NULL,
+  PRIMARY KEY (sUserCode, nVendorSegmentId, nCategoryId));
+INSERT INTO tbl_UserNewsCategory VALUES ('D00002', 1, 1, 'Corporate Announcements'), ('D00002', 2, 3, 'Market Commentary');
 
 DELIMITER //
 -- table 0: the manager version; 1: dealer and group codes; 2: the allowed segments; 5: news; 6: the encrypted password
@@ -245,9 +271,9 @@ BEGIN
   SELECT s.nMarketSegmentId, s.nValue FROM tbl_UserSegment s WHERE s.sUserId = sUserId;
   SELECT 1 FROM DUAL WHERE 1 = 0;
   SELECT 1 FROM DUAL WHERE 1 = 0;
-  SELECT n.nCategoryId, n.sCategoryName FROM tbl_UserNewsCategory n JOIN tbl_DealerCode d ON d.sDealerCode = n.sUserCode WHERE d.sUserId = sUserId
-   ORDER BY n.nCategoryId;
-  SELECT '' AS encryptedPwd;
+  SELECT n.nVendorSegmentId, n.nCategoryId, n.sCategoryName FROM tbl_UserNewsCategory n JOIN tbl_DealerCode d ON d.sDealerCode = n.sUserCode
+   WHERE d.sUserId = sUserId ORDER BY n.nCategoryId;
+  SELECT d.encryptedPwd FROM tbl_DealerCode d WHERE d.sUserId = sUserId AND d.encryptedPwd IS NOT NULL;
 END //
 
 CREATE PROCEDURE stp_GetMarketSegmentMaster()
@@ -445,7 +471,7 @@ END //
 
 CREATE PROCEDURE stp_GetScripDataForMarketMovement(IN nMarketSegmentId INT, IN nToken INT)
 BEGIN
-  SELECT 1 AS nPriceNum, 1 AS nPriceDen, 0 AS nAVMBuyMargin, 0 AS nAVMSellMargin, s.nRegularLot, s.nPriceBdAttribute FROM tbl_ScripMaster s
+  SELECT s.nPriceNum, s.nPriceDen, 0 AS nAVMBuyMargin, 0 AS nAVMSellMargin, s.nRegularLot, s.nPriceBdAttribute FROM tbl_ScripMaster s
    WHERE nMarketSegmentId IN (s.nMarketSegmentId, s.nSegmentId) AND s.nToken = nToken LIMIT 1;
 END //
 DELIMITER ;
@@ -464,10 +490,14 @@ UPDATE tbl_ScripMaster SET nBasePrice = 832000000 WHERE nToken = 8001;
 -- ---------------------------------------------------------------- holdings (stock view): demat, pool and receivable quantities
 CREATE TABLE tbl_Holding (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50) NOT NULL, sExchange VARCHAR(10) NOT NULL, nMarketSegmentId INT NOT NULL,
   nToken INT NOT NULL, sSymbol VARCHAR(50) NOT NULL, sSeries VARCHAR(10) NOT NULL, sISINCode VARCHAR(20) NOT NULL, nDPQty INT NOT NULL,
-  nPoolQty INT NOT NULL DEFAULT 0, nRecvQty INT NOT NULL DEFAULT 0, nBuyAvgPrice DECIMAL(12, 2) NOT NULL DEFAULT 0, PRIMARY KEY (sUserId, sGroupId, sISINCode));
-INSERT INTO tbl_Holding VALUES ('TRADER1', 'GRP1', 'NSE', 1, 1594, 'INFY', 'EQ', 'INE009A01021', 40, 10, 5, 1400.00),
- ('TRADER1', 'GRP1', 'NSE', 1, 22, 'ACC', 'EQ', 'INE012A01025', 15, 0, 0, 2100.00),
- ('RESTUSER', 'GRP1', 'BSE', 8, 500209, 'INFY', 'A', 'INE009A01021', 7, 0, 0, 1500.10);
+  nPoolQty INT NOT NULL DEFAULT 0, nRecvQty INT NOT NULL DEFAULT 0, nBuyAvgPrice DECIMAL(12, 2) NOT NULL DEFAULT 0,
+  sBeneficiaryId VARCHAR(16) NOT NULL DEFAULT '', PRIMARY KEY (sUserId, sGroupId, sISINCode));
+INSERT INTO tbl_Holding VALUES ('TRADER1', 'GRP1', 'NSE', 1, 1594, 'INFY', 'EQ', 'INE009A01021', 40, 10, 5, 1400.00, '1201090000012345'),
+ ('TRADER1', 'GRP1', 'NSE', 1, 22, 'ACC', 'EQ', 'INE012A01025', 15, 0, 0, 2100.00, '1201090000012345'),
+ ('RESTUSER', 'GRP1', 'BSE', 8, 500209, 'INFY', 'A', 'INE009A01021', 7, 0, 0, 1500.10, '1201090000067890');
+-- the haircut (per cent) of each ISIN taken as collateral
+CREATE TABLE tbl_ISINHairCut (sISINCode VARCHAR(20) PRIMARY KEY, nHairCutPercentage INT NOT NULL);
+INSERT INTO tbl_ISINHairCut VALUES ('INE009A01021', 20), ('INE012A01025', 25);
 
 DELIMITER //
 -- a user's holdings of an exchange (0: all), symbol and ISIN (empty: all), valued at the last traded price of the feed;
@@ -540,26 +570,42 @@ CREATE TABLE tbl_NetPosition (sUserId VARCHAR(50) NOT NULL, sGroupId VARCHAR(50)
 INSERT INTO tbl_NetPosition VALUES ('TRADER1', 'GRP1', 1, 1594, 'NSE', 'EQUITIES', 'INFY', 'EQ', 0, -1, 'XX', 'M', 20, 30000.00, 5, 7600.00, 1, 5),
  ('TRADER1', 'GRP1', 2, 35001, 'NSE', 'FUTIDX', 'NIFTY', 'XX', 1483056000, -1, 'XX', 'M', 0, 0, 75, 1808250.00, 75, 5),
  ('RESTUSER', 'GRP1', 8, 500209, 'BSE', 'EQUITIES', 'INFY', 'A', 0, -1, 'XX', 'D', 10, 15000.00, 0, 0, 1, 5);
--- each position with its net quantity and value and its average prices (the procedures round them, the cache service does not)
+-- each position with its net quantity and value and its average prices (the procedures round them, the cache service does not),
+-- and the price scaling of its scrip
 CREATE VIEW vw_NetPosition AS
   SELECT p.*, p.nBuyQuantity - p.nSellQuantity AS nNetQuantity, p.nSellValue - p.nBuyValue AS nNetValue,
     IF(p.nBuyQuantity = p.nSellQuantity, 0, (p.nBuyValue - p.nSellValue) / (p.nBuyQuantity - p.nSellQuantity)) AS nAvgNetPrice,
-    IF(p.nBuyQuantity = 0, 0, p.nBuyValue / p.nBuyQuantity) AS nAvgBuyPrice, IF(p.nSellQuantity = 0, 0, p.nSellValue / p.nSellQuantity) AS nAvgSellPrice
-    FROM tbl_NetPosition p;
+    IF(p.nBuyQuantity = 0, 0, p.nBuyValue / p.nBuyQuantity) AS nAvgBuyPrice, IF(p.nSellQuantity = 0, 0, p.nSellValue / p.nSellQuantity) AS nAvgSellPrice,
+    s.nPriceBdAttribute AS nDecimalLocator, s.nPriceNum, s.nPriceDen, s.nGeneralNum, s.nGeneralDen
+    FROM tbl_NetPosition p LEFT JOIN tbl_ScripMaster s ON s.nMarketSegmentId = p.nMarketSegmentId AND s.nToken = p.nToken;
 
 DELIMITER //
--- a user's positions of a product ('' : all) and segment (0: all), with the net quantity, value and average prices
+-- a user's positions of a product ('' : all), segment and token (0: all), with the net quantity, value and average prices
+CREATE PROCEDURE stp_NetPositionRows(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN sProductType VARCHAR(5), IN nMarketSegmentId INT, IN nToken INT)
+BEGIN
+  SELECT p.nToken, p.nMarketSegmentId, p.sExchange, p.sInstrumentName, p.sSymbol, p.sSeries, p.nExpiryDate, p.nStrikePrice, p.sOptionType, p.nDecimalLocator,
+    p.sProductType, p.nNetQuantity, ROUND(p.nAvgNetPrice, 2) AS nAvgNetPrice, p.nNetValue, p.nBuyQuantity, ROUND(p.nAvgBuyPrice, 2) AS nAvgBuyPrice, p.nBuyValue,
+    p.nSellQuantity, ROUND(p.nAvgSellPrice, 2) AS nAvgSellPrice, p.nSellValue, p.nRegularLot, p.nPriceNum,
+    p.nPriceDen, 0 AS nAVMBuyMargin, 0 AS nAVMSellMargin, p.nPriceTick, 0 AS nCFNetAvgPrice, 0 AS nCFBuyValue, 0 AS nCFSellValue, 0 AS nBrokerageValue,
+    p.nMarketSegmentId AS nPreferredSegment, p.nToken AS nPreferredMTMToken
+    FROM vw_NetPosition p
+   WHERE p.sUserId = sUserId AND p.sGroupId = sGroupId AND (IFNULL(sProductType, '') = '' OR p.sProductType = sProductType)
+     AND (IFNULL(nMarketSegmentId, 0) = 0 OR p.nMarketSegmentId = nMarketSegmentId) AND (IFNULL(nToken, 0) = 0 OR p.nToken = nToken)
+   ORDER BY p.nMarketSegmentId, p.nToken;
+END //
+
 CREATE PROCEDURE stp_ComputeClientsPosition(IN sUserId VARCHAR(50), IN sDealer VARCHAR(20), IN sProductType VARCHAR(5), IN nMarketSegmentId INT,
   IN nPosition INT, IN cType CHAR(1), IN n1 INT, IN n2 INT, IN n3 INT, IN sGroupId VARCHAR(50), IN n4 INT, IN nCombinedToken INT)
 BEGIN
-  SELECT p.nToken, p.nMarketSegmentId, p.sExchange, p.sInstrumentName, p.sSymbol, p.sSeries, p.nExpiryDate, p.nStrikePrice, p.sOptionType, 100 AS nDecimalLocator,
-    p.sProductType, p.nNetQuantity, ROUND(p.nAvgNetPrice, 2) AS nAvgNetPrice, p.nNetValue, p.nBuyQuantity, ROUND(p.nAvgBuyPrice, 2) AS nAvgBuyPrice, p.nBuyValue,
-    p.nSellQuantity, ROUND(p.nAvgSellPrice, 2) AS nAvgSellPrice, p.nSellValue, p.nRegularLot, 1 AS nPriceNum,
-    1 AS nPriceDen, 0 AS nAVMBuyMargin, 0 AS nAVMSellMargin, p.nPriceTick, 0 AS nCFNetAvgPrice, 0 AS nCFBuyValue, 0 AS nCFSellValue, 0 AS nBrokerageValue
-    FROM vw_NetPosition p
-   WHERE p.sUserId = sUserId AND p.sGroupId = sGroupId AND (IFNULL(sProductType, '') = '' OR p.sProductType = sProductType)
-     AND (IFNULL(nMarketSegmentId, 0) = 0 OR p.nMarketSegmentId = nMarketSegmentId)
-   ORDER BY p.nMarketSegmentId, p.nToken;
+  CALL stp_NetPositionRows(sUserId, sGroupId, sProductType, nMarketSegmentId, 0);
+END //
+
+-- the position of one token of a segment
+CREATE PROCEDURE stp_GetNetPositionDetails(IN sUserId VARCHAR(50), IN sDealer VARCHAR(20), IN sProductType VARCHAR(5), IN nMarketSegmentIdAll INT,
+  IN nPosition INT, IN cType CHAR(1), IN n1 INT, IN n2 INT, IN n3 INT, IN sGroupId VARCHAR(50), IN sToken VARCHAR(20), IN sMarketSegmentId VARCHAR(20),
+  IN n4 INT, IN nCombinedToken INT)
+BEGIN
+  CALL stp_NetPositionRows(sUserId, sGroupId, sProductType, sMarketSegmentId, sToken);
 END //
 DELIMITER ;
 
@@ -618,10 +664,9 @@ BEGIN
    WHERE l.sUserId = sUserId AND l.sGroupId = sGroupId ORDER BY l.nId DESC;
 END //
 
--- 0: the pool stock is sold before the DP stock
 CREATE PROCEDURE stp_GetDPPOOLPriority()
 BEGIN
-  SELECT 0 AS nPriority;
+  SELECT CAST(s.sValue AS INT) AS nPriority FROM tbl_Setting s WHERE s.sName = 'DP_POOL_PRIORITY';
 END //
 DELIMITER ;
 
@@ -647,16 +692,20 @@ BEGIN
   END IF;
 END //
 
--- the funds view (table 0) with the collateral (table 1) and credit-for-sale (table 2) benefit of each holding (haircut 20%)
+-- the funds view (table 0) with the collateral (table 1) and credit-for-sale (table 2) benefit of each holding, less its ISIN's haircut
+-- (an ISIN with none gives no benefit)
 CREATE PROCEDURE stp_RMSBasedStockWatchAndFundsView(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50), IN nSegment INT, IN nPeriodicity INT, IN nFlag INT)
 BEGIN
   CALL stp_GenerateClientFundsView(sUserId, sGroupId, nSegment, nPeriodicity, nFlag);
-  SELECT h.sSymbol, h.sISINCode, h.nDPQty + h.nPoolQty AS nQuantity, 20 AS nHairCutPercentage,
-    ROUND((h.nDPQty + h.nPoolQty) * IFNULL(t.nLastTradedPrice, 0) / 100 * 0.8, 2) AS nCollateralValue
+  SELECT h.sSymbol, h.sISINCode, h.nDPQty + h.nPoolQty AS nQuantity, IFNULL(c.nHairCutPercentage, 100) AS nHairCutPercentage,
+    ROUND((h.nDPQty + h.nPoolQty) * IFNULL(t.nLastTradedPrice, 0) / 100 * (100 - IFNULL(c.nHairCutPercentage, 100)) / 100, 2) AS nCollateralValue
     FROM tbl_Holding h LEFT JOIN feed.tbl_TouchLine t ON t.nMarketSegmentId = h.nMarketSegmentId AND t.nToken = h.nToken
+    LEFT JOIN tbl_ISINHairCut c ON c.sISINCode = h.sISINCode
    WHERE h.sUserId = sUserId AND h.sGroupId = sGroupId ORDER BY h.sSymbol;
-  SELECT h.sSymbol, h.sISINCode, h.nRecvQty AS nQuantity, ROUND(h.nRecvQty * IFNULL(t.nLastTradedPrice, 0) / 100 * 0.8, 2) AS nCreditForSale
+  SELECT h.sSymbol, h.sISINCode, h.nRecvQty AS nQuantity,
+    ROUND(h.nRecvQty * IFNULL(t.nLastTradedPrice, 0) / 100 * (100 - IFNULL(c.nHairCutPercentage, 100)) / 100, 2) AS nCreditForSale
     FROM tbl_Holding h LEFT JOIN feed.tbl_TouchLine t ON t.nMarketSegmentId = h.nMarketSegmentId AND t.nToken = h.nToken
+    LEFT JOIN tbl_ISINHairCut c ON c.sISINCode = h.sISINCode
    WHERE h.sUserId = sUserId AND h.sGroupId = sGroupId AND h.nRecvQty > 0 ORDER BY h.sSymbol;
 END //
 DELIMITER ;
@@ -721,10 +770,13 @@ BEGIN
 END //
 
 -- a dealer's alerts, with their set and triggered times as text
-CREATE PROCEDURE stp_GetAlertsForLanteTor(IN sUserCode VARCHAR(20))
+-- the user's alerts; of the scrips (tokens) of a scrip list XML when one is given
+CREATE PROCEDURE stp_GetAlertsForLanteTor(IN sUserCode VARCHAR(20), IN sScripXml TEXT)
 BEGIN
   SELECT a.*, FROM_UNIXTIME(a.nSetTime, '%d/%m/%Y %H:%i:%s') AS SetTime, IF(a.nTriggeredTime > 0, FROM_UNIXTIME(a.nTriggeredTime, '%d/%m/%Y %H:%i:%s'), '') AS TriggeredTime
-    FROM tbl_Alert a WHERE a.pDealerCode = sUserCode ORDER BY a.nAlertNumber;
+    FROM tbl_Alert a WHERE a.pDealerCode = sUserCode
+     AND (sScripXml IS NULL OR FIND_IN_SET(a.nToken, REPLACE(ExtractValue(sScripXml, '//@Token'), ' ', ',')) > 0)
+   ORDER BY a.nAlertNumber;
 END //
 
 -- the set time of an alert, given as the alert lists show it, in seconds
@@ -735,7 +787,12 @@ END //
 
 CREATE PROCEDURE stp_GetAlertsLog(IN sUserCode VARCHAR(20))
 BEGIN
-  CALL stp_GetAlertsForLanteTor(sUserCode);
+  CALL stp_GetAlertsForLanteTor(sUserCode, NULL);
+END //
+
+CREATE PROCEDURE stp_GetAlertsLogForSelectedScrip(IN sUserCode VARCHAR(20), IN sScripXml TEXT)
+BEGIN
+  CALL stp_GetAlertsForLanteTor(sUserCode, IFNULL(sScripXml, ''));
 END //
 
 CREATE PROCEDURE stp_GetAlertsForSpecificScrip(IN sUserCode VARCHAR(20), IN nMarketSegmentId INT, IN nToken BIGINT)
@@ -877,16 +934,20 @@ BEGIN
 END //
 
 -- the alerts that have triggered, with their set and triggered times as text
-CREATE PROCEDURE stp_NesperAlertReportLogs(IN sUserId VARCHAR(50))
+-- the user's triggered Nesper alerts (of the scrips of a scrip list XML when one is given), with their condition as text
+CREATE PROCEDURE stp_NesperAlertReportLogs(IN sUserId VARCHAR(50), IN sScripXml TEXT)
 BEGIN
-  SELECT n.*, FROM_UNIXTIME(n.nSetTime, '%d/%m/%Y %H:%i:%s') AS SetTime, FROM_UNIXTIME(n.nTriggeredTime, '%d/%m/%Y %H:%i:%s') AS TriggeredTime
-    FROM tbl_NesperAlert n WHERE n.sUserId = sUserId AND n.nTriggered = '1' ORDER BY n.nAlertNumber;
+  SELECT n.*, FROM_UNIXTIME(n.nSetTime, '%d/%m/%Y %H:%i:%s') AS SetTime, FROM_UNIXTIME(n.nTriggeredTime, '%d/%m/%Y %H:%i:%s') AS TriggeredTime,
+         n.nPredefinedId AS PredefinedId, CONCAT(p1.sParamName, ' ', s.sSign, ' ', IFNULL(p2.sParamName, n.fVal1)) AS `Condition`
+    FROM tbl_NesperAlert n LEFT JOIN tbl_AlertConditions p1 ON p1.nParamId = n.bParam1 LEFT JOIN tbl_AlertSign s ON s.nOperator = n.bOperator
+    LEFT JOIN tbl_AlertConditions p2 ON p2.nParamId = n.bParam2
+   WHERE n.sUserId = sUserId AND n.nTriggered = '1'
+     AND (sScripXml IS NULL OR FIND_IN_SET(n.nToken, REPLACE(ExtractValue(sScripXml, '//@Token'), ' ', ',')) > 0) ORDER BY n.nAlertNumber;
 END //
 
 CREATE PROCEDURE stp_NesperAlertReportLogsForSelectedScrip(IN sUserId VARCHAR(50), IN sScripXml TEXT)
 BEGIN
-  SELECT n.* FROM tbl_NesperAlert n WHERE n.sUserId = sUserId AND n.nTriggered = '1'
-     AND FIND_IN_SET(n.nToken, REPLACE(ExtractValue(sScripXml, '//@Token'), ' ', ',')) > 0 ORDER BY n.nAlertNumber;
+  CALL stp_NesperAlertReportLogs(sUserId, IFNULL(sScripXml, ''));
 END //
 
 -- the alerts that are still waiting to trigger
@@ -912,7 +973,7 @@ DELIMITER ;
 DELIMITER //
 CREATE PROCEDURE stp_GetUserNewsCategoriesForLanteTor(IN sUserCode VARCHAR(20))
 BEGIN
-  SELECT n.nCategoryId, n.sCategoryName FROM tbl_UserNewsCategory n WHERE n.sUserCode = sUserCode ORDER BY n.nCategoryId;
+  SELECT n.nVendorSegmentId, n.nCategoryId, n.sCategoryName FROM tbl_UserNewsCategory n WHERE n.sUserCode = sUserCode ORDER BY n.nCategoryId;
 END //
 DELIMITER ;
 
@@ -920,13 +981,13 @@ DELIMITER ;
 DELIMITER //
 CREATE PROCEDURE stp_GetODINDPGatewayDetails(IN sISINCode VARCHAR(20), IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
 BEGIN
-  SELECT h.sISINCode, h.sSymbol, h.sExchange, CONCAT('BO', h.nToken) AS sBeneficiaryId, h.nDPQty, h.nPoolQty, h.nBuyAvgPrice FROM tbl_Holding h
+  SELECT h.sISINCode, h.sSymbol, h.sExchange, h.sBeneficiaryId, h.nDPQty, h.nPoolQty, h.nBuyAvgPrice FROM tbl_Holding h
    WHERE h.sUserId = sUserId AND h.sGroupId = sGroupId AND (IFNULL(sISINCode, '') = '' OR h.sISINCode = sISINCode) ORDER BY h.sSymbol;
 END //
 
 CREATE PROCEDURE stp_GetCollBlockLogic()
 BEGIN
-  SELECT 0 AS nBlockLogic;
+  SELECT CAST(s.sValue AS INT) AS nBlockLogic FROM tbl_Setting s WHERE s.sName = 'COLL_BLOCK_LOGIC';
 END //
 DELIMITER ;
 

@@ -29,6 +29,10 @@ GRANT ALL ON cache.* TO 'backend'@'localhost';
 GRANT ALL ON cache.* TO 'backend'@'127.0.0.1';
 
 USE ocprofile;
+-- the order interface's settings: OC_VERSION 1 a new order interface (it takes hexadecimal passwords), NSE_FAO_COL_ALLOWED its NSE F&O
+-- collateral feature, MCXSX_DQ_PERCENTAGE the MCX-SX equity disclosed quantity percentage
+CREATE TABLE tbl_Setting (sName VARCHAR(50) PRIMARY KEY, sValue VARCHAR(50) NOT NULL);
+INSERT INTO tbl_Setting VALUES ('OC_VERSION', '1'), ('NSE_FAO_COL_ALLOWED', '0'), ('MCXSX_DQ_PERCENTAGE', '0');
 -- the login state that the order interface keeps for each user code (written when it answers a login request)
 CREATE TABLE tbl_OCLoginStatus (sUserCode VARCHAR(20) PRIMARY KEY, nLogonStatus INT NOT NULL DEFAULT 0, sSessionId VARCHAR(50) NOT NULL DEFAULT '',
   nLogonStatusCode VARCHAR(10) NOT NULL DEFAULT '', sGroupId VARCHAR(50) NOT NULL DEFAULT '', nExpiryDays INT NOT NULL DEFAULT 0,
@@ -46,6 +50,9 @@ END //
 DELIMITER ;
 
 USE octrans;
+-- the transaction database's settings: OC_MANAGER_DIFF the seconds between the manager's and the order interface's clocks
+CREATE TABLE tbl_Setting (sName VARCHAR(50) PRIMARY KEY, sValue VARCHAR(50) NOT NULL);
+INSERT INTO tbl_Setting VALUES ('OC_MANAGER_DIFF', '0');
 -- every request the gateway stand-in read from the gateway queues
 CREATE TABLE tbl_GatewayMessage (nId INT AUTO_INCREMENT PRIMARY KEY, sQueue VARCHAR(200) NOT NULL, sLabel VARCHAR(50) NOT NULL DEFAULT '',
   sMessage TEXT NOT NULL, dtReceived DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP);
@@ -99,7 +106,8 @@ INSERT INTO tbl_TouchLine (nMarketSegmentId, nToken, nTotalQuantityTraded, nLast
   nBestFiveBuyQuantity1, nBestFiveBuyPrice1, nBestFiveSellQuantity1, nBestFiveSellPrice1) VALUES
  (1, 1594, 120000, 150000, 149000, 149500, 151000, 148500, '1341.00-1639.00', 50, 149995, 40, 150005),
  (8, 500209, 80000, 150010, 149000, 149500, 151000, 148500, '1341.00-1639.00', 20, 150000, 30, 150020),
- (2, 35001, 5000, 2410000, 2400000, 2400000, 2420000, 2395000, '2160.00-2640.00', 75, 2409950, 150, 2410050);
+ (2, 35001, 5000, 2410000, 2400000, 2400000, 2420000, 2395000, '2160.00-2640.00', 75, 2409950, 150, 2410050),
+ (2, 35002, 3000, 15000, 14000, 14200, 15500, 13900, '50.00-300.00', 75, 14995, 75, 15005);
 UPDATE tbl_TouchLine SET nPercentageChange = (nLastTradedPrice - nClose) * 100 / nClose;
 
 DELIMITER //
@@ -160,7 +168,7 @@ DELIMITER //
 -- the user's orders, one column a tag (GatewayManager's order fields; 1 and 989 the mapped segment id, 515 the status,
 -- 506 the pending quantity, 514 the error, 508 the AMO id); 0 or an empty filter matches any order; nValidity 0 any validity
 CREATE PROCEDURE stp_OrderBookRows(IN sUserCode VARCHAR(20), IN nMarketSegmentId INT, IN nToken INT, IN sGatewayOrderNo VARCHAR(20),
-  IN sSymbol VARCHAR(50), IN sExchangeOrdNo VARCHAR(30), IN sProductType VARCHAR(5), IN nValidity INT)
+  IN sSymbol VARCHAR(50), IN sExchangeOrdNo VARCHAR(30), IN sProductType VARCHAR(5), IN nValidity INT, IN sStatus VARCHAR(20), IN sClientOrderNo VARCHAR(20))
 BEGIN
   SELECT '' AS `110012`, '' AS `900931`, '' AS `110014`, '' AS `110015`, '' AS `110016`, '' AS `110017`, '' AS `110018`,
          o.nMappedSegmentId AS `1`, o.nMappedSegmentId AS `989`, o.nToken AS `7`, o.nClientOrderNo AS `10`, o.nBuySell AS `11`, o.nQuantity AS `12`,
@@ -169,34 +177,39 @@ BEGIN
          o.sInstrumentName AS `43`, o.nMarketLot AS `47`, o.nPriceTick AS `48`, o.nDecimalLocator AS `399`, o.nOrderType AS `72`, o.nOrderTime AS `254`,
          DATE_FORMAT(o.dtCreated, '%d/%m/%Y %H:%i:%s') AS `988`, o.sProductType AS `368`, o.sParticipantId AS `60`, o.nClientOrderNo AS `430`,
          o.nQuantity - o.nTradedQty AS `506`, o.sAMOId AS `508`, o.sErrorString AS `514`, o.sStatus AS `515`, '' AS `5040`, '' AS `462`, '' AS `57`,
-         '' AS `901`, '' AS `902`, '' AS `903`, '' AS `904`, CAST(TIMESTAMPDIFF(SECOND, '1980-01-01', o.dtCreated) AS DECIMAL(18,0)) AS `5050`, '' AS `495`
+         '' AS `901`, '' AS `902`, '' AS `903`, '' AS `904`, CAST(TIMESTAMPDIFF(SECOND, '1980-01-01', o.dtCreated) AS DECIMAL(18,0)) AS `5050`, '' AS `495`,
+         IF(o.sStatus = 'PENDING', 'ACTIVE', o.sStatus) AS `7000`, o.sStatus AS Status, o.nDays AS `7007`
     FROM tbl_Order o
    WHERE o.sUserCode = sUserCode AND (IFNULL(nMarketSegmentId, 0) = 0 OR nMarketSegmentId IN (o.nMappedSegmentId, o.nMarketSegmentId))
      AND (IFNULL(nToken, 0) = 0 OR o.nToken = nToken) AND (IFNULL(sGatewayOrderNo, '') IN ('', '0') OR o.nGatewayOrderNo = sGatewayOrderNo)
      AND (IFNULL(sSymbol, '') = '' OR o.sSymbol = sSymbol) AND (IFNULL(sExchangeOrdNo, '') = '' OR o.sExchangeOrderNo = sExchangeOrdNo)
      AND (IFNULL(sProductType, '') = '' OR o.sProductType = sProductType) AND (nValidity = 0 OR o.nValidity = nValidity)
+     AND (IFNULL(sStatus, '') = '' OR o.sStatus = sStatus) AND (IFNULL(sClientOrderNo, '') IN ('', '0') OR o.nClientOrderNo = sClientOrderNo)
    ORDER BY o.nGatewayOrderNo DESC;
 END //
 
 CREATE PROCEDURE stp_GetOrderBookForLanteTor(IN sUserCode VARCHAR(20), IN nMarketSegmentId INT, IN nToken INT, IN sGatewayOrderNo VARCHAR(20),
   IN sSymbol VARCHAR(50), IN sExchangeOrdNo VARCHAR(30), IN nPOS INT, IN nSOR INT, IN nOrderType INT, IN nSPOS INT, IN sProductType VARCHAR(5))
 BEGIN
-  CALL stp_OrderBookRows(sUserCode, nMarketSegmentId, nToken, sGatewayOrderNo, sSymbol, sExchangeOrdNo, sProductType, 0);
+  CALL stp_OrderBookRows(sUserCode, nMarketSegmentId, nToken, sGatewayOrderNo, sSymbol, sExchangeOrdNo, sProductType, 0, '', '');
 END //
 
+-- the REST API's filters: product type, status, client order number and order id (the gateway order number), "" or "0" any
 CREATE PROCEDURE stp_GetOrderBookForIxtaVel(IN sUserCode VARCHAR(20), IN nMarketSegmentId INT, IN nToken INT, IN sGatewayOrderNo VARCHAR(20),
   IN sSymbol VARCHAR(50), IN sExchangeOrdNo VARCHAR(30), IN nPOS INT, IN nSOR INT, IN nOrderType INT, IN nSPOS INT, IN sProductType VARCHAR(5),
-  IN nFrom INT, IN nTo INT, IN sStatus VARCHAR(20))
+  IN sStatus VARCHAR(20), IN sClientOrderNo VARCHAR(20), IN sOrderId VARCHAR(20))
 BEGIN
-  CALL stp_OrderBookRows(sUserCode, nMarketSegmentId, nToken, sGatewayOrderNo, sSymbol, sExchangeOrdNo, sProductType, 0);
+  CALL stp_OrderBookRows(sUserCode, nMarketSegmentId, nToken, IF(IFNULL(sOrderId, '') IN ('', '0'), sGatewayOrderNo, sOrderId), sSymbol, sExchangeOrdNo,
+    sProductType, 0, sStatus, sClientOrderNo);
 END //
 
--- the user's good-till-date orders (validity 2), in the order book's columns
+-- the user's good-till-date orders (validity 2), in the order book's columns, with the GTD state (7000) and days (7007)
 CREATE PROCEDURE stp_GetGTDOrderBookForIxtaVel(IN sUserCode VARCHAR(20), IN nMarketSegmentId INT, IN nToken INT, IN sGatewayOrderNo VARCHAR(20),
   IN sSymbol VARCHAR(50), IN sExchangeOrdNo VARCHAR(30), IN nPOS INT, IN nSOR INT, IN nOrderType INT, IN nSPOS INT, IN sProductType VARCHAR(5),
-  IN nFrom INT, IN nTo INT, IN sStatus VARCHAR(20))
+  IN sStatus VARCHAR(20), IN sClientOrderNo VARCHAR(20), IN sOrderId VARCHAR(20))
 BEGIN
-  CALL stp_OrderBookRows(sUserCode, nMarketSegmentId, nToken, sGatewayOrderNo, sSymbol, sExchangeOrdNo, sProductType, 2);
+  CALL stp_OrderBookRows(sUserCode, nMarketSegmentId, nToken, IF(IFNULL(sOrderId, '') IN ('', '0'), sGatewayOrderNo, sOrderId), sSymbol, sExchangeOrdNo,
+    sProductType, 2, sStatus, sClientOrderNo);
 END //
 
 -- the user's trades, one column a tag (12 and 14 the trade's quantity and price, 905 the trade number, 906 its time)
@@ -282,12 +295,12 @@ CREATE PROCEDURE stp_GetOCLoginRelatedDetails(IN sUserId VARCHAR(50), IN sCounte
   IN sHexPassword VARCHAR(200))
 BEGIN
   SELECT o.sGroupId FROM tbl_OCUser o WHERE o.sUserId = sUserId;
-  SELECT '1' AS IsNewOC;
+  SELECT s.sValue AS IsNewOC FROM tbl_Setting s WHERE s.sName = 'OC_VERSION';
   SELECT o.sNewFeatLic FROM tbl_OCUser o WHERE o.sUserId = sUserId;
   SELECT 1 FROM DUAL WHERE 1 = 0;
   SELECT CAST(o.nProductTypeAllowed AS CHAR) AS sClo1, o.nAdminInitCanAllowed, '' AS sCol3, o.sMarketProtection AS sClo5, o.sNewFeatLic
     FROM tbl_OCUser o WHERE o.sUserId = sUserId;
-  SELECT '0' AS sDQPercentage;
+  SELECT s.sValue AS sDQPercentage FROM tbl_Setting s WHERE s.sName = 'MCXSX_DQ_PERCENTAGE';
 END //
 
 CREATE PROCEDURE stp_GetGroupId(IN sUserId VARCHAR(50))
@@ -325,12 +338,12 @@ END //
 
 CREATE PROCEDURE stp_GetOCVersion()
 BEGIN
-  SELECT '1';
+  SELECT s.sValue FROM tbl_Setting s WHERE s.sName = 'OC_VERSION';
 END //
 
 CREATE PROCEDURE stp_IsNSEFAOCOLAllowed()
 BEGIN
-  SELECT '0';
+  SELECT s.sValue FROM tbl_Setting s WHERE s.sName = 'NSE_FAO_COL_ALLOWED';
 END //
 
 CREATE PROCEDURE stp_GetOdinCategory(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
@@ -356,11 +369,15 @@ BEGIN
   SELECT CAST(o.nProductTypeAllowed AS CHAR) AS sClo1, o.nAdminInitCanAllowed, '' AS sCol3, o.sMarketProtection AS sClo5, o.sNewFeatLic FROM ocprofile.tbl_OCUser o LIMIT 1;
 END //
 
--- table 0: login switch and participant codes; 1: margin switches; 2: the allowed segments (mapped id, 1 or 0); 3: the product switch
+-- table 0: login switch and participant codes; 1: margin switches; 2: the allowed segments (mapped id, 1 or 0); 3: the product switch;
+-- the switches are the user's own, from WEBADMIN's trading users
 CREATE PROCEDURE stp_BasicUserDetails(IN sUserId VARCHAR(50), IN sGroupId VARCHAR(50))
 BEGIN
-  SELECT 2075 AS LoginAllowed, o.sParticipantCode, o.sParticipantCode AS sDervParticipantCode, 0 AS nParticipantType FROM ocprofile.tbl_OCUser o WHERE o.sUserId = sUserId;
-  SELECT 1 AS nMarginPlusAllowed, 1 AS nMarginAllowed, 0 AS nBracketOrdAllowedSegments;
+  SELECT t.nLoginAllowed AS LoginAllowed, o.sParticipantCode, o.sParticipantCode AS sDervParticipantCode, 0 AS nParticipantType
+    FROM ocprofile.tbl_OCUser o JOIN webadmin.tbl_WAUser w ON w.sLoginUserId = o.sUserId AND w.sLoginGroupId = o.sGroupId
+    JOIN webadmin.tbl_TradingUser t ON t.nWAUserId = w.nWAUserId WHERE o.sUserId = sUserId AND o.sGroupId = sGroupId;
+  SELECT t.nMarginPlusAllowed, t.nMarginAllowed, t.nBracketOrderSegments AS nBracketOrdAllowedSegments
+    FROM webadmin.tbl_WAUser w JOIN webadmin.tbl_TradingUser t ON t.nWAUserId = w.nWAUserId WHERE w.sLoginUserId = sUserId AND w.sLoginGroupId = sGroupId;
   SELECT a.nMarketSegmentId, IF(a.nValue = 1, 'ON', 'OFF') AS nValue FROM odin.tbl_UserSegment a WHERE a.sUserId = sUserId;
   SELECT CAST(o.nProductTypeAllowed AS CHAR) AS sClo1 FROM ocprofile.tbl_OCUser o WHERE o.sUserId = sUserId;
 END //
@@ -420,6 +437,9 @@ CREATE TABLE tbl_Profile (sUserCode VARCHAR(20) NOT NULL, nProfileId INT NOT NUL
 CREATE TABLE tbl_ProfileScrip (sUserCode VARCHAR(20) NOT NULL, nProfileId INT NOT NULL, nSeq INT NOT NULL, nSegmentId INT NOT NULL, nToken INT NOT NULL,
   PRIMARY KEY (sUserCode, nProfileId, nSeq));
 INSERT INTO tbl_Profile VALUES ('D00002', 1, 'MY WATCH', 'Y', ''), ('', 100, 'NIFTY LEADERS', 'D', '');
+CREATE TABLE tbl_MWTemplate (nColumnProfileId INT NOT NULL, sUserCode VARCHAR(20) NOT NULL, nTemplateName VARCHAR(50) NOT NULL,
+  sAssignedColumnsIDs VARCHAR(500) NOT NULL, sAssignedProfiles VARCHAR(100) NOT NULL, sSortByColumn VARCHAR(10) NOT NULL, cIsDefault CHAR(1) NOT NULL,
+  PRIMARY KEY (nColumnProfileId, sUserCode, nTemplateName));
 INSERT INTO tbl_ProfileScrip VALUES ('D00002', 1, 1, 1, 1594), ('D00002', 1, 2, 3, 500209), ('D00002', 1, 3, 2, 35001), ('', 100, 1, 1, 1594), ('', 100, 2, 1, 22);
 
 DELIMITER //
@@ -473,6 +493,32 @@ END //
 CREATE PROCEDURE stp_GetProfileTemplateName(IN sUserCode VARCHAR(20), IN sProfileName VARCHAR(50))
 BEGIN
   SELECT p.sTemplateName FROM tbl_Profile p WHERE p.sUserCode = sUserCode AND p.sProfileName = sProfileName;
+END //
+
+-- the template that the user's listed profiles (names separated by | or ,) use
+CREATE PROCEDURE stp_SetColTemplateDetails(IN sUserCode VARCHAR(20), IN sTemplateName VARCHAR(50), IN sAssignedProfiles VARCHAR(100))
+BEGIN
+  UPDATE tbl_Profile p SET p.sTemplateName = sTemplateName
+   WHERE p.sUserCode = sUserCode AND FIND_IN_SET(p.sProfileName, REPLACE(IFNULL(sAssignedProfiles, ''), '|', ',')) > 0;
+END //
+
+-- the market watch's own copy of a user's template, kept when WEBADMIN's cannot be written
+CREATE PROCEDURE stp_SetTemplateDetails(IN nColumnProfileId INT, IN sUserCode VARCHAR(20), IN sTemplateName VARCHAR(50), IN sAssignedColumns VARCHAR(500),
+  IN sSortColumn VARCHAR(10), IN sAssignedProfiles VARCHAR(100), IN sDefault VARCHAR(5))
+BEGIN
+  REPLACE INTO tbl_MWTemplate VALUES (nColumnProfileId, sUserCode, IF(IFNULL(sTemplateName, '') = '', 'DEFAULT', sTemplateName), IFNULL(sAssignedColumns, ''),
+    IFNULL(sAssignedProfiles, ''), IFNULL(sSortColumn, ''), IF(sDefault = '1', '1', '0'));
+END //
+
+CREATE PROCEDURE stp_DeleteUserTemplate(IN sUserCode VARCHAR(20), IN sTemplateName VARCHAR(50))
+BEGIN
+  DELETE FROM tbl_MWTemplate WHERE tbl_MWTemplate.sUserCode = sUserCode AND tbl_MWTemplate.nTemplateName = sTemplateName;
+END //
+
+-- the columns a market watch template can take (WEBADMIN's column profile 3)
+CREATE PROCEDURE stp_GetTemplateColumns()
+BEGIN
+  SELECT c.sColumnId, c.sColumnName, c.nColumnWidth FROM webadmin.tbl_ReportColumn c WHERE c.nColumnProfileId = 3 ORDER BY c.sColumnId;
 END //
 
 -- the user's profiles (ProfileId, ProfileName, bDefault 1 for the default one, the number of scrips)
@@ -585,7 +631,7 @@ END //
 
 CREATE PROCEDURE stp_GetOCManagerDiff(IN sUserCode VARCHAR(20))
 BEGIN
-  SELECT 0 AS nDiff;
+  SELECT CAST(s.sValue AS INT) AS nDiff FROM tbl_Setting s WHERE s.sName = 'OC_MANAGER_DIFF';
 END //
 
 CREATE PROCEDURE stp_GetManagerCurrentDateTime(IN sUserCode VARCHAR(20))

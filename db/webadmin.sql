@@ -870,12 +870,41 @@ CREATE TABLE tbl_ColumnTemplateProfile (sUserCode VARCHAR(20) NOT NULL, sProfile
   PRIMARY KEY (sUserCode, sProfileName));
 
 DELIMITER //
+-- saves a user's template of a column profile with the display names of its columns, in their order
+CREATE PROCEDURE stp_WASetTemplateDetailsForSL(IN nColumnProfileId INT, IN sUserCode VARCHAR(20), IN sTemplateName VARCHAR(50), IN sAssignedColumns VARCHAR(500),
+  IN sSortColumn VARCHAR(10), IN sFreezeColumn VARCHAR(10), IN sAssignedProfiles VARCHAR(100), IN sDefault VARCHAR(5))
+BEGIN
+  REPLACE INTO tbl_ReportTemplate (nColumnProfileId, sUserCode, nTemplateName, sAssignedColumnsIDs, sAssignedColumnsNames, sAssignedProfiles, sSortByColumn,
+    sColumnFreezeTill, cIsDefault)
+  SELECT nColumnProfileId, sUserCode, IF(IFNULL(sTemplateName, '') = '', 'DEFAULT', sTemplateName), IFNULL(sAssignedColumns, ''),
+         IFNULL((SELECT GROUP_CONCAT(c.sDisplayName ORDER BY FIND_IN_SET(c.sColumnId, REPLACE(sAssignedColumns, '|', ',')) SEPARATOR '|') FROM tbl_ReportColumn c
+                  WHERE c.nColumnProfileId = nColumnProfileId AND FIND_IN_SET(c.sColumnId, REPLACE(sAssignedColumns, '|', ',')) > 0), ''),
+         IFNULL(sAssignedProfiles, ''), IFNULL(sSortColumn, ''), IFNULL(sFreezeColumn, ''), IF(sDefault = '1', '1', '0');
+END //
+
 CREATE PROCEDURE stp_WASetTemplateDetails(IN nColumnProfileId INT, IN sUserCode VARCHAR(20), IN sTemplateName VARCHAR(50), IN sAssignedColumns VARCHAR(500),
   IN sSortColumn VARCHAR(10), IN sAssignedProfiles VARCHAR(100), IN sDefault VARCHAR(5))
 BEGIN
-  REPLACE INTO tbl_ReportTemplate (nColumnProfileId, sUserCode, nTemplateName, sAssignedColumnsIDs, sAssignedColumnsNames, sAssignedProfiles, sSortByColumn, cIsDefault)
-  VALUES (nColumnProfileId, sUserCode, IF(IFNULL(sTemplateName, '') = '', 'DEFAULT', sTemplateName), IFNULL(sAssignedColumns, ''), '', IFNULL(sAssignedProfiles, ''),
-          IFNULL(sSortColumn, ''), IF(sDefault = '1', '1', '0'));
+  CALL stp_WASetTemplateDetailsForSL(nColumnProfileId, sUserCode, sTemplateName, sAssignedColumns, sSortColumn, '', sAssignedProfiles, sDefault);
+END //
+
+-- the user's templates of every column profile
+CREATE PROCEDURE stp_WAGetUserTemplates(IN sUserCode VARCHAR(20))
+BEGIN
+  SELECT t.nColumnProfileId, t.nTemplateName, t.sAssignedColumnsIDs, t.sAssignedColumnsNames, t.sAssignedProfiles, t.sSortByColumn, t.sColumnFreezeTill,
+         t.cIsDefault FROM tbl_ReportTemplate t WHERE t.sUserCode = sUserCode ORDER BY t.nColumnProfileId, t.nTemplateName;
+END //
+
+-- the columns of a column profile and the template that the user's market watch profile uses
+CREATE PROCEDURE stp_WAGetTemplateDetailsForSL(IN sUserCode VARCHAR(20), IN sProfileName VARCHAR(50), IN nColumnProfileId INT)
+BEGIN
+  CALL stp_WAGetReportTemplateDetails(nColumnProfileId, sUserCode, (SELECT p.sTemplateName FROM tbl_ColumnTemplateProfile p
+    WHERE p.sUserCode = sUserCode AND p.sProfileName = sProfileName), sProfileName);
+END //
+
+CREATE PROCEDURE stp_WADeleteUserTemplate(IN sUserCode VARCHAR(20), IN sTemplateName VARCHAR(50))
+BEGIN
+  DELETE FROM tbl_ReportTemplate WHERE tbl_ReportTemplate.sUserCode = sUserCode AND tbl_ReportTemplate.nTemplateName = sTemplateName;
 END //
 
 CREATE PROCEDURE stp_WAInsertUpdateColumnTemplate(IN sTemplateName VARCHAR(50), IN sProfileName VARCHAR(50), IN sUserCode VARCHAR(20))
@@ -1005,9 +1034,11 @@ DELIMITER ;
 -- ---------------------------------------------------------------- users' screen preferences (INFOPAGE 1/0, ONLINEMSGMODE) and the interop segments of a single-interface template
 CREATE TABLE tbl_UserPreference (sUserCode VARCHAR(20) NOT NULL, sPreference VARCHAR(30) NOT NULL, sValue VARCHAR(50) NOT NULL, PRIMARY KEY (sUserCode, sPreference));
 INSERT INTO tbl_UserPreference VALUES ('D00002', 'ONLINEMSGMODE', 'POPUP');
-CREATE TABLE tbl_InteropDetail (sTemplateId VARCHAR(20) NOT NULL, nMarketSegmentId INT NOT NULL, nInteropSegmentId INT NOT NULL,
-  PRIMARY KEY (sTemplateId, nMarketSegmentId));
-INSERT INTO tbl_InteropDetail VALUES ('1', 1, 8), ('1', 8, 1);
+-- the interop (single clearing) settings of each single-interface template, per combined segment (1 equity, 2 F&O): the preferred
+-- clearing corporation (-1 none) and the segment whose broadcast values the combined positions
+CREATE TABLE tbl_InteropDetail (sTemplateId VARCHAR(20) NOT NULL, nCombinedSegmentId INT NOT NULL, nInteropPreferredCCL INT NOT NULL,
+  nPreferredExchangeforBroadcast INT NOT NULL, PRIMARY KEY (sTemplateId, nCombinedSegmentId));
+INSERT INTO tbl_InteropDetail VALUES ('1', 1, -1, 0), ('1', 2, 1, 521);
 
 DELIMITER //
 CREATE PROCEDURE stp_GetUserPreference(IN sUserCode VARCHAR(20), IN sPreference VARCHAR(30))
@@ -1022,7 +1053,8 @@ END //
 
 CREATE PROCEDURE stp_GetInteropDetails(IN sTemplateId VARCHAR(20))
 BEGIN
-  SELECT i.nMarketSegmentId, i.nInteropSegmentId FROM tbl_InteropDetail i WHERE i.sTemplateId = sTemplateId ORDER BY i.nMarketSegmentId;
+  SELECT i.nCombinedSegmentId, i.nInteropPreferredCCL, i.nPreferredExchangeforBroadcast FROM tbl_InteropDetail i WHERE i.sTemplateId = sTemplateId
+   ORDER BY i.nCombinedSegmentId;
 END //
 DELIMITER ;
 

@@ -113,9 +113,10 @@ namespace Gateway
                     Get(f, "67"), Get(f, "396"), Hex(Get(f, "68")))) > 0;
                 if (bKnown && code == "271")
                     Execute("ocprofile", "UPDATE tbl_OCUser SET sHexPassword = @p2 WHERE sUserId = @p0 AND sGroupId = @p1", Get(f, "67"), Get(f, "396"), Hex(Get(f, "69")));
-                Execute("ocprofile", "REPLACE INTO tbl_OCLoginStatus (sUserCode, nLogonStatus, sSessionId, nLogonStatusCode, sGroupId, sLogonMessage) " +
-                    "SELECT o.sUserCode, 1, @p2, @p3, @p1, @p4 FROM tbl_OCUser o WHERE o.sUserId = @p0 AND o.sGroupId = @p1", Get(f, "67"), Get(f, "396"),
-                    bKnown ? (code == "271" ? Get(f, "4") : Guid.NewGuid().ToString("N")) : "", bKnown ? "0" : "2", bKnown ? "Logged in" : "Invalid user id or password");
+                Execute("ocprofile", "REPLACE INTO tbl_OCLoginStatus (sUserCode, nLogonStatus, sSessionId, nLogonStatusCode, sGroupId, sLogonMessage, nLoginAllowed, nStatus) " +
+                    "SELECT o.sUserCode, 1, @p2, @p3, @p1, @p4, @p5, @p5 FROM tbl_OCUser o WHERE o.sUserId = @p0 AND o.sGroupId = @p1", Get(f, "67"), Get(f, "396"),
+                    bKnown ? (code == "271" ? Get(f, "4") : Guid.NewGuid().ToString("N")) : "", bKnown ? "0" : "2", bKnown ? "Logged in" : "Invalid user id or password",
+                    bKnown ? 1 : 0);
             }
             else if (code == "108")
             {

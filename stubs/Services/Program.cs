@@ -76,7 +76,8 @@ namespace Services
                         "p.sOptionType AS OptionType, p.nBuyQuantity AS BuyQuantity, p.nBuyValue AS BuyValue, p.nAvgBuyPrice AS TradedBuyAvgPrice, " +
                         "p.nSellQuantity AS SellQuantity, p.nSellValue AS SellValue, p.nAvgSellPrice AS TradedSellAvgPrice, p.nNetQuantity AS TradedNetQuantity, " +
                         "p.nNetValue AS TradedNetValue, p.nAvgNetPrice AS TradedNetAvgPrice, p.sProductType AS ProductType, " +
-                        "p.nRegularLot AS RegularLot, 1 AS PriceNumerator, 1 AS PriceDenominator, 0 AS GeneralNumerator, 0 AS GeneralDenominator, 100 AS DecimalLocator, " +
+                        "p.nRegularLot AS RegularLot, p.nPriceNum AS PriceNumerator, p.nPriceDen AS PriceDenominator, p.nGeneralNum AS GeneralNumerator, " +
+                        "p.nGeneralDen AS GeneralDenominator, p.nDecimalLocator AS DecimalLocator, " +
                         "p.nPriceTick AS PriceTick, 0 AS ReferanceRate, 0 AS AllowedNetQty, p.nMarketSegmentId AS PreferredSegmentId, p.nToken AS PreferredMTMToken " +
                         "FROM vw_NetPosition p WHERE p.sUserId = @p0 AND (@p1 = '' OR p.sProductType = @p1) AND (@p2 IN ('', '0') OR p.nMarketSegmentId = @p2) " +
                         "ORDER BY p.nMarketSegmentId, p.nToken", (string)body["userId"], (string)body["prod_type"] ?? "", (string)body["mktseg_id"] ?? "") };
@@ -125,13 +126,14 @@ namespace Services
             for (int i = 0; i < 50 && Count("octrans", "SELECT COUNT(*) FROM tbl_GatewayMessage WHERE sMessage = @p0", request) == 0; i++)
                 Thread.Sleep(100);
             string code = CommonMethods.FindValue(request, Constants.TAG_MSG_TYPE.ToString());
-            string[] login = Row("ocprofile", "SELECT l.sSessionId, l.nLogonStatusCode, l.sGroupId, l.sLogonMessage, l.sUserCode FROM tbl_OCLoginStatus l " +
+            string[] login = Row("ocprofile", "SELECT l.sSessionId, l.nLogonStatusCode, l.sGroupId, l.sLogonMessage, l.sUserCode, l.nExpiryDays, l.nLoginAllowed, " +
+                "l.nStatus FROM tbl_OCLoginStatus l " +
                 "JOIN tbl_OCUser o ON o.sUserCode = l.sUserCode WHERE o.sUserId = @p0", CommonMethods.FindValue(request, "67"));
             return string.Join("|", new[] { Constants.TAG_VERSION + "=" + Constants.C_CONFIRMATION_PROTOCOL_VERSION, Constants.TAG_MSG_TYPE + "=" + code,
                 Constants.TAG_MESSAGE_SEQ_NO + "=", Constants.TAG_MSG_CREATION_TIME + "=" + DateTime.Now.ToString("ddMMyyyy HHmmss"),
                 Constants.TAG_SESSIONID + "=" + login[0], Constants.TAG_LOGON_STATUS_CODE + "=" + (login[1] == "" ? "0" : login[1]), Constants.TAG_GROUPID + "=" + login[2],
-                Constants.TAG_PASS_EXPIRY_DAYS + "=0", Constants.TAG_LOGON_MSG + "=" + login[3], Constants.TAG_LASTLOGONTIME + "=0", Constants.TAG_LOGINALLOWED + "=1",
-                Constants.TAG_STATUS + "=1", Constants.TAG_TERMINALID + "=", Constants.TAG_LOGIN_TYPE + "=0" }) + "|";
+                Constants.TAG_PASS_EXPIRY_DAYS + "=" + login[5], Constants.TAG_LOGON_MSG + "=" + login[3], Constants.TAG_LASTLOGONTIME + "=0",
+                Constants.TAG_LOGINALLOWED + "=" + login[6], Constants.TAG_STATUS + "=" + login[7], Constants.TAG_TERMINALID + "=", Constants.TAG_LOGIN_TYPE + "=0" }) + "|";
         }
 
         // the touchline of each "1=<mapped segment>$6=<token>" of the request, one "#" a scrip, in the market watch's tags
@@ -199,7 +201,7 @@ namespace Services
         {
             using (MySqlConnection connection = new MySqlConnection(Db + database))
             using (MySqlDataReader reader = Command(connection, sql, values).ExecuteReader())
-                return reader.Read() ? Enumerable.Range(0, reader.FieldCount).Select(i => Convert.ToString(reader.GetValue(i))).ToArray() : new[] { "", "", "", "", "" };
+                return reader.Read() ? Enumerable.Range(0, reader.FieldCount).Select(i => Convert.ToString(reader.GetValue(i))).ToArray() : Enumerable.Repeat("", reader.FieldCount).ToArray();
         }
     }
 }

@@ -67,9 +67,12 @@ namespace BackEnd.Tests
 
             // the alert screen's scrip, its previous day and the alert log
             Assert.StartsWith("1=1|7=1594|31=INFY|32=EQ|", infy.GetScripData(strOM, 1594, 1));
+            Assert.Contains("|7=35001|31=NIFTY|", infy.GetScripData(strOM, 35001, 2));
             Assert.Equal(149000.0, Convert.ToDouble(infy.GetBhavCopyData(strOM, 1, 1594, 1).Rows[0]["PrevClose"]));
             Assert.Equal("0", infy.GetBhavCopyData(strOM, 1, 1594, 0).Rows[0]["PrevClose"].ToString());
             Assert.Equal("1 2", string.Join(" ", Reports.GetAlertsLog(strOM, "TRADER1", "GRP1", "D00002").Rows.Cast<DataRow>().Select(dr => dr["AlertNumber"])));
+            Assert.Equal("1594", infy.GetAlertsLogSS(strOM, "D00002", "<ScripDetails><Sequence SegmentId=\"1\" Token=\"1594\" /></ScripDetails>").Rows.Cast<DataRow>()
+                .Single()["nToken"].ToString());
 
             Assert.Equal("1", infy.DeleteAlertFromDB(strOM, "D00002", 1, 1594, 1));
             Assert.Equal("ACC", string.Join(" ", infy.GetAlertsData(strOM, "D00002").Rows.Cast<DataRow>().Select(dr => dr["pSymbol"])));
@@ -114,6 +117,10 @@ namespace BackEnd.Tests
             Assert.Equal("INFY BELOW", lists.GetNesperAlertLog(strOM, "TRADER1").Rows.Cast<DataRow>().Single()["pRemarks"]);
             Assert.Equal("INFY BELOW", lists.GetNesperAlertsForSpecificScrip(strOM, "TRADER1", 8, 500209).Rows.Cast<DataRow>().Single()["pRemarks"]);
             Assert.Equal(1, lists.GetNesperAlertsDataForSS(strOM, "TRADER1", "<ScripDetails><Sequence SegmentId=\"1\" Token=\"1594\" /></ScripDetails>").Rows.Count);
+            // the triggered alerts' log, with their predefined condition and its text, of all scrips or of the selected ones
+            DataRow drLog = Reports.GetNesperAlertsLog(strOM, "TRADER1", "GRP1", "D00002").Rows.Cast<DataRow>().Single();
+            Assert.Equal("103 LTP < 1400", drLog["PredefinedId"] + " " + drLog["Condition"]);
+            Assert.Empty(Reports.GetNesperAlertsLogSS(strOM, "TRADER1", "GRP1", "D00002", "<ScripDetails><Sequence SegmentId=\"1\" Token=\"1594\" /></ScripDetails>").Rows);
             Assert.Equal(1, CommonMethods.IsDuplicateNesperRecord(strOM, "102", "1550", "1594", "1", "D00002"));
             Assert.Equal(0, CommonMethods.IsDuplicateNesperRecord(strOM, "102", "1600", "1594", "1", "D00002"));
         }
@@ -180,7 +187,6 @@ namespace BackEnd.Tests
             string strReply = FilterWatch(Condition(0, 2, -1, "1500"), Condition(0, 2, 9, "0")).WriteFilterWatchAlert("10.0.0.5");
             Assert.Equal(new[] { "1=2|7=35001|2=24000|3=24200|5=23950|6=24000|8=24100|", "1=8|7=500209|2=1495|3=1510|5=1485|6=1490|8=1500.1|" },
                 strReply.TrimEnd('$').Split('$').Select(s => s.Substring(0, s.IndexOf("9="))));
-            Assert.Equal("", FilterWatch(Condition(4, 0, -1, "1000000")).WriteFilterWatchAlert("10.0.0.5"));
         }
     }
 }

@@ -87,6 +87,10 @@ namespace BackEnd.Tests
             System.Data.DataTable days = IxtaRix.Charts.GetHistoricChartData("1", "22", "", "0", "2", "Server=127.0.0.1;Database=charts;User ID=backend;Password=backend").Tables[0];
             Assert.Equal("08/12/2026 00:00:00=2440.20,2451.00,2436.00,2447.80,980|09/12/2026 00:00:00=2447.80,2452.30,2441.00,2449.90,1110", string.Join("|",
                 days.Rows.Cast<System.Data.DataRow>().Select(dr => dr["nLastUpdatedDate"] + "=" + string.Join(",", dr["Open"], dr["High"], dr["Low"], dr["Close"], dr["Volume"]))));
+
+            // the HTML continuous chart (22=3) of NIFTY's first continuous series gives all its rows
+            Assert.Equal(2, System.Text.Encoding.ASCII.GetString(charts.GetHTMLChartData("22=3|1=1|7=0|24=0|31=NIFTY|25=I|23=0")).Split(new[] { "\r\n" },
+                StringSplitOptions.RemoveEmptyEntries).Length);
         }
     }
 }

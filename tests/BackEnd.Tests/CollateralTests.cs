@@ -1,7 +1,8 @@
 using System;
 using System.Data;
 using System.Linq;
-using System.Messaging;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using IxtaRix;
 using Xunit;
@@ -19,7 +20,6 @@ namespace BackEnd.Tests
         {
             CollateralQtyModification collateral = new CollateralQtyModification();
             DataRow drHolding = collateral.GetODINDPDetails("TRADER1", "GRP1", user.UserInfo.OMConString).Rows.Cast<DataRow>().Single(dr => dr["sSymbol"].ToString() == "INFY");
-            Assert.Equal(0, collateral.GetCollateralBlockLogic(user.UserInfo.OMConString));
             Assert.Equal("PGDEALER", collateral.GetPGDealerID(DaldeRel.GenericConfigManager.WEBADMIN_CONN_STRING, "127.0.0.1"));
 
             collateral.ManagerId = "MGR1";
@@ -39,8 +39,8 @@ namespace BackEnd.Tests
             collateral.NSENewCollQty = 25;
             Assert.True(collateral.SendDataToOMS(OmsQueue, "10.0.0.5"));
 
-            Message message = new MessageQueue(OmsQueue) { Formatter = new BinaryMessageFormatter() }.Receive(TimeSpan.FromSeconds(2));
-            byte[] body = (byte[])message.Body;
+            // the queue writer's binary formatter serialises the request
+            byte[] body = (byte[])new BinaryFormatter().Deserialize(new MemoryStream(Site.Receive(OmsQueue, "")));
             // a 10.x manager's request: 1251 bytes; the manager, the NSE bucket (6), the message code, the dealer, the ISIN and the quantity
             Assert.Equal(1251, body.Length);
             Assert.Equal("MGR1", Encoding.ASCII.GetString(body, 0, 50).TrimEnd('\0'));

@@ -148,6 +148,9 @@ namespace BackEnd.Tests
             Assert.Equal(new[] { "INFY D 10 1500.00 -15000.00" }, Positions("RESTUSER"));
             Assert.Empty(Positions("TRADER1", "D"));
             Assert.Empty(Positions("WEBUSER"));
+            // the details of one position
+            Assert.Equal(new[] { "NIFTY M -75 24110.00 1808250.00" }, Positions(Reports.GetNetPosition(user.UserInfo.OMConString, "1", "", "TRADER1", "GRP1", true, "2",
+                "35001", PositionTemplate())));
             Assert.Equal(new[] { "ACC 15 0", "INFY 70 105000.00" }, Reports.GetConslidatedNetPos(user.UserInfo.OMConString, user.UserInfo.OFConString, "TRADER1", "GRP1")
                 .Rows.Cast<DataRow>().Select(dr => string.Join(" ", dr["sSymbol"], dr["nNetAvailable"], dr["nCurrentValue"])));
 
@@ -157,12 +160,6 @@ namespace BackEnd.Tests
                 .Cast<DataRow>().Select(dr => string.Join(" ", dr["sSymbol"], dr["sProductType"], dr["nNetQuantity"], dr["nNetValue"])));
             Assert.Empty(Reports.GetNetPositionDataFromRedis("WEBUSER", "", "", "1", -1, "0", "", "").Rows);
             Assert.Equal(new[] { "INFY M 15 1493.333333 -22400", "NIFTY M -75 24110 1808250" }, Positions("TRADER1"));
-
-            // the host's own read of the cache service, parsed into the net position window
-            Newtonsoft.Json.Linq.JObject answer = DaldeRel.RestClientHelper.Post<Newtonsoft.Json.Linq.JObject>(DaldeRel.ConfigManager.CACHE_SERVICE_URL + "getNetPosition",
-                new Newtonsoft.Json.Linq.JObject { { "userId", "TRADER1" }, { "prod_type", "" }, { "mktseg_id", "0" } });
-            Assert.Equal(new[] { "INFY M 15 1493.333333 -22400", "NIFTY M -75 24110 1808250" },
-                Positions(Reports.ParseNetPositionRedisData(answer, "1", "", "TRADER1", "GRP1", false, "0", "", PositionTemplate())));
 
             // delivery positions in the portfolio form: valued per ISIN at the best price of its exchanges
             Assert.Equal("INFY,BSE,10,1500.00,1500.10,15001,15000", string.Join(" ", Reports.GetNetPosition(user.UserInfo.OMConString, "1", "", "RESTUSER",

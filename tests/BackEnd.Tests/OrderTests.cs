@@ -72,8 +72,8 @@ namespace BackEnd.Tests
             Assert.Contains("|1=3|", Received(2));
             Assert.Contains("|10=2|", Received(2));
             Assert.Equal("0|Order submitted", new OrderEntry().SubmitOrder(Order("NSE", "OPTIDX", "NIFTY", "35002", "75", "100", "EXPIRYDATE", "30DEC2026", "STRIKEPRICE", "24000",
-                "OPTIONTYPE", "CE", "MARKETLOT", "75", "PRODUCTTYPE", "INTRADAY"), user));
-            Assert.Contains("|1=2|4=SESSION1|7=35002|72=1|11=1|12=75|13=0|14=10000|", Received(3));
+                "OPTIONTYPE", "CE", "MARKETLOT", "75", "PRODUCTTYPE", "INTRADAY", "VALIDITY", "IOC"), user));
+            Assert.Contains("|1=2|4=SESSION1|7=35002|72=1|11=1|12=75|13=0|14=10000|15=0|16=4|", Received(3));
             Assert.Contains("|368=M|22=1|43=OPTIDX|31=NIFTY|32=|33=30DEC2026|34=2400000|35=CE|", Received(3));
             Assert.Equal("0|Order submitted", new OrderEntry().SubmitOrder(Order("MCX", "FUTCOM", "GOLD", "430001", "1", "70000", "EXPIRYDATE", "28DEC2026", "PRICETICK", "100",
                 "PRODUCTTYPE", "INTRADAY"), user));
@@ -192,7 +192,10 @@ namespace BackEnd.Tests
             Assert.Equal("1|2640|2160|100|0.015|0.0075|1|0.1|24100.00|24000.00|0.05|24000.00|1|0|1|0.0025|4|0.03",
                 orderEntry.FetchMarginPlusParams("35001", "2", "FUTIDX", "NIFTY", "", "30DEC2026", "", "", user.UserInfo.OMConString, user.UserInfo.OFConString, "100"));
             Assert.Equal("0|", orderEntry.FetchMarginPlusParams("1594", "1", "", "INFY", "EQ", "", "", "", user.UserInfo.OMConString, user.UserInfo.OFConString, "100", "XX"));
-            Assert.Equal("5042=1|5049=35001|5041=24000.00", orderEntry.GetMarginPlusParamForOptions("35002", "2", "OPTIDX", "NIFTY", "30DEC2026", user.UserInfo.OMConString));
+            // an option's underlying is the index, whose value lets the option's parameters be given
+            Assert.Equal("5042=1|5049=26000|5041=24000.00", orderEntry.GetMarginPlusParamForOptions("35002", "2", "OPTIDX", "NIFTY", "30DEC2026", user.UserInfo.OMConString));
+            Assert.StartsWith("1|300|50|100|", orderEntry.FetchMarginPlusParams("35002", "2", "OPTIDX", "NIFTY", "", "30DEC2026", "24000", "CE", user.UserInfo.OMConString,
+                user.UserInfo.OFConString, "100"));
         }
 
         [Fact]

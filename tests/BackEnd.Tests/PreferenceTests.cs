@@ -14,7 +14,8 @@ namespace BackEnd.Tests
         public void NewsCategoriesAndPreferencesAreTheUsersOwn()
         {
             DaldeRel.GenericResponse news = new NewsDetails().GetNewsCategoriesForUser("D00002", user.UserInfo.OMConString);
-            Assert.Equal("Corporate Announcements,Market Commentary", string.Join(",", news.ResponseDataset.Tables[0].Rows.Cast<DataRow>().Select(dr => dr["sCategoryName"])));
+            Assert.Equal("1:Corporate Announcements,2:Market Commentary", string.Join(",", news.ResponseDataset.Tables[0].Rows.Cast<DataRow>()
+                .Select(dr => dr["nVendorSegmentId"] + ":" + dr["sCategoryName"])));
             Assert.False(new NewsDetails().GetNewsCategoriesForUser("D00003", user.UserInfo.OMConString).ResponseStatus);
 
             Site.Sql("DELETE FROM tbl_UserPreference WHERE sPreference = 'INFOPAGE'");
@@ -26,7 +27,9 @@ namespace BackEnd.Tests
             Assert.True(preferences.isInfoPageDefault);
             preferences.GetOnlineMsgModePreference();
             Assert.Equal("POPUP", preferences.OnlineMsgMode);
-            Assert.Equal(2, InteropConfiguration.getInteropDetails("1").Rows.Count);
+            // the single-interface template 1 values combined F&O positions at its preferred segment's broadcast; template 2 has no interop
+            Assert.Equal(521, CommonMethods.CheckCombinedMktSegId("1", (int)Constants.CombinedFOSegmentId.BFO));
+            Assert.Equal(0, CommonMethods.CheckCombinedMktSegId("2", (int)Constants.CombinedFOSegmentId.BFO));
         }
 
         [Fact]

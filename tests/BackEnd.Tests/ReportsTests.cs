@@ -59,6 +59,9 @@ namespace BackEnd.Tests
             string strOCT = user.UserInfo.OCTransactionDBConString, strOM = user.UserInfo.OMConString;
             DataSet gtd = Reports.GetGTDOrderBook(user.UserInfo.OCProfileDBConString, strOCT, user.UserCode, 0, 0, "", "", "", false, user.ManagerVersion, "", "", 0, "");
             Assert.Equal("2", gtd.Tables[0].Rows.Cast<DataRow>().Single()["28"]);
+            // the REST API's GTD book gives the GTD date of the order's days
+            Assert.Equal(DateTime.Now.AddDays(5).ToString("dd-MMM-yyyy"), Reports_Rest.GetGTDOrderBook(user.UserInfo.OCProfileDBConString, strOCT, user.UserCode, 0, 0,
+                "", "", "", user.ManagerVersion, "0", "0", 0, "0").Tables[0].Rows.Cast<DataRow>().Single()["7009"]);
             Assert.Equal("7001", Reports.GetGTDOrderHistoryBook(strOM, "TRADER1", "GRP1", "0", "", "", 1, 10).Rows.Cast<DataRow>().Single()["nGTDOrderId"].ToString());
             Assert.Equal(2, Reports.GetGTDOrderSummaryBook(strOM, "7001", 1, 10).Tables[0].Rows.Count);
             Assert.Single(Reports.GetGTDOrderDetailBook(strOM, "7001", DateTime.Now.ToString("dd/MM/yyyy"), 1, 10).Tables[0].Rows);

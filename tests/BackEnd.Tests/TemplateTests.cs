@@ -49,5 +49,22 @@ namespace BackEnd.Tests
             }
             Assert.StartsWith("1=Exch.,", Names(Template.GetWAColumnDetails(2)));
         }
+
+        [Fact]
+        public void MarketWatchTemplateIsSavedWithItsColumnNamesForItsProfilesListedAndDeleted()
+        {
+            string strOC = OrderTests.LoggedIn().UserInfo.OCProfileDBConString;
+            Template template = new Template { UserCode = "D00002", ColumnProfileID = 3, TemplateName = "MYMW", AssignedColumns = "31|1|8", SortColumnId = "31",
+                AssignedProfiles = "MY WATCH" };
+            Assert.True(template.SaveTemplateDetails(strOC));
+            Assert.Equal("Symbol|Exch.|LTP", Site.Sql("SELECT sAssignedColumnsNames FROM tbl_ReportTemplate WHERE sUserCode = 'D00002' AND nTemplateName = 'MYMW'"));
+            Assert.Equal("MYMW", Site.Sql("SELECT sTemplateName FROM tbl_Profile WHERE sUserCode = 'D00002' AND sProfileName = 'MY WATCH'", "ocprofile"));
+            Assert.Contains("MYMW", Template.GetUserTemplateList("D00002").Tables[0].Rows.Cast<DataRow>().Select(dr => dr["nTemplateName"]));
+            Assert.Equal(7, Template.GetTemplateColumnList(strOC).Tables[0].Rows.Count);
+
+            Assert.True(Template.DeleteUserTemplate(strOC, "D00002", "MYMW"));
+            Assert.DoesNotContain("MYMW", Template.GetUserTemplateList("D00002").Tables[0].Rows.Cast<DataRow>().Select(dr => dr["nTemplateName"]));
+            Site.Sql("UPDATE tbl_Profile SET sTemplateName = '' WHERE sUserCode = 'D00002'", "ocprofile");
+        }
     }
 }

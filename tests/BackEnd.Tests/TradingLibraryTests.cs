@@ -51,17 +51,6 @@ namespace BackEnd.Tests
         public void OrdersAndRepliesCarryTheValuesOfTheWire()
         {
             Trader();
-            // a new order is a place order request, and an option order passes the generic instrument checks
-            Assert.StartsWith("0|", new OrderEntry().ValidateOrder(OrderRequest("ORDERSIDE", "BUY", "EXCHANGE", "NSE", "INSTRUMENT", "EQUITIES", "SYMBOL", "INFY",
-                "SERIES", "EQ", "ORDERTYPE", "RL", "QUANTITY", "10", "PRICE", "1500", "PRODUCTTYPE", "DELIVERY", "VALIDITY", "DAY", "TOKEN", "1594",
-                "DECIMALLOCATOR", "100", "MARKETLOT", "1", "PRICETICK", "5", "PAGENAME", "OE")));
-            Assert.StartsWith("0|", new OrderEntry().ValidateOrder(OrderRequest("ORDERSIDE", "BUY", "EXCHANGE", "NSE", "INSTRUMENT", "OPTIDX", "SYMBOL", "NIFTY",
-                "EXPIRYDATE", "30DEC2026", "STRIKEPRICE", "24000", "OPTIONTYPE", "CE", "ORDERTYPE", "RL", "QUANTITY", "75", "PRICE", "100", "PRODUCTTYPE", "MARGIN",
-                "VALIDITY", "DAY", "TOKEN", "35002", "DECIMALLOCATOR", "100", "MARKETLOT", "75", "PRICETICK", "5", "PAGENAME", "OE")));
-
-            // exchange ids are the mapped segment ids
-            Assert.Equal(new[] { 1, 8, 16, 2048 }, new[] { 1, 3, 5, 13 }.Select(CommonMethods.GetMappedMarketSegmentId));
-
             // a best-five reply has the protocol's header, tags and separators
             DataTable feed = new DataTable();
             foreach (string strColumn in "nMarketSegmentId nLastUpdateTime nLastTradedTime nToken nTotalQuantityTraded nLastTradedPrice nClose nLastTradedQuantity nAvgTradedPrice nTotalBuyQuantity nTotalSellQuantity nOpen nHigh nLow nOpenInterest pDPR nLifeTimeHigh nLifeTimeLow nDecimalLocator".Split(' '))

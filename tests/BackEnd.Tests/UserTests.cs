@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Threading;
 using DaldeRel;
 using IxtaRix;
@@ -120,6 +121,19 @@ namespace BackEnd.Tests
             Assert.Equal(new[] { "D00002", "ON", "ON", "OFF" }, new[] { user.UserCode, user.ExchangesAllowed["1"], user.ExchangesAllowed["2048"], user.ExchangesAllowed["64"] });
             Assert.Equal(15, user.GetProductAllowed());
             Assert.Equal("1", User.Get2FAVendorId("TRADER1", "GRP1"));
+
+            // the login and margin plus masks are the user's own
+            Site.Sql("UPDATE tbl_TradingUser SET nLoginAllowed = 1, nMarginPlusAllowed = 0 WHERE nWAUserId = 2001");
+            try
+            {
+                User own = new User("TRADER1", "GRP1");
+                Assert.Equal(new[] { "1" }, own.LoginAllowed.Where(p => p.Value == "ON").Select(p => p.Key));
+                Assert.DoesNotContain("ON", own.MarginPlusAllowed.Values);
+            }
+            finally
+            {
+                Site.Sql("UPDATE tbl_TradingUser SET nLoginAllowed = 2075, nMarginPlusAllowed = 1 WHERE nWAUserId = 2001");
+            }
         }
 
         [Fact]

@@ -161,7 +161,10 @@ namespace IxtaRix
                         try
                         {
                             dbWATemplate.ExecuteNonQuery("stp_orderbookcolumnview", iColumnProfileId_, strUserCode_);
-                            dsTemplateDetails = bCalledFromSL ? dbWATemplate.ExecuteDataSet("stp_WAGetReportTemplateDetailsForSL", iColumnProfileId_, strUserCode_, strTemplateName_, strProfileName_, bCalledFromFinalytics) : dbWATemplate.ExecuteDataSet("stp_WAGetReportTemplateDetails", iColumnProfileId_, strUserCode_, strTemplateName_, strProfileName_);
+                            if (!bCalledFromSL)
+                                dsTemplateDetails = dbWATemplate.ExecuteDataSet("stp_WAGetReportTemplateDetails", iColumnProfileId_, strUserCode_, strTemplateName_, strProfileName_);
+                            else
+                                dsTemplateDetails = dbWATemplate.ExecuteDataSet("stp_WAGetReportTemplateDetailsForSL", iColumnProfileId_, strUserCode_, strTemplateName_, strProfileName_, bCalledFromFinalytics);
                         }
                         catch (Exception ex)
                         {
