@@ -94,6 +94,7 @@ namespace IxtaRix
             NSECOMM = 32768, MSE_FIM = 134217728, DFM = 524288, ADX = 1048576, ICEX = 8388608
         }
 
+        // the combined segment of the interop settings (tbl_InteropDetail) whose preferred broadcast values combined F&O positions
         public enum CombinedFOSegmentId
         {
             BFO = 2
