@@ -769,13 +769,17 @@ BEGIN
   SELECT CAST(nAlertNumber AS CHAR) AS nAlertNumber;
 END //
 
+-- whether a token is one of the scrips of <ScripDetails><Sequence SegmentId Token/></ScripDetails>
+CREATE FUNCTION fn_ScripXmlHasToken(sScripXml TEXT, nToken BIGINT) RETURNS INT DETERMINISTIC
+  RETURN FIND_IN_SET(nToken, REPLACE(ExtractValue(sScripXml, '//@Token'), ' ', ',')) > 0;
+
 -- a dealer's alerts, with their set and triggered times as text
 -- the user's alerts; of the scrips (tokens) of a scrip list XML when one is given
 CREATE PROCEDURE stp_GetAlertsForLanteTor(IN sUserCode VARCHAR(20), IN sScripXml TEXT)
 BEGIN
   SELECT a.*, FROM_UNIXTIME(a.nSetTime, '%d/%m/%Y %H:%i:%s') AS SetTime, IF(a.nTriggeredTime > 0, FROM_UNIXTIME(a.nTriggeredTime, '%d/%m/%Y %H:%i:%s'), '') AS TriggeredTime
     FROM tbl_Alert a WHERE a.pDealerCode = sUserCode
-     AND (sScripXml IS NULL OR FIND_IN_SET(a.nToken, REPLACE(ExtractValue(sScripXml, '//@Token'), ' ', ',')) > 0)
+     AND (sScripXml IS NULL OR fn_ScripXmlHasToken(sScripXml, a.nToken))
    ORDER BY a.nAlertNumber;
 END //
 
@@ -929,11 +933,9 @@ END //
 -- the user's alerts on the scrips of <ScripDetails><Sequence SegmentId Token/></ScripDetails>
 CREATE PROCEDURE stp_NesperAuditAlertReportForSelectedScrip(IN sUserId VARCHAR(50), IN sScripXml TEXT)
 BEGIN
-  SELECT n.* FROM tbl_NesperAlert n WHERE n.sUserId = sUserId AND FIND_IN_SET(n.nToken, REPLACE(ExtractValue(sScripXml, '//@Token'), ' ', ',')) > 0
-   ORDER BY n.nAlertNumber;
+  SELECT n.* FROM tbl_NesperAlert n WHERE n.sUserId = sUserId AND fn_ScripXmlHasToken(sScripXml, n.nToken) ORDER BY n.nAlertNumber;
 END //
 
--- the alerts that have triggered, with their set and triggered times as text
 -- the user's triggered Nesper alerts (of the scrips of a scrip list XML when one is given), with their condition as text
 CREATE PROCEDURE stp_NesperAlertReportLogs(IN sUserId VARCHAR(50), IN sScripXml TEXT)
 BEGIN
@@ -942,7 +944,7 @@ BEGIN
     FROM tbl_NesperAlert n LEFT JOIN tbl_AlertConditions p1 ON p1.nParamId = n.bParam1 LEFT JOIN tbl_AlertSign s ON s.nOperator = n.bOperator
     LEFT JOIN tbl_AlertConditions p2 ON p2.nParamId = n.bParam2
    WHERE n.sUserId = sUserId AND n.nTriggered = '1'
-     AND (sScripXml IS NULL OR FIND_IN_SET(n.nToken, REPLACE(ExtractValue(sScripXml, '//@Token'), ' ', ',')) > 0) ORDER BY n.nAlertNumber;
+     AND (sScripXml IS NULL OR fn_ScripXmlHasToken(sScripXml, n.nToken)) ORDER BY n.nAlertNumber;
 END //
 
 CREATE PROCEDURE stp_NesperAlertReportLogsForSelectedScrip(IN sUserId VARCHAR(50), IN sScripXml TEXT)

@@ -437,10 +437,11 @@ CREATE TABLE tbl_Profile (sUserCode VARCHAR(20) NOT NULL, nProfileId INT NOT NUL
 CREATE TABLE tbl_ProfileScrip (sUserCode VARCHAR(20) NOT NULL, nProfileId INT NOT NULL, nSeq INT NOT NULL, nSegmentId INT NOT NULL, nToken INT NOT NULL,
   PRIMARY KEY (sUserCode, nProfileId, nSeq));
 INSERT INTO tbl_Profile VALUES ('D00002', 1, 'MY WATCH', 'Y', ''), ('', 100, 'NIFTY LEADERS', 'D', '');
+INSERT INTO tbl_ProfileScrip VALUES ('D00002', 1, 1, 1, 1594), ('D00002', 1, 2, 3, 500209), ('D00002', 1, 3, 2, 35001), ('', 100, 1, 1, 1594), ('', 100, 2, 1, 22);
+-- the market watch's own copy of the users' templates
 CREATE TABLE tbl_MWTemplate (nColumnProfileId INT NOT NULL, sUserCode VARCHAR(20) NOT NULL, nTemplateName VARCHAR(50) NOT NULL,
   sAssignedColumnsIDs VARCHAR(500) NOT NULL, sAssignedProfiles VARCHAR(100) NOT NULL, sSortByColumn VARCHAR(10) NOT NULL, cIsDefault CHAR(1) NOT NULL,
   PRIMARY KEY (nColumnProfileId, sUserCode, nTemplateName));
-INSERT INTO tbl_ProfileScrip VALUES ('D00002', 1, 1, 1, 1594), ('D00002', 1, 2, 3, 500209), ('D00002', 1, 3, 2, 35001), ('', 100, 1, 1, 1594), ('', 100, 2, 1, 22);
 
 DELIMITER //
 -- table 0: the profile's scrips (mapped segment id); table 1: the user's default profile
