@@ -65,6 +65,7 @@ namespace MSMQHandler
 		/// </summary>
 		public void SetupQueue()
 		{
+			MessageQueue previousQueue = queue;
 			try
 			{
 				
@@ -89,13 +90,15 @@ namespace MSMQHandler
 			}
             finally
             {
-				queue.Dispose();
+				if (previousQueue != null && previousQueue != queue)
+					previousQueue.Dispose();
             }
 		}
 
 		
 		public void ReadQueue()
 		{
+			MessageQueue previousQueue = queue;
 			try
 			{
 				
@@ -120,7 +123,8 @@ namespace MSMQHandler
 			}
             finally
             {
-				queue.Dispose();
+				if (previousQueue != null && previousQueue != queue)
+					previousQueue.Dispose();
 				
 			}
 		}
@@ -164,6 +168,7 @@ namespace MSMQHandler
 
 		public byte[] ReadQueueToByte()
 		{
+			MessageQueue previousQueue = queue;
 			try
 			{
 				byte[] iRequestInput;	
@@ -193,7 +198,8 @@ namespace MSMQHandler
 			}
 			finally
 			{
-				queue.Dispose();
+				if (previousQueue != null && previousQueue != queue)
+					previousQueue.Dispose();
 			}
 		}
 
