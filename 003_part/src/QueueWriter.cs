@@ -47,7 +47,8 @@ namespace MSMQHandler
 			
 				
 				//Set the formatter property of the queue.
-				queue.Formatter=iMsgformat;
+				if(iMsgformat!=null)
+					queue.Formatter=iMsgformat;
 				// This value is used by the formatter to set the message label property.
 				QueueWriter.sMessageLabel = sMsgLabel;
 				//This value is used by the formatter to set the app specific property 
