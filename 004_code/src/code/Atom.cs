@@ -69,7 +69,10 @@ namespace Atom
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
                 doc.LoadXml(tmsCall(tms));
-                retVal = doc.GetElementsByTagName(AuthConstant.ATOM_RESPONSECODE_TAG)[0].InnerText + "|"
+                string code = doc.GetElementsByTagName(AuthConstant.ATOM_RESPONSECODE_TAG)[0].InnerText;
+                if (code != "0" && code != "2")
+                    code = "1";
+                retVal = code + "|"
                          + doc.GetElementsByTagName(AuthConstant.ATOM_RESPONSEDESC_TAG)[0].InnerText;
             }
             catch (System.Net.WebException webEx)
