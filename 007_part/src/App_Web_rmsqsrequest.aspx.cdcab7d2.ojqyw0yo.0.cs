@@ -61,7 +61,7 @@ namespace ASP
         [DebuggerNonUserCode]
         private void @__BuildControlTree(global::ASP.rmsqsrequest_aspx @__ctrl)
         {
-            @__ctrl.EnableViewStateMac = false;
+            @__ctrl.EnableViewStateMac = true;
             @__ctrl.EnableEventValidation = false;
             this.InitializeCulture();
         }
