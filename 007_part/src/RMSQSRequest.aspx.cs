@@ -101,8 +101,10 @@ public partial class _RMSQSRequest : System.Web.UI.Page
                     strTranReqID = stRequestId;
                     if (strTranReqID.Trim() != "")
                     {
-                        FormRMSQSRequest(msgCode, strDealerId, strUserId.Trim(), strGroupDealerId, strGroupId.Trim(), iRequestType, strTranReqID, strSingleInterfaceFlag, odinInfo[2]);
-                        Response.Write("Request sent successfully");
+                        if (FormRMSQSRequest(msgCode, strDealerId, strUserId.Trim(), strGroupDealerId, strGroupId.Trim(), iRequestType, strTranReqID, strSingleInterfaceFlag, odinInfo[2]) == "Y")
+                            Response.Write("Request sent successfully");
+                        else
+                            Response.Write("Request sending failed");
                     }
 
                 }
