@@ -397,6 +397,7 @@ namespace ECipher
             catch (Exception ex)
             {
                 ErrorLog.WriteLog("Cipher.cs", "SendCipherToEBUZZ", ex.Message);
+                throw;
             }
         }
 
@@ -468,6 +469,7 @@ namespace ECipher
             catch (Exception ex)
             {
                 ErrorLog.WriteLog("ECipher.cs", "SendCipherToDB", ex.Message);
+                throw;
             }
         }
 
@@ -846,10 +848,10 @@ namespace ECipher
 
             for (int i = 0, j = 3; i < j; i++)
             {
-                chChallenge[i] = strGenString[(int)((Convert.ToInt32(strNumericGridLen) - 1) * NextSecureDouble(objRand))];
+                chChallenge[i] = strGenString[(int)(Convert.ToInt32(strNumericGridLen) * NextSecureDouble(objRand))];
 
-                while (i == 1 && chChallenge[i] == chChallenge[0]) chChallenge[i] = strGenString[(int)((Convert.ToInt32(strNumericGridLen) - 1) * NextSecureDouble(objRand))];
-                while (i == 2 && (chChallenge[i] == chChallenge[0] || chChallenge[i] == chChallenge[1])) chChallenge[i] = strGenString[(int)((Convert.ToInt32(strNumericGridLen) - 1) * NextSecureDouble(objRand))];
+                while (i == 1 && chChallenge[i] == chChallenge[0]) chChallenge[i] = strGenString[(int)(Convert.ToInt32(strNumericGridLen) * NextSecureDouble(objRand))];
+                while (i == 2 && (chChallenge[i] == chChallenge[0] || chChallenge[i] == chChallenge[1])) chChallenge[i] = strGenString[(int)(Convert.ToInt32(strNumericGridLen) * NextSecureDouble(objRand))];
             }
             strRetCipher = new string(chChallenge);
             return strRetCipher;
