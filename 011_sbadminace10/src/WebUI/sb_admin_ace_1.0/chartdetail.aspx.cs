@@ -25,9 +25,9 @@ public partial class ChartDetail : System.Web.UI.Page
             {
                 string strConnString = GenericConfigManager.ODINCONFIG_CONN_STRING;
                 string[] arrConnString = strConnString.Split(';');
-                hidUid.Value = arrConnString[2].Split('=')[1];
+                Session["CDAuthUid"] = arrConnString[2].Split('=')[1];
                 arrConnString[3] = arrConnString[3].Replace("\r", "");
-                hidPwd.Value = arrConnString[3].Split('=')[1];
+                Session["CDAuthPwd"] = arrConnString[3].Split('=')[1];
 
                 Session.Add("CDConfigTable", CreateCDConfigTable());
                 BindChartTemplate();
@@ -748,7 +748,7 @@ public partial class ChartDetail : System.Web.UI.Page
     {
         if (hidChartFTPPwd.Value != string.Empty)
             txtChrtFTPPwd.Attributes["value"] = hidChartFTPPwd.Value;
-        if (hidUid.Value == txtUid.Text && hidPwd.Value == txtPwd.Text)
+        if ((string)Session["CDAuthUid"] == txtUid.Text && (string)Session["CDAuthPwd"] == txtPwd.Text)
         {
             txtUid.Text = "";
             SaveChartTemplate();
