@@ -180,6 +180,8 @@ public partial class ChartDetail : System.Web.UI.Page
         }
 
         DataTable chartData = (DataTable)ViewState["mdChart"];
+        if (!chartData.Columns.Contains("sDataDownloadMode"))
+        {
         chartData.Columns.Add("sDataDownloadMode");
         chartData.Columns.Add("sFTPServer");
         chartData.Columns.Add("sFTPBase");
@@ -190,6 +192,7 @@ public partial class ChartDetail : System.Web.UI.Page
         chartData.Columns.Add("cXContinueData");
         chartData.Columns.Add("cXOverrideData");
         chartData.Columns.Add("cHistuData");
+        }
         chartData.Rows[0]["sDataDownloadMode"] = ddlDownloadMode.SelectedValue;
         chartData.Rows[0]["sFTPServer"] = txtChartFTPServer.Text;
         chartData.Rows[0]["sFTPBase"] = txtChartFTPBase.Text;
@@ -392,23 +395,29 @@ public partial class ChartDetail : System.Web.UI.Page
         }
 
         if (typeOfData.Equals("Continuous Intra",StringComparison.InvariantCultureIgnoreCase) &&
-            (string.IsNullOrEmpty(txtTradingDays.Text) || Convert.ToInt16(txtTradingDays.Text) <= 0))
+            (string.IsNullOrEmpty(txtTradingDays.Text) || !IsPositiveShort(txtTradingDays.Text)))
         {
             ErrorCollection.Add("ERR009", "Trading Days");
         }
 
         if (typeOfData.Equals("Continuous Intra",StringComparison.InvariantCultureIgnoreCase) &&
                 ddlComprsnMode.SelectedValue.Equals("T", StringComparison.InvariantCultureIgnoreCase) &&
-                (string.IsNullOrEmpty(txtTickTrdngDays.Text) || Convert.ToInt16(txtTickTrdngDays.Text) <= 0 ))
+                (string.IsNullOrEmpty(txtTickTrdngDays.Text) || !IsPositiveShort(txtTickTrdngDays.Text) ))
         {
             ErrorCollection.Add("ERR009", "Tick Data Trading Days");
         }
 
         if (typeOfData.Equals("Historical", StringComparison.InvariantCultureIgnoreCase) &&
-            (string.IsNullOrEmpty(txtTradingDays.Text) || Convert.ToInt16(txtTradingDays.Text) <= 0))
+            (string.IsNullOrEmpty(txtTradingDays.Text) || !IsPositiveShort(txtTradingDays.Text)))
         {
             ErrorCollection.Add("ERR009", "Trading Days");
         }
+    }
+
+    private static bool IsPositiveShort(string sValue)
+    {
+        short nValue;
+        return short.TryParse(sValue, out nValue) && nValue > 0;
     }
 
     #endregion
@@ -532,7 +541,8 @@ public partial class ChartDetail : System.Web.UI.Page
                 }
                 else
                 {
-                    if (Convert.ToInt32(txtChrtFTPPort.Text.ToString()) < 100)
+                    int nPort;
+                    if (!int.TryParse(txtChrtFTPPort.Text.ToString(), out nPort) || nPort < 100)
                     {
                         ErrorCollection.Add("ERR022", "Chart FTP Port");
                     }
@@ -605,6 +615,7 @@ public partial class ChartDetail : System.Web.UI.Page
         if (ddlDataType.SelectedValue.Equals("Continuous Intra",StringComparison.InvariantCultureIgnoreCase))
         {
             ddlComprsnMode.Enabled = true;
+            txtTickTrdngDays.Enabled = true;
             txtTickTrdngDays.Attributes.Remove("disabled");
         }
         else
