@@ -124,7 +124,7 @@ public partial class Compressed : System.Web.UI.Page
             switch (iTypeOfChart)
             {
                 case (int)ChartCommon.TYPE_OF_CHART.INTRADAY_HISTORIC:
-                    if (BarInterval != null)
+                    if (!string.IsNullOrEmpty(BarInterval))
                     {
                         iBarInterval = Convert.ToInt32(BarInterval);
                     }
