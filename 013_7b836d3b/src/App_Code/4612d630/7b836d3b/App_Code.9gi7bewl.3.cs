@@ -19,6 +19,7 @@ public class ChartSegInfo {
     public static List<ChartSegInfo> BuildChartSegInfo() {
         ChartSegInfo addnInfo = null;
         try {
+            lock (chrtSeg) {
             if (chrtSeg.Count == 0) {
                 string strChartAddnInfo = DaldeRel.ConfigManager.FTP_CHARTS_SEGMENTS_INFO;
                 string[] arrChartAddnInfo = strChartAddnInfo.Split('$');
@@ -39,6 +40,7 @@ public class ChartSegInfo {
                     addnInfo.IntraTradeDays = arrMapSegBreakdown[4];
                     chrtSeg.Add(addnInfo);
                 }
+            }
             }
         } catch (System.Exception ex) {
             DaldeRel.ErrorLog.WriteLog("ChartDataDownload.aspx", "BuildChartSegInfo", DaldeRel.GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
