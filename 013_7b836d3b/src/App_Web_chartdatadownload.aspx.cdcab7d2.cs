@@ -98,9 +98,6 @@ public class ChartDataDownload : System.Web.UI.Page, System.Web.SessionState.IRe
                 if (Convert.ToString(drChartData["nMapSegID"]) == "0") {
                     string[] exchList = DaldeRel.ConfigManager.FTP_CHARTS_SEGMENTS_ALLOWED.Split(',');
                     for (int j = 0; j < exchList.Length; j++) {
-                        if (j > 0 && sbBuffer.Length > 0) {
-                            sbBuffer.Append("|");
-                        }
                         ChartSegInfo chrtSeg = ChartSegInfo.chrtSeg.FirstOrDefault(s => s.MapSegId == exchList[j]);
                         if (chrtSeg != null) {
                             if (chrtSeg.EOD == "Y" || chrtSeg.Intraday == "Y") {
@@ -111,7 +108,7 @@ public class ChartDataDownload : System.Web.UI.Page, System.Web.SessionState.IRe
                                     if (chrtDataType == "2" && chrtSeg.EOD == "N") {
                                         continue;
                                     }
-                                    if (i> 0 && sbBuffer.Length > 0) {
+                                    if (sbBuffer.Length > 0) {
                                         sbBuffer.Append("|");
                                     }
                                     sbBuffer.Append("Segment=");
