@@ -221,9 +221,14 @@ public class Service : System.Web.Services.WebService
                                                     break;
                                                 }
                                             }
+                                            else
+                                            {
+                                                allAnswerSame = false;
+                                                break;
+                                            }
                                         }
 
-                                        if (allAnswerSame)
+                                        if (allAnswerSame && dicSelectedQA.Count >= Math.Min(Convert.ToInt32(DaldeRel.ConfigManager.CONST_MAX_ALLOWEDQUESTIONFORCHALLENGE), dicUserQA.Count))
                                         {
                                             retVal = "0|" + MsgMaster.GetMsgCodeValue("A3");
                                             UpdateFailedAttempts(userId, groupId, 0, tokenState);
@@ -1542,9 +1547,14 @@ public class Service : System.Web.Services.WebService
                                                         break;
                                                     }
                                                 }
+                                                else
+                                                {
+                                                    allAnswerSame = false;
+                                                    break;
+                                                }
                                             }
 
-                                            if (allAnswerSame)
+                                            if (allAnswerSame && dicSelectedQA.Count >= Math.Min(Convert.ToInt32(DaldeRel.ConfigManager.CONST_MAX_ALLOWEDQUESTIONFORCHALLENGE), dicUserQA.Count))
                                             {
                                                 retVal = "0|" + MsgMaster.GetMsgCodeValue("A3");
                                                 UpdateFailedAttempts(userId, groupId, 0, tokenState);
@@ -2394,7 +2404,7 @@ public class Service : System.Web.Services.WebService
                             selectedQuesDt.Rows.Add(randDr);
                             randIndex.Add(randValue);
                         }
-                        if (randIndex.Count == maxQAChallenge)
+                        if (randIndex.Count == maxQAChallenge || randIndex.Count == dtQuestions.Tables[0].Rows.Count)
                         {
                             loopFlag = true;
                             break;

@@ -79,6 +79,8 @@ namespace BackEnd.Tests
         public void SecurityAnswersAreChecked()
         {
             SelectPTNType(9);
+            // one right answer of the two questions asked is not enough
+            Assert.Equal("1|Invalid OTP", service.Authenticate("QAUSER", "GRP1", "1@@blue", true));
             Assert.StartsWith("0|", service.Authenticate("QAUSER", "GRP1", "1@@blue$$3@@paris", true));
             Assert.Equal("1|Invalid OTP", service.AuthenticateMWithSSOParams("QAUSER", "GRP1", "1@@blue$$3@@rome", 1, false, "", ""));
         }
