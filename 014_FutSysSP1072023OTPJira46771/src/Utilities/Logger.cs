@@ -10,6 +10,7 @@ namespace LORVETRO
     {
         private static string FolderPath;
         private static StreamWriter sw;
+        private static readonly object swLock = new object();
 
         static LogWriter()
         {
@@ -45,6 +46,8 @@ namespace LORVETRO
                     userId = Convert.ToString(HttpContext.Current.Session["UserId"]);
                 }
 
+                lock (swLock)
+                {
                 sw = new StreamWriter(FolderPath + DateTime.Now.Year.ToString("0000") + DateTime.Now.Month.ToString("00")
                                  + DateTime.Now.Day.ToString("00") + ".txt", true);
 
@@ -54,6 +57,7 @@ namespace LORVETRO
                             + MethodName.ToString() + "  Error Message: " + message.ToString());
                 sw.WriteLine((new string('*', 80)));
                 sw.Close();
+                }
             }
             catch
             {
