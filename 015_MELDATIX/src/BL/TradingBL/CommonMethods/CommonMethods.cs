@@ -324,7 +324,7 @@ namespace IxtaRix
             }
             catch (Exception)
             {
-                doc.InnerXml = string.Empty;
+                doc.RemoveAll();
             }
             return doc.InnerXml;
         }
@@ -366,7 +366,7 @@ namespace IxtaRix
             }
             catch (Exception)
             {
-                doc.InnerXml = string.Empty;
+                doc.RemoveAll();
             }
             return doc.InnerXml;
         }
@@ -390,7 +390,7 @@ namespace IxtaRix
             }
             catch (Exception)
             {
-                doc.InnerXml = string.Empty;
+                doc.RemoveAll();
             }
             return doc.InnerXml;
         }
