@@ -146,7 +146,7 @@ namespace IxtaRix
                                 sOCSessionRedis = sOCSessionRedis.TrimEnd('/') + "/checkOCSession";
                                 string query = string.Empty;
                                 object JRedisResp = null;
-                                query = new JavaScriptSerializer().Serialize(new { sUserId = sUserID, sInstanceId = string.Empty, sToken = sSessionId.Trim() });
+                                query = new JavaScriptSerializer().Serialize(new { sUserId = sUserID, sInstanceId = string.Empty, sToken = sSessionToken.Trim() });
                                 HttpStatusCode httpStatusCode;
                                 bool bRequestStatus = GatewayManager.SendRequesToRestAPI("PUT", null, sOCSessionRedis, query, out JRedisResp, out httpStatusCode);
 
@@ -182,7 +182,7 @@ namespace IxtaRix
                         {
                             if (nOCType == 1 && !string.IsNullOrWhiteSpace(sOCAPIURL) && !string.IsNullOrWhiteSpace(sUserID))
                             {
-                                nRetVal = GatewayManager.SendSessionCheckOCRestAPI(sUserID, sSessionId, sOCAPIURL, sManagerInstId);
+                                nRetVal = GatewayManager.SendSessionCheckOCRestAPI(sUserID, sSessionToken, sOCAPIURL, sManagerInstId);
                                 ErrorLog.WriteLog("LanteTorSession.cs", "CheckAndUpdateSession OCAPI ", "iRetVal " + nRetVal);
                             }
                             else
@@ -946,7 +946,7 @@ namespace IxtaRix
                 else if (ReqProduct == Constants.RequestProduct.LanteTorHT) strInstanceId = "Net.NetHT";
 
                 return LanteTorSession.CheckAndUpdateSSOSession(sSessionId, objTemplate.OCProfileDBConString,
-                    objTemplate.OCMsmqpath, true, string.Empty, string.Empty, string.Empty, true, strOCTransactionId,
+                    objTemplate.OCMsmqpath, bLoginThruOdin, string.Empty, strUserId, strWAUCCUserId, true, strOCTransactionId,
                     bSSOEnabled, strSSOAPPId, out intSessionExpireCode, ref strInstanceId);
             }
         }
