@@ -464,7 +464,7 @@ namespace IxtaRix
                             {
                                 if (isin == Convert.ToString(dtTemplate.Rows[i]["5002"]))
                                     dtTemplate.Rows[i][((int)MessageFields.sFldLastTradedPrice).ToString()] = dctLastTradePrice[isin];
-                                if (isin == Convert.ToString(dtTemplate.Rows[i]["5002"]))
+                                if (isin == Convert.ToString(dtTemplate.Rows[i]["5002"]) && dctClosePrice.ContainsKey(isin))
                                     dtTemplate.Rows[i][((int)MessageFields.sFldPreClosePrice).ToString()] = dctClosePrice[isin];
                                 if (!Convert.ToString(dtTemplate.Rows[i][((int)MessageFields.sFldLastTradedPrice).ToString()]).Contains("NA"))
                                     nLTPAgain = Convert.ToDouble(Convert.ToString(dtTemplate.Rows[i][((int)MessageFields.sFldLastTradedPrice).ToString()]));
@@ -508,8 +508,12 @@ namespace IxtaRix
                                         nReceivableRMSAgain = Convert.ToInt32(dtTemplate.Rows[z]["5007"]);
                                     if (!Convert.ToString(dtTemplate.Rows[z]["5043"]).Contains("NA"))
                                         nTemp2 = Convert.ToDouble(dtTemplate.Rows[z]["5043"].ToString());
+                                    else
+                                        nTemp2 = 0;
                                     if (!Convert.ToString(dtTemplate.Rows[z][((int)MessageFields.sFldLastTradedPrice).ToString()]).Contains("NA"))
                                         nLTPAgain = Convert.ToDouble(Convert.ToString(dtTemplate.Rows[z][((int)MessageFields.sFldLastTradedPrice).ToString()]));
+                                    else
+                                        nLTPAgain = 0;
                                     dtTemplate.Rows[z]["5045"] = nLTPAgain * (nFreeAgain + nScripCount + nReceivableRMSAgain);
                                     dtTemplate.Rows[z]["5046"] = (nLTPAgain - nTemp2) * (nFreeAgain + nScripCount + nReceivableRMSAgain);
                                 }
