@@ -83,7 +83,7 @@ namespace IxtaRix
                 }
                 if (GenerateRMSQSRequest(strOMConString, strUserId, strGroupId, strUserCode, strGroupCode, 2, rmsMsmqPath, strManagerVersion, strOMIPAddress) == "Y")
                 {
-                    dtNetPosition = GetNetPosition(strOMConString, "0", "0", strUserId, strGroupId, false, "", "", strOFConString, objUser.UserInfo.TemplateId);
+                    dtNetPosition = GetNetPosition(strOMConString, "0", "0", strUserId, strGroupId, false, "", "", strOFConString, objUser != null ? objUser.UserInfo.TemplateId : userinfo.TemplateId);
                 }
 
                 List<string> colMatchedIsin = new List<string>();
@@ -177,7 +177,7 @@ namespace IxtaRix
                         {
                             string sNetPositionISIN = obj.Trim();
 
-                            if (sNetPositionISIN.Equals(ndr["ISINCode"].ToString()))
+                            if (sNetPositionISIN.Equals(ndr["ISINCode"].ToString().Trim()))
                             {
                                 _bFound = true;
                                 break;
