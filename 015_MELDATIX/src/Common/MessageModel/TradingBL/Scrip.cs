@@ -345,7 +345,7 @@ namespace IxtaRix
                             strFilter = strFilter + " and sInstrumentName = '" + srchDetails.InstrumentName.Replace("'", "''") + "'";
                         }
                     }
-                    DataView dvFilteredScrip = segmentTable.DefaultView;
+                    DataView dvFilteredScrip = new DataView(segmentTable);
                     dvFilteredScrip.RowFilter = strFilter;
                     if (dvFilteredScrip.Table.Rows.Count > 0)
                     {
@@ -427,7 +427,7 @@ namespace IxtaRix
                             strFilter = strFilter + " and sInstrumentName = '" + srchDetails.InstrumentName.Replace("'", "''") + "'";
                         }
                     }
-                    DataView dvFilteredScrip = segmentTable.DefaultView;
+                    DataView dvFilteredScrip = new DataView(segmentTable);
                     dvFilteredScrip.RowFilter = strFilter;
                     if (dvFilteredScrip.Table.Rows.Count > 0)
                     {
@@ -684,7 +684,7 @@ namespace IxtaRix
                     {
                         strFilter = strFilter + "and nToken = " + strToken + " ";
                     }
-                    DataView dvFilteredScrip = segmentTable.DefaultView;
+                    DataView dvFilteredScrip = new DataView(segmentTable);
                     dvFilteredScrip.RowFilter = strFilter;
                     if (dvFilteredScrip.Table.Rows.Count > 0)
                     {
@@ -1045,7 +1045,7 @@ namespace IxtaRix
                     if (((DataRowView)enumScripResult.Current).Row.Table.Columns.Contains("nMarginTypeIndicator"))
                         scrip.MarginTypeIndicator = ((DataRowView)enumScripResult.Current).Row["nMarginTypeIndicator"].ToString().Trim();
                     scrip.ValueMethod = 0;
-                    if (((DataRowView)enumScripResult.Current).Row.Table.Columns.Contains("nMarginTypeIndicator"))
+                    if (((DataRowView)enumScripResult.Current).Row.Table.Columns.Contains("nMarginTypeIndicator") && ((DataRowView)enumScripResult.Current).Row["nMarginTypeIndicator"] != DBNull.Value)
                         scrip.MSXFIMParameters.Add("MarginTypeIndicator", Convert.ToInt32(((DataRowView)enumScripResult.Current).Row["nMarginTypeIndicator"].ToString().Trim()));
 
                     try
