@@ -737,7 +737,7 @@ namespace IxtaRix
                         int iRefRate = CommonMethods.GetRefRate(strMarketSegmentId, strInstrumentName, sODINCon);
                         if (iRefRate != 0)
                         {
-                            dTmp = dTrdValue * (iRefRate / 10000000);
+                            dTmp = dTrdValue * (iRefRate / 10000000.0);
                         }
                         else
                             dTmp = dTrdValue;
@@ -1438,7 +1438,7 @@ namespace IxtaRix
                     {
                         double dTmp = 0;
                         int iRefRate = CommonMethods.GetRefRate(strMarketSegmentId, strInstrumentName, sODINCon);
-                        dTmp = dTrdValue * (iRefRate / 10000000);
+                        dTmp = dTrdValue * (iRefRate / 10000000.0);
                         strMessage = strMessage.Trim() + " Amount: " + dTmp.ToString(strScripDesc).Trim();
                     }
                     else
