@@ -288,7 +288,7 @@ namespace IxtaRix
 													else
 														dctLTP[strKey] = sLastTradedPrice;
 												}
-												dctToken1.Add(strToken, sLastTradedPrice);
+												dctToken1[strToken] = sLastTradedPrice;
 												break;
 											}
 										}
@@ -348,7 +348,7 @@ namespace IxtaRix
 										{
 											if ((Convert.ToString(dtTemplate.Rows[i]["7"]).Trim() == "" || Convert.ToString(dtTemplate.Rows[i]["7"]).Trim() == "0"))
 											{
-												if (Convert.ToInt32(Convert.ToString(dtTemplate.Rows[i]["nPreferredMTMToken"])) > 0 && Convert.ToInt32(Convert.ToString(dtTemplate.Rows[i]["nPreferredMTMMarketSegmentId"])) > 0)
+												if (ToIntOrZero(dtTemplate.Rows[i]["nPreferredMTMToken"]) > 0 && ToIntOrZero(dtTemplate.Rows[i]["nPreferredMTMMarketSegmentId"]) > 0)
 												{
 													string sFilter = "nMarketSegmentId=" + Convert.ToInt32(Convert.ToString(dtTemplate.Rows[i]["nPreferredMTMMarketSegmentId"])) + " and nToken=" + Convert.ToInt32(Convert.ToString(dtTemplate.Rows[i]["nPreferredMTMToken"]));
 													DataRow[] drMWReply = dsMWReply.Tables[0].Select(sFilter);
@@ -561,6 +561,13 @@ namespace IxtaRix
 				return dt873;
 			else
 				return dtEQ;
+		}
+
+		private static int ToIntOrZero(object value)
+		{
+			int iResult;
+			int.TryParse(Convert.ToString(value), out iResult);
+			return iResult;
 		}
 
 	}
