@@ -202,7 +202,7 @@ namespace IxtaRix
                     {
                         double topPrice = 0;
 
-                        foreach (Scrip itemA in item.iScrip)
+                        foreach (Scrip itemA in item.iScrip ?? Enumerable.Empty<Scrip>())
                         {
                             foreach (DataRow row in feedInfo.Rows)
                             {
@@ -256,7 +256,7 @@ namespace IxtaRix
                             double currentMarketValue = Convert.ToDouble(item.qty) * Convert.ToDouble(item.ltp);
                             double investmentCost = 0;
 
-                            investmentCost =  Convert.ToDouble(item.qty) * Convert.ToDouble(item.avgPrice);
+                            investmentCost = item.avgPrice == "NA" ? 0 : Convert.ToDouble(item.qty) * Convert.ToDouble(item.avgPrice);
 
                             double dailyGainLoss = 0;
 
@@ -292,7 +292,7 @@ namespace IxtaRix
                             stockRow["Quantity"] = item.qty;
                             string tokSegReqVal = "";
                             int mapmktseg;
-                            for (int i = 0; i < item.iScrip.Count; i++)
+                            for (int i = 0; item.iScrip != null && i < item.iScrip.Count; i++)
                             {
                                 mapmktseg = CommonMethods.ConvertFromMappedSegmentIdToNormal(item.iScrip[i].MarketSegmentId);
                                 tokSegReqVal = tokSegReqVal + mapmktseg + "|" + item.iScrip[i].TokenNo + "|" + item.iScrip[i].Series + "$";
@@ -385,12 +385,6 @@ namespace IxtaRix
                             exchange += " Cancellation confirmed ";
                         exchange += Convert.ToString(item["nExplNumber"]);
                     }
-                    exchange = exchange + " " + Convert.ToString(item["nQuantity"]);
-                    exchange = exchange + " " + Convert.ToString(item["sInstrumentName"]);
-                    exchange = exchange + " " + Convert.ToString(item["sSymbol"]);
-                    exchange = exchange + " " + expiryDate;
-                    exchange = exchange + " " + strikePrice;
-                    exchange = exchange + " " + Convert.ToString(item["sOptionType"]);
                     exchange = exchange + " " + Convert.ToString(item["nQuantity"]);
                     exchange = exchange + " " + Convert.ToString(item["sInstrumentName"]);
                     exchange = exchange + " " + Convert.ToString(item["sSymbol"]);
