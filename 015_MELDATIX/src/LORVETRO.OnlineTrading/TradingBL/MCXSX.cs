@@ -134,7 +134,7 @@ namespace IxtaRix
 
 				if (order.Price.Length > 0)
 				{
-					bDecDigit = CommonMethods.DecDigits(order.Price, Convert.ToInt32(order.ScripDetails.DecimalLocator));
+					bDecDigit = CommonMethods.DecDigits(order.Price, order.ScripDetails.DecimalLocator.Length - 1);
 					if (bDecDigit == false)
 					{
 						retVal = 1;
@@ -152,7 +152,7 @@ namespace IxtaRix
 
 				if (order.TriggerPrice.Length > 0)
 				{
-					bDecDigitTrigger = CommonMethods.DecDigits(order.TriggerPrice, Convert.ToInt32(order.ScripDetails.DecimalLocator));
+					bDecDigitTrigger = CommonMethods.DecDigits(order.TriggerPrice, order.ScripDetails.DecimalLocator.Length - 1);
 					if (bDecDigitTrigger == false)
 					{
 						retVal = 1;
