@@ -68,7 +68,7 @@ namespace IxtaRix
 
                 foreach (DataRow r in rowCollection)
                 {
-                    if (r["nPeriodicity"].ToString().Trim() == "1048577" || r["nPeriodicity"].ToString().Trim() == "1048576")
+                    if (r["nPeriodicity"].ToString().Trim() == "1048576")
                     {
                         continue;
                     }
