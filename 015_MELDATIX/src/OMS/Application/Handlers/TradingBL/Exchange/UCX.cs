@@ -54,8 +54,8 @@ namespace IxtaRix
                         sbErrMsg.Append("|" + MsgManager.GetMsgCodeValue("OE38"));
                     }
 
-                    uiPrice = Convert.ToInt32(Convert.ToDouble(order.Price) * 100);
-                    if ((uiPrice % Convert.ToInt32(order.ScripDetails.PriceTick)) != 0)
+                    if (blnPriceValidate) uiPrice = Convert.ToInt32(Convert.ToDouble(order.Price) * 100);
+                    if (blnPriceValidate && (uiPrice % Convert.ToInt32(order.ScripDetails.PriceTick)) != 0)
                     {
                         iErrCode = 1;
                         sbErrMsg.Append("|" + MsgManager.GetMsgCodeValue("OE39"));
@@ -71,8 +71,8 @@ namespace IxtaRix
                         sbErrMsg.Append("|" + MsgManager.GetMsgCodeValue("OE71"));
                     }
 
-                    uiTriggerPrice = Convert.ToInt32(Convert.ToDouble(order.TriggerPrice) * 100);
-                    if ((uiTriggerPrice % Convert.ToInt32(order.ScripDetails.PriceTick)) != 0)
+                    if (blnTriggerPriceValidate) uiTriggerPrice = Convert.ToInt32(Convert.ToDouble(order.TriggerPrice) * 100);
+                    if (blnTriggerPriceValidate && (uiTriggerPrice % Convert.ToInt32(order.ScripDetails.PriceTick)) != 0)
                     {
                         iErrCode = 1;
                         sbErrMsg.Append("|" + MsgManager.GetMsgCodeValue("OE72"));
