@@ -539,7 +539,7 @@ namespace IxtaRix
                         strTemp = "";
                         strTemp = strTemp + FormProductTypeString("10", strManagerVersion, del, mg, mp, bo);
                         strTemp = strTemp.Substring(0, strTemp.Length - 1);
-                        strTemp = strTemp.Substring(2);
+                        strTemp = strTemp.Substring(strTemp.IndexOf(":") + 1);
 
                         strResult = strResult + FormProductTypesSequenceString(strTemp, strWebAdminConnection, 8, 10);
                     }
