@@ -344,7 +344,7 @@ namespace IxtaRix
                     orderRow["Trigger Price"] = row["nTriggerPrice"];
                     orderRow["Transaction Time"] = row["nTransactionTime"];
 
-                    if (dtTemp.Columns.Contains("sExchangeReplyText") && row["sReasonString"] == row["sExchangeReplyText"])
+                    if (dtTemp.Columns.Contains("sExchangeReplyText") && Convert.ToString(row["sReasonString"]) == Convert.ToString(row["sExchangeReplyText"]))
                     {
                         orderRow["Reason"] = "";
                     }
