@@ -235,7 +235,7 @@ namespace IxtaRix
                         int intRBIRate = CommonMethods.GetRefRateByToken(intMaketSegmentId.ToString(), intToken, strODINConnection);
                         if (intRBIRate != 0)
                         {
-                            dblTurnOver = Convert.ToDouble(dtR["Total Traded Value"]) * (intRBIRate / 10000000);
+                            dblTurnOver = Convert.ToDouble(dtR["Total Traded Value"]) * (intRBIRate / 10000000.0);
                             dtR["Total Traded Value"] = dblTurnOver.ToString("0.00");
                         }
                     }
