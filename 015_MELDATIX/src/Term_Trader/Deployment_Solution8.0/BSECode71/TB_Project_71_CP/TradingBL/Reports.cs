@@ -751,6 +751,7 @@ namespace IxtaRix
                         if (dr["sExchange"].ToString().Equals("COMBINED"))
                         {
                             oPortFolio = new Portfolio();
+                            oPortFolio.iScrip = new List<Scrip>();
                             oPortFolio.isinCode = dr["sISINCode"].ToString().Trim();
                             oPortFolio.avgPrice = dr["nUploadedAvgBuyPrice"].ToString();
                             oPortFolio.PrefToken = dr["nPreferredMTMToken"].ToString();
@@ -765,7 +766,7 @@ namespace IxtaRix
                                     break;
                                 }
                             }
-                            long totQty = Convert.ToInt64(dr["sDPAvailable"].ToString()) + Convert.ToInt64(dr["sRecvAvailable"].ToString()) + Convert.ToInt64(dr["sPoolAvailable"].ToString());
+                            long totQty = (dr["sDPAvailable"].ToString().Contains("NA") ? 0 : Convert.ToInt64(dr["sDPAvailable"].ToString())) + (dr["sRecvAvailable"].ToString().Contains("NA") ? 0 : Convert.ToInt64(dr["sRecvAvailable"].ToString())) + (dr["sPoolAvailable"].ToString().Contains("NA") ? 0 : Convert.ToInt64(dr["sPoolAvailable"].ToString()));
                             oPortFolio.qty = totQty.ToString();
                             ODINPortFolios.Add(oPortFolio);
                         }
@@ -1293,7 +1294,7 @@ namespace IxtaRix
                                                     else dictGrossLTP[strIsin] = strLTP;
                                                 }
 
-                                                dictGrossLTP1.Add(strToken, strLTP);
+                                                dictGrossLTP1[strToken] = strLTP;
                                                 break;
                                             }
                                         }
@@ -1377,14 +1378,20 @@ namespace IxtaRix
                                                 dbltotalqty = 0;
                                             if (!Convert.ToString(dtTemplate.Rows[j]["5009".ToString()]).Contains("NA"))
                                                 dblGrossLtp1 = Convert.ToInt32(dtTemplate.Rows[j]["5009".ToString()]);
+                                            else
+                                                dblGrossLtp1 = 0;
                                             if (!Convert.ToString(dtTemplate.Rows[j]["5017".ToString()]).Contains("NA"))
                                                 dlltotalqty = Convert.ToInt32(dtTemplate.Rows[j]["5017".ToString()]);
+                                            else
+                                                dlltotalqty = 0;
                                             if (!Convert.ToString(dtTemplate.Rows[j]["5032".ToString()]).Contains("NA") && Convert.ToString(dtTemplate.Rows[j]["5032".ToString()]) != "")
                                                 dbltotalqty2 = Convert.ToInt32(dtTemplate.Rows[j]["5032".ToString()]);
                                             else
                                                 dbltotalqty2 = 0;
                                             if (!Convert.ToString(dtTemplate.Rows[j]["5013".ToString()]).Contains("NA"))
                                                 dblGrossLtp2 = Convert.ToInt32(dtTemplate.Rows[j]["5013".ToString()]);
+                                            else
+                                                dblGrossLtp2 = 0;
 
                                             dtTemplate.Rows[j]["5006".ToString()] = (dblGrossLtp * dbltotalqty).ToString("F2");
                                             dtTemplate.Rows[j]["5010".ToString()] = (dblGrossLtp * dblGrossLtp1).ToString("F2");
@@ -1420,8 +1427,12 @@ namespace IxtaRix
                                         recv = Convert.ToInt32(dtTemplate.Rows[j]["5007".ToString()]);
                                     if (!Convert.ToString(dtTemplate.Rows[j]["5043".ToString()]).Contains("NA"))
                                         buyavg = Convert.ToDouble(dtTemplate.Rows[j]["5043".ToString()].ToString());
+                                    else
+                                        buyavg = 0;
                                     if (!Convert.ToString(dtTemplate.Rows[j][(8).ToString()]).Contains("NA"))
                                         dblGrossLtp = Convert.ToDouble(Convert.ToString(dtTemplate.Rows[j][(8).ToString()]));
+                                    else
+                                        dblGrossLtp = 0;
                                     if (!Convert.ToString(dtTemplate.Rows[j]["5011".ToString()]).Contains("NA"))
                                         curqty = Convert.ToInt32(Convert.ToString(dtTemplate.Rows[j]["5011".ToString()]));
                                     string strMTM= Convert.ToDouble((dblGrossLtp * (dpqty + pool + recv + curqty))).ToString("F2");
