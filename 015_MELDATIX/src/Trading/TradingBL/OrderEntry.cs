@@ -211,6 +211,7 @@ namespace IxtaRix
             catch (Exception objException)
             {
                 ErrorLog.WriteLog("OrderEntry.cs", "CreateSymbolLookUpRequest", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, objException);
+                iErr = 1;
             }
             strRespFinal = Convert.ToString(iErr) + "|" + strRespOut;
             return strRespFinal;
@@ -620,6 +621,8 @@ namespace IxtaRix
                 strSymbol = strSymbol.ToUpper();
                 if (strInstName.StartsWith("OPT"))
                 {
+                    if (strDecimalLocator.Length == 0)
+                        strDecimalLocator = "100";
                     double dblFetchStrike = Convert.ToDouble(strStrikePrice) * (Convert.ToDouble(strDecimalLocator));
                     if (bFetchLTPFromFeed)
                     {
@@ -1090,14 +1093,14 @@ namespace IxtaRix
             string strMMode = string.Empty;
             try
             {
-                if (bOTM)
-                    strMMode = "5,";
-                else if (bITM)
-                    strMMode = "1,";
-                else if (bATMPlusOne)
+                if (bATMPlusOne)
                     strMMode = "4,";
                 else if (bATMMinusOne)
                     strMMode = "2,";
+                else if (bOTM)
+                    strMMode = "5,";
+                else if (bITM)
+                    strMMode = "1,";
                 else if (bATM)
                     strMMode = "3,";
                 if (strMMode.EndsWith(","))
