@@ -1775,7 +1775,10 @@ namespace IxtaRix
                                         {
                                             double DiscPer = (double)(objUser.MCXSXFAO_DQPerc / 100);
                                             if ((Convert.ToDouble(strTotalQty) * DiscPer) > Convert.ToInt32(strDisclosedQty))
+                                            {
                                                 sbError.Append("Please enter valid disclosed quantity. The disclosed quantity cannot be less than " + objUser.MCXSXFAO_DQPerc + "% of quantity");
+                                                isRecordValid = false;
+                                            }
                                         }
                                     }
                                     #endregion
@@ -1873,6 +1876,8 @@ namespace IxtaRix
 
                     if (strMktSegmentID == "NSE-OTS")
                     {
+                        if (strPrice.Length == 0)
+                            strPrice = "0";
                         if ((strSeries == "IS") && Convert.ToDouble(strPrice) == 0)
                         {
                             sbError.Append("Market order not allowed for IS series| ");
@@ -1930,7 +1935,7 @@ namespace IxtaRix
                                         isRecordValid = false;
                                     }
                                 }
-                                if (Convert.ToDouble(TradingPrice * 100) == 0 &&
+                                if (Convert.ToDouble(capPrice * 100) == 0 &&
                                     Convert.ToDouble(floorPrice * 100) != 0)
                                 {
                                     if (Convert.ToDouble(TradingPrice * 100) < Convert.ToDouble(floorPrice * 100))
@@ -2149,6 +2154,28 @@ namespace IxtaRix
             catch (Exception ex)
             {
                 ErrorLog.WriteLog("BulkOrderEntry.cs", "ValidateBulkOrder", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+                DataRow drExRow = dtError.NewRow();
+                drExRow["MarketSegment"] = strMktSegmentID;
+                drExRow["InstrumentName"] = strInstrument;
+                drExRow["Symbol"] = strSymbol;
+                drExRow["Series"] = strSeries;
+                drExRow["ExpiryDate"] = strExpiryDate;
+                drExRow["StrikePrice"] = strStrikePrice;
+                drExRow["OptionType"] = strOptionType;
+                drExRow["ProductType"] = strProduct;
+                drExRow["BuySell"] = strBuySell;
+                drExRow["OrderType"] = strOrderType;
+                drExRow["TotalQuantity"] = strTotalQty;
+                drExRow["Price"] = strPrice;
+                drExRow["DisclosedQuantity"] = strDisclosedQty;
+                drExRow["TriggerPrice"] = strTriggerPrice;
+                drExRow["Validity"] = strValidity;
+                drExRow["Days"] = strDays;
+                drExRow["OFSMargin"] = strOFSMargin;
+                drExRow["ErrorMessage"] = "Unable to validate record | ";
+                drExRow["ProtPer"] = strProtPerc;
+                dtError.Rows.Add(drExRow);
+                return false;
             }
             return true;
         }
@@ -2284,6 +2311,8 @@ namespace IxtaRix
             catch (Exception ex)
             {
                 ErrorLog.WriteLog("BulkOrderEntry.cs", "CreateSymbolLookUpRequest", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+                strMessage = "Unable to fetch scrip details";
+                intStatusFlag = 1;
             }
 
             valParams = Convert.ToString(intStatusFlag) + "|" + strMessage;
