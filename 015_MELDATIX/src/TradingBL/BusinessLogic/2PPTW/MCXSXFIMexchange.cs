@@ -183,6 +183,7 @@ namespace IxtaRix
             if (Bond_Price == dMSXFIMYieldParameters["FaceValue"])
             {
                 yield = dMSXFIMYieldParameters["CouponRate"];
+                retval = yield;
             }
 
             //if price < face value the yield is more than coupon rate
@@ -192,10 +193,10 @@ namespace IxtaRix
                 price = 0;
                 for (int i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                 {
-                    price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                    price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                 }
 
-                price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
 
                 yield += 1;
                 price = 0;
@@ -206,10 +207,10 @@ namespace IxtaRix
 
                     for (int i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 yield += 0.1;
@@ -221,10 +222,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 yield += 0.01;
@@ -236,10 +237,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 yield += 0.001;
@@ -251,10 +252,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 yield += 0.0001;
@@ -266,10 +267,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 yield += 0.00001;
@@ -281,10 +282,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 yield += 0.000001;
@@ -296,10 +297,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 yield += 0.0000001;
@@ -311,10 +312,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 yield += 0.00000001;
@@ -326,10 +327,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 retval = yield * dMSXFIMYieldParameters["Frequency"];
@@ -342,10 +343,10 @@ namespace IxtaRix
                 price = 0;
                 for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                 {
-                    price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                    price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                 }
 
-                price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
 
                 yield -= 1;
 
@@ -358,10 +359,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 yield -= 0.1;
@@ -374,10 +375,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 yield -= 0.01;
@@ -390,10 +391,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 yield -= 0.001;
@@ -406,10 +407,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 yield -= 0.0001;
@@ -422,10 +423,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 yield -= 0.00001;
@@ -438,10 +439,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 yield -= 0.000001;
@@ -454,10 +455,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 yield -= 0.0000001;
@@ -470,10 +471,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 yield -= 0.00000001;
@@ -486,10 +487,10 @@ namespace IxtaRix
 
                     for (double i = 1; i <= dMSXFIMYieldParameters["NoOfCoupons"]; i++)
                     {
-                        price += ((100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
+                        price += ((100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"])) / (Math.Pow(1 + yield, ((i - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"]))))));
                     }
 
-                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * (dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * (dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
+                    price += (dMSXFIMYieldParameters["Redumption_100"] / (Math.Pow(1 + yield, ((dMSXFIMYieldParameters["NoOfCoupons"] - 1) + (((double)(dMSXFIMYieldParameters["Period"] - dMSXFIMYieldParameters["AccuredDays"]) / dMSXFIMYieldParameters["Period"])))))) - 100 * ((double)dMSXFIMYieldParameters["CouponRate"] / dMSXFIMYieldParameters["Frequency"]) * ((double)dMSXFIMYieldParameters["AccuredDays"] / dMSXFIMYieldParameters["Period"]);
                 }
 
                 retval = yield * dMSXFIMYieldParameters["Frequency"];
