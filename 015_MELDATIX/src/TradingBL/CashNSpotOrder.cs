@@ -355,7 +355,7 @@ namespace IxtaRix
                             strMessages.Append("Only Day Validity is allowed |");
                         }
 
-                        if (((double.Parse(Price) <= 0) || (Price.Length == 0)) && (ScripDetails.SPOS == "12" || ScripDetails.SPOS == "1") && (strNSESPOSMarketStatus == "OPEN" || strNSESPOSMarketStatus == "1"))
+                        if (((Price.Length == 0) || (double.Parse(Price) <= 0)) && (ScripDetails.SPOS == "12" || ScripDetails.SPOS == "1") && (strNSESPOSMarketStatus == "OPEN" || strNSESPOSMarketStatus == "1"))
                         {
                             b1 = false;
                             strMessages.Append("Market Order not allowed |");
@@ -451,7 +451,7 @@ namespace IxtaRix
                 
 
                 //Price Check
-                if (double.Parse(Price) < 0 || Price.Length == 0)
+                if (Price.Length == 0 || double.Parse(Price) < 0)
                 {
                     b1 = false;
                     strMessages.Append(MsgManager.GetMsgCodeValue("OE15") + "|");
@@ -480,7 +480,7 @@ namespace IxtaRix
                 }
                 
 
-                intPrice = Convert.ToInt32(Convert.ToDouble(Price) * 100);
+                intPrice = Price.Length == 0 ? 0 : Convert.ToInt32(Convert.ToDouble(Price) * 100);
 
                 if (ScripDetails.PriceTick.Length > 0)
                 {
