@@ -527,6 +527,7 @@ namespace IxtaRix
                                 strMarketSegmentID = GetMarketSegmentID(strExchange, sKey);
 
                                 // Forming the product types for the instrument.
+                                strProductTypes = string.Empty;
                                 for (int i = 0, loopTo = arrProdType.Length - 1; i <= loopTo; i++)
                                 {
                                     if (strMarketSegmentID == arrProdType[i].Split(':')[0])
@@ -553,6 +554,7 @@ namespace IxtaRix
                                     }
                                 }
 
+                                strValidities = string.Empty;
                                 for (int i = 0, loopTo1 = arrValidity.Length - 1; i <= loopTo1; i++)
                                 {
                                     if (strMarketSegmentID == arrValidity[i].Split(':')[0])
@@ -562,7 +564,7 @@ namespace IxtaRix
                                     }
                                 }
 
-                                arrValidities = strValidities.Split('$');
+                                arrValidities = strValidities.Trim().Length != 0 ? strValidities.Split('$') : new string[0];
                                 foreach (string str3 in arrValidities)
                                 {
                                     arrTemp = str3.Split(new char[] { '=' });
