@@ -646,7 +646,8 @@ namespace IxtaRix
             {
                 if (GenericConfigManager.ExchangeProductTypeMapping != null && GenericConfigManager.ExchangeProductTypeMapping.Rows.Count > 0)
                 {
-                    DataTable dt = GenericConfigManager.ExchangeProductTypeMapping.AsEnumerable().Where(pt => pt.Field<int>("nExchangeId") == ExchangeIdForWebAdmin).CopyToDataTable();
+                    var rowsForExchange = GenericConfigManager.ExchangeProductTypeMapping.AsEnumerable().Where(pt => pt.Field<int>("nExchangeId") == ExchangeIdForWebAdmin);
+                    DataTable dt = rowsForExchange.Any() ? rowsForExchange.CopyToDataTable() : GenericConfigManager.ExchangeProductTypeMapping.Clone();
                     ds.Merge(dt);
                 }
                 else
