@@ -578,7 +578,7 @@ namespace IxtaRix
                                 dPrice = Convert.ToDouble(order.ScripDetails.StrikePrice) * 10000000;
                             else if (order.ScripDetails.MapMarketSegmentId == 4096)
                             {
-                                if (order.ScripDetails.DecimalLocator.Length > 0)
+                                if (order.ScripDetails.DecimalLocator.Length > 0 && order.ScripDetails.DecimalLocator != "0")
                                 {
                                     dPrice = Convert.ToDouble(order.ScripDetails.StrikePrice) * Convert.ToDouble(order.ScripDetails.DecimalLocator);
                                 }
@@ -1214,6 +1214,8 @@ namespace IxtaRix
             catch (Exception ex)
             {
                 ErrorLog.WriteLog("Exchange", "GetAllowedSegments", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+                alstSegments = null;
+                return new ArrayList();
             }
 
             return alstSegments;
