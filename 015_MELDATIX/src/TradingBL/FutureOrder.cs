@@ -129,7 +129,7 @@ namespace IxtaRix
                         }
                         else
                         {
-                            dPrice = Convert.ToDouble(Convert.ToDouble(Price) * ConstantConfigurables.PriceDecimalMutiplier2);
+                            dPrice = Math.Round(Convert.ToDouble(Convert.ToDouble(Price) * ConstantConfigurables.PriceDecimalMutiplier2));
                         }
                     }
                     else
@@ -206,13 +206,13 @@ namespace IxtaRix
                             }
                             else
                             {
-                                dTriggerPrice = Convert.ToDouble(Convert.ToDouble(TriggerPrice) * ConstantConfigurables.PriceDecimalMutiplier2);
+                                dTriggerPrice = Math.Round(Convert.ToDouble(Convert.ToDouble(TriggerPrice) * ConstantConfigurables.PriceDecimalMutiplier2));
                             }
 
                         }
                         else
                         {
-                            dTriggerPrice = Convert.ToDouble(Convert.ToDouble(TriggerPrice) * ConstantConfigurables.PriceDecimalMutiplier2);
+                            dTriggerPrice = Math.Round(Convert.ToDouble(Convert.ToDouble(TriggerPrice) * ConstantConfigurables.PriceDecimalMutiplier2));
                         }
 
                         if (ScripDetails.PriceTick.Length > 0)
