@@ -767,11 +767,11 @@ namespace IxtaRix
                                         if (nChange > 0) NetChange = "+" + nChange.ToString(UnitRe);
                                         else NetChange = nChange.ToString(UnitRe);
                                     }
-                                    if (dtMWD.Rows[j]["pLTPIndicator"].ToString() != "")
+                                    if (dtMktWatch.Columns.Contains("LTPIndicator") && dtMWD.Rows[j]["pLTPIndicator"].ToString() != "")
                                     {
                                         dtMktWatch.Rows[i]["LTPIndicator"] = dtMWD.Rows[j]["pLTPIndicator"].ToString();
                                     }
-                                    else
+                                    else if (dtMktWatch.Columns.Contains("LTPIndicator"))
                                     {
                                         dtMktWatch.Rows[i]["LTPIndicator"] = "";
                                     }
