@@ -105,7 +105,7 @@ namespace BackEnd.Tests
             OrderDetails order = new OrderDetails("2", user, false);
             order.SubmitOrderForCancellation(user.UserInfo.OCTransMsmqpath, "");
             string strRequest = OrderTests.Received(1);
-            Assert.StartsWith("64=2070|1=2|4=SESSION1|7=35001|72=1|11=2|12=1|13=0|14=2420000.00|15=0.00|16=2|21=5|59=TRADER1|18=1200000000000002|512=1|", strRequest);
+            Assert.StartsWith("64=2070|1=2|4=SESSION1|7=35001|72=1|11=2|12=75|13=0|14=2420000.00|15=0.00|16=2|21=5|59=TRADER1|18=1200000000000002|512=1|", strRequest);
             Assert.Contains("|28=2|10=2|368=M|", strRequest);
             Assert.Equal("CANCELLED", Site.Sql("SELECT sStatus FROM tbl_Order WHERE nGatewayOrderNo = 2", "octrans"));
 

@@ -410,7 +410,7 @@ namespace IxtaRix
                 
                 if (_strOrderStatus == "PENDING" || _strOrderStatus == "AMO SUBMITTED" || _strOrderStatus == "OMS XMITTED")
                 {
-                    string strOriginalQty = string.Empty;
+                    string strOriginalQty = _strPendingQty;
                     if (_strPendingQty == "0" || string.IsNullOrEmpty(_strPendingQty))
                         strOriginalQty = _strOriginalQty;
                     if (strOriginalQty == "0" || string.IsNullOrEmpty(strOriginalQty))
