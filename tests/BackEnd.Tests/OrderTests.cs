@@ -89,7 +89,7 @@ namespace BackEnd.Tests
             Assert.Equal("1|Invalid quantity", new OrderEntry().SubmitOrder(Order("NSE", "EQUITIES", "INFY", "1594", "0", "1500", "SERIES", "EQ", "PRODUCTTYPE", "DELIVERY"), user));
             Assert.StartsWith("1|Price should be in multiples of the price tick", new OrderEntry().SubmitOrder(Order("NSE", "EQUITIES", "INFY", "1594", "10", "1500.03",
                 "SERIES", "EQ", "PRODUCTTYPE", "DELIVERY"), user));
-            Assert.Equal("1|Product type not allowed", new OrderEntry().SubmitOrder(Order("NSE", "FUTIDX", "NIFTY", "35001", "75", "24100", "EXPIRYDATE", "30DEC2026",
+            Assert.Equal("1|  Product type not allowed|", new OrderEntry().SubmitOrder(Order("NSE", "FUTIDX", "NIFTY", "35001", "75", "24100", "EXPIRYDATE", "30DEC2026",
                 "MARKETLOT", "75", "PRODUCTTYPE", "DELIVERY"), user));
             user.ExchangesAllowed["8"] = "OFF";
             Assert.StartsWith("1|Exchange segment not allowed", new OrderEntry().SubmitOrder(Order("BSE", "EQUITIES", "INFY", "500209", "10", "1500", "SERIES", "A",

@@ -480,9 +480,12 @@ namespace IxtaRix
                 #region "ProductType Validaitons"
                 bIsValidProductType = CheckProductType();
 				if(bIsValidProductType==false )
+				{
+					bIsValidOrder=false;
 					strError.Append(MsgManager.GetMsgCodeValue("OE2") + "|");
+				}
 
-				if(bIsValidProductType==false )
+				if(CheckValidity()==false )
 					strError.Append(MsgManager.GetMsgCodeValue("OE3") + "|");
 
                 #endregion
