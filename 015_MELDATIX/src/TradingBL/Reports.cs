@@ -282,7 +282,7 @@ namespace IxtaRix
                                                         else
                                                             htBestLTP_ISINWise[key] = lStrLTP;
                                                     }
-                                                    htBestLTPBySymbol.Add(lStrToken, lStrLTP);
+                                                    htBestLTPBySymbol[lStrToken] = lStrLTP;
                                                     break;
                                                 }
                                             }
@@ -398,9 +398,13 @@ namespace IxtaRix
                                             lIntRecAv = Convert.ToInt32(dtTemplate.Rows[s]["5007".ToString()]);
                                         if (!Convert.ToString(dtTemplate.Rows[s]["5043".ToString()]).Contains("NA"))
                                             lDouAve2 = Convert.ToDouble(dtTemplate.Rows[s]["5043".ToString()].ToString());
+                                        else
+                                            lDouAve2 = 0;
 
                                         if (!Convert.ToString(dtTemplate.Rows[s][8.ToString()]).Contains("NA"))
                                             lDouLTP = Convert.ToDouble(Convert.ToString(dtTemplate.Rows[s][8.ToString()]));
+                                        else
+                                            lDouLTP = 0;
 
                                         dtTemplate.Rows[s]["5045".ToString()] = lDouLTP * (lIntDPAvailable + lIntPoolAv + lIntRecAv);
                                         dtTemplate.Rows[s]["5046".ToString()] = (lDouLTP - lDouAve2) * (lIntDPAvailable + lIntPoolAv + lIntRecAv);
