@@ -1933,8 +1933,10 @@ namespace IxtaRix
                     SetAlerts objSetAlerts = CommonMethods.FormEvtScanAlertObject(strUserCode, strUserId, strGroupID, strManagerVersion, strConditions, strScripIds,
                         "3008", msgAllowed, strRemarks, (Dictionary<string, string>)response.ResponseObject);
 
-                    objSetAlerts.WriteEventScannerAlert(strManagerVersion);
-                    response.ResponseStatus = DelEventScannerAlertQueries(OMConString, strUserCode);
+                    if (objSetAlerts.WriteEventScannerAlert(strManagerVersion))
+                        response.ResponseStatus = DelEventScannerAlertQueries(OMConString, strUserCode);
+                    else
+                        response.ResponseStatus = false;
                 }
                 else
                 {
