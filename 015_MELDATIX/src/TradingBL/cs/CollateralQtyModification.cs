@@ -529,6 +529,7 @@ namespace IxtaRix
             catch (Exception e)
             {
                 ErrorLog.WriteLog("CollateralQtyModification.cs", "GenerateDPBytes", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, e);
+                throw;
             }
 
             return buffer;
