@@ -120,13 +120,22 @@ namespace IxtaRix
                 }
                 if (order.TriggerPrice.Length > 0)
                 {
-                    isTriggerPriceTick = CommonMethods.DecDigits(order.TriggerPrice, 2);
+                    if (order.ScripDetails.DecimalLocator != "0")
+                        iDecimalLocator = order.ScripDetails.DecimalLocator.Length - 1;
+
+                    if (!(Convert.ToInt32(order.ScripDetails.DecimalLocator) > Convert.ToInt32("0")))
+                        iDecimalLocator = 2;
+
+                    isTriggerPriceTick = CommonMethods.DecDigits(order.TriggerPrice, iDecimalLocator);
                     if (!isTriggerPriceTick)
                     {
                         retVal = 1;
                         sbErrMsg.Append("|" + MsgManager.GetMsgCodeValue("OE71"));
                     }
-                    intTriggerPriceTicks = Convert.ToInt32(Convert.ToDouble(order.TriggerPrice) * 100);
+                    if (order.ScripDetails.DecimalLocator == "0")
+                        intTriggerPriceTicks = Convert.ToInt32(Convert.ToDouble(order.TriggerPrice) * 100);
+                    else
+                        intTriggerPriceTicks = Convert.ToInt32(Convert.ToDouble(order.TriggerPrice) * Convert.ToInt32(order.ScripDetails.DecimalLocator));
                     if (intTriggerPriceTicks % Convert.ToInt32(order.ScripDetails.PriceTick) != 0)
                     {
                         retVal = 1;
