@@ -55,7 +55,7 @@ namespace IxtaRix
                     }
                     else
                     {
-                        intPriceTicks = Convert.ToDouble(Convert.ToDouble(order.Price) * intDecLocator);
+                        intPriceTicks = Math.Round(Convert.ToDouble(Convert.ToDouble(order.Price) * intDecLocator));
                     }
                     if (intPriceTicks % Convert.ToInt32(order.ScripDetails.PriceTick) != 0)
                     {
@@ -79,7 +79,7 @@ namespace IxtaRix
                     }
                     else
                     {
-                        intTriggerPriceTicks = Convert.ToDouble(Convert.ToDouble(order.TriggerPrice) * intDecLocator);
+                        intTriggerPriceTicks = Math.Round(Convert.ToDouble(Convert.ToDouble(order.TriggerPrice) * intDecLocator));
                     }
                     if (intTriggerPriceTicks % Convert.ToInt32(order.ScripDetails.PriceTick) != 0)
                     {
