@@ -252,6 +252,7 @@ namespace IxtaRix
                             && arrDPRDetails != null && (!string.IsNullOrEmpty(strPDPR))
                             && (!(strPDPR.IndexOf('-') == -1)))
                         {
+                            string[] arrCallerDPR = arrDPRDetails;
                             arrDPRDetails = strPDPR.Split('-');
                             if (arrDPRDetails.Length == 2)
                             {
@@ -279,6 +280,8 @@ namespace IxtaRix
                                     arrDPRDetails[1] = "-" + Convert.ToString(Convert.ToInt32((Convert.ToDouble(arrDPRDetails[2]) * iDecimalLocator)));
                                 }
                             }
+                            arrCallerDPR[0] = arrDPRDetails[0];
+                            arrCallerDPR[1] = arrDPRDetails[1];
                         }
 
                         if (!CommonMethods.IsNegativeValueExchange(Convert.ToInt32(objScrip.MapMarketSegmentId.ToString())))
@@ -291,7 +294,7 @@ namespace IxtaRix
                     {
                         ErrorLog.WriteLog("GatewayManager", "dsTouchLineDataNew_GetMWDataSetForLTP", "  Start : ");
                         DataSet dsTouchLineDataNew = MWProcess.GetMWDataSetForLTP(strXmlData, strODINFeedConnection);
-                        ErrorLog.WriteLog("GatewayManager", "dsTouchLineDataNew_GetMWDataSetForLTP", "  strXmlData : " + strXmlData + " and Row Count : " + dsTouchLineDataNew.Tables[0].Rows.Count);
+                        ErrorLog.WriteLog("GatewayManager", "dsTouchLineDataNew_GetMWDataSetForLTP", "  strXmlData : " + strXmlData + " and Row Count : " + (dsTouchLineDataNew != null ? dsTouchLineDataNew.Tables[0].Rows.Count : 0));
                         if (dsTouchLineDataNew != null && dsTouchLineDataNew.Tables[0].Rows.Count > 0)
                         {
                             DataRow drNew = dsTouchLineDataNew.Tables[0].Rows[0];
@@ -883,7 +886,7 @@ namespace IxtaRix
                         bool IsNegativeExch = CommonMethods.IsNegativeValueExchange(marketId);
                         if (IsNegativeExch)
                         {
-                            if (Convert.ToDouble(dr["nClose"].ToString()) <= 0 && Convert.ToString(dr["nLastTradedPrice"]) != "")
+                            if (Convert.ToDouble(dr["nClose"].ToString()) < 0 && Convert.ToString(dr["nLastTradedPrice"]) != "")
                             {
                                 dPercChange = (Convert.ToDouble(dr["nLastTradedPrice"].ToString()) - Convert.ToDouble(dr["nClose"].ToString())) / Convert.ToDouble(dr["nClose"].ToString()) * 100;
                             }
@@ -1015,14 +1018,14 @@ namespace IxtaRix
                         {
                             if (Convert.ToDouble(dr["nLastTradedPrice"]) <= 0)
                             {
-                                if (Convert.ToDouble(dr["nClose"].ToString()) <= 0)
+                                if (Convert.ToDouble(dr["nClose"].ToString()) != 0)
                                     dPercChange = (Convert.ToDouble(dr["nOpen"].ToString()) - Convert.ToDouble(dr["nClose"].ToString())) / Convert.ToDouble(dr["nClose"].ToString()) * 100;
                                 else
                                     dPercChange = 0;
                             }
                             else
                             {
-                                if (Convert.ToDouble(dr["nClose"].ToString()) <= 0)
+                                if (Convert.ToDouble(dr["nClose"].ToString()) != 0)
                                     dPercChange = (Convert.ToDouble(dr["nLastTradedPrice"].ToString()) - Convert.ToDouble(dr["nClose"].ToString())) / Convert.ToDouble(dr["nClose"].ToString()) * 100;
                                 else
                                     dPercChange = 0;
@@ -1063,7 +1066,7 @@ namespace IxtaRix
                                 dPriceChange = (Convert.ToDouble(dr["nLastTradedPrice"].ToString()) - Convert.ToDouble(dr["nClose"].ToString()));
                                 dPriceChange = dPriceChange / Convert.ToDouble(strDecimalLocator);
                                 if (dPriceChange <= 0)
-                                    strPriceChange = "-" + dPriceChange.ToString(strDRTemplate);
+                                    strPriceChange = "-" + Math.Abs(dPriceChange).ToString(strDRTemplate);
                                 else
                                     strPriceChange = dPriceChange.ToString(strDRTemplate);
                             }
@@ -1270,10 +1273,12 @@ namespace IxtaRix
                                     dPriceChange = (Convert.ToDouble(dsMktWatch.Tables[0].Rows[k]["nLastTradedPrice"].ToString()) - Convert.ToDouble(dsMktWatch.Tables[0].Rows[k]["nClose"].ToString()));
                                     dPriceChange = dPriceChange / Convert.ToDouble(strDecimalLocator);
                                     if (dPriceChange < 0)
-                                        strPriceChange = "-" + dPriceChange.ToString(strDRTemplate);
+                                        strPriceChange = "-" + Math.Abs(dPriceChange).ToString(strDRTemplate);
                                     else
                                         strPriceChange = dPriceChange.ToString(strDRTemplate);
                                 }
+                                else
+                                    strPriceChange = string.Empty;
                             }
                             else
                             {
@@ -2102,7 +2107,7 @@ namespace IxtaRix
             {
                 ErrorLog.WriteLog("GatewayManager", "ProcessOptionChainResponse()", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
             }
-            return sBResponse.ToString().Remove(sBResponse.Length - 1);
+            return sBResponse.Length > 0 ? sBResponse.ToString().Remove(sBResponse.Length - 1) : string.Empty;
 
         }
 
