@@ -190,7 +190,12 @@ namespace IxtaRix
                 else if (strExchangeId == "27")
                 {
                     if (strGBOT_Allowed == "ON")
-                        dtInstruments.Rows.Add("5", "9", "32", "31");
+                    {
+                        dtInstruments.Rows.Add("5", "FUTCOM");
+                        dtInstruments.Rows.Add("9", "FUTCUR");
+                        dtInstruments.Rows.Add("32", "CURCFD");
+                        dtInstruments.Rows.Add("31", "COMCFD");
+                    }
                 }
                 else if (strExchangeId == "34")
                 {
@@ -251,7 +256,7 @@ namespace IxtaRix
             int iExchangeId = -1;
             try
             {
-                if (sExchange == "NSE")
+                if (sExchange == "NSE" && sInstrument != "DEBT")
                 {
                     iExchangeId = (int)ExchangeDetails.NSE_D;
                 }
