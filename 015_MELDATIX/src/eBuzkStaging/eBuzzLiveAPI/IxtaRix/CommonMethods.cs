@@ -478,6 +478,7 @@ namespace IxtaRix
                     strIDs = strIDs + "DSE" + sSplit;
                     if (sICEX_CAPACTIVE == "ON" & bEquities) strIDs = strIDs + "EQUITIES" + strSplitter;
                     if (strIDs.EndsWith(strSplitter)) strIDs = strIDs.Substring(0, strIDs.Length - 1);
+                    strIDs = strIDs + strSplitter1;
                 }
                 if (sNSEFO_CAPACTIVE == "ON" & bFAO)
                 {
