@@ -123,7 +123,7 @@ namespace IxtaRix
 			}
 			catch (Exception)
 			{
-				xmlDoc.InnerXml = string.Empty;
+				xmlDoc.RemoveAll();
 			}
 			return xmlDoc.InnerXml;
 		}
@@ -144,7 +144,7 @@ namespace IxtaRix
 			}
 			catch (Exception)
 			{
-				xmlDoc.InnerXml = string.Empty;
+				xmlDoc.RemoveAll();
 			}
 			return retElement;
 		}
