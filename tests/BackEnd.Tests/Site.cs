@@ -24,7 +24,7 @@ namespace BackEnd.Tests
     internal static class Site
     {
         public static readonly string Root = FindRoot();
-        public static readonly string AuthDat = Path.Combine(Root, "005_SapphireInterface/src/SapphireInterface/SingleConStrings.DAT");
+        public static readonly string AuthDat = Path.Combine(Root, "Auth/SingleConStrings.DAT");
         private static bool authStarted;
 
         public static Service StartAuth()

@@ -16,7 +16,7 @@ namespace BackEnd.Tests
         {
             if (trader == null)
             {
-                DaldeRel.GenericConfigManager.PopulateConfigParamsFromDB(Path.Combine(Site.Root, "014_FutSysSP1072023OTPJira46771/src/SingleConStrings.DAT"), "1");
+                DaldeRel.GenericConfigManager.PopulateConfigParamsFromDB(Path.Combine(Site.Root, "Charts/SingleConStrings.DAT"), "1");
                 CommonMethods.UpdateProductTypeNameFromDB();
                 trader = new User(new DaldeRel.UserInfo("TRADER1", "GRP1", DaldeRel.GenericConfigManager.SINGLEINTERFACE_ACTIVE_STATUS));
             }
