@@ -106,7 +106,7 @@ namespace IxtaRix
 
         public string Setvendor(string strUserId, string strGroupId)
         {
-            // added group id also in the dataset fetching for bug id 121018 24 val round off issue
+            // added group id also in the dataset fetching
             DataSet dsAuthDetails = GetUserAuthDetails(strUserId, strGroupId);
 
             if (dsAuthDetails.Tables.Count > 0 && dsAuthDetails.Tables[0].Rows.Count > 0)
@@ -121,7 +121,7 @@ namespace IxtaRix
         {
             if (dsLoginDetails == null) // To Handle Normal Login Flow
             {
-                // added group id also in the dataset fetching for bug id 121018 24 val round off issue
+                // added group id also in the dataset fetching
                 DataSet dsAuthDetails = GetUserAuthDetails(strUserId, strGroupId);
 
                 if (dsAuthDetails.Tables.Count > 0 && dsAuthDetails.Tables[0].Rows.Count > 0)
