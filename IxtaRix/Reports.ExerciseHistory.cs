@@ -68,6 +68,7 @@ namespace IxtaRix
                         if (clientDPReceivable["sExchange"].ToString().Equals("COMBINED"))
                         {
                             tempPortfolio = new Portfolio();
+                            tempPortfolio.iScrip = new List<Scrip>();
                             tempPortfolio.isinCode = clientDPReceivable["sISINCode"].ToString().Trim();
                             tempPortfolio.avgPrice = clientDPReceivable["nBuyAvgPrice"].ToString();
                             //an average price of 0 is shown as NA
@@ -130,10 +131,6 @@ namespace IxtaRix
                                 if (clientDPReceivable["sISINCode"].ToString().Trim().Equals(item.isinCode)
                                     && clientDPReceivable["nToken"].ToString() != "")
                                 {
-                                    if (item.iScrip == null)
-                                    {
-                                        item.iScrip = new List<Scrip>();
-                                    }
                                     item.iScrip.Add(scrip);
 
                                     if (!string.IsNullOrEmpty(securityDesc))
@@ -202,7 +199,7 @@ namespace IxtaRix
                     {
                         double topPrice = 0;
 
-                        foreach (Scrip itemA in item.iScrip ?? Enumerable.Empty<Scrip>())
+                        foreach (Scrip itemA in item.iScrip)
                         {
                             foreach (DataRow row in feedInfo.Rows)
                             {
@@ -292,7 +289,7 @@ namespace IxtaRix
                             stockRow["Quantity"] = item.qty;
                             string tokSegReqVal = "";
                             int mapmktseg;
-                            for (int i = 0; item.iScrip != null && i < item.iScrip.Count; i++)
+                            for (int i = 0; i < item.iScrip.Count; i++)
                             {
                                 mapmktseg = CommonMethods.ConvertFromMappedSegmentIdToNormal(item.iScrip[i].MarketSegmentId);
                                 tokSegReqVal = tokSegReqVal + mapmktseg + "|" + item.iScrip[i].TokenNo + "|" + item.iScrip[i].Series + "$";

@@ -811,10 +811,6 @@ namespace IxtaRix
                             {
                                 if (dr["sISINCode"].ToString().Trim().Equals(oPortFolio1.isinCode) && dr["nToken"].ToString() != "")
                                 {
-                                    if (oPortFolio1.iScrip == null)
-                                    {
-                                        oPortFolio1.iScrip = new List<Scrip>();
-                                    }
                                     oPortFolio1.iScrip.Add(objtokenfilter);
                                     if (!string.IsNullOrEmpty(strname)) oPortFolio1.companyName = strname;
                                 }
