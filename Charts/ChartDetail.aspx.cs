@@ -132,11 +132,6 @@ public partial class ChartDetail : System.Web.UI.Page
                 txtChartFTPBase.Text = Convert.ToString(dtDefChartDetails.Rows[0]["sChartFTPBasePath"]);
                 txtChrtFTPUN.Text = Convert.ToString(dtDefChartDetails.Rows[0]["sChartFTPUserName"]);
                 txtChrtFTPPort.Text = Convert.ToString(dtDefChartDetails.Rows[0]["sChartFTPPort"]);
-                if (dtDefChartDetails.Rows[0]["sChartFTPPwd"].ToString() != "")
-                {
-                    hidChartFTPPwd.Value = ChartCommon.DecodeToBase64(dtDefChartDetails.Rows[0]["sChartFTPPwd"].ToString());
-                    txtChrtFTPPwd.Attributes["value"] = hidChartFTPPwd.Value;
-                }
 
                 //Bind Data Config
                 txtTradingDays.Text = "5";

@@ -257,12 +257,12 @@ public partial class _RMSQSRequest : System.Web.UI.Page
                     arMsg = new byte[spRMSQSRequestMsgSize];
 
                     System.Buffer.BlockCopy(arMsgCode, 0, arMsg, 7, arMsgCode.Length);
-                    System.Buffer.BlockCopy(arDealerCode, 0, arMsg, 24, arDealerCode.Length);
-                    System.Buffer.BlockCopy(arDealerID, 0, arMsg, 30, arDealerID.Length);
-                    System.Buffer.BlockCopy(arGroupCode, 0, arMsg, 46, arGroupCode.Length);
-                    System.Buffer.BlockCopy(arGroupID, 0, arMsg, 52, arGroupID.Length);
+                    System.Buffer.BlockCopy(arDealerCode, 0, arMsg, 24, Math.Min(arDealerCode.Length, 6));
+                    System.Buffer.BlockCopy(arDealerID, 0, arMsg, 30, Math.Min(arDealerID.Length, 16));
+                    System.Buffer.BlockCopy(arGroupCode, 0, arMsg, 46, Math.Min(arGroupCode.Length, 6));
+                    System.Buffer.BlockCopy(arGroupID, 0, arMsg, 52, Math.Min(arGroupID.Length, 16));
                     System.Buffer.BlockCopy(arRequestType, 0, arMsg, 68, arRequestType.Length);
-                    System.Buffer.BlockCopy(arTranReqID, 0, arMsg, 72, arTranReqID.Length);
+                    System.Buffer.BlockCopy(arTranReqID, 0, arMsg, 72, Math.Min(arTranReqID.Length, 25));
 
                     QueueWriter objQueueWriter;
                     objQueueWriter = new QueueWriter(@sRMSQSRequestPath, QueueWriter.MessageFormat.Binary, "RMSQSRequestMsg", 80);
@@ -274,12 +274,12 @@ public partial class _RMSQSRequest : System.Web.UI.Page
                     arMsg = new byte[(spRMSQSRequestMsgSize + lenadjust)];
 
                     System.Buffer.BlockCopy(arMsgCode, 0, arMsg, 7, arMsgCode.Length);
-                    System.Buffer.BlockCopy(arDealerCode, 0, arMsg, (24 + lenadjust), arDealerCode.Length);
-                    System.Buffer.BlockCopy(arDealerID, 0, arMsg, (30 + lenadjust), arDealerID.Length);
-                    System.Buffer.BlockCopy(arGroupCode, 0, arMsg, (46 + lenadjust), arGroupCode.Length);
-                    System.Buffer.BlockCopy(arGroupID, 0, arMsg, (52 + lenadjust), arGroupID.Length);
+                    System.Buffer.BlockCopy(arDealerCode, 0, arMsg, (24 + lenadjust), Math.Min(arDealerCode.Length, 6));
+                    System.Buffer.BlockCopy(arDealerID, 0, arMsg, (30 + lenadjust), Math.Min(arDealerID.Length, 16));
+                    System.Buffer.BlockCopy(arGroupCode, 0, arMsg, (46 + lenadjust), Math.Min(arGroupCode.Length, 6));
+                    System.Buffer.BlockCopy(arGroupID, 0, arMsg, (52 + lenadjust), Math.Min(arGroupID.Length, 16));
                     System.Buffer.BlockCopy(arRequestType, 0, arMsg, (68 + lenadjust), arRequestType.Length);
-                    System.Buffer.BlockCopy(arTranReqID, 0, arMsg, (72 + lenadjust), arTranReqID.Length);
+                    System.Buffer.BlockCopy(arTranReqID, 0, arMsg, (72 + lenadjust), Math.Min(arTranReqID.Length, 25));
 
                     QueueWriter objQueueWriter;
                     objQueueWriter = new QueueWriter(@sRMSQSRequestPath, QueueWriter.MessageFormat.Binary, "RMSQSRequestMsg", 80);

@@ -46,7 +46,7 @@ namespace IxtaRix
         if (proctype == 2 | proctype == 4)
         {
             order.ProtPercentage = order.ProtPercentage != "" ? order.ProtPercentage : "0";
-            order.Price = GetPriceWithMktProtectionPert(order.Price, Convert.ToDouble(order.ProtPercentage),null, "", false);
+            order.Price = GetPriceWithMktProtectionPert(order.Price, Convert.ToDouble(order.ProtPercentage),null, order.OrderSide == "SELL" ? "2" : "1", false);
         }
 
         int bsind = 0;

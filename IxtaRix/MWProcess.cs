@@ -522,13 +522,13 @@ namespace IxtaRix
                     else
                     {
                         strAssignedCols = "Remove|Action|TrendIndicator|1|43|32|31|34|33|35|2|3|5|6|8|9|73|74|75|77|78|76|79|88|99|80|81|82|393|380|1001|1003|40";
-                        strAssginedColNames = "|Action|Trend|Exch.|Instru.|Series|Symbol|Str.Price|Exp.Date|Opt.Type|Buy.Qty|Buy Prc|Sell.Qty|Sell Prc|LTP|LTQ|LTT|LUT|Open|High|Low|Close|Volume|OI|%Change|ATP|Tot.Buy Qty|Tot.Sell Qty|DPR|Net Chg(Rs.)|Scrip Desc|Alert|News|Calls|Trade Execution Range";
+                        strAssginedColNames = "|Action|Trend|Exch.|Instru.|Series|Symbol|Str.Price|Exp.Date|Opt.Type|Buy.Qty|Buy Prc|Sell.Qty|Sell Prc|LTP|LTQ|LTT|LUT|Open|High|Low|Close|Volume|OI|%Change|ATP|Tot.Buy Qty|Tot.Sell Qty|DPR|Net Chg(Rs.)|Scrip Desc|Alert|News";
                     }
                 }
                 else
                 {
                     strAssignedCols = "Remove|Action|TrendIndicator|1|43|32|31|34|33|35|2|3|5|6|8|9|73|74|75|77|78|76|79|88|99|80|81|82|393|380|1001|1003|40";
-                    strAssginedColNames = "|Action|Trend|Exch.|Instru.|Series|Symbol|Str.Price|Exp.Date|Opt.Type|Buy.Qty|Buy Prc|Sell.Qty|Sell Prc|LTP|LTQ|LTT|LUT|Open|High|Low|Close|Volume|OI|%Change|ATP|Tot.Buy Qty|Tot.Sell Qty|DPR|Net Chg(Rs.)|Scrip Desc|Alert|News|Calls|Trade Execution Range";
+                    strAssginedColNames = "|Action|Trend|Exch.|Instru.|Series|Symbol|Str.Price|Exp.Date|Opt.Type|Buy.Qty|Buy Prc|Sell.Qty|Sell Prc|LTP|LTQ|LTT|LUT|Open|High|Low|Close|Volume|OI|%Change|ATP|Tot.Buy Qty|Tot.Sell Qty|DPR|Net Chg(Rs.)|Scrip Desc|Alert|News";
                 }
                 if (fromMobile | fromTablet)
                 {

@@ -400,7 +400,7 @@ namespace IxtaRix
                         exchange = exchange + " for Client";
                         exchange = exchange + " " + Convert.ToString(item["sRemarks"]);
                     }
-                    if (Convert.ToString(item["nMessageCode"]) == "Expl_ENTRY_REQUEST")
+                    if (Convert.ToString(item["nMessageCode"]) == "4000")
                     {
                         if (Convert.ToInt32(Convert.ToString(item["nErrorCode"])) < 0)
                         {

@@ -50,24 +50,24 @@ namespace IxtaRix
                     Request = new byte[99];
 
                     Buffer.BlockCopy(MessageCode, 0, Request, 7, MessageCode.Length);
-                    Buffer.BlockCopy(DealerCode, 0, Request, 26, DealerCode.Length);
-                    Buffer.BlockCopy(UserId, 0, Request, 32, UserId.Length);
-                    Buffer.BlockCopy(GroupCode, 0, Request, 48, GroupCode.Length);
-                    Buffer.BlockCopy(GroupId, 0, Request, 54, GroupId.Length);
+                    Buffer.BlockCopy(DealerCode, 0, Request, 26, Math.Min(DealerCode.Length, 6));
+                    Buffer.BlockCopy(UserId, 0, Request, 32, Math.Min(UserId.Length, 16));
+                    Buffer.BlockCopy(GroupCode, 0, Request, 48, Math.Min(GroupCode.Length, 6));
+                    Buffer.BlockCopy(GroupId, 0, Request, 54, Math.Min(GroupId.Length, 16));
                     Buffer.BlockCopy(RMSRequestType, 0, Request, 70, RMSRequestType.Length);
-                    Buffer.BlockCopy(TranReqID, 0, Request, 74, TranReqID.Length);
+                    Buffer.BlockCopy(TranReqID, 0, Request, 74, Math.Min(TranReqID.Length, 25));
                 }
                 else
                 {
                     Request = new byte[97];
 
                     Buffer.BlockCopy(MessageCode, 0, Request, 7, MessageCode.Length);
-                    Buffer.BlockCopy(DealerCode, 0, Request, 24, DealerCode.Length);
-                    Buffer.BlockCopy(UserId, 0, Request, 30, UserId.Length);
-                    Buffer.BlockCopy(GroupCode, 0, Request, 46, GroupCode.Length);
-                    Buffer.BlockCopy(GroupId, 0, Request, 52, GroupId.Length);
+                    Buffer.BlockCopy(DealerCode, 0, Request, 24, Math.Min(DealerCode.Length, 6));
+                    Buffer.BlockCopy(UserId, 0, Request, 30, Math.Min(UserId.Length, 16));
+                    Buffer.BlockCopy(GroupCode, 0, Request, 46, Math.Min(GroupCode.Length, 6));
+                    Buffer.BlockCopy(GroupId, 0, Request, 52, Math.Min(GroupId.Length, 16));
                     Buffer.BlockCopy(RMSRequestType, 0, Request, 68, RMSRequestType.Length);
-                    Buffer.BlockCopy(TranReqID, 0, Request, 72, TranReqID.Length);
+                    Buffer.BlockCopy(TranReqID, 0, Request, 72, Math.Min(TranReqID.Length, 25));
                 }
                 //Write RMSQS Request to RMSQS Queue
                 QueueWriter objRMSQSQueue = new QueueWriter(strRMSQSPath, QueueWriter.MessageFormat.ByteArray, "RMSQSRequestMsg", intQueueSize, 0);

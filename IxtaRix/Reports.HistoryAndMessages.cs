@@ -276,7 +276,7 @@ namespace IxtaRix
 
                 Database dbODINConnection = DatabaseFactory.CreateDatabase(strODINConnection, true);
                 DataTable dtTemp = null;
-                dtTemp = dbODINConnection.ExecuteDataSet("stp_GetOrderHistoryByClient", strUserCode, strUserId, 0, "A", 0, 0, 0, 0, strSymbol, strProduct == "A" ? DBNull.Value : (object)strProduct, strExch == "ALL" ? DBNull.Value : (object)strExch, Convert.ToInt32(strIsSOR)).Tables[0];
+                dtTemp = dbODINConnection.ExecuteDataSet("stp_GetOrderHistoryByClient", strUserCode, strUserId, 0, "A", intFromDate, intToDate, 0, 0, strSymbol, strProduct == "A" ? DBNull.Value : (object)strProduct, strExch == "ALL" ? DBNull.Value : (object)strExch, Convert.ToInt32(strIsSOR)).Tables[0];
 
                 foreach (DataRow row in dtTemp.Rows)
                 {

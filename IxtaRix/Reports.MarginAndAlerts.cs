@@ -287,7 +287,7 @@ namespace IxtaRix
                 System.Buffer.BlockCopy(lSegmentId, 0, bytRequest, offset, lSegmentId.Length);
                 offset = offset + 4; // segmentid
 
-                System.Buffer.BlockCopy(lTransactionCode, 0, bytRequest, offset, lTransactionCode.Length);
+                System.Buffer.BlockCopy(lTransactionCode, 0, bytRequest, offset, Math.Min(lTransactionCode.Length, 6));
                 offset = offset + 6;
 
                 System.Buffer.BlockCopy(nTranMessage, 0, bytRequest, offset, nTranMessage.Length);

@@ -1163,6 +1163,7 @@ namespace IxtaRix
             }
             catch (Exception ex)
             {
+                ErrorLog.WriteLog("Scrip.cs", "CreateScripCol", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
                 return null;
             }
         }

@@ -5,8 +5,20 @@ namespace MSMQHandler
 {
 	public class MsgFormatter : IMessageFormatter, ICloneable
 	{
+		private string sMessageLabel = QueueWriter.sMessageLabel;
+		private int iAppSpecific = QueueWriter.iAppSpecific;
+
 		public MsgFormatter()
 		{
+		}
+
+		/// <summary>
+		/// Formatter of one writer's messages: their label and app specific property
+		/// </summary>
+		public MsgFormatter(string sMsgLabel, int iAppSpecificID)
+		{
+			sMessageLabel = sMsgLabel;
+			iAppSpecific = iAppSpecificID;
 		}
 
 		#region IMessageFormatter Members
@@ -22,9 +34,9 @@ namespace MSMQHandler
 			//This specifies the source application of the msg and makes querying messahes
 			//very simple. And also makes this Msg recoverable by setting the recoverable
 			//property as true.
-			msg.AppSpecific = QueueWriter.iAppSpecific ;
+			msg.AppSpecific = iAppSpecific ;
 			msg.Recoverable = true; 
-			msg. Label = QueueWriter.sMessageLabel ;
+			msg. Label = sMessageLabel ;
 			Stream objmsgStream = new MemoryStream((byte[])obj);
 			msg.BodyStream = objmsgStream;
 		}
@@ -52,7 +64,7 @@ namespace MSMQHandler
 		}
 		public object Clone()
 		{
-			return new MsgFormatter();
+			return new MsgFormatter(sMessageLabel, iAppSpecific);
 		}
 		#endregion
 	}

@@ -39,7 +39,7 @@ namespace MSMQHandler
 				}
 
 				if(msgformat==MessageFormat.XMLFormat)
-					iMsgformat=new System.Messaging.XmlMessageFormatter() ;
+					iMsgformat=new System.Messaging.XmlMessageFormatter(new System.Type[]{typeof(Byte[])}) ;
 				else if (msgformat==MessageFormat.BinaryFormat)
 					iMsgformat= new System.Messaging.BinaryMessageFormatter();
 				else if (msgformat==MessageFormat.ActiveXFormat)
@@ -179,7 +179,9 @@ namespace MSMQHandler
 					queue.Formatter = new MsgFormatter();
 
 					System.Messaging.Message mgreceived = queue.Receive(new TimeSpan(this.iTimeSpan));
-					iRequestInput = (byte[])(System.Text.Encoding.ASCII.GetBytes(mgreceived.Body.ToString()));
+					iRequestInput = new byte[mgreceived.BodyStream.Length];
+					mgreceived.BodyStream.Position = 0;
+					mgreceived.BodyStream.Read(iRequestInput, 0, iRequestInput.Length);
 					return iRequestInput;
 					
 				}

@@ -16,6 +16,8 @@ namespace MSMQHandler
 		private MessageQueue queue ;
 		private IMessageFormatter iMsgformat;
 		private string strQueuePath="";
+		private string strMessageLabel="";
+		private int iMessageAppSpecific=0;
 		/// <summary>
 		/// Variable that is used to set the App specific property of the MSMQ message
 		/// </summary>
@@ -51,8 +53,10 @@ namespace MSMQHandler
 					queue.Formatter=iMsgformat;
 				// This value is used by the formatter to set the message label property.
 				QueueWriter.sMessageLabel = sMsgLabel;
+				strMessageLabel = sMsgLabel;
 				//This value is used by the formatter to set the app specific property 
 				QueueWriter.iAppSpecific = iAppSpecificID;
+				iMessageAppSpecific = iAppSpecificID;
 
 			}
 			catch(System.Messaging.MessageQueueException msgQExp)
@@ -87,7 +91,7 @@ namespace MSMQHandler
 			{
 				//The message is made recoverable by the following formatter.
 				MessageQueue myqueue =  new MessageQueue(strQueuePath);    
-				myqueue.Formatter = new MSMQHandler.MsgFormatter();  
+				myqueue.Formatter = new MSMQHandler.MsgFormatter(strMessageLabel, iMessageAppSpecific);  
 				//Send the message using the queue object.
 				myqueue.Send(data);
 				myqueue.Close();

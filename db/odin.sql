@@ -153,10 +153,10 @@ INSERT INTO tbl_Brokerage VALUES (1048576, 'ADX', 15, 0, 100000), (524288, 'DFM'
 
 DELIMITER //
 -- a client's order messages, oldest first; the account code (order id) filters when given, and so do the time from which (0 any),
--- the status ('A' all, 'T' the trades, another the order messages), symbol, product type, exchange and, when the SOR flag is 1,
+-- the period from date to date (0 any), the status ('A' all, 'T' the trades, another the order messages), symbol, product type, exchange and, when the SOR flag is 1,
 -- the smart orders (those with a smart order id, nSecondLegPrice)
 CREATE PROCEDURE stp_GetOrderHistoryByClient(IN sAccountCodeFilter VARCHAR(30), IN sClientCode VARCHAR(50), IN nFromTime INT, IN cStatus CHAR(1),
-  IN n1 INT, IN n2 INT, IN n3 INT, IN n4 INT, IN sSymbol VARCHAR(50), IN sProductType VARCHAR(5), IN sExchange VARCHAR(20), IN nIsSOR INT, IN sOrderId VARCHAR(30))
+  IN nFromDate INT, IN nToDate INT, IN n3 INT, IN n4 INT, IN sSymbol VARCHAR(50), IN sProductType VARCHAR(5), IN sExchange VARCHAR(20), IN nIsSOR INT, IN sOrderId VARCHAR(30))
 BEGIN
   SELECT h.*, '' AS sDealerCode, 0 AS nUserID, 0 AS nProOrClient, '' AS sParticipantCode, '' AS sCPBrokerCode, '' AS sRemarks,
          h.nQuantityTraded AS nQuantityTradedToday, '' AS cOpenClose, '' AS cGiveUpFlag, 0 AS nCALevel, NOW() AS dCurrentTime, 0 AS nTableId,
@@ -166,6 +166,7 @@ BEGIN
     FROM tbl_OrderHistory h
    WHERE h.sClientCode = sClientCode AND (IFNULL(sOrderId, '') = '' OR h.sAccountCode = sOrderId)
      AND (IFNULL(sSymbol, '') = '' OR h.sSymbol = sSymbol) AND h.nTransactionTime >= IFNULL(nFromTime, 0)
+     AND (IFNULL(nFromDate, 0) = 0 OR h.nTransactionTime BETWEEN nFromDate AND nToDate)
      AND (IFNULL(cStatus, 'A') IN ('', 'A') OR (cStatus = 'T') = (h.nMessageCode = 2222))
      AND (IFNULL(sProductType, '') = '' OR h.sProductType = sProductType) AND (IFNULL(sExchange, '') = '' OR h.sExchange = sExchange)
      AND (IFNULL(nIsSOR, 0) = 0 OR h.nSecondLegPrice <> 0)

@@ -38,7 +38,7 @@ public class ErrorLog
                     "\r\n PAGE NAME :- " + strPageName +
                     "\r\n FUNCTION NAME :- " + strFunctionName +
                     "\r\n ERROR MESSAGE :- " + "\r\n" +
-                    ex.StackTrace);
+                    ex.ToString());
                 logger.Info("*************************************************************************************************************************************************************************************************************************************************************************************");
             }
             else
@@ -48,7 +48,7 @@ public class ErrorLog
                  "\r\n PAGE NAME :- " + strPageName +
                  "\r\n FUNCTION NAME :- " + strFunctionName +
                  "\r\n ERROR MESSAGE :- " + "\r\n" +
-                 ex.ToString());
+                 ex.Message);
                 logger.Info("*************************************************************************************************************************************************************************************************************************************************************************************");
             }
         }
@@ -90,10 +90,10 @@ public class ErrorLog
     {
         //Get a logger object
         log4net.ILog logger = log4net.LogManager.GetLogger("DBLog");
-        log4net.GlobalContext.Properties["PageName"] = strPageName;
-        log4net.GlobalContext.Properties["ApplicationName"] = strAppName;
-        log4net.GlobalContext.Properties["FunctionName"] = strFuncName;
-        log4net.GlobalContext.Properties["ServerIP"] = ServerName;
+        log4net.ThreadContext.Properties["PageName"] = strPageName;
+        log4net.ThreadContext.Properties["ApplicationName"] = strAppName;
+        log4net.ThreadContext.Properties["FunctionName"] = strFuncName;
+        log4net.ThreadContext.Properties["ServerIP"] = ServerName;
 
         //Write the message       
         if (bIncludeStackTrace == true)
@@ -115,10 +115,10 @@ public class ErrorLog
     {
         //Get a logger object
         log4net.ILog logger = log4net.LogManager.GetLogger("DBLog");
-        log4net.GlobalContext.Properties["PageName"] = strPageName;
-        log4net.GlobalContext.Properties["ApplicationName"] = "Info";
-        log4net.GlobalContext.Properties["FunctionName"] = strFunctionName;
-        log4net.GlobalContext.Properties["ServerIP"] = ServerName;
+        log4net.ThreadContext.Properties["PageName"] = strPageName;
+        log4net.ThreadContext.Properties["ApplicationName"] = "Info";
+        log4net.ThreadContext.Properties["FunctionName"] = strFunctionName;
+        log4net.ThreadContext.Properties["ServerIP"] = ServerName;
 
         //Write the message        
         logger.Error(strErrorMessage);

@@ -41,13 +41,15 @@ namespace BackEnd.Tests
         {
             WebForm page = OpenTemplate();
             Assert.Equal("http://127.0.0.1:8081/Charts.aspx", page.Value("txtChartURL"));
+            // the stored FTP password is not sent to the browser, and a save that leaves it empty keeps it
+            Assert.DoesNotContain("chartpwd", page.Html);
             Assert.Equal(3, page.Html.Split(new[] { "chbItemDel\"" }, StringSplitOptions.None).Length - 1);
 
             page.PostBack(null, "gvChartConfigData$ctl03$chbItemDel", "on", "btnDelChartConfig", "Delete");
             Assert.Contains("showModalPopup('1 Record deleted successfully');", page.Html);
             Assert.DoesNotContain("<td>EOD</td>", page.Html);
 
-            page.PostBack(null, "txtChartURL", "http://charts.example/feed", "txtChrtFTPPwd", "newpwd", "btnSubmit", "Submit");
+            page.PostBack(null, "txtChartURL", "http://charts.example/feed", "btnSubmit", "Submit");
             Assert.Contains("id=\"divAuth\" style=\"display:block;\"", page.Html);
             page.PostBack(null, "txtUid", "backend", "txtPwd", "wrong", "btnAuth", "Authenticate");
             Assert.Contains("Authentication Failed. Invalid Uid or Password", page.Html);
@@ -56,6 +58,10 @@ namespace BackEnd.Tests
             page.PostBack(null, "txtUid", "backend", "txtPwd", "backend", "btnAuth", "Authenticate");
             Assert.Contains("Record modified successfully", page.Html);
             Assert.Contains("URL=http://charts.example/feed|", Download());
+            Assert.EndsWith("FTPPassword=chartpwd|", Download());
+
+            page.PostBack(null, "txtChrtFTPPwd", "newpwd", "btnSubmit", "Submit");
+            page.PostBack(null, "txtUid", "backend", "txtPwd", "backend", "btnAuth", "Authenticate");
             Assert.EndsWith("FTPPassword=newpwd|", Download());
             Assert.Equal(2L, Convert.ToInt64(Site.Sql("SELECT COUNT(*) FROM tbl_ChartDataConfig WHERE sDataType = 'Intraday'", "odinconfig")));
             Assert.Equal(0L, Convert.ToInt64(Site.Sql("SELECT COUNT(*) FROM tbl_ChartDataConfig WHERE sDataType = 'EOD'", "odinconfig")));

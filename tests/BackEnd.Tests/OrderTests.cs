@@ -173,6 +173,10 @@ namespace BackEnd.Tests
             Assert.Equal("0|Order submitted", new OrderEntry().SubmitOrder(Order("NSE", "EQUITIES", "INFY", "1594", "10", "0", "SERIES", "EQ", "PRODUCTTYPE", "DELIVERY",
                 "PROTECTIONPERCENTAGE", "300"), user));
             Assert.Contains("|72=2|11=1|12=10|13=0|14=154505.15|", Received(1));
+            // a market sell order is lowered by its protection
+            Assert.Equal("0|Order submitted", new OrderEntry().SubmitOrder(Order("NSE", "EQUITIES", "INFY", "1594", "10", "0", "SERIES", "EQ", "PRODUCTTYPE", "DELIVERY",
+                "PROTECTIONPERCENTAGE", "300", "ORDERSIDE", "SELL"), user));
+            Assert.Contains("|72=2|11=2|12=10|13=0|14=145504.85|", Received(2));
         }
 
         [Fact]

@@ -51,6 +51,22 @@ namespace BackEnd.Tests
                 new[] { Text(message, 26, 6), Text(message, 32, 16), Text(message, 48, 6), Text(message, 54, 16) });
             Assert.Equal(2, BitConverter.ToInt32(message, 70));
             Assert.StartsWith("DEALER1-2-" + DateTime.Now.ToString("ddMMyy"), Text(message, 74, 25));
+
+            // a user id longer than its slot is cut to it, as is the request id made from it, and the message still goes
+            Site.Sql("INSERT INTO tbl_DietOdinConfiguration SELECT 'DEALERWITHLONGID1', sGroupId, sOCFVRequestPath, sOCOdinDSNString FROM tbl_DietOdinConfiguration WHERE sUserId = 'DEALER1'", "odinconfig");
+            Site.Sql("INSERT INTO tbl_DealerCode SELECT 'DEALERWITHLONGID1', sGroupId, sDealerCode, sGroupCode, NULL FROM tbl_DealerCode WHERE sUserId = 'DEALER1'", "odin");
+            try
+            {
+                Assert.Equal("Request sent successfully", Request("UserId=DEALERWITHLONGID1&GroupId=GRP1&OptType=2&SingleInterfaceFlag=ON"));
+                message = Receive(DealerQueue);
+                Assert.Equal(new[] { "D00001", "DEALERWITHLONGID", "G00001", "GRP1", ("DEALERWITHLONGID1-2-" + DateTime.Now.ToString("ddMMyy")).Substring(0, 25) },
+                    new[] { Text(message, 26, 6), Text(message, 32, 16), Text(message, 48, 6), Text(message, 54, 16), Text(message, 74, 25) });
+            }
+            finally
+            {
+                Site.Sql("DELETE FROM tbl_DietOdinConfiguration WHERE sUserId = 'DEALERWITHLONGID1'", "odinconfig");
+                Site.Sql("DELETE FROM tbl_DealerCode WHERE sUserId = 'DEALERWITHLONGID1'", "odin");
+            }
         }
 
         [Fact]

@@ -77,6 +77,7 @@ namespace BackEnd.Tests
                 .Tables[0].Rows.Count);
 
             Assert.Equal(2, Reports.GetOrderBookHistory(strOM, 0, 0, "TRADER1", "GRP1", "D00002", "", "A", "ALL", "0").Rows.Count);
+            Assert.Single(Reports.GetOrderBookHistory(strOM, 1480000030, 1480000090, "TRADER1", "GRP1", "D00002", "", "A", "ALL", "0").Rows);
             DataRow trade = Reports.GetTradeHistory(strOM, 0, DateTime.Now.AddYears(-2), DateTime.Now, "TRADER1", "GRP1", "").Rows.Cast<DataRow>().Single();
             Assert.Equal(new object[] { "50000001", "ACC", "5", "2100.00" }, new[] { trade["Tr.No."], trade["Symbol"], trade["Qty."], trade["Price"] });
 
@@ -85,6 +86,17 @@ namespace BackEnd.Tests
             Assert.Equal("10/12/2026 10:30:00 AM", exercise["Transaction Time"]);
             Assert.StartsWith(" NSE Exercise :  Confirmed 101 75 OPTIDX NIFTY 30Dec2026 24000.00 CE", (string)exercise["Message"]);
             Assert.EndsWith("Part Code : P0001 for Client TRADER1", (string)exercise["Message"]);
+            // an entry request that waits at the admin shows its reason
+            Site.Sql("INSERT INTO tbl_ExplRequest (sUserId, sGroupId, nMarketSegmentId, nToken, nExplNumber, nExType, nMessageCode, nQuantity, nProOrClient, " +
+                "sParticipantCode, sRemarks, nErrorCode, sReasonString, nTimeStamp) VALUES ('TRADER1', 'GRP1', 2, 35002, 0, 1, 4000, 75, 2, 'P0001', 'TRADER1', -1, 'Awaiting admin', 1)", "odin");
+            try
+            {
+                Assert.Contains("SHOW_ADMIN_PENDING& ; )Awaiting admin& ; )", (string)Reports.GetExHistory(strOM, "TRADER1", "GRP1").Rows[0]["Message"]);
+            }
+            finally
+            {
+                Site.Sql("DELETE FROM tbl_ExplRequest WHERE nMessageCode = 4000", "odin");
+            }
             Assert.Equal(new[] { "35001", "35002" }, Reports.GetExEntryDetails(strOCT, 2, "NIFTY").Rows.Cast<DataRow>().Select(r => r["nToken"].ToString()));
             Assert.Equal(0, Reports.GetMaxSOROrderNo("D00009", strOCT));
             Assert.Equal(1, Reports.GetMaxSOROrderNo(user.UserCode, strOCT));

@@ -100,5 +100,29 @@ namespace BackEnd.Tests
             Assert.Equal("13", CommonMethods.GetMarketSegmentID("NSE", "FUTCUR"));
             Assert.Equal("2", CommonMethods.GetMarketSegmentID("NSE", "OPTIDX"));
         }
+
+        [Fact]
+        public void ErrorsAreLoggedWithTheirTraceOnlyWhenAsked()
+        {
+            ErrorLog.GetServerName("127.0.0.1");
+            log4net.Appender.MemoryAppender log = new log4net.Appender.MemoryAppender();
+            log4net.Config.BasicConfigurator.Configure(log);
+            System.Exception ex;
+            try
+            {
+                throw new System.InvalidOperationException("Scrip not found");
+            }
+            catch (System.Exception e)
+            {
+                ex = e;
+            }
+            ErrorLog.WriteLog("Scrip.cs", "GetScrip", true, ex);
+            ErrorLog.WriteLog("Scrip.cs", "GetScrip", false, ex);
+            string[] entries = log.GetEvents().Where(e => e.Level == log4net.Core.Level.Error).Select(e => e.RenderedMessage).ToArray();
+            Assert.Contains("Scrip not found", entries[0]);
+            Assert.Contains(ex.StackTrace, entries[0]);
+            Assert.Contains("Scrip not found", entries[1]);
+            Assert.DoesNotContain(ex.StackTrace, entries[1]);
+        }
     }
 }
