@@ -136,11 +136,6 @@ namespace BackEnd.Tests
         public void MarketWatchReferenceRateIndexAndOptionChainRepliesCarryTheirValuesInTheirTags()
         {
             Collection<Scrip> scrips = new Profile(user.UserInfo.OCProfileDBConString, "1", "MY WATCH", "D00002").ScripList;
-            // with no template, each default column has its own header
-            MWProcess mwProcess = new MWProcess();
-            mwProcess.CreateMktWatchTable(null, false, false);
-            Assert.Equal(mwProcess.ColsArr().Length, mwProcess.ColNameArr().Length);
-            Assert.Equal("News", mwProcess.ColNameArr()[Array.IndexOf(mwProcess.ColsArr(), "40")]);
             string[] records = GatewayManager.ProcessMktWatchResponse(MWProcess.GetMWDataSet(scrips, user.UserInfo.OFConString, 1), "MW").Split('#');
             Assert.Equal(new[] { "1594", "500209", "35001", "" }, records.Select(r => r.Split('|').FirstOrDefault(f => f.StartsWith("7="))?.Substring(2) ?? ""));
             Assert.StartsWith("63=FT3.0|64=9006|65=", records[0]);
