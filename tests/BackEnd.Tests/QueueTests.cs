@@ -31,7 +31,14 @@ namespace BackEnd.Tests
         public void EachWriterLabelsItsOwnMessagesAndTheReaderReturnsTheirBytes()
         {
             QueueReader reader = new QueueReader(QueuePath, QueueReader.MessageFormat.BinaryFormat);
-            new MessageQueue(QueuePath).Purge();
+            try
+            {
+                new MessageQueue(QueuePath).Purge();
+            }
+            catch (Exception)
+            {
+                // on a fresh machine no message has made the queue yet: there is nothing to purge
+            }
             QueueWriter alerts = new QueueWriter(QueuePath, QueueWriter.MessageFormat.Binary, "SetAlertMsg", 80);
             QueueWriter rms = new QueueWriter(QueuePath, QueueWriter.MessageFormat.Binary, "RMSQSRequestMsg", 80);
             alerts.WriteQueue(new byte[] { 1, 2 });
